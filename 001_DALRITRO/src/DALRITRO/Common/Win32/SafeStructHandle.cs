@@ -1,0 +1,33 @@
+using System.Runtime.InteropServices;
+
+namespace DALRITRO.Common.Win32
+{
+    /// <summary>
+    /// Holds a blittable or marshalable struct in unmanaged memory sized by Marshal.SizeOf.
+    /// </summary>
+    public sealed class SafeStructHandle<T> : SafeValueHandle<T>
+        where T : struct
+    {
+        public SafeStructHandle()
+        {
+        }
+
+        public SafeStructHandle(T value)
+            : base(value)
+        {
+        }
+
+        protected override void MarshalValue(T value)
+        {
+            // fDeleteOld is true, which frees any references in an old copy before overwriting. On
+            // the first write that memory came from AllocHGlobal and is uninitialized, so structs
+            // with reference fields could free garbage.
+            Marshal.StructureToPtr(value, handle, true);
+        }
+
+        protected override T UnmarshalValue()
+        {
+            return (T)Marshal.PtrToStructure(handle, typeof(T));
+        }
+    }
+}

@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using CALVAVO.Networking;
+using CALVAVO.Model;
+using CALVAVO.Model.Property;
+
+namespace CALVAVO.GaldeNo
+{
+    /// <summary>
+    /// A command to write the network properties of an XS node
+    /// </summary>
+	public class CommandWRN : CommandBase
+	{
+		public static readonly byte COMMAND_ID = 0x52;
+        public static readonly ushort EXPECTED_DATA_SIZE = 2;
+        /// <summary>
+        /// Layout: three 4-byte addresses (12), two ushort link values (4), two enable flags (2)
+        /// and five database flags (5), giving 23 bytes.
+        /// </summary>
+        public static readonly ushort TX_DATA_SIZE = 23;
+
+        readonly byte[] _TXData = new byte[TX_DATA_SIZE];
+        readonly IPv4Address _IPAddress = new IPv4Address();
+        readonly IPv4Address _NetworkMask = new IPv4Address();
+        readonly IPv4Address _GatewayAddress = new IPv4Address();
+        readonly ModbusSettings _ModbusSettings = new ModbusSettings();
+        readonly EIPPCCCSettings _EIPSettings = new EIPPCCCSettings();
+        bool _EthernetEnabled;
+        bool _DHCPEnabled;
+        LinkOptionType _LinkOption;
+
+		public CommandWRN() :
+            base(COMMAND_ID, EXPECTED_DATA_SIZE) { }
+
+		public override void CreateCommand(byte txAddress)
+		{
+            var stream = new MemoryStream(_TXData, 0, TX_DATA_SIZE);
+            var txDataWriter = new BinaryWriter(stream);
+
+            ushort linkOptionValue = 0;
+            ushort backupLinkOption = 0;
+            // Each link option maps to a primary and a backup code; for example FD10MbitNonAutoneg
+            // sends 3 then 1. An unset or unknown option throws before anything is written.
+            switch (_LinkOption)
+            {
+                case LinkOptionType.HD10Mbit:
+                    linkOptionValue = 1;
+                    backupLinkOption = 0;
+                    break;
+                case LinkOptionType.FD100Mbit:
+                    linkOptionValue = 2;
+                    backupLinkOption = 2;
+                    break;
+                case LinkOptionType.FD10Mbit:
+                    linkOptionValue = 2;
+                    backupLinkOption = 1;
+                    break;
+                case LinkOptionType.FD100MbitNonAutoneg:
+                    linkOptionValue = 3;
+                    backupLinkOption = 2;
+                    break;
+                case LinkOptionType.FD10MbitNonAutoneg:
+                    linkOptionValue = 3;
+                    backupLinkOption = 1;
+                    break;
+                default:
+                    throw new Exception("Invalid Link Option Detected");
+            }
+
+			// Write Network Value Settings
+            txDataWriter.Write(_IPAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
+			txDataWriter.Write(_NetworkMask.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
+			txDataWriter.Write(_GatewayAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
+            // Both link codes are ushort, so each takes two little-endian bytes, not one.
+            txDataWriter.Write(linkOptionValue);
+            txDataWriter.Write(backupLinkOption);
+            txDataWriter.Write(Convert.ToByte(_EthernetEnabled ? 0x01 : 0x00));
+            txDataWriter.Write(Convert.ToByte(_DHCPEnabled ? 0x01 : 0x00));
+
+			// Write Database Settings
+            txDataWriter.Write(Convert.ToByte(_ModbusSettings.SwapCharacterBytes ? 0x01 : 0x00));
+            // Only LowEndianFormat maps to 1; every other format value is sent as 0.
+            txDataWriter.Write(Convert.ToByte(_ModbusSettings.NumericalFormat32Bit == NumericalFormat32Bit.LowEndianFormat ? 0x01 : 0x00));
+            txDataWriter.Write(Convert.ToByte(_EIPSettings.SwapCharacterBytes ? 0x01 : 0x00));
+            txDataWriter.Write(Convert.ToByte(_EIPSettings.NumericalFormat32Bit == NumericalFormat32Bit.LowEndianFormat ? 0x01 : 0x00));
+            // Only LeftAligned maps to 1; any other string length type is sent as 0.
+            txDataWriter.Write(Convert.ToByte(_EIPSettings.StringLengthType == StringLengthType.LeftAligned ? 0x01 : 0x00));
+
+            SetTXFrame(txAddress, _TXData, TX_DATA_SIZE);
+		}
+
+		public override string ErrorDetails() =>
+            string.Empty;
+
+        protected override ResultCode ProcessResponsePayload(BinaryReader rxByteReader) =>
+            ResultCode.OK;
+
+        #region Public Properties
+
+        public bool EthernetEnabled
+        {
+            get => _EthernetEnabled;
+            set => _EthernetEnabled = value;
+        }
+
+        public bool DHCPEnabled
+        {
+            get => _DHCPEnabled;
+            set => _DHCPEnabled = value;
+        }
+
+        public LinkOptionType LinkOption
+        {
+            get => _LinkOption;
+            set => _LinkOption = value;
+        }
+
+        public IPv4Address IPAddress => _IPAddress;
+
+        public IPv4Address NetworkMask => _NetworkMask;
+
+        public IPv4Address GatewayAddress => _GatewayAddress;
+
+        public ModbusSettings ModbusSettings => _ModbusSettings;
+
+        public EIPPCCCSettings EIPSettings => _EIPSettings;
+
+        #endregion Public Properties
+	}
+}

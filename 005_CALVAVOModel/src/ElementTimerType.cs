@@ -1,0 +1,17 @@
+using CALVAVO.Resources.Language;
+
+namespace CALVAVO.Model
+{
+    /// <summary>
+    /// Element timer type enumerator
+    /// </summary>
+    public enum ElementTimerType
+    {
+        /// <summary>
+        /// DEFAULT_TIMER is 0 and the default value.
+        /// </summary>
+        DEFAULT_TIMER,
+        MUTING_TIMER,
+        BYPASS_TIMER
+    }
+}

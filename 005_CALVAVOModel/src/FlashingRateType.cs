@@ -1,0 +1,17 @@
+using CALVAVO.Resources.Language;
+
+namespace CALVAVO.Model
+{
+    /// <summary>
+    /// Flashing rate enumerator
+    /// </summary>
+    public enum FlashingRateType
+    {
+        /// <summary>
+        /// NONE is 0 and the default, meaning no flashing.
+        /// </summary>
+        NONE,
+        NORMAL,
+        FAST
+    }
+}

@@ -1,0 +1,12 @@
+namespace CALVAVO.Model.FunctionBlock
+{
+    /// <summary>
+    /// Tracks the link to a child block; Not_Connected is zero, so it is the default.
+    /// </summary>
+    public enum ChildFunctionBlockConnectionState
+    {
+        Not_Connected = 0,
+        Connecting = 1,
+        Connected = 2
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using CALVAVO.Resources.Language;
+
+namespace CALVAVO.Model
+{
+    /// <summary>
+    /// Enum of the node directions
+    /// </summary>
+    public enum NodeDirection
+    {
+        /// <summary>
+        /// INPUT is 0 and the default.
+        /// </summary>
+        INPUT, 
+        OUTPUT
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using CALVAVO.Resources.Language;
+
+namespace CALVAVO.Model
+{
+    /// <summary>
+    /// Enum of the different muted states
+    /// </summary>
+    public enum NodeMutability
+    {
+        /// <summary>
+        /// None is 0 and the default; it is separate from Normal.
+        /// </summary>
+        None,
+        Normal,
+        Muted
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using CALVAVO.Resources.Language;
+
+namespace CALVAVO.Model
+{
+    /// <summary>
+    /// Enum of the different one shot types
+    /// </summary>
+    public enum OneShotType
+    {
+        /// <summary>
+        /// NORMAL is 0 and the default.
+        /// </summary>
+        NORMAL,
+        HEARTBEAT
+    }
+}

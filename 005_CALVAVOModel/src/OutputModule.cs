@@ -1,0 +1,23 @@
+using CALVAVO.Model.Terminals;
+using CALVAVO.Model.Physical;
+
+namespace CALVAVO.Model
+{
+	/// <summary>
+	/// Module whose category is always OUTPUT_MODULE; subclasses supply only the module type.
+	/// </summary>
+	public class OutputModule : Module
+	{      
+        protected OutputModule(
+			Device.ModuleType		moduleType,
+			ModuleDescriptor		requestedDescriptor,
+			int						slotNumber,
+			CALVAVO.Model.Property.Owner initialProperties)			
+			: base(
+				CategoryType.OUTPUT_MODULE, 
+				moduleType,
+				requestedDescriptor,
+				slotNumber,
+				initialProperties) { }
+    }
+}

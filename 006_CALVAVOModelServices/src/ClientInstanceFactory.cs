@@ -1,0 +1,44 @@
+using System;
+using CALVAVO.GaldeNo;
+
+namespace CALVAVO.Model.Services
+{
+    public class ClientInstanceFactory
+    {
+        /// <summary>
+        /// Returns null for an unknown client type, or for a TCP stream type outside the listed
+        /// ones. The UPPER_ENCRYPT stream uses the plain TCP client, and every LOWER_* type uses
+        /// TLS.
+        /// </summary>
+        public static Client CreateClientInstance (ClientInstance instance)
+        {
+            Client client = null;
+
+            switch (instance.Type)
+            {
+                case ClientType.USB:
+                    client = new USBClient();
+                    break;
+
+                case ClientType.TCP:
+                    if (instance.StreamType == TCPStreamType.UPPER_ENCRYPT)
+                    {
+                        client = new TCPClient();
+                    }
+                    else if (instance.StreamType == TCPStreamType.LOWER_RAW || instance.StreamType == TCPStreamType.LOWER_ENCRYPT || instance.StreamType == TCPStreamType.LOWER_ENCRYPT_VALIDATE_ONLY || instance.StreamType == TCPStreamType.LOWER_SERVER_VALIDATE_ONLY)
+                    {
+                        client = new TLSClient();
+                    }
+                    break;
+            }
+
+            if (client != null)
+            {
+                // The client is bound to its instance settings before it is returned.
+                client.Instance = instance;
+            }
+
+            return client;
+        }
+    }
+}

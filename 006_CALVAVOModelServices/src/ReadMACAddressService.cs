@@ -1,0 +1,17 @@
+using CALVAVO.GaldeNo;
+
+namespace CALVAVO.Model.Services
+{
+    /// <summary>
+    /// Sends one command and exposes the hardware address from its reply.
+    /// </summary>
+    public class ReadMACAddressService : SingleCommandService<CommandRDI>
+    {
+        public ReadMACAddressService() : base(ServiceType.MAC_ADDRESS_READ)
+        {
+        }
+		
+        public Networking.MACAddress MACAddress { get { return Command.MACAddress; } }
+    }
+
+}

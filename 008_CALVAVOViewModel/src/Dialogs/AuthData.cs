@@ -1,0 +1,15 @@
+using CALVAVO.Model.Services;
+
+namespace CALVAVO.ViewModel.Dialogs
+{
+/// <summary>
+/// Passed from the password prompt. AuthUser decides whether the canC flags apply.
+/// </summary>
+public class AuthData
+    {
+        public bool canCNetwork;
+        public bool canCConfig;
+        public AUTH_USER AuthUser;
+        public string User1Pin;
+    }
+}

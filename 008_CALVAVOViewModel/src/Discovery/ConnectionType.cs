@@ -1,0 +1,11 @@
+namespace CALVAVO.ViewModel.Discovery
+{
+    /// <summary>
+    /// How a discovered device is reached.
+    /// </summary>
+    public enum ConnectionType
+    {
+        USB,
+        Network
+    }
+}

@@ -1,0 +1,13 @@
+namespace CALVAVO.ViewModel.Messages
+{
+    /// <summary>
+    /// Carries no data; the event alone is the signal.
+    /// </summary>
+    public class InvertedLogicCreatedMessage
+    {
+        public InvertedLogicCreatedMessage()
+        {
+        }
+        
+    }
+}

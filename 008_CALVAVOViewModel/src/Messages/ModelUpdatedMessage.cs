@@ -1,0 +1,14 @@
+namespace CALVAVO.ViewModel.Messages
+{
+    /// <summary>
+    /// Carries no data; receivers must requery the model.
+    /// </summary>
+    public class ModelUpdatedMessage
+    {
+        public ModelUpdatedMessage()
+        {
+        }        
+
+        
+    }
+}

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using CALVAVO.Model;
+using System.Timers;
+using CALVAVO.Language;
+using CALVAVO.Model.Services;
+using CALVAVO.GaldeNo;
+
+namespace CALVAVO.ViewModel.Tree
+{
+    /// <summary>
+    /// Holds the lockout fault log received through the messenger.
+    /// </summary>
+    public class FaultLogsVM : ViewModelBase
+    {
+        public FaultLogsVM()
+        {
+            MessengerInstance.Register<StateChangedLockoutLogRecordsEventArgs>(this, LockoutLogChanged);
+
+        }
+
+        private void LockoutLogChanged(StateChangedLockoutLogRecordsEventArgs args)
+        {
+            // The list is replaced as a whole; the List itself raises no change events.
+            LockoutLogRecords = args.LockoutLogRecords;
+        }
+        List<FaultLogRecord> _lockoutLogRecords;
+        public List<FaultLogRecord> LockoutLogRecords
+        {
+            get { return _lockoutLogRecords; }
+            set { Set(() => LockoutLogRecords, ref _lockoutLogRecords, value); }
+        }
+
+        /// <summary>
+        /// HasLogs raises no change notice of its own when LockoutLogRecords is replaced, so
+        /// bindings to it are not refreshed by that replacement.
+        /// </summary>
+        public bool HasLogs
+        {
+            // False both for no list yet and for an empty list.
+            get => LockoutLogRecords != null && LockoutLogRecords.Count > 0;
+        } 
+    }
+}

@@ -1,0 +1,7 @@
+namespace LORVATIA.Controller
+{
+    // This class is just here to keep the namespace visible.
+    class NameSpaceHolder
+    {
+    }
+}
