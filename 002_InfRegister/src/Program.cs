@@ -1,4 +1,3 @@
-using Microsoft.Win32.SafeHandles;
 using System;
 using System.IO;
 using System.Linq;
@@ -124,11 +123,11 @@ namespace InfRegister
         {
             Log(DateTime.Now.ToString());
             // Element zero is the executable itself and is logged too.
-            Environment.GetCommandLineArgs().ToList().ForEach(x => Log(string.Format($"CommandLine:{x}")));
-            Log(string.Format($"IsInstall:{IsInstall}"));
-            Log(string.Format($"ExePath:{ExePath}"));
-            Log(string.Format($"InfPath:{InfPath}"));
-            Log(string.Format($"InfPathFull:{InfPathFull}"));
+            Environment.GetCommandLineArgs().ToList().ForEach(x => Log($"CommandLine:{x}"));
+            Log($"IsInstall:{IsInstall}");
+            Log($"ExePath:{ExePath}");
+            Log($"InfPath:{InfPath}");
+            Log($"InfPathFull:{InfPathFull}");
 
             // Capacity 100 is passed as the buffer size; if the store path is longer, the call
             // fails and requiredSize holds the length needed.
@@ -151,15 +150,15 @@ namespace InfRegister
             // overwrite the thread's last Win32 error.
             int lastError = Marshal.GetLastWin32Error();
 
-            Log(string.Format($"success:{success}"));
-            Log(string.Format($"Destination:{destinationInfFileNameStringBuilder.ToString()}"));
+            Log($"success:{success}");
+            Log($"Destination:{destinationInfFileNameStringBuilder.ToString()}");
 
             if(!success)
             {
                 try
                 {
                     uint err = (uint)lastError;
-                    Log(string.Format($"GetLastError:{err}"));
+                    Log($"GetLastError:{err}");
                     // Win32Exception turns the code into the system's message text.
                     string message = new Win32Exception((int)err).Message;
                     Log($"LastErrorMessage:{message}");

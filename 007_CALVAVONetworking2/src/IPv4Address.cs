@@ -283,7 +283,7 @@ namespace CALVAVO.Networking2
 
          // now test non-compliant fails...
          bool ones = false;
-         for (int i = 00; i < 31; ++i)
+         for (int i = 00; i < 32; ++i)
          {
             UInt32 t = 0x1U << i;
             if ((subnetMask.AddressInt & t) != 0)
@@ -291,7 +291,7 @@ namespace CALVAVO.Networking2
             else if (ones == true)
                return false;
          }
-         return true;
+         return ones;
       }
 
       /// <summary>

@@ -211,8 +211,8 @@ namespace CALVAVO.Networking2
 
       public bool IsSubnetMatch(IPv4Address address, IPv4Address subnetMask)
       {
-         return (this.SubnetMask.AddressInt & this.IPAddress.AddressInt) ==
-                (this.SubnetMask.AddressInt & address.AddressInt)
+         return (subnetMask.AddressInt & this.IPAddress.AddressInt) ==
+                (subnetMask.AddressInt & address.AddressInt)
                 ? true
                 : false;
       }

@@ -4,7 +4,7 @@ using System.IO.Ports;
 using System.Runtime.InteropServices;
 using System.Text;
 using LORVATIA.Device;
-using LORVATIA.Utilities;
+using System.Collections.ObjectModel;
 
 namespace LORVATIA.Comm
 {

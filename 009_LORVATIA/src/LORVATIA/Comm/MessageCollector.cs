@@ -252,7 +252,7 @@ namespace LORVATIA.Comm
 				DateTime sent = DateTime.Now;
 				byte ackOrNack;
 				// Wait for an ack, nack, or for the ack timeout period.
-				while (DateTime.Now.Subtract(sent).Milliseconds < ACK_TIMEOUT_PERIOD)
+				while (DateTime.Now.Subtract(sent).TotalMilliseconds < ACK_TIMEOUT_PERIOD)
 				{
 					if (!this.IsPortOpen)
 					{

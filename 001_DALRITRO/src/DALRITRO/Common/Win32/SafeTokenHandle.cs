@@ -1,6 +1,4 @@
 using System;
-using System.Runtime.ConstrainedExecution;
-using System.Security.Permissions;
 using DALRITRO.Common.Win32.APIs;
 
 namespace DALRITRO.Common.Win32

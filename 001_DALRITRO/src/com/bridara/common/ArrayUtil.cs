@@ -21,6 +21,18 @@ namespace com.bridara.common
         }
 
         /// <summary>
+        /// 지정 범위 [si, ei) 내 요소의 위치를 찾는다. 찾지 못 하면 -1, 인자가 비정상 이면 -2.
+        /// </summary>
+        public static int indexOf<T>(T[] array, int si, int ei, T value)
+        {
+            if (array == null || si < 0 || ei < 0 || ei < si || array.Length < ei) return -2;
+
+            for (int i = si; i < ei; i++) if (EqualityComparer<T>.Default.Equals(array[i], value)) return i;
+
+            return -1;
+        }
+
+        /// <summary>
         /// 지정 범위내 요소를 찾아 Null 이 아닌 이면 요소의 위치를 반환 한다.
         /// <para>
         /// 찾지 못 할 경우 -1 을 반환한다.<br />
