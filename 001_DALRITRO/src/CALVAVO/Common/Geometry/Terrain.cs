@@ -1,10 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using System.Windows;
-using System.Windows.Media;
 using CALVAVO.Common.Collections;
 using CALVAVO.Common.WeakEvents;
 using log4net;

@@ -1,5 +1,3 @@
-using System.Windows;
-
 namespace CALVAVO.Common.WPF.Drag
 {
     public interface IDropTarget
