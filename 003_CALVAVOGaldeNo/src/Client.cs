@@ -96,13 +96,10 @@ namespace CALVAVO.GaldeNo
                 ConnectionAborted(this, new ResultEventArgs(resultCode));
         }
 
-        /// <summary>
-        /// Reports _SendCommandResultCode rather than the rxResultCode argument.
-        /// </summary>
         protected void EventHandlerConnectionAborted(ResultCode rxResultCode)
         {
             if (ConnectionAborted != null)
-                ConnectionAborted(this, new ResultEventArgs(_SendCommandResultCode));
+                ConnectionAborted(this, new ResultEventArgs(rxResultCode));
         }
 
         protected void EventHandlerReceiveTimedOut()

@@ -65,6 +65,14 @@ namespace CALVAVO.GaldeNo
             _SuccessCodeOption = successCodeOption;
             _SuccessCodeExemptions = successCodeExemptions;
         }
+
+        /// <summary>
+        /// The reply starts with a success code that must be SUCCESS.
+        /// </summary>
+        protected CommandBase(byte commandID, ushort rxExpectedDataSize)
+            : this(commandID, rxExpectedDataSize, SuccessCodeOption.INCLUDED)
+        {
+        }
         #endregion
         /// <summary>
         /// A 16-bit sum of the bytes, with overflow wrapping, then bitwise-inverted. For example,
@@ -90,6 +98,14 @@ namespace CALVAVO.GaldeNo
 
             checkSum = (ushort)~(checkSum);
             return checkSum;
+        }
+
+        /// <summary>
+        /// Builds a request that carries no data.
+        /// </summary>
+        protected void SetTXFrame(byte txAddress)
+        {
+            SetTXFrame(txAddress, null, 0);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using CALVAVO.Device;
-using CALVAVO.Utility;
 
 namespace CALVAVO.GaldeNo
 {

@@ -3,6 +3,7 @@ using System.IO;
 using CALVAVO.Networking;
 using CALVAVO.Model;
 using CALVAVO.Model.Property;
+using Boolean = System.Boolean;
 
 namespace CALVAVO.GaldeNo
 {
@@ -24,7 +25,7 @@ namespace CALVAVO.GaldeNo
         private readonly IPv4Address _IPAddress                         = new IPv4Address();
         private readonly IPv4Address _NetworkMask                       = new IPv4Address();
         private readonly IPv4Address _GatewayAddress                    = new IPv4Address();
-        private LinkOptionType _LinkOption                              = LinkOptionType.AUTONEGOTIATED_BOTH_SUPPORTED;
+        private LinkOptionType _LinkOption                              = LinkOptionType.AUTO_NEGOTIATE;
         private readonly ModbusSettings _ModbusSettings                 = new ModbusSettings();
 		private readonly EIPPCCCSettings _EIPSettings					= new EIPPCCCSettings();
 
@@ -93,7 +94,7 @@ namespace CALVAVO.GaldeNo
 			rxByteReader.Read(_GatewayAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));       // Bytes 8 -> 11
 
 			// The link option values are only read here. They are mapped and validated after all
-			// the flag bytes are consumed, so the reader always reaches byte 23.
+			// the flag bytes are consumed, so the reader always reaches byte 22.
 			linkOptionMajor                   = rxByteReader.ReadUInt16();                                                 // Bytes 12 -> 13
 			linkOptionMinor                   = rxByteReader.ReadUInt16();                                                 // Bytes 14 -> 15
 			// Each flag is true only when its byte equals 1.
@@ -101,18 +102,15 @@ namespace CALVAVO.GaldeNo
 			_QuickSetIPFlag                   = rxByteReader.ReadByte() == byte.Parse("1");                                // Byte 17
 			_DHCPEnabled                      = rxByteReader.ReadByte() == byte.Parse("1");                                // Byte 18
 			_ModbusSettings.SwapCharacterBytes  = rxByteReader.ReadByte() == byte.Parse("1");                              // Byte 19
-			// A byte of 1 selects Hex. Any other value selects FloatingPoint.
+			// A byte of 1 selects MSW then LSW. Any other value selects LSW then MSW.
 			_ModbusSettings.NumericalFormat32Bit = rxByteReader.ReadByte() == byte.Parse("1")                              // Byte 20
-													?NumericalFormat32Bit.Hex
-													:NumericalFormat32Bit.FloatingPoint;
+													?NumericalFormat32Bit.SEND_MSW_THEN_LSW
+													:NumericalFormat32Bit.SEND_LSW_THEN_MSW;
 			_EIPSettings.SwapCharacterBytes     = rxByteReader.ReadByte() == byte.Parse("1");                              // Byte 21
 			_EIPSettings.NumericalFormat32Bit   = rxByteReader.ReadByte() == byte.Parse("1")                               // Byte 22
-													?NumericalFormat32Bit.Hex
-													:NumericalFormat32Bit.FloatingPoint;
-			// A byte of 1 selects ANSI. Any other value selects Automatic.
-			_EIPSettings.StringLengthType       = rxByteReader.ReadByte() == byte.Parse("1")							       // Byte 23
-													?StringLengthType.ANSI
-													:StringLengthType.Automatic;
+													?NumericalFormat32Bit.SEND_MSW_THEN_LSW
+													:NumericalFormat32Bit.SEND_LSW_THEN_MSW;
+			// The reply ends here, so the EIP string length type keeps its default.
 
             #region Error checking on enum assignment
             // Major 1 is valid only with minor 0. Majors 2 and 3 accept minors 1 and 2. An invalid
@@ -121,29 +119,13 @@ namespace CALVAVO.GaldeNo
             if (linkOptionMajor == 0x01)
             {
                 if (linkOptionMinor != 0x00) return ResultCode.COMMAND_RESPONSE_RDN_CONTROL_SPEED_INVALID;
-
-                _LinkOption = LinkOptionType.AUTONEGOTIATED_BOTH_SUPPORTED;
             }
-            else if (linkOptionMajor == 0x02)
+            else if (linkOptionMajor == 0x02 || linkOptionMajor == 0x03)
             {
-                if (linkOptionMinor == 0x01)
-                    _LinkOption = LinkOptionType.AUTONEGOTIATED_10MBS_ONLY;
-                else if (linkOptionMinor == 0x02) _LinkOption = LinkOptionType.AUTONEGOTIATED_100MBS_ONLY;
-                else return ResultCode.COMMAND_RESPONSE_RDN_CONTROL_SPEED_INVALID;
+                if (linkOptionMinor != 0x01 && linkOptionMinor != 0x02) return ResultCode.COMMAND_RESPONSE_RDN_CONTROL_SPEED_INVALID;
             }
-            else if (linkOptionMajor == 0x03)
-            {
-                if (linkOptionMinor == 0x01)
-                    _LinkOption = LinkOptionType.FORCED_100MBS_FULL_DUPLEX;
-                else if (linkOptionMinor == 0x02) _LinkOption = LinkOptionType.FORCED_100BMS_HALF_DUPLEX;
-                else return ResultCode.COMMAND_RESPONSE_RDN_CONTROL_SPEED_INVALID;
-            }
-            else
-            {
-                // An unrecognised major value is not rejected; it falls back to auto-negotiation
-                // with both speeds supported.
-                _LinkOption = LinkOptionType.AUTONEGOTIATED_BOTH_SUPPORTED;
-            }
+            // An unrecognised major value is not rejected; it reads as auto-negotiation.
+            _LinkOption = new LinkOption(linkOptionMajor, linkOptionMinor).LinkOptionType;
             #endregion
 
 

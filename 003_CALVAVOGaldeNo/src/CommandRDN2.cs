@@ -160,27 +160,9 @@ namespace CALVAVO.GaldeNo
         {
             get
             {
-                int duplex = _data.duplex;
-                int speed = _data.speed;
-
-                // Only the duplex and speed code pairs listed here are mapped. Any other pair,
-                // including zeros before a reply, falls through to AUTO.
-                if (duplex == 1)
-                {
-                    return CALVAVO.Networking.LinkOptionType.AUTO;
-                }
-                else if (duplex == 2)
-                {
-                    if (speed == 1) return CALVAVO.Networking.LinkOptionType.HALF_10M;
-                    else if (speed == 2) return CALVAVO.Networking.LinkOptionType.FULL_100M;
-                }
-                else if (duplex == 3)
-                {
-                    if (speed == 1) return CALVAVO.Networking.LinkOptionType.FULL_10M;
-                    else if (speed == 2) return CALVAVO.Networking.LinkOptionType.HALF_100M;
-                }
-
-                return CALVAVO.Networking.LinkOptionType.AUTO;
+                // Pairs LinkOption does not list, including zeros before a reply, read as
+                // auto-negotiation.
+                return new CALVAVO.Networking.LinkOption(_data.duplex, _data.speed).LinkOptionType;
             }
         }
         public CALVAVO.Model.Property.ModbusSettings ModbusSettings
@@ -190,7 +172,7 @@ namespace CALVAVO.GaldeNo
                 return new CALVAVO.Model.Property.ModbusSettings
                 {
                     SwapCharacterBytes = _data.mbStringOrder != 0,
-                    NumericalFormat32Bit = (_data.mbUint32MSWLSW == 1) ? CALVAVO.Model.NumericalFormat32Bit.MSW_LSW : CALVAVO.Model.NumericalFormat32Bit.LSW_MSW
+                    NumericalFormat32Bit = (_data.mbUint32MSWLSW == 1) ? CALVAVO.Model.NumericalFormat32Bit.SEND_MSW_THEN_LSW : CALVAVO.Model.NumericalFormat32Bit.SEND_LSW_THEN_MSW
                 };
             }
         }
@@ -201,8 +183,8 @@ namespace CALVAVO.GaldeNo
                 return new CALVAVO.Model.Property.EIPPCCCSettings
                 {
                     SwapCharacterBytes = _data.eipStringOrder != 0,
-                    NumericalFormat32Bit = (_data.eipUint32MSWLSW == 1) ? CALVAVO.Model.NumericalFormat32Bit.MSW_LSW : CALVAVO.Model.NumericalFormat32Bit.LSW_MSW,
-                    StringLengthType = (_data.eipStringLenType == 1) ? CALVAVO.Model.StringLengthType.UINT8 : CALVAVO.Model.StringLengthType.UINT16
+                    NumericalFormat32Bit = (_data.eipUint32MSWLSW == 1) ? CALVAVO.Model.NumericalFormat32Bit.SEND_MSW_THEN_LSW : CALVAVO.Model.NumericalFormat32Bit.SEND_LSW_THEN_MSW,
+                    StringLengthType = (_data.eipStringLenType == 1) ? CALVAVO.Model.StringLengthType.LENGTH_32_BIT : CALVAVO.Model.StringLengthType.LENGTH_16_BIT
                 };
             }
         }

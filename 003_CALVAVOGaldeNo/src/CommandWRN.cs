@@ -37,35 +37,10 @@ namespace CALVAVO.GaldeNo
             var stream = new MemoryStream(_TXData, 0, TX_DATA_SIZE);
             var txDataWriter = new BinaryWriter(stream);
 
-            ushort linkOptionValue = 0;
-            ushort backupLinkOption = 0;
-            // Each link option maps to a primary and a backup code; for example FD10MbitNonAutoneg
-            // sends 3 then 1. An unset or unknown option throws before anything is written.
-            switch (_LinkOption)
-            {
-                case LinkOptionType.HD10Mbit:
-                    linkOptionValue = 1;
-                    backupLinkOption = 0;
-                    break;
-                case LinkOptionType.FD100Mbit:
-                    linkOptionValue = 2;
-                    backupLinkOption = 2;
-                    break;
-                case LinkOptionType.FD10Mbit:
-                    linkOptionValue = 2;
-                    backupLinkOption = 1;
-                    break;
-                case LinkOptionType.FD100MbitNonAutoneg:
-                    linkOptionValue = 3;
-                    backupLinkOption = 2;
-                    break;
-                case LinkOptionType.FD10MbitNonAutoneg:
-                    linkOptionValue = 3;
-                    backupLinkOption = 1;
-                    break;
-                default:
-                    throw new Exception("Invalid Link Option Detected");
-            }
+            // LinkOption gives the duplex and speed codes for the selected option.
+            var linkOption = new LinkOption(_LinkOption);
+            ushort linkOptionValue = linkOption.ControlDuplex;
+            ushort backupLinkOption = linkOption.ControlSpeed;
 
 			// Write Network Value Settings
             txDataWriter.Write(_IPAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
@@ -79,12 +54,12 @@ namespace CALVAVO.GaldeNo
 
 			// Write Database Settings
             txDataWriter.Write(Convert.ToByte(_ModbusSettings.SwapCharacterBytes ? 0x01 : 0x00));
-            // Only LowEndianFormat maps to 1; every other format value is sent as 0.
-            txDataWriter.Write(Convert.ToByte(_ModbusSettings.NumericalFormat32Bit == NumericalFormat32Bit.LowEndianFormat ? 0x01 : 0x00));
+            // Only SEND_MSW_THEN_LSW maps to 1; the other format is sent as 0.
+            txDataWriter.Write(Convert.ToByte(_ModbusSettings.NumericalFormat32Bit == NumericalFormat32Bit.SEND_MSW_THEN_LSW ? 0x01 : 0x00));
             txDataWriter.Write(Convert.ToByte(_EIPSettings.SwapCharacterBytes ? 0x01 : 0x00));
-            txDataWriter.Write(Convert.ToByte(_EIPSettings.NumericalFormat32Bit == NumericalFormat32Bit.LowEndianFormat ? 0x01 : 0x00));
-            // Only LeftAligned maps to 1; any other string length type is sent as 0.
-            txDataWriter.Write(Convert.ToByte(_EIPSettings.StringLengthType == StringLengthType.LeftAligned ? 0x01 : 0x00));
+            txDataWriter.Write(Convert.ToByte(_EIPSettings.NumericalFormat32Bit == NumericalFormat32Bit.SEND_MSW_THEN_LSW ? 0x01 : 0x00));
+            // Only LENGTH_32_BIT maps to 1; the other string length type is sent as 0.
+            txDataWriter.Write(Convert.ToByte(_EIPSettings.StringLengthType == StringLengthType.LENGTH_32_BIT ? 0x01 : 0x00));
 
             SetTXFrame(txAddress, _TXData, TX_DATA_SIZE);
 		}

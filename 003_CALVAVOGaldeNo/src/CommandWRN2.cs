@@ -44,35 +44,10 @@ namespace CALVAVO.GaldeNo
             var stream = new MemoryStream(_TXData, 0, TX_DATA_SIZE);
             var txDataWriter = new BinaryWriter(stream);
 
-            ushort linkOptionValue = 0;
-            ushort backupLinkOption = 0;
-            // Same link option mapping as CommandWRN; an unset or unknown option throws before the
-            // buffer is touched.
-            switch (_LinkOption)
-            {
-                case LinkOptionType.HD10Mbit:
-                    linkOptionValue = 1;
-                    backupLinkOption = 0;
-                    break;
-                case LinkOptionType.FD100Mbit:
-                    linkOptionValue = 2;
-                    backupLinkOption = 2;
-                    break;
-                case LinkOptionType.FD10Mbit:
-                    linkOptionValue = 2;
-                    backupLinkOption = 1;
-                    break;
-                case LinkOptionType.FD100MbitNonAutoneg:
-                    linkOptionValue = 3;
-                    backupLinkOption = 2;
-                    break;
-                case LinkOptionType.FD10MbitNonAutoneg:
-                    linkOptionValue = 3;
-                    backupLinkOption = 1;
-                    break;
-                default:
-                    throw new Exception("Invalid Link Option Detected");
-            }
+            // LinkOption gives the duplex and speed codes for the selected option.
+            var linkOption = new LinkOption(_LinkOption);
+            ushort linkOptionValue = linkOption.ControlDuplex;
+            ushort backupLinkOption = linkOption.ControlSpeed;
 
 			// Write Network Value Settings
             txDataWriter.Write(_IPAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
@@ -93,10 +68,10 @@ namespace CALVAVO.GaldeNo
 
 			// Write Database Settings
             txDataWriter.Write(Convert.ToByte(_ModbusSettings.SwapCharacterBytes ? 0x01 : 0x00));
-            txDataWriter.Write(Convert.ToByte(_ModbusSettings.NumericalFormat32Bit == NumericalFormat32Bit.LowEndianFormat ? 0x01 : 0x00));
+            txDataWriter.Write(Convert.ToByte(_ModbusSettings.NumericalFormat32Bit == NumericalFormat32Bit.SEND_MSW_THEN_LSW ? 0x01 : 0x00));
             txDataWriter.Write(Convert.ToByte(_EIPSettings.SwapCharacterBytes ? 0x01 : 0x00));
-            txDataWriter.Write(Convert.ToByte(_EIPSettings.NumericalFormat32Bit == NumericalFormat32Bit.LowEndianFormat ? 0x01 : 0x00));
-            txDataWriter.Write(Convert.ToByte(_EIPSettings.StringLengthType == StringLengthType.LeftAligned ? 0x01 : 0x00));
+            txDataWriter.Write(Convert.ToByte(_EIPSettings.NumericalFormat32Bit == NumericalFormat32Bit.SEND_MSW_THEN_LSW ? 0x01 : 0x00));
+            txDataWriter.Write(Convert.ToByte(_EIPSettings.StringLengthType == StringLengthType.LENGTH_32_BIT ? 0x01 : 0x00));
             // These four flags exist only in this command and come after the database flags, so
             // they must stay in this order at the end.
             txDataWriter.Write(Convert.ToByte(_NetworkTimeoutEnabled ? 0x01 : 0x00));

@@ -203,10 +203,10 @@ namespace CALVAVO.GaldeNo
 			// Reset clears the stale bytes from the overwritten entry before the new data is
 			// copied in.
 			entry.Reset();
-			// A null buffer or a length over 256 throws here. The slot is then left reset but the
-			// count is not advanced.
-			entry.TXData.SetData(txData, 0, txDataLength);
-			entry.RXData.SetData(rxData, 0, rxDataLength);
+			// Only the first 256 bytes of a longer frame are kept. A null buffer throws here; the
+			// slot is then left reset but the count is not advanced.
+			entry.TXData.SetData(txData, 0, Math.Min(txDataLength, MAXIMUM_LOG_ENTRY_BUFFER_SIZE));
+			entry.RXData.SetData(rxData, 0, Math.Min(rxDataLength, MAXIMUM_LOG_ENTRY_BUFFER_SIZE));
 			entry.ResultCode = resultCode;
 			entry.Type = EntryType.PORT_DATA;
 			_TotalEntries++;

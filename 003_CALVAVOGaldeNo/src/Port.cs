@@ -63,6 +63,9 @@ namespace CALVAVO.GaldeNo
         /// </summary>
         private Timer _ReceiveTimer = new Timer();
 
+        private readonly Timer _PollTimer = new Timer(10);
+        private static readonly bool IS_MONO = Type.GetType("Mono.Runtime") != null;
+
         #endregion Receive timer
 
         public static readonly uint MAXIMUM_TX_BUFFER_SIZE = (uint)1000;
@@ -83,11 +86,12 @@ namespace CALVAVO.GaldeNo
             _ReceiveTimer.Interval = DEFAULT_TIMEOUT_MILLISECONDS;
             _ReceiveTimer.AutoReset = false;
             _ReceiveTimer.Elapsed += new System.Timers.ElapsedEventHandler(EventHandlerReceiveTimerElapsed);
+            _PollTimer.Elapsed += EventHandlerPollTimerElapsed;
         }
 
         /// <summary>
-        /// Null or empty names throw. Unknown or already-open ports return a code, and open
-        /// failures set the code and description, then rethrow.
+        /// Null or empty names throw. Unknown or already-open ports and open failures return a
+        /// code and set the description.
         /// </summary>
         public ResultCode Open(string serialPortID)
         {
@@ -160,7 +164,7 @@ namespace CALVAVO.GaldeNo
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.DtrEnable = false;
-                _SerialPort.DiscardNull = false;
+                // DiscardNull keeps its default, false; Mono does not implement its setter.
                 _SerialPort.ReadTimeout = 10; // milliseconds
 
                 _SerialPort.Handshake = Handshake.None; // no Hardware RTS/CTS or Software Xon/Xoff
@@ -192,7 +196,7 @@ namespace CALVAVO.GaldeNo
                     // Clearing the field lets a later Open try again.
                     _SerialPort.Close();
                     _SerialPort = null;
-                    throw;
+                    return _ResultCode;
                 }
 
 
@@ -201,6 +205,7 @@ namespace CALVAVO.GaldeNo
                 // Handlers are attached only after a successful open, so a failed open leaves none
                 // registered.
                 _SerialPort.DataReceived += new SerialDataReceivedEventHandler(EventHandlerSerialDataReceived);
+                _PollTimer.Enabled = IS_MONO;
 
                 // announce..
                 if (PropertyChanged != null)
@@ -223,6 +228,7 @@ namespace CALVAVO.GaldeNo
             {
                 // termiate command pending
                 _ReceiveTimer.Enabled = false;
+                _PollTimer.Enabled = false;
 
                 if (_SerialPort != null)
                 {
@@ -362,6 +368,29 @@ namespace CALVAVO.GaldeNo
 
         private void EventHandlerSerialDataReceived(object sender, SerialDataReceivedEventArgs e)
         {
+            // An Eof event carries no bytes to read.
+            if (e.EventType != SerialData.Eof)
+            {
+                ReadReceivedBytes();
+            }
+        }
+
+        /// <summary>
+        /// Mono never raises DataReceived, so there this polls for reply bytes while one is awaited.
+        /// </summary>
+        private void EventHandlerPollTimerElapsed(object sender, ElapsedEventArgs e)
+        {
+            lock (_portLock)
+            {
+                if (_ReceiveTimer.Enabled && IsOpen && _SerialPort.BytesToRead > 0)
+                {
+                    ReadReceivedBytes();
+                }
+            }
+        }
+
+        private void ReadReceivedBytes()
+        {
             lock (_portLock)
             {
                 if (_SerialPort == null)
@@ -370,12 +399,6 @@ namespace CALVAVO.GaldeNo
                 }
 
                 if (!_SerialPort.IsOpen)
-                {
-                    return;
-                }
-
-                // An Eof event carries no bytes to read.
-                if (e.EventType == SerialData.Eof)
                 {
                     return;
                 }
@@ -453,24 +476,22 @@ namespace CALVAVO.GaldeNo
                 // Bytes 3 and 4 hold the content length, low byte first, and a full frame is 7
                 // bytes plus that length. For example, 0x10 and 0x01 give 16 + 256 = 272 content
                 // bytes, so the frame is 279 bytes.
-                if (_RXBufferSize >= 5)
+                if (_RXBufferSize < 5)
                 {
-                    DeviceResponseContentLength = _RXBuffer[3];
-                    DeviceResponseContentLength += (_RXBuffer[4] * 256);
-
-                    if (_RXBufferSize >= 7 + DeviceResponseContentLength)
-                    {
-                        // Bytes past the frame are dropped only by lowering RXBufferSize, so they
-                        // stay in the array beyond that count.
-                        if (_RXBufferSize > 7 + DeviceResponseContentLength)
-                        {
-                            _RXBufferSize = Convert.ToUInt32(7 + DeviceResponseContentLength);
-                        }
-                    }
+                    return;
                 }
+                DeviceResponseContentLength = _RXBuffer[3];
+                DeviceResponseContentLength += (_RXBuffer[4] * 256);
 
-                // Every read that passes the checks above reaches this point. The frame length
-                // only trims the count; it does not hold back ResponseReceived.
+                // A frame still missing bytes waits for the next chunk.
+                if (_RXBufferSize < 7 + DeviceResponseContentLength)
+                {
+                    return;
+                }
+                // Bytes past the frame are dropped only by lowering RXBufferSize, so they
+                // stay in the array beyond that count.
+                _RXBufferSize = Convert.ToUInt32(7 + DeviceResponseContentLength);
+
                 _ReceiveTimer.Enabled = false;
                 _ReceiveTimer.AutoReset = false;
 
@@ -529,6 +550,7 @@ namespace CALVAVO.GaldeNo
             {
                 // abort command pending
                 _ReceiveTimer.Enabled = false;
+                _PollTimer.Enabled = false;
                 if (_SerialPort != null)
                 {
                     // remove event handlers...

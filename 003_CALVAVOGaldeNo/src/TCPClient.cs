@@ -30,21 +30,21 @@ namespace CALVAVO.GaldeNo
                                                     MAXIMUM_TX_BUFFER_SIZE,
                                                     MAXIMUM_RX_BUFFER_SIZE);
 
-            ResultDescription = "";
-            Result = ResultCode.OK;
-            PendingCommandExists = false;
-            PendingCommandInst = null;
+            _SendCommandResultDescription = "";
+            _SendCommandResultCode = ResultCode.OK;
+            _SendCommandCompleted = false;
+            _PendingCommand = null;
 
             // Try connecting
             ProgressReportArg.SendProgress(progress, -1, "Requst TCP Connection.");
-            Result = _tcpClientSocket.Connect();
-            if (ResultCode.OK != Result)
+            _SendCommandResultCode = _tcpClientSocket.Connect();
+            if (ResultCode.OK != _SendCommandResultCode)
             {
-                ResultDescription = _tcpClientSocket.ResultDescription;
+                _SendCommandResultDescription = _tcpClientSocket.ResultDescription;
 
-                if (DeviceLog != null) DeviceLog.LogPortError(Result);
+                if (DeviceLog != null) DeviceLog.LogPortError(_SendCommandResultCode);
                 ProgressReportArg.SendProgress(progress, -1, "TCP Connect Failed.");
-                return Result;
+                return _SendCommandResultCode;
             }
 
             if (DeviceLog != null) DeviceLog.LogPortOpened();
@@ -53,15 +53,16 @@ namespace CALVAVO.GaldeNo
             CommandTest.CreateCommand(CommandPNG.TX_ADDRESS_PNG);
             // The socket's own receive timeout is twice the polling limit, so the poll loop below
             // gives up first.
-            Result = _tcpClientSocket.SendCommand(CommandTest.TXBuffer, CommandTest.TXBufferSize, 2 * MAXIMUM_PING_YIELD_MILLISECONDS);
-            if (ResultCode.OK != Result)
+            _SendCommandResultCode = _tcpClientSocket.SendCommand(CommandTest.TXBuffer, CommandTest.TXBufferSize, 2 * MAXIMUM_PING_YIELD_MILLISECONDS);
+            if (ResultCode.OK != _SendCommandResultCode)
             {
-                ResultDescription = _tcpClientSocket.ResultDescription;
+                _SendCommandResultDescription = _tcpClientSocket.ResultDescription;
 
-                if (DeviceLog != null) DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, Result);
+                if (DeviceLog != null) DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, _SendCommandResultCode);
                 if (DeviceLog != null) DeviceLog.LogPortClosed();
+                Close();
                 ProgressReportArg.SendProgress(progress, -1, "PNG Command Failed.");
-                return Result;
+                return _SendCommandResultCode;
             }
 
             // Poll until the ping reply is flagged ready, in steps of PING_YIELD_MILLISECONDS,
@@ -77,29 +78,31 @@ namespace CALVAVO.GaldeNo
             // takes the total to the maximum is still reported as a timeout.
             if (ElapsedTime >= MAXIMUM_PING_YIELD_MILLISECONDS)
             {
-                ResultDescription = "Ping receive timeout";
-                Result = ResultCode.CLIENT_CONNECT_TIMEOUT;
-                if (DeviceLog != null) DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, Result);
+                _SendCommandResultDescription = "Ping receive timeout";
+                _SendCommandResultCode = ResultCode.CLIENT_CONNECT_TIMEOUT;
+                if (DeviceLog != null) DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, _SendCommandResultCode);
                 if (DeviceLog != null) DeviceLog.LogPortClosed();
+                Close();
                 ProgressReportArg.SendProgress(progress, -1, "Ping receive timeout Failed.");
-                return Result;
+                return _SendCommandResultCode;
             }
 
             if (!_tcpClientSocket.IsResponseReady)
             {
-                ResultDescription = "Initial connection response not received";
-                Result = ResultCode.CLIENT_CONNECT_INITIAL_RESPONSE_NOT_RECEIVED;
+                _SendCommandResultDescription = "Initial connection response not received";
+                _SendCommandResultCode = ResultCode.CLIENT_CONNECT_INITIAL_RESPONSE_NOT_RECEIVED;
 
-                if (DeviceLog != null) DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, Result);
+                if (DeviceLog != null) DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, _SendCommandResultCode);
                 if (DeviceLog != null) DeviceLog.LogPortClosed();
+                Close();
                 ProgressReportArg.SendProgress(progress, -1, "Initial Connect Response not received.");
-                return Result;
+                return _SendCommandResultCode;
             }
 
             // The ping reply carries the device's bus address, and every later command is built
             // with it.
             CommandTest.SetRXFrame(_tcpClientSocket.RXBuffer, Convert.ToUInt16(_tcpClientSocket.RXBufferSize));
-            _DeviceAddress = CommandTest.ResponseAddress;
+            _TXAddress = CommandTest.ResponseAddress;
 
             if (DeviceLog != null) DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, ResultCode.OK);
             // Handlers are bound only after the ping exchange succeeds, so the ping reply is read
@@ -129,29 +132,29 @@ namespace CALVAVO.GaldeNo
 
             // The command is built even when the client is closed, so its TX buffer is filled on
             // either path.
-            command.CreateCommand(_DeviceAddress);
+            command.CreateCommand(_TXAddress);
 
             if (!IsOpen)
             {
-                ResultDescription = "Attempt to send command when not open";
-                Result = ResultCode.CLIENT_SEND_WHEN_DISCONNECTED;
-                if (_DeviceLog != null) _DeviceLog.LogPortError(Result);
-                return Result;
+                _SendCommandResultDescription = "Attempt to send command when not open";
+                _SendCommandResultCode = ResultCode.CLIENT_SEND_WHEN_DISCONNECTED;
+                if (_DeviceLog != null) _DeviceLog.LogPortError(_SendCommandResultCode);
+                return _SendCommandResultCode;
             }
 
             // The pending command must be set before sending, because the response handler may run
             // as soon as the socket receives a reply and expects it to be non-null.
-            PendingCommandInst = command;
+            _PendingCommand = command;
             // Cleared here and set true only once a reply has been parsed into the pending
             // command.
-            PendingCommandExists = false;
-            Result = _tcpClientSocket.SendCommand(command.TXBuffer, command.TXBufferSize, MAXIMUM_RX_TIMEOUT_MILLISECONDS);
-            if (ResultCode.OK != Result)
+            _SendCommandCompleted = false;
+            _SendCommandResultCode = _tcpClientSocket.SendCommand(command.TXBuffer, command.TXBufferSize, MAXIMUM_RX_TIMEOUT_MILLISECONDS);
+            if (ResultCode.OK != _SendCommandResultCode)
             {
-                ResultDescription = _tcpClientSocket.ResultDescription;
+                _SendCommandResultDescription = _tcpClientSocket.ResultDescription;
 
-                if (_DeviceLog != null) _DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, Result);
-                return Result;
+                if (_DeviceLog != null) _DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, _SendCommandResultCode);
+                return _SendCommandResultCode;
             }
 
             return ResultCode.OK;
@@ -177,9 +180,7 @@ namespace CALVAVO.GaldeNo
 
         private void EventHandlerConnectionAborted(object sender, ResultEventArgs e)
         {
-            // The socket's result in e is not passed on; the client's last Result is reported
-            // instead.
-            EventHandlerConnectionAborted(Result);
+            EventHandlerConnectionAborted(e.ResultCode);
         }
 
         private void EventHandlerReceiveTimedOut(object sender, EventArgs e)
@@ -196,40 +197,40 @@ namespace CALVAVO.GaldeNo
                 throw new Exception("Responsed received when not open");
             }
 
-            if (PendingCommandInst == null)
+            if (_PendingCommand == null)
             {
-                Result = ResultCode.CLIENT_PENDING_COMMAND_NULL;
-                ResultDescription = "Response received event handler called with no pending command";
-                if (DeviceLog != null) DeviceLog.LogPortError(Result);
+                _SendCommandResultCode = ResultCode.CLIENT_PENDING_COMMAND_NULL;
+                _SendCommandResultDescription = "Response received event handler called with no pending command";
+                if (DeviceLog != null) DeviceLog.LogPortError(_SendCommandResultCode);
 
-                Abort(Result);
+                Abort(_SendCommandResultCode);
                 return;
             }
 
             if (false == _tcpClientSocket.IsResponseReady)
             {
-                Result = ResultCode.CLIENT_RESPONSE_RECEIVED_NOT_READY;
-                ResultDescription = "Response received with read flag not set";
-                if (DeviceLog != null) DeviceLog.LogPortError(Result);
+                _SendCommandResultCode = ResultCode.CLIENT_RESPONSE_RECEIVED_NOT_READY;
+                _SendCommandResultDescription = "Response received with read flag not set";
+                if (DeviceLog != null) DeviceLog.LogPortError(_SendCommandResultCode);
 
-                Abort(Result);
+                Abort(_SendCommandResultCode);
                 return;
             }
 
             /* Note: we still alert the system being something went wrong in the Rx frame even if it is 
              * still considered done */
-            CommandRxStatus = PendingCommandInst.SetRXFrame(_tcpClientSocket.RXBuffer, Convert.ToUInt16(_tcpClientSocket.RXBufferSize));
+            CommandRxStatus = _PendingCommand.SetRXFrame(_tcpClientSocket.RXBuffer, Convert.ToUInt16(_tcpClientSocket.RXBufferSize));
 
-            PendingCommandExists = true;
+            _SendCommandCompleted = true;
 
             if (CommandRxStatus != ResultCode.OK)
             {
-                Result = CommandRxStatus;
-                ResultDescription = CommandRxStatus.ToString();
+                _SendCommandResultCode = CommandRxStatus;
+                _SendCommandResultDescription = CommandRxStatus.ToString();
 
                 // On a parse error the exchange is logged twice, once with the error code and once
                 // with OK below.
-                if (DeviceLog != null) DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, Result);
+                if (DeviceLog != null) DeviceLog.LogPortData(_tcpClientSocket.TXBuffer, _tcpClientSocket.TXBufferSize, _tcpClientSocket.RXBuffer, _tcpClientSocket.RXBufferSize, _SendCommandResultCode);
             }
 
             if (DeviceLog != null)
@@ -251,7 +252,6 @@ namespace CALVAVO.GaldeNo
         public override ClientType Type { get { return ClientType.TCP; } }
 
         private TCPClientSocket _tcpClientSocket;
-        private byte _DeviceAddress;
     }
 
     /// <summary>

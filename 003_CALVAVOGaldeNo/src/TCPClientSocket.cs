@@ -36,6 +36,7 @@ namespace CALVAVO.GaldeNo
         private string _ResultDescription = "";
         private Semaphore _SemaphoreObject;
         private Timer _KeepAliveTimer;
+        private readonly Timer _ReceiveTimer = new Timer { AutoReset = false };
         private CommandPNG _pingCommand;
         private int _keepAliveSkip;
         int hostPort = 63752;
@@ -57,6 +58,22 @@ namespace CALVAVO.GaldeNo
             _RXBufferSizeMaximum = rxBufferSizeMaximum;
             _TXBuffer = new byte[_TXBufferSizeMaximum];
             _RXBuffer = new byte[_RXBufferSizeMaximum];
+            _ReceiveTimer.Elapsed += OnReceiveTimerElapsed;
+        }
+
+        /// <summary>
+        /// A command whose reply has not come within its timeout is reported and the link closed,
+        /// so a late reply cannot be taken for the next command's.
+        /// </summary>
+        void OnReceiveTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            if (_IsResponseReady || _tcpClient == null) return;
+
+            _DidReceiveTimeout = true;
+            _ResultCode = ResultCode.PORT_RECEIVE_TIMEOUT;
+            _ResultDescription = "Response receive timeout";
+            FireEvent_ReceiveTimeOut();
+            Close();
         }
 
         void OnKeepAliveTimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
@@ -133,8 +150,7 @@ namespace CALVAVO.GaldeNo
             // We are going to issue a ping, expecting a ping-back this is similar to the _sendCommand.
             _pingCommand.CreateCommand(CommandPNG.TX_ADDRESS_PNG);
 
-            // This only writes the ping and starts the asynchronous read. The value stored here is
-            // whatever _ResultCode held at that moment, not the outcome of the ping.
+            // This only writes the ping and starts the asynchronous read.
             _ResultCode = SendCommandInternal(_pingCommand.TXBuffer, (int)_pingCommand.TXBufferSize, true);
 
             // We have to wait until we get a response - and it isn't going to be quick.
@@ -181,7 +197,7 @@ namespace CALVAVO.GaldeNo
                         "Inner exception: {0}",
                         exc.InnerException.Message);
                 }
-                builder.AppendFormat("Authentication failed - closing the connection.");
+                builder.AppendFormat("Connect failed - closing the connection.");
                 _ResultDescription = builder.ToString();
                 Close();
                 return ResultCode.TCP_OPEN_FAILED;
@@ -197,10 +213,10 @@ namespace CALVAVO.GaldeNo
             {
                 _pingCommand = new CommandPNG();
 
-                // The semaphore is named, so every instance using this name shares one
-                // machine-wide count of 1: only one command or ping can be outstanding at a time.
-                // Whoever takes it does not release it; the reply handler in Receive does.
-                _SemaphoreObject = new Semaphore(1, 1, "GaldeNoTcpPort");
+                // A count of 1: only one command or ping can be outstanding at a time on this
+                // connection. Whoever takes it does not release it; the reply handler in Receive
+                // does.
+                _SemaphoreObject = new Semaphore(1, 1);
 
                 _KeepAliveTimer = new Timer(KEEPALIVE_WAIT_TIME_MSEC);
                 _KeepAliveTimer.Elapsed += OnKeepAliveTimerElapsed;
@@ -245,9 +261,13 @@ namespace CALVAVO.GaldeNo
                 return _ResultCode;
             }
 
+            Buffer.BlockCopy(txBuffer, 0, _TXBuffer, 0, Convert.ToInt32(txBufferSize));
+            _TXBufferSize = txBufferSize;
+            _ReceiveTimer.Interval = timeoutMilliseconds;
+            ResultCode result;
             try
             {
-                SendCommandSafe(txBuffer, Convert.ToInt32(txBufferSize));
+                result = SendCommandSafe(txBuffer, Convert.ToInt32(txBufferSize));
             }
             catch (System.IO.IOException exc)
             {
@@ -271,11 +291,7 @@ namespace CALVAVO.GaldeNo
                 PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Controller Connected"));
             }
 
-         
-
-
-
-            return _ResultCode;
+            return result;
         }
 
         // PropertyChanged
@@ -313,6 +329,8 @@ namespace CALVAVO.GaldeNo
                 // The reply is assembled from offset 0 of _RXBuffer, so the count is cleared
                 // before the read begins.
                 _RXBufferSize = 0;
+                _IsResponseReady = false;
+                if (!keepAlive) _ReceiveTimer.Start();
                 BeginReceive(keepAlive);
             }
             catch (System.SystemException exc)
@@ -325,7 +343,7 @@ namespace CALVAVO.GaldeNo
                 // catch absorbs it.
                 throw new System.IO.IOException(_ResultDescription);
             }
-            return _ResultCode;
+            return ResultCode.OK;
         }
 
         public void BeginReceive(bool keepAlive)
@@ -392,9 +410,12 @@ namespace CALVAVO.GaldeNo
 
                     System.Buffer.BlockCopy(so.buffer, 0, _RXBuffer, Convert.ToInt32(_RXBufferSize), read);
                     _RXBufferSize += Convert.ToUInt32(read);
-                    if (so.workSocket.Available != 0)
+                    // A frame is 7 bytes plus the length in bytes 3 and 4; a reply still missing
+                    // bytes waits for the next read.
+                    if (_RXBufferSize < 5 || _RXBufferSize < 7 + _RXBuffer[3] + _RXBuffer[4] * 256)
                     {
                         BeginReceive(keepAlive);
+                        return;
                     }
 
                 }
@@ -408,6 +429,7 @@ namespace CALVAVO.GaldeNo
                     return;
                 }          
 
+                _ReceiveTimer.Stop();
                 _IsResponseReady = true;
                 _SemaphoreObject.Release();
                 _idleClock.Start();
@@ -426,14 +448,17 @@ namespace CALVAVO.GaldeNo
             }
             catch (Exception exc)
             {
+                // This runs on an I/O thread, where a rethrow would end the program. A read ended
+                // by Close also lands here; Close then does nothing.
                 _ResultCode = ResultCode.PORT_READ_FAILED;
-                throw;
+                Close();
             }
         }
 
 
         public void Close()
         {
+            _ReceiveTimer.Stop();
             if (_tcpClient != null)
             {
                 // Stops the timer and releases the semaphore before the stream is torn down.

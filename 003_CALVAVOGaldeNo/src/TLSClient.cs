@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using CALVAVO.Common;
-using CALVAVO.Common.Diagnostics;
 
 namespace CALVAVO.GaldeNo
 {
@@ -37,25 +36,25 @@ namespace CALVAVO.GaldeNo
             _tlsClientSocket = new WolfSSLTLSClientSocket(tcpDeviceEntry.IPAddress, tcpDeviceEntry.PortID, Client.MAXIMUM_TX_BUFFER_SIZE, Client.MAXIMUM_RX_BUFFER_SIZE, tcpDeviceEntry.StreamType);
 
             // Clear the diagnostic strings.
-            _DiagnosticString = "";
+            _SendCommandResultDescription = "";
             // Per-connection state is reset before connecting, so a failed Open does not leave an
             // old pending command behind.
-            _Result = ResultCode.OK;
-            _ExpectingResponse = false;
+            _SendCommandResultCode = ResultCode.OK;
+            _SendCommandCompleted = false;
             _PendingCommand = null;
 
             // Connect to the controller
             ProgressReportArg.SendProgress(progress, -1, "Request TLS Connection.");
-            _Result = _tlsClientSocket.Connect();
-            if (_Result != ResultCode.OK)
+            _SendCommandResultCode = _tlsClientSocket.Connect();
+            if (_SendCommandResultCode != ResultCode.OK)
             {
-                _DiagnosticString = _tlsClientSocket.ResultDescription;
+                _SendCommandResultDescription = _tlsClientSocket.ResultDescription;
                 if (DeviceLog != null)
                 {
-                    DeviceLog.LogPortError(_Result);
+                    DeviceLog.LogPortError(_SendCommandResultCode);
                 }
                 ProgressReportArg.SendProgress(progress, -1, "TLS Connect Failed.");
-                return _Result;
+                return _SendCommandResultCode;
             }
             if (DeviceLog != null)
             {
@@ -67,20 +66,21 @@ namespace CALVAVO.GaldeNo
             commandPing.CreateCommand(CommandPNG.TX_ADDRESS_PNG);
             // The send timeout is twice the ping wait budget, so a slow send can still leave the
             // full budget for the reply poll that follows.
-            _Result = _tlsClientSocket.SendCommand(commandPing.TXBuffer, commandPing.TXBufferSize, Convert.ToUInt32(MAXIMUM_PING_YIELD_MILLISECONDS * 2));
-            if (_Result != ResultCode.OK)
+            _SendCommandResultCode = _tlsClientSocket.SendCommand(commandPing.TXBuffer, commandPing.TXBufferSize, Convert.ToUInt32(MAXIMUM_PING_YIELD_MILLISECONDS * 2));
+            if (_SendCommandResultCode != ResultCode.OK)
             {
-                _DiagnosticString = _tlsClientSocket.ResultDescription;
+                _SendCommandResultDescription = _tlsClientSocket.ResultDescription;
                 if (DeviceLog != null)
                 {
-                    DeviceLog.LogPortData(_tlsClientSocket.TXBuffer, _tlsClientSocket.TXBufferSize, _tlsClientSocket.RXBuffer, _tlsClientSocket.RXBufferSize, _Result);
+                    DeviceLog.LogPortData(_tlsClientSocket.TXBuffer, _tlsClientSocket.TXBufferSize, _tlsClientSocket.RXBuffer, _tlsClientSocket.RXBufferSize, _SendCommandResultCode);
                 }
                 if (DeviceLog != null)
                 {
                     DeviceLog.LogPortClosed();
                 }
+                Close();
                 ProgressReportArg.SendProgress(progress, -1, "PNG Command Failed.");
-                return _Result;
+                return _SendCommandResultCode;
             }
 
             yieldMilliseconds = 0;
@@ -98,40 +98,42 @@ namespace CALVAVO.GaldeNo
             // timeout.
             if (yieldMilliseconds >= (MAXIMUM_PING_YIELD_MILLISECONDS))
             {
-                _DiagnosticString = "Ping receive timeout";
-                _Result = ResultCode.CLIENT_CONNECT_TIMEOUT;
+                _SendCommandResultDescription = "Ping receive timeout";
+                _SendCommandResultCode = ResultCode.CLIENT_CONNECT_TIMEOUT;
                 if (DeviceLog != null)
                 {
-                    DeviceLog.LogPortData(_tlsClientSocket.TXBuffer, _tlsClientSocket.TXBufferSize, _tlsClientSocket.RXBuffer, _tlsClientSocket.RXBufferSize, _Result);
+                    DeviceLog.LogPortData(_tlsClientSocket.TXBuffer, _tlsClientSocket.TXBufferSize, _tlsClientSocket.RXBuffer, _tlsClientSocket.RXBufferSize, _SendCommandResultCode);
                 }
                 if (DeviceLog != null)
                 {
                     DeviceLog.LogPortClosed();
                 }
+                Close();
                 ProgressReportArg.SendProgress(progress, -1, "Ping receive timeout Failed.");
-                return _Result;
+                return _SendCommandResultCode;
             }
             // Reached only when the loop ended early because a response was ready, so this branch
             // is kept as a guard.
             if (!_tlsClientSocket.IsResponseReady)
             {
-                _DiagnosticString = "Initial connection response not received";
-                _Result = ResultCode.CLIENT_CONNECT_INITIAL_RESPONSE_NOT_RECEIVED;
+                _SendCommandResultDescription = "Initial connection response not received";
+                _SendCommandResultCode = ResultCode.CLIENT_CONNECT_INITIAL_RESPONSE_NOT_RECEIVED;
                 if (DeviceLog != null)
                 {
-                    DeviceLog.LogPortData(_tlsClientSocket.TXBuffer, _tlsClientSocket.TXBufferSize, _tlsClientSocket.RXBuffer, _tlsClientSocket.RXBufferSize, _Result);
+                    DeviceLog.LogPortData(_tlsClientSocket.TXBuffer, _tlsClientSocket.TXBufferSize, _tlsClientSocket.RXBuffer, _tlsClientSocket.RXBufferSize, _SendCommandResultCode);
                 }
                 if (DeviceLog != null)
                 {
                     DeviceLog.LogPortClosed();
                 }
+                Close();
                 ProgressReportArg.SendProgress(progress, -1, "Initial Connect Response not received.");
-                return _Result;
+                return _SendCommandResultCode;
             }
             // The ping reply decides which device address every later command is built for in
             // SendCommand.
             commandPing.SetRXFrame(_tlsClientSocket.RXBuffer, Convert.ToUInt16(_tlsClientSocket.RXBufferSize));
-            _DeviceAddress = commandPing.ResponseAddress;
+            _TXAddress = commandPing.ResponseAddress;
 
             if (DeviceLog != null)
             {
@@ -165,35 +167,35 @@ namespace CALVAVO.GaldeNo
             }
             // The command is built for the address learned from the last successful ping. Before
             // any Open, that address is the byte default of zero.
-            command.CreateCommand(_DeviceAddress);
+            command.CreateCommand(_TXAddress);
 
             if (!IsOpen)
             {
-                _DiagnosticString = "Attempt to send command when not open";
-                _Result = ResultCode.CLIENT_SEND_WHEN_DISCONNECTED;
+                _SendCommandResultDescription = "Attempt to send command when not open";
+                _SendCommandResultCode = ResultCode.CLIENT_SEND_WHEN_DISCONNECTED;
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortError(_Result);
+                    _DeviceLog.LogPortError(_SendCommandResultCode);
                 }
-                return _Result;
+                return _SendCommandResultCode;
             }
             // The command is stored as pending before sending, so a reply event that fires
-            // straight away can find it. _ExpectingResponse stays false until that reply has been
+            // straight away can find it. _SendCommandCompleted stays false until that reply has been
             // read.
             _PendingCommand = command;
-            _ExpectingResponse = false;
+            _SendCommandCompleted = false;
             // Sends without waiting for the reply. The reply comes back later through
             // ResponseReceived or ReceiveTimedOut.
-            _Result = _tlsClientSocket.SendCommand(command.TXBuffer, command.TXBufferSize, MAXIMUM_RX_TIMEOUT_MILLISECONDS);
-            if (_Result != ResultCode.OK)
+            _SendCommandResultCode = _tlsClientSocket.SendCommand(command.TXBuffer, command.TXBufferSize, MAXIMUM_RX_TIMEOUT_MILLISECONDS);
+            if (_SendCommandResultCode != ResultCode.OK)
             {
                 if (_tlsClientSocket != null)
                 {
-                    _DiagnosticString = _tlsClientSocket.ResultDescription;
+                    _SendCommandResultDescription = _tlsClientSocket.ResultDescription;
                     if (_DeviceLog != null)
                     {
                         _DeviceLog.LogPortData(_tlsClientSocket.TXBuffer, _tlsClientSocket.TXBufferSize, _tlsClientSocket.RXBuffer,
-                                               _tlsClientSocket.RXBufferSize, _Result);
+                                               _tlsClientSocket.RXBufferSize, _SendCommandResultCode);
                     }
                 }
                 else
@@ -201,7 +203,7 @@ namespace CALVAVO.GaldeNo
                     throw new Exception("Controller disconnected while reading for result description");
                 }
 
-                return _Result;
+                return _SendCommandResultCode;
             }
             return ResultCode.OK;
         }
@@ -209,7 +211,6 @@ namespace CALVAVO.GaldeNo
 
         #region Private Fields
         private WolfSSLTLSClientSocket _tlsClientSocket;
-        private byte _DeviceAddress;
         #endregion
 
         #region Private Methods
@@ -227,12 +228,9 @@ namespace CALVAVO.GaldeNo
             _tlsClientSocket.ReceiveTimedOut -= new EventHandler<EventArgs>(this.EventHandlerReceiveTimedOut);
         }
 
-        /// <summary>
-        /// Passes on the last stored result, not the result carried in the event arguments.
-        /// </summary>
         private void EventHandlerConnectionAborted(object sender, ResultEventArgs e)
         {
-            EventHandlerConnectionAborted(_Result);
+            EventHandlerConnectionAborted(e.ResultCode);
         }
         private void EventHandlerReceiveTimedOut(Object sender, EventArgs e)
         {
@@ -250,26 +248,26 @@ namespace CALVAVO.GaldeNo
             }
             if (_PendingCommand == null)	// This is an error - no command is pending.
             {
-                _Result = ResultCode.CLIENT_PENDING_COMMAND_NULL;
-                _DiagnosticString = "Response received event handler called with no pending command";
+                _SendCommandResultCode = ResultCode.CLIENT_PENDING_COMMAND_NULL;
+                _SendCommandResultDescription = "Response received event handler called with no pending command";
                 if (DeviceLog != null)
                 {
-                    DeviceLog.LogPortError(_Result);
+                    DeviceLog.LogPortError(_SendCommandResultCode);
                 }
                 // A reply with no command waiting to receive it cannot be parsed, so the
                 // connection is aborted.
-                Abort(_Result);
+                Abort(_SendCommandResultCode);
                 return;
             }
             if (!_tlsClientSocket.IsResponseReady)
             {
-                _Result = ResultCode.CLIENT_RESPONSE_RECEIVED_NOT_READY;
-                _DiagnosticString = "Response received with read flag not set";
+                _SendCommandResultCode = ResultCode.CLIENT_RESPONSE_RECEIVED_NOT_READY;
+                _SendCommandResultDescription = "Response received with read flag not set";
                 if (DeviceLog != null)
                 {
-                    DeviceLog.LogPortError(_Result);
+                    DeviceLog.LogPortError(_SendCommandResultCode);
                 }
-                Abort(_Result);
+                Abort(_SendCommandResultCode);
                 return;
             }
             ResultCode ErrorCode = ResultCode.OK;
@@ -278,15 +276,15 @@ namespace CALVAVO.GaldeNo
             ErrorCode = _PendingCommand.SetRXFrame(_tlsClientSocket.RXBuffer, Convert.ToUInt16(_tlsClientSocket.RXBufferSize));
             // Set even when the frame was rejected, since a reply did arrive for the pending
             // command.
-            _ExpectingResponse = true;
+            _SendCommandCompleted = true;
             if (ErrorCode != ResultCode.OK)
             {
-                _Result = ErrorCode;
-                _DiagnosticString = ErrorCode.ToString();
+                _SendCommandResultCode = ErrorCode;
+                _SendCommandResultDescription = ErrorCode.ToString();
                 if (DeviceLog != null)
                 {
                     DeviceLog.LogPortData(_tlsClientSocket.TXBuffer, _tlsClientSocket.TXBufferSize, _tlsClientSocket.RXBuffer,
-                                          _tlsClientSocket.RXBufferSize, _Result);
+                                          _tlsClientSocket.RXBufferSize, _SendCommandResultCode);
                 }
             }
             // This runs even after the error entry above, so a rejected frame is logged twice:

@@ -22,12 +22,7 @@ namespace CALVAVO.GaldeNo
 
         private static string _usbIssueMsg = "";
 
-        private byte _DeviceAddress;
         private Port _DevicePort = new Port(MAXIMUM_TX_BUFFER_SIZE, MAXIMUM_RX_BUFFER_SIZE);
-        private CommandBase _PendingCommand;
-        private string _ResultDescription = "";
-        private bool _IsCommandFinished;
-        private ResultCode _ResultCode;
         private SerialPortInstance _serialPortInstance;
         public USBClient()
         {
@@ -58,35 +53,35 @@ namespace CALVAVO.GaldeNo
             // command state.
             if (IsOpen)
             {
-                _ResultDescription = "Attempt to open when already open";
-                _ResultCode = ResultCode.PORT_ALREADY_OPEN;
+                _SendCommandResultDescription = "Attempt to open when already open";
+                _SendCommandResultCode = ResultCode.PORT_ALREADY_OPEN;
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortError(_ResultCode);
+                    _DeviceLog.LogPortError(_SendCommandResultCode);
                 }
 
-                return _ResultCode;
+                return _SendCommandResultCode;
             }
 
             // Clears state left from an earlier session before the port is reopened.
-            _ResultDescription = "";
-            _ResultCode = ResultCode.OK;
-            _IsCommandFinished = false;
+            _SendCommandResultDescription = "";
+            _SendCommandResultCode = ResultCode.OK;
+            _SendCommandCompleted = false;
             _PendingCommand = null;
 
-            _ResultCode = _DevicePort.Open(SerialPortID);
+            _SendCommandResultCode = _DevicePort.Open(SerialPortID);
 
-            if (_ResultCode != ResultCode.OK)
+            if (_SendCommandResultCode != ResultCode.OK)
             {
-                _ResultDescription = _DevicePort.ResultDescription;
+                _SendCommandResultDescription = _DevicePort.ResultDescription;
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortError(_ResultCode);
+                    _DeviceLog.LogPortError(_SendCommandResultCode);
                 }
 
-                return _ResultCode;
+                return _SendCommandResultCode;
             }
 
             if (_DeviceLog != null)
@@ -100,17 +95,17 @@ namespace CALVAVO.GaldeNo
 
             // The port gets a receive timeout of 2 * 6000 = 12000 ms, while the poll loop below
             // gives up after 6000 ms.
-            _ResultCode = _DevicePort.SendCommand(commandPNG.TXBuffer, commandPNG.TXBufferSize, Convert.ToUInt32(2 * MAXIMUM_PING_YIELD_MILLISECONDS));
+            _SendCommandResultCode = _DevicePort.SendCommand(commandPNG.TXBuffer, commandPNG.TXBufferSize, Convert.ToUInt32(2 * MAXIMUM_PING_YIELD_MILLISECONDS));
 
             // On every ping failure below the port is closed again, so a failed Open never leaves
             // it open.
-            if (_ResultCode != ResultCode.OK)
+            if (_SendCommandResultCode != ResultCode.OK)
             {
-                _ResultDescription = _DevicePort.ResultDescription;
+                _SendCommandResultDescription = _DevicePort.ResultDescription;
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _ResultCode);
+                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _SendCommandResultCode);
                 }
 
                 _DevicePort.Close();
@@ -120,7 +115,7 @@ namespace CALVAVO.GaldeNo
                     _DeviceLog.LogPortClosed();
                 }
 
-                return _ResultCode;
+                return _SendCommandResultCode;
             }
 
             elapsedMilliseconds = 0;
@@ -138,12 +133,12 @@ namespace CALVAVO.GaldeNo
             // reaches 6000 ms is still reported as a timeout.
             if ((elapsedMilliseconds >= MAXIMUM_PING_YIELD_MILLISECONDS) || (_DevicePort.DidReceiveTimeout))
             {
-                _ResultDescription = "Ping receive timeout";
-                _ResultCode = ResultCode.CLIENT_CONNECT_TIMEOUT;
+                _SendCommandResultDescription = "Ping receive timeout";
+                _SendCommandResultCode = ResultCode.CLIENT_CONNECT_TIMEOUT;
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _ResultCode);
+                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _SendCommandResultCode);
                 }
 
                 _DevicePort.Close();
@@ -153,17 +148,17 @@ namespace CALVAVO.GaldeNo
                     _DeviceLog.LogPortClosed();
                 }
 
-                return _ResultCode;
+                return _SendCommandResultCode;
             }
 
             if (!_DevicePort.IsResponseReady)
             {
-                _ResultDescription = "Initial connection response not received";
-                _ResultCode = ResultCode.CLIENT_CONNECT_INITIAL_RESPONSE_NOT_RECEIVED;
+                _SendCommandResultDescription = "Initial connection response not received";
+                _SendCommandResultCode = ResultCode.CLIENT_CONNECT_INITIAL_RESPONSE_NOT_RECEIVED;
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _ResultCode);
+                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _SendCommandResultCode);
                 }
 
                 _DevicePort.Close();
@@ -173,13 +168,13 @@ namespace CALVAVO.GaldeNo
                     _DeviceLog.LogPortClosed();
                 }
 
-                return _ResultCode;
+                return _SendCommandResultCode;
             }
 
             // Convert.ToUInt16 throws OverflowException if the size exceeds 65535.
             commandPNG.SetRXFrame(_DevicePort.RXBuffer, Convert.ToUInt16(_DevicePort.RXBufferSize));
             // Every later SendCommand builds its frame with this address.
-            _DeviceAddress = commandPNG.ResponseAddress;
+            _TXAddress = commandPNG.ResponseAddress;
 
             if (_DeviceLog != null)
             {
@@ -208,7 +203,7 @@ namespace CALVAVO.GaldeNo
                 // Do nothing
             }
 
-            _IsCommandFinished = false;
+            _SendCommandCompleted = false;
             _PendingCommand = null;
         }
 
@@ -225,39 +220,39 @@ namespace CALVAVO.GaldeNo
 
             // The frame is built before the open check, with the address from the last successful
             // Open, or 0 if none.
-            command.CreateCommand(_DeviceAddress);
+            command.CreateCommand(_TXAddress);
 
             if (!IsOpen)
             {
-                _ResultDescription = "Attempt to send command when not open";
-                _ResultCode = ResultCode.CLIENT_SEND_WHEN_DISCONNECTED;
+                _SendCommandResultDescription = "Attempt to send command when not open";
+                _SendCommandResultCode = ResultCode.CLIENT_SEND_WHEN_DISCONNECTED;
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortError(_ResultCode);
+                    _DeviceLog.LogPortError(_SendCommandResultCode);
                 }
 
-                return _ResultCode;
+                return _SendCommandResultCode;
             }
 
             // Set the pending command before sending in case the response event is
             // raised before SendCommand finishes.
             _PendingCommand = command;
-            _IsCommandFinished = false;
+            _SendCommandCompleted = false;
 
-            _ResultCode = _DevicePort.SendCommand(command.TXBuffer, command.TXBufferSize, MAXIMUM_RX_TIMEOUT_MILLISECONDS);
+            _SendCommandResultCode = _DevicePort.SendCommand(command.TXBuffer, command.TXBufferSize, MAXIMUM_RX_TIMEOUT_MILLISECONDS);
 
 
-            if (_ResultCode != ResultCode.OK)
+            if (_SendCommandResultCode != ResultCode.OK)
             {
-                _ResultDescription = _DevicePort.ResultDescription;
+                _SendCommandResultDescription = _DevicePort.ResultDescription;
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _ResultCode);
+                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _SendCommandResultCode);
                 }
 
-                return _ResultCode;
+                return _SendCommandResultCode;
             }
 
             return ResultCode.OK;
@@ -265,29 +260,29 @@ namespace CALVAVO.GaldeNo
 
         protected void EventHandlerConnectionAborted(object sender, ResultEventArgs e)
         {
-            _IsCommandFinished = false;
+            _SendCommandCompleted = false;
             _PendingCommand = null;
 
-            _ResultDescription = _DevicePort.ResultDescription;
-            _ResultCode = _DevicePort.ResultCode;
+            _SendCommandResultDescription = _DevicePort.ResultDescription;
+            _SendCommandResultCode = _DevicePort.ResultCode;
 
             if (_DeviceLog != null)
             {
-                _DeviceLog.LogPortError(_ResultCode);
+                _DeviceLog.LogPortError(_SendCommandResultCode);
             }
 
             // Unbinding makes each SendCommand good for one exchange. The next SendCommand binds
             // again.
             UnBindPortEvents();
-            EventHandlerConnectionAborted(_ResultCode);
+            EventHandlerConnectionAborted(_SendCommandResultCode);
         }
 
         /// <summary>
-        /// Leaves _ResultCode unchanged. Only the log entry carries PORT_RECEIVE_TIMEOUT.
+        /// Leaves _SendCommandResultCode unchanged. Only the log entry carries PORT_RECEIVE_TIMEOUT.
         /// </summary>
         protected void EventHandlerReceiveTimedOut(object sender, EventArgs e)
         {
-            _IsCommandFinished = false;
+            _SendCommandCompleted = false;
             _PendingCommand = null;
 
             if (_DeviceLog != null)
@@ -310,47 +305,47 @@ namespace CALVAVO.GaldeNo
 
             if (_PendingCommand == null)
             {
-                _ResultCode = ResultCode.CLIENT_PENDING_COMMAND_NULL;
-                _ResultDescription = "Response received event handler called with no pending command";
+                _SendCommandResultCode = ResultCode.CLIENT_PENDING_COMMAND_NULL;
+                _SendCommandResultDescription = "Response received event handler called with no pending command";
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortError(_ResultCode);
+                    _DeviceLog.LogPortError(_SendCommandResultCode);
                 }
 
                 // Abort closes the port and raises the abort event, so listeners get an abort
                 // instead of a response.
-                Abort(_ResultCode);
+                Abort(_SendCommandResultCode);
                 return;
             }
 
             if (!_DevicePort.IsResponseReady)
             {
-                _ResultCode = ResultCode.CLIENT_RESPONSE_RECEIVED_NOT_READY;
-                _ResultDescription = "Response received with read flag not set";
+                _SendCommandResultCode = ResultCode.CLIENT_RESPONSE_RECEIVED_NOT_READY;
+                _SendCommandResultDescription = "Response received with read flag not set";
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortError(_ResultCode);
+                    _DeviceLog.LogPortError(_SendCommandResultCode);
                 }
 
-                Abort(_ResultCode);
+                Abort(_SendCommandResultCode);
                 return;
             }
 
             ResultCode responseCode = _PendingCommand.SetRXFrame(_DevicePort.RXBuffer, Convert.ToUInt16(_DevicePort.RXBufferSize));
             // Marked finished even if the frame did not parse, because the exchange itself is
             // over.
-            _IsCommandFinished = true;
+            _SendCommandCompleted = true;
 
             if (responseCode != ResultCode.OK)
             {
-                _ResultCode = responseCode;
-                _ResultDescription = responseCode.ToString();
+                _SendCommandResultCode = responseCode;
+                _SendCommandResultDescription = responseCode.ToString();
 
                 if (_DeviceLog != null)
                 {
-                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _ResultCode);
+                    _DeviceLog.LogPortData(_DevicePort.TXBuffer, _DevicePort.TXBufferSize, _DevicePort.RXBuffer, _DevicePort.RXBufferSize, _SendCommandResultCode);
                 }
             }
 
@@ -362,7 +357,7 @@ namespace CALVAVO.GaldeNo
             UnBindPortEvents();
             // Passes the parse error if there was one. Otherwise it passes the OK left by the
             // send.
-            EventHandlerResponseReceived(_ResultCode);
+            EventHandlerResponseReceived(_SendCommandResultCode);
         }
 
         public override void Abort(ResultCode resultCode)
@@ -377,7 +372,7 @@ namespace CALVAVO.GaldeNo
                 _DeviceLog.LogPortClosed();
             }
 
-            _IsCommandFinished = false;
+            _SendCommandCompleted = false;
             _PendingCommand = null;
 
             EventHandlerConnectionAborted(resultCode);

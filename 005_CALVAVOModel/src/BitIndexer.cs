@@ -26,7 +26,7 @@ namespace CALVAVO.Model
         /// <param name="modules">All I/O modules that exist. Each input or output instance maps to a single bit index.</param>
         /// <param name="orderedFunctionBlocks">All function block modules. (This will include logic and safety and preprogrammed and user-defined and subprogram)</param>
         /// <param name="virtualNonSafetyInputs">All virtual non-safety inputs, placed by their virtual input and virtual reset bit indexes.</param>
-        public void Define(BulkObservableCollection<Module> modules, ReadOnlyBulkObservableCollection<Block> orderedFunctionBlocks, IEnumerable<VirtualNonSafetyInput> virtualNonSafetyInputs)
+        public void Define(BulkObservableCollection<Module> modules, ReadOnlyBulkObservableCollection<Block> orderedFunctionBlocks, IEnumerable<Element.VirtualNonSafetyInput> virtualNonSafetyInputs)
         {
             if (modules == null) throw new ArgumentNullException("inputs");
             if (orderedFunctionBlocks == null) throw new ArgumentNullException("functionBlocks");
@@ -79,7 +79,7 @@ namespace CALVAVO.Model
                     // Only SafetyInput and NonSafetyInput get a bit, while InputSignalCount above
                     // counted every input, so the computed offset can sit past the outputs' actual
                     // start.
-                    if (input is SafetyInput || input is NonSafetyInput)
+                    if (input is Element.SafetyInput || input is Element.NonSafetyInput)
                     {
                         DefineEntry(input, nextAvailableBitIndex++);
                     }

@@ -13,21 +13,21 @@ namespace CALVAVO.Model
 		/// <summary>
 		/// Immutable triple of the element, the node it connects to and how it connects.
 		/// </summary>
-		private readonly Base _Element;
+		private readonly Element.Base _Element;
 		private readonly Node _Target;
 		private readonly ConnectionFlags _Flags;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ConnectionTarget"/> class.
 		/// </summary>
-		public ConnectionTarget( Base element, Node target, ConnectionFlags flags )
+		public ConnectionTarget( Element.Base element, Node target, ConnectionFlags flags )
 		{
 			_Element = element;
 			_Target = target;
 			_Flags = flags;
 		}
 
-		public Base Element
+		public Element.Base Element
 		{
 			get
 			{

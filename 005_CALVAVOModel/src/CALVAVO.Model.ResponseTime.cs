@@ -54,13 +54,13 @@ namespace CALVAVO.Model
 		}
         /// <summary>
         /// Function blocks always count as safe; other inputs are safe only when their circuit
-        /// passes the Case_NNNN check with NO_ERROR.
+        /// passes the Case_NNNN check as VALID.
         /// </summary>
         public bool IsCircuitSafe
         {
             get
             {
-                if ((_InputElement is FunctionBlock) || ResponseTimes.Case_NNNN_IsCircuitValid(_InputElement.Properties.Circuit) == CircuitError.NO_ERROR)
+                if ((_InputElement is Element.FunctionBlock) || ResponseTimes.Case_NNNN_IsCircuitValid(_InputElement.Properties.Circuit) == RulingType.VALID)
                     return true;
                 return false;
             }

@@ -357,6 +357,25 @@ namespace CALVAVO.Model
     }
 
     /// <summary>
+    /// A discovery request ("DISC") sent by a program looking for controllers. It carries no
+    /// payload.
+    /// </summary>
+    public class DiscoveryBroadcastPacket : DiscoveryPacket
+    {
+        public DiscoveryBroadcastPacket(
+            uint packetUniqueID,
+            int packetVersion
+        )
+            : base(
+                PacketType.REQUEST,
+                packetUniqueID,
+                packetVersion
+            )
+        {
+        }
+    }
+
+    /// <summary>
     /// Latest reply from one controller, plus the tick count when it was last refreshed.
     /// </summary>
     public class DiscoveryReplyPacket : DiscoveryPacket

@@ -1,4 +1,3 @@
-using CALVAVO.Model.Physical;
 using CALVAVO.Model.Terminals;
 
 namespace CALVAVO.Model

@@ -1,6 +1,5 @@
 namespace CALVAVO.Model
 {
-    using CALVAVO.Resources.Language;
 
     /// <summary>
     /// Event type enumerator for the maintenance controller

@@ -1,4 +1,3 @@
-using CALVAVO.Resources.Language;
 
 namespace CALVAVO.Model
 {

@@ -12,6 +12,7 @@ using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Terminals;
 using Terminal=CALVAVO.Model.Terminals.Terminal;
+using Input = CALVAVO.Model.Element.Input;
 
 namespace CALVAVO.Model
 {

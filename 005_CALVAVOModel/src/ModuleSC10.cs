@@ -1,22 +1,12 @@
 using System.Collections.Generic ;
 
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Element.SafetyInput;
-using CALVAVO.Model.Element.NonSafetyInput;
-using CALVAVO.Model.Element.Logic;
-using CALVAVO.Model.Element.StatusOutput;
-using CALVAVO.Model.Element.VirtualNonSafetyInput;
-using CALVAVO.Model.Element.VirtualOutput;
 
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Booleans;
 using CALVAVO.Model.Property.Selections;
-using CALVAVO.Model.Property.Singles;
-using CALVAVO.Model.Property.Texts;
 
 using CALVAVO.Model.Terminals;
-using CALVAVO.Description;
-using CALVAVO.Description.FunctionBlocks;
 using CALVAVO.Device;
 
 namespace CALVAVO.Model
@@ -239,22 +229,22 @@ namespace CALVAVO.Model
 				_FamilyElementDescriptors.Add(VirtualNonSafetyInput.VirtualCancelOffDelay.FamilyDescriptor);
 
 				
-				_FamilyElementDescriptors.Add(StatusOutputs.Bypass.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.Mute.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.OutputDelayInProgress.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackInput.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackInputFault.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackInputFaultAll.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackInputGroup1.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackInputGroup2.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackInputGroup3.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackOutput.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackOutputFault.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackOutputFaultAll.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackOutputLogicalState.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.WaitingForManualReset.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.SystemLockout.FamilyDescriptor);
-				_FamilyElementDescriptors.Add(StatusOutputs.TrackFunctionBlock.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.Bypass.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.Mute.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.OutputDelayInProgress.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInput.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputFault.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputFaultAll.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputGroup1.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputGroup2.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputGroup3.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackOutput.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackOutputFault.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackOutputFaultAll.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackOutputLogicalState.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.WaitingForManualReset.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.SystemLockout.FamilyDescriptor);
+				_FamilyElementDescriptors.Add(Model.StatusOutputs.TrackFunctionBlock.FamilyDescriptor);
 				
 				_FamilyElementDescriptors.Add(RelaySafetyOutput._FamilyDescriptor);
 				

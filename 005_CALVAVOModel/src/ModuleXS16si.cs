@@ -3,6 +3,7 @@ using CALVAVO.Device;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Terminals;
+using Input = CALVAVO.Model.Terminals.Input;
 
 namespace CALVAVO.Model {
     /// <summary>
@@ -12,7 +13,7 @@ namespace CALVAVO.Model {
     public class ModuleXS16si : InputModule {
         #region Descriptor
 
-        public class XS16siDescriptor : InputModule.InputModuleDescriptor {
+        public class XS16siDescriptor : InputModuleDescriptor {
 
 			/// <summary>
 			/// The static family tables are built once per process and passed by reference to every
@@ -121,40 +122,40 @@ namespace CALVAVO.Model {
 
 				// status outputs
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.Bypass.FamilyDescriptor);
+					Model.StatusOutputs.Bypass.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.Mute.FamilyDescriptor);
+					Model.StatusOutputs.Mute.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.OutputDelayInProgress.FamilyDescriptor);
+					Model.StatusOutputs.OutputDelayInProgress.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackInput.FamilyDescriptor);
+					Model.StatusOutputs.TrackInput.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackInputFault.FamilyDescriptor);
+					Model.StatusOutputs.TrackInputFault.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackInputFaultAll.FamilyDescriptor);
+					Model.StatusOutputs.TrackInputFaultAll.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackInputGroup1.FamilyDescriptor);
+					Model.StatusOutputs.TrackInputGroup1.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackInputGroup2.FamilyDescriptor);
+					Model.StatusOutputs.TrackInputGroup2.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackInputGroup3.FamilyDescriptor);
+					Model.StatusOutputs.TrackInputGroup3.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackOutput.FamilyDescriptor);
+					Model.StatusOutputs.TrackOutput.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackOutputFault.FamilyDescriptor);
+					Model.StatusOutputs.TrackOutputFault.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackOutputFaultAll.FamilyDescriptor);
+					Model.StatusOutputs.TrackOutputFaultAll.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackOutputLogicalState.
+					Model.StatusOutputs.TrackOutputLogicalState.
 						FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.WaitingForManualReset.FamilyDescriptor);
+					Model.StatusOutputs.WaitingForManualReset.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.SystemLockout.FamilyDescriptor);
+					Model.StatusOutputs.SystemLockout.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackFunctionBlock.FamilyDescriptor);
+					Model.StatusOutputs.TrackFunctionBlock.FamilyDescriptor);
 				_FamilyElementDescriptors.Add(
-					StatusOutputs.TrackPressFunctionBlock.FamilyDescriptor);
+					Model.StatusOutputs.TrackPressFunctionBlock.FamilyDescriptor);
 
 				#endregion
 			}

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using SC.Language;
 using CALVAVO.Device;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Terminals;
+using Block = CALVAVO.Model.Terminals.Block;
 
 namespace CALVAVO.Model
 {

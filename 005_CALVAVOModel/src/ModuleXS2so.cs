@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CALVAVO.Device;
-using CALVAVO.Model.Connector;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.StatusOutputs;
@@ -142,7 +141,7 @@ namespace CALVAVO.Model
                 // Allow only the following elements to be added
                 _FamilyElementDescriptors.Add(Bypass.FamilyDescriptor);
                 _FamilyElementDescriptors.Add(Mute.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.OutputDelayInProgress.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.OutputDelayInProgress.FamilyDescriptor);
                 _FamilyElementDescriptors.Add(TrackInput.FamilyDescriptor);
                 _FamilyElementDescriptors.Add(TrackInputFault.FamilyDescriptor);
                 _FamilyElementDescriptors.Add(TrackInputFaultAll.FamilyDescriptor);

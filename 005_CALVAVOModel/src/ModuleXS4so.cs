@@ -3,7 +3,6 @@ namespace CALVAVO.Model
     using System.Collections.Generic;
 
     using CALVAVO.Device;
-    using Terminals = CALVAVO.Model.Terminals;
 
     /// <summary>
     /// Output module with four solid-state safety output channels, each split into an a and a b

@@ -2,6 +2,7 @@ using CALVAVO.Device;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Terminals;
+using Block = CALVAVO.Model.Terminals.Block;
 
 namespace CALVAVO.Model
 {

@@ -3,9 +3,6 @@ namespace CALVAVO.Model
     using System.Collections.Generic;
 
     using CALVAVO.Device;
-    using SafetyInput = Model.SafetyInput;
-    using Terminals = Model.Terminals;
-    using Property = Model.Property;
 
     /// <summary>
     /// Input module with two convertible terminals and six plain inputs. It accepts safety inputs,

@@ -1,5 +1,4 @@
 using CALVAVO.Model.Terminals;
-using CALVAVO.Model.Physical;
 
 namespace CALVAVO.Model
 {

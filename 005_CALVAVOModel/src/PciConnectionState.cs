@@ -1,5 +1,4 @@
 using System;
-using CALVAVO.Resources.Language;
 
 namespace CALVAVO.Model
 {

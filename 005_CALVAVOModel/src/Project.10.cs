@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using CALVAVO.Common.Collections;
-using CALVAVO.Common.Logging;
 using CALVAVO.Device;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Functional;
@@ -152,19 +151,19 @@ namespace CALVAVO.Model
             }
             // Before checking the specific rules, always check the general rules that
             // apply to all connection cases.  These will produce A1 or A2.
-            ConnectionRule rc;
+            RulingType rc;
 
             // Any non-OK result from the general checks is collapsed to A2 or A1, so the specific
             // code those checks returned is not passed on.
             rc = FunctionalDiagram.Case_NNNN_VerifyNoFunctionalShortCircuit(outputNode, inputNode);
-            if (rc != ConnectionRule.OK)
+            if (rc != RulingType.VALID)
             {
                 result.ConnectionRule = ConnectionRule.A2;
                 return result;
             }
 
             rc = FunctionalDiagram.Case_NNNN_VerifyNoFunctionalLoopPresent(outputNode, inputNode);
-            if (rc != ConnectionRule.OK)
+            if (rc != RulingType.VALID)
             {
                 result.ConnectionRule = ConnectionRule.A1;
                 return result;
@@ -177,7 +176,7 @@ namespace CALVAVO.Model
 
             // On failure the specific-rule check has already written its rule into result through
             // the ref parameter, so result is returned as is.
-            if (rc != ConnectionRule.OK)
+            if (rc != RulingType.VALID)
             {
                 return result;
             }

@@ -7,19 +7,16 @@ using CALVAVO.Common;
 using CALVAVO.Common.Collections;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.FunctionBlock;
-using CALVAVO.Model.IO;
 using CALVAVO.Model.NonSafetyInput;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Enumerations;
-using CALVAVO.Model.Property.Selections.EthercatLocation;
-using CALVAVO.Model.Property.Selections.Exit;
-using CALVAVO.Model.Property.Selections.IEC60204_1;
-using CALVAVO.Model.Property.Selections.Reset;
+using static CALVAVO.Model.Property.Selections.EthercatLocation;
 using CALVAVO.Model.Query;
 using CALVAVO.Model.Resets;
 using CALVAVO.Model.Rules;
 using CALVAVO.Model.Terminals;
-using CALVAVO.Model.Terminals.Events;
+using Input = CALVAVO.Model.Element.Input;
+using Block = CALVAVO.Model.Element.Block;
 using EthercatLocationValue = CALVAVO.Model.Property.Selections.EthercatLocation.EthercatLocationValue;
 
 namespace CALVAVO.Model
@@ -128,7 +125,7 @@ namespace CALVAVO.Model
             // each input go to the rule.
             foreach (Input input in _Inputs)
             {
-                if (Rules.StatusOutputs.Case_NNNN_CanStatusOutputBindToPhysicalInput(statusOutputType, input) == RuleResponse.Allow)
+                if (Rules.StatusOutputs.Case_NNNN_CanStatusOutputBindToPhysicalInput(statusOutputType, input) == RulingType.VALID)
                     yield return input;
             }
         }
@@ -141,7 +138,7 @@ namespace CALVAVO.Model
         {
             foreach (SafetyOutput safetyOutput in _SafetyOutputs)
             {
-                if (Rules.StatusOutputs.Case_NNNN_CanStatusOutputBindToSafetyOutput(this, statusOutputType, safetyOutput) == RuleResponse.Allow)
+                if (Rules.StatusOutputs.Case_NNNN_CanStatusOutputBindToSafetyOutput(this, statusOutputType, safetyOutput) == RulingType.VALID)
                     yield return safetyOutput;
             }
         }
@@ -209,7 +206,7 @@ namespace CALVAVO.Model
             foreach (ManualResetOptionType manualResetOptionType in _ResetManager.AvailableResetTypes)
             {
                 bool available = false;
-                if (ManualResetOptions.Case_NNNN_CanManualResetTypeBeAssigned(this, module, manualResetOptionType) == RuleResponse.Allow)
+                if (ManualResetOptions.Case_NNNN_CanManualResetTypeBeAssigned(this, module, manualResetOptionType) == RulingType.VALID)
                     available = true;
 
                 results.AddResult(manualResetOptionType, available);
@@ -219,26 +216,26 @@ namespace CALVAVO.Model
         /// <summary>
         /// Queries for all the blocks that can have muting pairs.
         /// </summary>
-        public IEnumerable<FunctionBlock> QueryAvailableMutingBlocks()
+        public IEnumerable<Element.FunctionBlock> QueryAvailableMutingBlocks()
         {
             foreach (Block functionBlock in _FunctionBlocks)
             {
                 // A block qualifies only if it is a FunctionBlock and its first mute pair input
                 // node exists and is ENABLED; hidden or absent nodes exclude it.
-                if (functionBlock is FunctionBlock && functionBlock.Properties.InputNodeMutePair1 != null && functionBlock.Properties.InputNodeMutePair1.Visibility == Visibility.ENABLED)
-                    yield return functionBlock as FunctionBlock;
+                if (functionBlock is Element.FunctionBlock && functionBlock.Properties.InputNodeMutePair1 != null && functionBlock.Properties.InputNodeMutePair1.Visibility == NodeVisibility.Visible)
+                    yield return functionBlock as Element.FunctionBlock;
             }
         }
         /// <summary>
         /// Queries for all the blocks that can have a bypass input
         /// </summary>
-        public IEnumerable<FunctionBlock> QueryAvailableBypassBlocks()
+        public IEnumerable<Element.FunctionBlock> QueryAvailableBypassBlocks()
         {
             foreach (Block functionBlock in _FunctionBlocks)
             {
                 // Same test as for muting, applied to the bypass input node.
-                if (functionBlock is FunctionBlock && functionBlock.Properties.InputNodeBypass != null && functionBlock.Properties.InputNodeBypass.Visibility == Visibility.ENABLED)
-                    yield return functionBlock as FunctionBlock;
+                if (functionBlock is Element.FunctionBlock && functionBlock.Properties.InputNodeBypass != null && functionBlock.Properties.InputNodeBypass.Visibility == NodeVisibility.Visible)
+                    yield return functionBlock as Element.FunctionBlock;
             }
         }
 
@@ -266,14 +263,14 @@ namespace CALVAVO.Model
 
             // If the source may not be linked from at all, an empty set is returned rather than
             // one with every output marked unavailable.
-            if (LinkedSafetyOutputs.Case_NNNN_CanSafetyOutputBeLinkedFrom(properties) != RuleResponse.Allow)
+            if (LinkedSafetyOutputs.Case_NNNN_CanSafetyOutputBeLinkedFrom(properties) != RulingType.VALID)
                 return results;
 
             foreach (SafetyOutput safetyOutput in _SafetyOutputs)
             {
                 // Only allowed targets are added, always with true, so unlike the reset options
                 // this set lists no disallowed entries.
-                if (LinkedSafetyOutputs.Case_NNNN_CanSafetyOutputBeLinkedTo(this, linkFromSafetyOutput, safetyOutput) == RuleResponse.Allow)
+                if (LinkedSafetyOutputs.Case_NNNN_CanSafetyOutputBeLinkedTo(this, linkFromSafetyOutput, safetyOutput) == RulingType.VALID)
                     results.AddResult(safetyOutput, true);
             }
             return results;

@@ -10,7 +10,6 @@ using CALVAVO.Model.Element;
 using CALVAVO.Model.Functional;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Locations;
-using DALRITRO.Common.Utils;
 using DALRITRO.Common;
 
 namespace CALVAVO.Model

@@ -11,6 +11,8 @@ using CALVAVO.Model.LadderLogic;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Resets;
 using CALVAVO.Model.Terminals;
+using Input = CALVAVO.Model.Element.Input;
+using Block = CALVAVO.Model.Element.Block;
 
 namespace CALVAVO.Model
 {
@@ -74,7 +76,7 @@ namespace CALVAVO.Model
         private BulkObservableCollection<SafetyOutput> _SafetyOutputs = new BulkObservableCollection<SafetyOutput>();
         private BulkObservableCollection<StatusOutput> _StatusOutputs = new BulkObservableCollection<StatusOutput>();
         private BulkObservableCollection<VirtualStatusOutput> _VirtualStatusOutputs = new BulkObservableCollection<VirtualStatusOutput>();
-        private BulkObservableCollection<VirtualNonSafetyInput> _VirtualNonSafetyInputs = new BulkObservableCollection<VirtualNonSafetyInput>();
+        private BulkObservableCollection<Element.VirtualNonSafetyInput> _VirtualNonSafetyInputs = new BulkObservableCollection<Element.VirtualNonSafetyInput>();
         private VirtualStatusOutput[] _VirtualStatusAssignments = new VirtualStatusOutput[Constants.MAXIMUM_VIRTUAL_STATUS_OUTPUTS];
         private SafetyOutput[] _VirtualStatusOutputColumns = new SafetyOutput[Constants.MAXIMUM_VIRTUAL_STATUS_OUTPUT_COLUMNS];
         private BulkObservableCollection<Block> _FunctionBlocks = new BulkObservableCollection<Block>();
@@ -142,11 +144,11 @@ namespace CALVAVO.Model
             BaseModuleDescriptor baseDescriptor;
             if (SC10)
             {
-                baseDescriptor = ModuleSC10.FamilyDescriptor;
+                baseDescriptor = (BaseModuleDescriptor)ModuleSC10.FamilyDescriptor;
             }
             else
             {
-                baseDescriptor = hasAnalogInput ? ModuleXS26Evm.FamilyDescriptor : ModuleXS26Base.FamilyDescriptor;
+                baseDescriptor = hasAnalogInput ? (BaseModuleDescriptor)ModuleXS26Evm.FamilyDescriptor : ModuleXS26Base.FamilyDescriptor;
             }
 
             // Controller and Ethernet property definitions are checked only while the analog input
@@ -427,7 +429,7 @@ namespace CALVAVO.Model
             }
         }
 
-        public ReadOnlyBulkObservableCollection<VirtualNonSafetyInput> VirtualNonSafetyInputs
+        public ReadOnlyBulkObservableCollection<Element.VirtualNonSafetyInput> VirtualNonSafetyInputs
         {
             get
             {

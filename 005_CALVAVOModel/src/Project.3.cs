@@ -15,6 +15,9 @@ using System;
 using CALVAVO.Model.Rules;
 using CALVAVO.Model.LogicBlock;
 using CALVAVO.Model.Property.Selections;
+using Input = CALVAVO.Model.Element.Input;
+using SafetyOutput = CALVAVO.Model.Element.SafetyOutput;
+using Owner = CALVAVO.Model.Property.Owner;
 
 namespace CALVAVO.Model
 {

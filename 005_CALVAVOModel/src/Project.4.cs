@@ -14,7 +14,9 @@ using CALVAVO.Model.InputTracking;
 using CALVAVO.Model.Resets;
 using CALVAVO.Model.NonSafetyInput;
 using CALVAVO.Model.Terminals;
-using Common.Utilities;
+using Input = CALVAVO.Model.Element.Input;
+using Owner = CALVAVO.Model.Property.Owner;
+using Block = CALVAVO.Model.Element.Block;
 
 namespace CALVAVO.Model
 {
@@ -425,10 +427,10 @@ namespace CALVAVO.Model
 
                 }
             }
-            else if (targetElement is VirtualNonSafetyInput)
+            else if (targetElement is Element.VirtualNonSafetyInput)
             {
 
-                if (!_VirtualNonSafetyInputs.Contains((VirtualNonSafetyInput)targetElement))
+                if (!_VirtualNonSafetyInputs.Contains((Element.VirtualNonSafetyInput)targetElement))
                 {
                     throw new Exception("specified delete element was not found");
 
@@ -512,9 +514,9 @@ namespace CALVAVO.Model
                     _Inputs.Remove((Input)targetElement);
                 }
 
-                if (targetElement is VirtualNonSafetyInput)
+                if (targetElement is Element.VirtualNonSafetyInput)
                 {
-                    _VirtualNonSafetyInputs.Remove((VirtualNonSafetyInput)targetElement);
+                    _VirtualNonSafetyInputs.Remove((Element.VirtualNonSafetyInput)targetElement);
                 }
 
                 if (targetElement is ISDDevice)

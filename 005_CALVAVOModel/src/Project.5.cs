@@ -11,7 +11,9 @@ using CALVAVO.Model.NonSafetyInput;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.StatusOutputs;
 using CALVAVO.Model.Terminals;
-using TerminalType = CALVAVO.Model.Terminals.TerminalType;
+using Input = CALVAVO.Model.Element.Input;
+using Base = CALVAVO.Model.Element.Base;
+using Block = CALVAVO.Model.Element.Block;
 
 namespace CALVAVO.Model {
     public partial class Project : INotifyPropertyChanged {
@@ -383,7 +385,7 @@ namespace CALVAVO.Model {
             if (element.Properties.InputNodes.Count <= 0) { throw new Exception("Call not allowed on elements without input nodes"); }
             if (IsElementProperlyConnected(element) != RoutingStatus.VALID) { return false; }
             foreach (InputNode inputNode in element.Properties.InputNodes) {
-                if (inputNode.Visibility == Visibility.VISIBLE) {
+                if (inputNode.Visibility == NodeVisibility.Visible) {
                     foreach (InputNode.Source connectedInput in inputNode.ConnectedSources) {
                         if (connectedInput.Node.Owner.InputNodes.Count > 0) {
                             if (!IsElementProperlyConnectedBackToInputs(connectedInput.Node.Owner.Parent)) { return false; }
@@ -414,17 +416,17 @@ namespace CALVAVO.Model {
             if (startingElement == null) { throw new ArgumentNullException("startingElement"); }
             if (startingElement.Properties.InputNodes.Count <= 0) { throw new Exception("Call not allowed on elements without input nodes"); }
             if (contributors == null) { throw new ArgumentNullException("contributors"); }
-            // Exemption only ever turns on going upstream: once a block or link is not EXEMPT,
+            // Exemption only ever turns on going upstream: once a block or link is exempt,
             // every input found above it is exempt too.
-            if (Rules.ResponseTimes.Case_NNNN_IsBlockNonExempt(startingElement) != NNNNType.EXEMPT) { responseTimeExempt = true; }
+            if (Rules.ResponseTimes.Case_NNNN_IsBlockNonExempt(startingElement) != RulingType.VALID) { responseTimeExempt = true; }
             foreach (InputNode inputNode in startingElement.Properties.InputNodes) {
-                if (inputNode.Visibility == Visibility.VISIBLE) {
+                if (inputNode.Visibility == NodeVisibility.Visible) {
                     foreach (InputNode.Source connectedInput in inputNode.ConnectedSources) {
                         // A copy is used so one link's exemption does not carry over to the other
                         // sources of the same block.
                         bool responseTimeExemptCopy = responseTimeExempt;
-                        if (Rules.ResponseTimes.Case_NNNN_IsInputNodeNonExempt(connectedInput) != NNNNType.EXEMPT) { responseTimeExemptCopy = true; }
-                        if (connectedInput.Node.Owner.Parent is SafetyInput || connectedInput.Node.Owner.Parent is SafetyOutput) {
+                        if (Rules.ResponseTimes.Case_NNNN_IsInputNodeNonExempt(connectedInput) != RulingType.VALID) { responseTimeExemptCopy = true; }
+                        if (connectedInput.Node.Owner.Parent is Element.SafetyInput || connectedInput.Node.Owner.Parent is SafetyOutput) {
                             // Each input is listed once. When it is reached by several paths it is
                             // exempt if any path is exempt, and a later path never turns exemption
                             // off.
@@ -436,7 +438,7 @@ namespace CALVAVO.Model {
                                     contributor.ResponseTimeExempt = true;
                                 }
                             }
-                        } else if (includeNonSafetyInputs && (connectedInput.Node.Owner.Parent is Element.NonSafetyInput || connectedInput.Node.Owner.Parent is VirtualNonSafetyInput)) {
+                        } else if (includeNonSafetyInputs && (connectedInput.Node.Owner.Parent is Element.NonSafetyInput || connectedInput.Node.Owner.Parent is Element.VirtualNonSafetyInput)) {
                             InputContributor contributor = contributors.Find((entry) => entry.Element == connectedInput.Node.Owner.Parent);
                             if (contributor == null) {
                                 contributors.Add(new InputContributor(connectedInput.Node.Owner.Parent, responseTimeExemptCopy));
@@ -602,7 +604,7 @@ namespace CALVAVO.Model {
         }
 
         private void HandlePressModeFBConnection(InputNode inputNode, OutputNode outputNode) {
-            if (inputNode is InputNodePressControlMode && inputNode.Visibility == Visibility.VISIBLE) {
+            if (inputNode is InputNodePressControlMode && inputNode.Visibility == NodeVisibility.Visible) {
                 CALVAVO.Model.FunctionBlock.PressControl pc = inputNode.Owner.Parent as CALVAVO.Model.FunctionBlock.PressControl;
                 CALVAVO.Model.FunctionBlock.Mode mode = outputNode.Owner.Parent as CALVAVO.Model.FunctionBlock.Mode;
                 // A mode already owned by a press control is left as it is, so the first
@@ -616,7 +618,7 @@ namespace CALVAVO.Model {
         }
 
         private void HandlePressInputFBConnection(InputNode inputNode, OutputNode outputNode) {
-            if (inputNode is InputNodePressControlInputs && inputNode.Visibility == Visibility.VISIBLE) {
+            if (inputNode is InputNodePressControlInputs && inputNode.Visibility == NodeVisibility.Visible) {
                 CALVAVO.Model.FunctionBlock.PressControl pc = inputNode.Owner.Parent as CALVAVO.Model.FunctionBlock.PressControl;
                 Element.Base ele = outputNode.Owner.Parent;
                 // Both press-input block types are linked the same way, and only when not yet

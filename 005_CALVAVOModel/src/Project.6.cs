@@ -7,13 +7,6 @@ using CALVAVO.Model.Element;
 using CALVAVO.Model.Functional;
 using CALVAVO.Model.Resets;
 using CALVAVO.Common.Collections;
-using CALVAVO.SC.Language;
-using DALRITRO.Common.Mapping;
-using SC.Networking2;
-using DALRITRO.Common.Collections;
-using CALVAVO.SC.Common;
-using SC.Networking2.GenericIO.MappingAndBinding;
-using CALVAVO.Model.IO.MappingAndBinding;
 
 namespace CALVAVO.Model
 {    

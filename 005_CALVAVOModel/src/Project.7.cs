@@ -10,13 +10,10 @@ using CALVAVO.Device;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.FunctionBlock;
 using CALVAVO.Model.Functional;
-using CALVAVO.Model.Interlocking;
-using CALVAVO.Model.Library;
-using CALVAVO.Model.OtherPeripherals;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Query;
 using CALVAVO.Model.Terminals;
-using CALVAVO.Model.Validation;
+using Base = CALVAVO.Model.Element.Base;
 
 namespace CALVAVO.Model
 {
@@ -266,7 +263,7 @@ namespace CALVAVO.Model
             // terminal even when each pin offers it.
             foreach (var pin in selectedCircuit.CircuitPins)
             {
-                ResultSet<Terminal> availableTerminalOptions = QueryAvailableTerminals(module, pin);
+                ResultSet<Terminal> availableTerminalOptions = QueryAvailableTerminals(module, pin, null);
 
                 bool terminalPicked = false;
                 if (availableTerminalOptions.Count < 1)
@@ -437,7 +434,7 @@ namespace CALVAVO.Model
             // the query returns nothing, so an element can be created without a linked block.
             if (newElementProperties.InputSelector != null)
             {
-                var firstAvailableInput = QueryAvailableStatusOutputInputs(descriptor.ElementType).FirstOrDefault();
+                var firstAvailableInput = QueryAvailableStatusOutputInputs(descriptor.ElementType, false).FirstOrDefault();
                 if(firstAvailableInput != null)
                 {
                     newElementProperties.InputSelector.Value = firstAvailableInput;

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using CALVAVO.Common.Collections;
-using CALVAVO.Common.Serialization;
-using CALVAVO.Common.Types;
 using CALVAVO.Language;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Functional;
@@ -15,9 +13,6 @@ using CALVAVO.Model.NonSafetyInput;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Resets;
 using CALVAVO.Model.SafetyInput;
-using CALVAVO.Networking.Datalink;
-using CALVAVO.Networking.Datalink.Session;
-using CALVAVO.Networking.Protocol;
 
 namespace CALVAVO.Model
 {
@@ -123,7 +118,7 @@ namespace CALVAVO.Model
             if (IsPropertyChanging(actualProperties, revisedProperties, PropertyType.SAFETY_OUTPUT_DELAY))
             {
                 //MR-1710 When switching from a Timed Output Delay to an Instant Output Delay on a Safety Output, remove any Status Output Delay In Progress Status Outputs and Virtual Status Outputs connected to the Safety Output.
-                if (actualProperties.OutputDelay.DelayType != DelayType.INSTANT_DELAY && revisedProperties.OutputDelay.DelayType == DelayType.INSTANT_DELAY)
+                if (actualProperties.OutputDelay.DelayType != DelayType.NONE && revisedProperties.OutputDelay.DelayType == DelayType.NONE)
                 {
                     // This selects only "output delay in progress" status outputs whose selector
                     // points at this safety output. Once the delay becomes instant they no longer
@@ -173,7 +168,7 @@ namespace CALVAVO.Model
                 }
 
                 //MR-1712 For Timed Output Delay or Instant Output Delay Safety Outputs: If you are linked to another Safety Output's delay change this to "None"
-                if (actualProperties.OutputDelay.DelayType == DelayType.INSTANT_DELAY && revisedProperties.OutputDelay.DelayType != DelayType.INSTANT_DELAY)
+                if (actualProperties.OutputDelay.DelayType == DelayType.NONE && revisedProperties.OutputDelay.DelayType != DelayType.NONE)
                 {
                     if (actualProperties.LinkToSafetyOutputSelector != null && actualProperties.LinkToSafetyOutputSelector.Value != null)
                     {
@@ -246,7 +241,7 @@ namespace CALVAVO.Model
                         if ((actualProperties.InputNodePrimary.ConnectedSources[0].Node.Owner.Parent is MutingTHC) ||
                             (actualProperties.InputNodePrimary.ConnectedSources[0].Node.Owner.Parent is PressControl) ||
                             (actualProperties.InputNodePrimary.ConnectedSources[0].Node.Owner.Parent is TwoHandControl) ||
-                            (actualProperties.InputNodePrimary.ConnectedSources[0].Node.Owner.Parent is EnablingDevice))
+                            (actualProperties.InputNodePrimary.ConnectedSources[0].Node.Owner.Parent is FunctionBlock.EnablingDevice))
                         {
                             Connection destSrcTHCToSafetyOutput = LookupExistingConnection(actualProperties.InputNodePrimary.ConnectedSources[0].Node, actualProperties.InputNodePrimary);
                             if (destSrcTHCToSafetyOutput == null)
@@ -305,13 +300,13 @@ namespace CALVAVO.Model
                 actualProperties.ClosedLoopOutputs.Value = revisedProperties.ClosedLoopOutputs.Value;
                 propertiesCount++;
             }
-            // In independent mode the secondary output is no longer used. Its connections,
+            // With primary output control the secondary output is no longer used. Its connections,
             // destinations, visibility and page references are all removed.
             if (IsPropertyChanging(actualProperties, revisedProperties, PropertyType.ENUMERATION_OUTPUT_CONTROL))
             {
                 actualProperties.OutputControl.Value = revisedProperties.OutputControl.Value;
                 //Delete any existing secondary output connections
-                if (actualProperties.OutputControl.Value == OutputControlType.INDEPENDENTLY)
+                if (actualProperties.OutputControl.Value == OutputControlType.PRIMARY)
                 {
                     // The destinations list is not changed inside this loop, so indexing through
                     // it is stable. The list is cleared afterwards.
@@ -364,7 +359,7 @@ namespace CALVAVO.Model
             {
                 if (revisedProperties.LinkToSafetyOutputSelector.Value != null)
                 {
-                    if (revisedProperties.OutputDelay.DelayType == DelayType.INSTANT_DELAY)
+                    if (revisedProperties.OutputDelay.DelayType == DelayType.NONE)
                     {
                         actualProperties.LinkToSafetyOutputSelector.Value = revisedProperties.LinkToSafetyOutputSelector.Value;
                         propertiesCount++;
@@ -581,7 +576,7 @@ namespace CALVAVO.Model
                 // throws.
                 PressControl parentFB = functionBlock as PressControl;
                 // Only continue if the parent doesn't have a mode and the mode connection isn't in progress
-                if (parentFB.ModeFunctionBlock == null && parentFB.ModeConnected == ChildFunctionBlockConnectionState.Disconnected)
+                if (parentFB.ModeFunctionBlock == null && parentFB.ModeConnected == ChildFunctionBlockConnectionState.Not_Connected)
                 {
                     var location = parentFB.Location;
                     var page = location.Page;
@@ -708,7 +703,7 @@ namespace CALVAVO.Model
             {
                 PressControl parentFB = functionBlock as PressControl;
                 // Only continue if the parent doesn't have inputs and the inputs connection isn't in progress
-                if (parentFB.PressInputsFunctionBlock == null && parentFB.PressInputsConnected == ChildFunctionBlockConnectionState.Disconnected)
+                if (parentFB.PressInputsFunctionBlock == null && parentFB.PressInputsConnected == ChildFunctionBlockConnectionState.Not_Connected)
                 {
                     // Get the location of press control FB
                     GridPlacement pressInputFBLocation = parentFB.Location;

@@ -16,6 +16,9 @@ using CALVAVO.Model.Query;
 using CALVAVO.Model.Rules;
 using CALVAVO.Model.SafetyInput;
 using CALVAVO.Model.Terminals;
+using Input = CALVAVO.Model.Element.Input;
+using Block = CALVAVO.Model.Element.Block;
+using SafetyOutput = CALVAVO.Model.Element.SafetyOutput;
 
 namespace CALVAVO.Model
 {
@@ -211,7 +214,7 @@ namespace CALVAVO.Model
             // The old block is deleted before the new one is added, so the name taken from the
             // copy is free again when the new block is created.
             DeleteFunctionalBlock(PressControlBlock);
-            var PressControlFBElement = AddNewFunctionalBlock(FamilyDescriptor: PressControl.FamilyDescriptor, Properties: NewProperties);
+            var PressControlFBElement = AddNewFunctionalBlock(PressControl.FamilyDescriptor, NewProperties);
             // The copied properties are re-parented to the new element, because they were copied
             // from the deleted one.
             NewProperties.Parent = PressControlFBElement;
@@ -496,12 +499,12 @@ namespace CALVAVO.Model
             var Results = new ResultSet<ModuleDescriptor>();
             // When add-on modules cannot be used at all, the result set is empty, not a list of
             // disabled modules.
-            if (Rules.AddOnModules.Case_NNNN_CanAddOnModulesBeUsed(this) == RuleResult.CASE_A_SUCCESS)
+            if (Rules.AddOnModules.Case_NNNN_CanAddOnModulesBeUsed(this) == RulingType.VALID)
             {
                 foreach (var descriptor in _ModuleDescriptors)
                 {
                     var enabled = false;
-                    if (Rules.AddOnModules.Case_NNNN_CanAddOnModuleBeAdded(this, descriptor) == RuleResult.CASE_A_SUCCESS)
+                    if (Rules.AddOnModules.Case_NNNN_CanAddOnModuleBeAdded(this, descriptor) == RulingType.VALID)
                     {
                         enabled = true;
                     }
@@ -680,7 +683,7 @@ namespace CALVAVO.Model
             {
                 foreach (OutputNode outputNode in block.Properties.OutputNodes)
                 {
-                    if (outputNode.Visibility == NodeVisibility.VISIBLE)
+                    if (outputNode.Visibility == NodeVisibility.Visible)
                     {
                         possibleReferences.Add(outputNode);
                     }
@@ -850,7 +853,7 @@ namespace CALVAVO.Model
                 var Valid = false;
                 // A circuit is offered only when its terminals fit for this element and the
                 // circuit rules allow it.
-                if ((Terminals.WillCircuitFit(Circuit, Terminal) == true) && (Rules.Circuits.Case_NNNN_CanCircuitDefinitionBeUsed(Element, Circuit) == RuleResult.CASE_A_SUCCESS))
+                if ((Terminals.WillCircuitFit(Circuit, Terminal) == true) && (Rules.Circuits.Case_NNNN_CanCircuitDefinitionBeUsed(Element, Circuit) == RulingType.VALID))
                 {
                     Valid = true;
                 }

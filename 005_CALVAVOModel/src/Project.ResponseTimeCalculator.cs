@@ -3,16 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.IO;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Enumerations;
-using CALVAVO.Model.Property.Selections.Circuit.Enumerations;
-using CALVAVO.Model.Property.Selections.Exit.Enumerations;
-using CALVAVO.Model.Property.Selections.IEC60204_1.Enumerations;
-using CALVAVO.Model.Property.Selections.Type.Enumerations;
 using CALVAVO.Model.Rules;
-using CALVAVO.Model.Safety;
-using CALVAVO.Model.Terminals.Events;
 
 namespace CALVAVO.Model
 {
@@ -248,9 +241,19 @@ namespace CALVAVO.Model
                 // circuit type uses only the closed-to-open debounce.
                 switch (contributor.Properties.Circuit.CircuitValue.Type)
                 {
-                    case CircuitType.PARALLEL:
-                    case CircuitType.EQUIVALENT:
-                    case CircuitType.ANTIVALENT:
+                    case CircuitType.DUAL_CHANNEL_2_TERMINAL:
+                    case CircuitType.DUAL_CHANNEL_2_TERMINAL_CATEGORY_4:
+                    case CircuitType.DUAL_CHANNEL_PNP_SWITCH:
+                    case CircuitType.DUAL_CHANNEL_3_TERMINAL:
+                    case CircuitType.DUAL_CHANNEL_3_TERMINAL_CATEGORY_4:
+                    case CircuitType.DUAL_CHANNEL_4_TERMINAL:
+                    case CircuitType.COMPLIMENTARY_2_TERMINAL:
+                    case CircuitType.COMPLIMENTARY_PNP_SWITCH:
+                    case CircuitType.COMPLIMENTARY_3_TERMINAL:
+                    case CircuitType.DUAL_COMPLIMENTARY_4_TERMINAL:
+                    case CircuitType.DUAL_COMPLIMENTARY_PNP_SWITCH:
+                    case CircuitType.DUAL_COMPLIMENTARY_5_TERMINAL:
+                    case CircuitType.SAFETY_MAT_4_TERMINAL:
                         return TimeSpan.FromMilliseconds(
                             Math.Max(contributor.Properties.DebounceTimeClosedOpen != null ? contributor.Properties.DebounceTimeClosedOpen.Value.TotalMilliseconds : 0,
                             contributor.Properties.DebounceTimeOpenClosed != null ? contributor.Properties.DebounceTimeOpenClosed.Value.TotalMilliseconds : 0)

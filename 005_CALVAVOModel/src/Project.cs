@@ -6,13 +6,9 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using CALVAVO.Common;
 using CALVAVO.Common.Collections;
-using CALVAVO.Common.Icon;
 using CALVAVO.Common.WeakEvents;
-using CALVAVO.Model.Element.Attributes;
 using CALVAVO.Model.InputTracking;
-using CALVAVO.Model.Media;
 using CALVAVO.Model.Rules;
-using CALVAVO.XS26Model.Mock;
 
 using Terminal = CALVAVO.Model.Terminals.Terminal;
 
@@ -96,8 +92,8 @@ namespace CALVAVO.Model
     /// <summary>
     /// Event that tiggers when a Project updates one of its collection
     /// </summary>
-    public static WeakEvents.EventInfo<Project, EventHandler<ChangesCompletedEventArgs>> ProjectUpdatedInfo =
-      new WeakEvents.EventInfo<Project, EventHandler<ChangesCompletedEventArgs>>();
+    public static EventInfo<Project, EventHandler<ChangesCompletedEventArgs>> ProjectUpdatedInfo =
+      new EventInfo<Project, EventHandler<ChangesCompletedEventArgs>>();
 
     #endregion
 
@@ -276,7 +272,7 @@ namespace CALVAVO.Model
             foreach (var node in output.Properties.InputNodes)
             {
               if (node is Property.InputNodePrimary) { continue; }
-              if (node.Visibility != Property.Visibility.VISIBLE) { continue; }
+              if (node.Visibility != NodeVisibility.Visible) { continue; }
 
               if (node.ConnectedSources.Count <= 0)
               {

@@ -3,6 +3,7 @@ using CALVAVO.Device;
 using CALVAVO.Model.SafetyInput;
 using CALVAVO.Model.StatusOutputs;
 using CALVAVO.Model.Terminals;
+using Input = CALVAVO.Model.Terminals.Input;
 
 namespace CALVAVO.Model
 {
@@ -167,21 +168,21 @@ namespace CALVAVO.Model
                 _FamilyElementDescriptors.Add(NonSafetyInput.MuteEnable.FamilyDescriptor);
                 _FamilyElementDescriptors.Add(NonSafetyInput.CancelOffDelay.FamilyDescriptor);
 
-                _FamilyElementDescriptors.Add(StatusOutputs.Bypass.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.Mute.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.OutputDelayInProgress.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackInput.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackInputFault.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackInputFaultAll.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackInputGroup1.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackInputGroup2.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackInputGroup3.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackOutput.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackOutputFault.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackOutputFaultAll.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.TrackOutputLogicalState.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.WaitingForManualReset.FamilyDescriptor);
-                _FamilyElementDescriptors.Add(StatusOutputs.SystemLockout.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.Bypass.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.Mute.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.OutputDelayInProgress.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInput.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputFault.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputFaultAll.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputGroup1.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputGroup2.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackInputGroup3.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackOutput.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackOutputFault.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackOutputFaultAll.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.TrackOutputLogicalState.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.WaitingForManualReset.FamilyDescriptor);
+                _FamilyElementDescriptors.Add(Model.StatusOutputs.SystemLockout.FamilyDescriptor);
 
 
                 // This is the same descriptor the constructor passes when it auto-creates SO1AB

@@ -1,4 +1,3 @@
-using System;
 using CALVAVO.GaldeNo;
 
 namespace CALVAVO.Model.Services
@@ -6,9 +5,8 @@ namespace CALVAVO.Model.Services
     public class ClientInstanceFactory
     {
         /// <summary>
-        /// Returns null for an unknown client type, or for a TCP stream type outside the listed
-        /// ones. The UPPER_ENCRYPT stream uses the plain TCP client, and every LOWER_* type uses
-        /// TLS.
+        /// Returns null for an unknown client type. Every LOWER_* stream type uses TLS; any other
+        /// TCP stream type uses the plain TCP client.
         /// </summary>
         public static Client CreateClientInstance (ClientInstance instance)
         {
@@ -21,13 +19,13 @@ namespace CALVAVO.Model.Services
                     break;
 
                 case ClientType.TCP:
-                    if (instance.StreamType == TCPStreamType.UPPER_ENCRYPT)
-                    {
-                        client = new TCPClient();
-                    }
-                    else if (instance.StreamType == TCPStreamType.LOWER_RAW || instance.StreamType == TCPStreamType.LOWER_ENCRYPT || instance.StreamType == TCPStreamType.LOWER_ENCRYPT_VALIDATE_ONLY || instance.StreamType == TCPStreamType.LOWER_SERVER_VALIDATE_ONLY)
+                    if (instance.StreamType == TCPStreamType.LOWER_RAW || instance.StreamType == TCPStreamType.LOWER_ENCRYPT || instance.StreamType == TCPStreamType.LOWER_ENCRYPT_VALIDATE_ONLY || instance.StreamType == TCPStreamType.LOWER_SERVER_VALIDATE_ONLY)
                     {
                         client = new TLSClient();
+                    }
+                    else
+                    {
+                        client = new TCPClient();
                     }
                     break;
             }

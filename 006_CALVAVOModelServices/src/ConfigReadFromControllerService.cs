@@ -283,6 +283,7 @@ namespace CALVAVO.Model.Services
         /// after a successful run.
         /// </summary>
         public uint ConfigurationCRC { get { return _RDCCommand.CRC; } }
+        public bool ConfigurationConfirmed { get { return _RDCCommand.ConfigurationConfirmed; } }
         /// <summary>
         /// Returns the live buffer; only the first ConfigurationBufferSize bytes are data, and a
         /// later run overwrites it.

@@ -318,7 +318,7 @@ namespace CALVAVO.Model.Services
 		{
 			_State = StateType.WAITING_NOTES_FINISH;
 
-			ushort id = this._WNTCommand.CommandID;
+			byte id = this._WNTCommand.CommandID;
 			_CSQCommand.SetCommandToCheck(id);
 
 			FireEvent_ServiceTaskinfo( ServiceType.CONFIGURATION_TO_CONTROLLER, ServiceSubTaskType.NOTES_WRITE_WAIT_FOR_COMPLETION );   // for GUI display

@@ -67,7 +67,7 @@ namespace CALVAVO.Model.Services
 		/// <summary>
 		/// Stops the timer first so a poll can't fire after the service has finished.
 		/// </summary>
-		public override void StopService( ServiceCompletionType completionType, ResultCode resultCode, CommandBase command = null )
+		public override void StopService( ServiceCompletionType completionType, ResultCode resultCode = ResultCode.Success, CommandBase command = null )
 		{
 			_WaitForConfigTimer.Enabled = false;
 			base.StopService( completionType, resultCode, command );
@@ -117,7 +117,7 @@ namespace CALVAVO.Model.Services
 			switch ( _State )
 			{
 				case StateType.ENTERING_CONFIGURATION_MODE:
-					if ( _CFGCommand.ControlMode == ControlModeType.BB_CONFIGURATION_MODE )
+					if ( _CFGCommand.ControlMode == ControlModeType.CONFIGURATION_MODE )
 					{
 						// A short pause after the controller confirms configuration mode, before
 						// reporting success.
@@ -142,7 +142,7 @@ namespace CALVAVO.Model.Services
 					break;
 
 				case StateType.WAITING_TO_COMPLETE:
-					if ( _CFGCommand.ControlMode == ControlModeType.BB_CONFIGURATION_MODE )
+					if ( _CFGCommand.ControlMode == ControlModeType.CONFIGURATION_MODE )
 					{
 						System.Threading.Thread.Sleep( 100 );
 						StopService( ServiceCompletionType.FINISHED );

@@ -51,6 +51,8 @@ namespace CALVAVO.Model.Services
             // indexing the first rule.
             if (_rules == null)
             {
+                SetCompletionInfo(ServiceCompletionType.FAILED_CONTROLLER_COMMUNCATION_ERROR, ResultCode.INPUT_PARAMETER_NOT_SET);
+                FireEvent_ServiceFinished();
                 return ResultCode.INPUT_PARAMETER_NOT_SET;
             }
 

@@ -110,6 +110,8 @@ namespace CALVAVO.Model.Services
         {
             if (_firmwareBootFile == null)
             {
+                SetCompletionInfo(ServiceCompletionType.FAILED_CONTROLLER_COMMUNCATION_ERROR, ResultCode.INPUT_PARAMETER_NOT_SET);
+                FireEvent_ServiceFinished();
                 return ResultCode.INPUT_PARAMETER_NOT_SET;
             }
 
@@ -197,7 +199,7 @@ namespace CALVAVO.Model.Services
             }
             else if (_State == StateType.WRITING_FIRMWARE_PAGES)
             {
-                if (_CurrentPage < _TotalPages - 1)
+                if (_CurrentPage + 1 < _TotalPages)
                 {
                     _CurrentPage++;
 
@@ -300,7 +302,7 @@ namespace CALVAVO.Model.Services
                     ReportProgress(GetStepPercent(), String.Format("Completed firmware page {0}/{1}", _CurrentPage, _TotalPages), (int)ProgressReportArg.ProgressMsg.PGMSG_FIRMWARE_WRITE_PAGE_DONE);
                     // Pages run from 0 to _TotalPages - 1; once the last one is written, the CRC
                     // check begins.
-                    if (_CurrentPage < _TotalPages - 1)
+                    if (_CurrentPage + 1 < _TotalPages)
                     {
                         StartWritingFirmwarePage();
                     }

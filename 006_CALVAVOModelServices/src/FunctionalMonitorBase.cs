@@ -18,6 +18,8 @@ namespace CALVAVO.Model.Services
     using CALVAVO.Model.Terminals;
     using Base = CALVAVO.Model.Element.Base;
     using Block = CALVAVO.Model.Element.Block;
+    using EnablingDevice = CALVAVO.Model.FunctionBlock.EnablingDevice;
+    using Input = CALVAVO.Model.Element.Input;
 
     public class FunctionalMonitorBase : IFunctionalMonitor
     {
@@ -103,7 +105,7 @@ namespace CALVAVO.Model.Services
         /// <summary>
         /// The last known safety controller control mode
         /// </summary>
-        protected ControlModeType _ControlMode = ControlModeType.FAULT;
+        protected ControlModeType _ControlMode = ControlModeType.UNKNOWN;
 
         protected readonly BulkObservableCollection<SafetyOutputTracker> _SafetyOutputTrackers = new BulkObservableCollection<SafetyOutputTracker>();
 
@@ -305,11 +307,11 @@ namespace CALVAVO.Model.Services
         {
             // The fault state is read from the ALTERNATE0 array. The same mapping is used
             // throughout this class.
-            const int bitArrayID_control = BitArrayData.BIT_ARRAY_ID_CONTROL;
-            const int bitArrayID_live = BitArrayData.BIT_ARRAY_ID_LIVE;
-            const int bitArrayID_alternate1 = BitArrayData.BIT_ARRAY_ID_ALTERNATE1;
-            const int bitArrayID_alternate2 = BitArrayData.BIT_ARRAY_ID_ALTERNATE2;
-            const int bitArrayID_fault = BitArrayData.BIT_ARRAY_ID_ALTERNATE0;
+            int bitArrayID_control = BitArrayData.BIT_ARRAY_ID_CONTROL;
+            int bitArrayID_live = BitArrayData.BIT_ARRAY_ID_LIVE;
+            int bitArrayID_alternate1 = BitArrayData.BIT_ARRAY_ID_ALTERNATE1;
+            int bitArrayID_alternate2 = BitArrayData.BIT_ARRAY_ID_ALTERNATE2;
+            int bitArrayID_fault = BitArrayData.BIT_ARRAY_ID_ALTERNATE0;
 
             bool bitStateControl = false;
             bool bitStateLive = false;
@@ -607,21 +609,21 @@ namespace CALVAVO.Model.Services
                     {
                         //establish or force initial event as the first event that comes in is always stored
                         _LockoutStatesTimeStamps.Add(controllerElapsedMsec);
-                        _LockoutStatesLog.Add(controlMode == ControlModeType.LOCKOUT);
+                        _LockoutStatesLog.Add(controlMode == ControlModeType.SYSTEM_LOCKOUT);
                     }
                     else
                     {
                         // After the first sample, only transitions into or out of LOCKOUT are
                         // stored. Changes between two non-lockout modes leave the lockout log
                         // untouched.
-                        if (_ControlMode == ControlModeType.LOCKOUT && 
-                            controlMode != ControlModeType.LOCKOUT)
+                        if (_ControlMode == ControlModeType.SYSTEM_LOCKOUT && 
+                            controlMode != ControlModeType.SYSTEM_LOCKOUT)
                         {
                             _LockoutStatesTimeStamps.Add(controllerElapsedMsec);
                             _LockoutStatesLog.Add(false);
                         }
-                        else if (_ControlMode != ControlModeType.LOCKOUT && 
-                            controlMode == ControlModeType.LOCKOUT)
+                        else if (_ControlMode != ControlModeType.SYSTEM_LOCKOUT && 
+                            controlMode == ControlModeType.SYSTEM_LOCKOUT)
                         {
                             _LockoutStatesTimeStamps.Add(controllerElapsedMsec);
                             _LockoutStatesLog.Add(true);
@@ -1257,7 +1259,7 @@ namespace CALVAVO.Model.Services
                     BitArrayData clonedBitArray = new BitArrayData();
                     // Snapshots are copies, because the cached and incoming arrays are reused on
                     // later calls.
-                    BitArray clonedStatusOutputs = new BitArray(_CachedStatusOutputsData.Length);
+                    BitArray clonedStatusOutputs = new BitArray(_CachedStatusOutputsData.ArrayLength);
 
                     clonedBitArray.Copy(newBitArrayData);
                     clonedStatusOutputs.Copy(newStatusOutputsData);
@@ -1273,7 +1275,7 @@ namespace CALVAVO.Model.Services
                     {
                         //record change
                         BitArrayData clonedBitArray = new BitArrayData();
-                        BitArray clonedStatusOutputs = new BitArray(_CachedStatusOutputsData.Length);
+                        BitArray clonedStatusOutputs = new BitArray(_CachedStatusOutputsData.ArrayLength);
                         clonedBitArray.Copy(newBitArrayData);
                         clonedStatusOutputs.Copy(newStatusOutputsData);
 
@@ -1535,7 +1537,7 @@ namespace CALVAVO.Model.Services
                             case TerminalType.SafetyOutput:
                                 terminalStates.Add(new TerminalState(terminal, TrackerStateType.INPUT_INACTIVE));
                                 break;
-                            case TerminalType.Input:
+                            case TerminalType.INPUT:
                             case TerminalType.InputOutput:
                                 if(terminalStatesBitArray.GetBitState(i))  //ON!
                                 {
@@ -2056,7 +2058,7 @@ namespace CALVAVO.Model.Services
             else if (bitArrayID == BitArrayData.BIT_ARRAY_ID_ALTERNATE1)
             {
                 if (entry.Element.Type == ElementType.PrimarySafetyOutput ||
-                    entry.Element.Type == ElementType.Bypass)
+                    entry.Element.Type == ElementType.FUNCTION_BLOCK_BYPASS)
                 {
                     name = "Secondary";
                     visibility = "Visible";
@@ -2080,7 +2082,7 @@ namespace CALVAVO.Model.Services
                     color = "Green";
                     access = "User";
                 }
-                else if (entry.Element.Type == ElementType.Bypass)
+                else if (entry.Element.Type == ElementType.FUNCTION_BLOCK_BYPASS)
                 {
                     name = "High";
                     visibility = "Visible";
@@ -2098,7 +2100,7 @@ namespace CALVAVO.Model.Services
             }
             else if (bitArrayID == BitArrayData.BIT_ARRAY_ID_ALTERNATE3)
             {
-                if (entry.Element.Type == ElementType.Bypass)
+                if (entry.Element.Type == ElementType.FUNCTION_BLOCK_BYPASS)
                 {
                     name = "Low";
                     visibility = "Visible";

@@ -55,7 +55,7 @@ namespace CALVAVO.Model.Services
         private readonly Timer _UpdateIntervalTimer = new Timer();
 
         private readonly BitArrayData _BitArrayData = new BitArrayData();
-        private readonly BitArray _StatusOutputStatesData = new BitArray((uint)CommandDSBEBase.BIT_ARRAY_SIZE);
+        private readonly BitArray _StatusOutputStatesData = new BitArray(CommandDSBEBase.BIT_ARRAY_SIZE);
         private readonly BitArray[] _TerminalStatesBitArrays = new BitArray[CommandDTXE.TOTAL_BIT_ARRAYS];
         private List<FaultLogRecord> _LockoutLogRecords = new List<FaultLogRecord>();
 
@@ -95,7 +95,7 @@ namespace CALVAVO.Model.Services
         {
             for (int index = 0; index < CommandDTXE.TOTAL_BIT_ARRAYS; index++)
             {
-                _TerminalStatesBitArrays[index] = new BitArray((uint)CommandDTXE.TERMINAL_BYTES_PER_MODULE);
+                _TerminalStatesBitArrays[index] = new BitArray(CommandDTXE.TERMINAL_BYTES_PER_MODULE);
             }
 
             // Protocol IDs 9 and above get the CommandDSBE2 variant of the bit-array read. Lower
@@ -173,13 +173,12 @@ namespace CALVAVO.Model.Services
 
             ResultCode resultCode = ResultCode.SUCCESS;
             // The cases follow the IsdChannelRequired values noted beside them. NONE and unknown
-            // values send nothing and return success. In that case no completion arrives to re-arm
-            // the timer.
+            // values send nothing; the cycle goes on at the lockout log on the next tick.
             switch (_RequiredIsdChannel)
             {
-                // Returning here leaves _State set to READING_ISD_CHANNELS with no command
-                // pending.
                 case 0: // IsdChannelRequired.NONE
+                    _AlternatingState = AlternatingStateType.GET_LOCKOUT_LOG_INFORMATION;
+                    _UpdateIntervalTimer.Enabled = true;
                     return ResultCode.SUCCESS;
                 case 1: // IsdChannelRequired.ONE
                     resultCode = SendServiceCommand(_RISDCommand);
@@ -196,6 +195,8 @@ namespace CALVAVO.Model.Services
                     resultCode = SendServiceCommand(_RISDCommand3A);
                     break;
                 default:
+                    _AlternatingState = AlternatingStateType.GET_LOCKOUT_LOG_INFORMATION;
+                    _UpdateIntervalTimer.Enabled = true;
                     return ResultCode.SUCCESS;
             }
 
@@ -422,7 +423,7 @@ namespace CALVAVO.Model.Services
                     }
                     else
                     {
-                        _FunctionalMonitor.UpdateMonitor(_LockoutLogRecords);
+                        _FunctionalMonitor?.UpdateMonitor(_LockoutLogRecords);
                         _AlternatingState = AlternatingStateType.GET_TERMINAL_STATES;
                     }
                     _UpdateIntervalTimer.Enabled = true;
@@ -437,7 +438,7 @@ namespace CALVAVO.Model.Services
                     // of three.
                     if (_DLLCommand.LogIndex + 1 >= _GLLCommand.TotalLogRecords)
                     {
-                        _FunctionalMonitor.UpdateMonitor(_LockoutLogRecords);
+                        _FunctionalMonitor?.UpdateMonitor(_LockoutLogRecords);
                         _AlternatingState = AlternatingStateType.GET_TERMINAL_STATES;
                     }
                     else
@@ -753,7 +754,7 @@ namespace CALVAVO.Model.Services
         {
             this._numError = 0u;
             this._numGoodPostError = 0u;
-            this.SetLiveMonitorConnectionMedium(clientInstance.Type == ClientType.NETWORK ? ConnectionMediumType.NETWORK : ConnectionMediumType.USB);
+            this.SetLiveMonitorConnectionMedium(clientInstance.Type == ClientType.TCP ? ConnectionMediumType.NETWORK : ConnectionMediumType.USB);
             ResultCode resultCode = base.StartService(clientInstance);
             if (resultCode != ResultCode.SUCCESS)
             {

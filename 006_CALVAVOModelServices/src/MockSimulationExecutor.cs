@@ -1,9 +1,8 @@
+using System;
 using System.Linq;
 using CALVAVO.GaldeNo;
-using CALVAVO.GaldeNo.Services;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.LogicBlock;
-using CALVAVO.Model.Property;
 using Source = CALVAVO.Model.Property.InputNode.Source;
 
 namespace CALVAVO.Model.Services {
@@ -78,7 +77,7 @@ namespace CALVAVO.Model.Services {
 				}
 
 				// Process Function Blocks in order
-				foreach (FunctionBlock functionBlock in _project.FunctionBlocks.OfType<FunctionBlock>()) {
+				foreach (Element.FunctionBlock functionBlock in _project.FunctionBlocks.OfType<Element.FunctionBlock>()) {
 					bool elementState = false;
 					// A function block is evaluated as an AND of its primary inputs; timers and
 					// delays are not modelled.
@@ -343,7 +342,7 @@ namespace CALVAVO.Model.Services {
 			// A new Random is created on each call, so calls made close together can return the
 			// same value in 0..99.
 			return new Random().Next(100);
-			} else if (element is FunctionBlock) {
+			} else if (element is Element.FunctionBlock) {
 				return new Random().Next(100);
 			  
 			  } else { return 0; }

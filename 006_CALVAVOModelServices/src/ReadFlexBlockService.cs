@@ -81,6 +81,7 @@ namespace CALVAVO.Model.Services
         public override ResultCode StartService(Client clientInstance)
         {
             _flexPageBufferReadSize = 0;
+            NumRetry = 0;
 
             FireEvent_ServiceTaskinfo(ServiceType.READ_FLEX_BLOCK, ServiceSubTaskType.CONNECTING_TO_CONTROLLER);
 
@@ -223,11 +224,12 @@ namespace CALVAVO.Model.Services
                         // Check if we are done.
                         if (_RFDCommand.TargetPageNumber + 1 >= _fBlockInfo.PageCnt)
                         {
-                            // This throws instead of stopping the service, so the caller sees an
-                            // exception and no finished event fires.
+                            // A read size that differs from the info reply fails the service.
                             if (_flexPageBufferReadSize != _fBlockInfo.Size)
                             {
-                                throw new System.Exception("ReadFlexBlockService: actual read size not consistent from info.");
+                                StopService(ServiceCompletionType.FAILED_CONTROLLER_COMMUNCATION_ERROR, ResultCode.BIGB_RC_GENERAL_ERROR, PendingCommand);
+                                FireEvent_ServiceFinished();
+                                return;
                             }
                             StopService(ServiceCompletionType.FINISHED, ResultCode.BIGB_RC_OK, null);
                             // The finished subtask is reported under the configuration read

@@ -1,5 +1,4 @@
 using CALVAVO.GaldeNo;
-using SC.Model.Types.Device;
 
 namespace CALVAVO.Model.Services
 {

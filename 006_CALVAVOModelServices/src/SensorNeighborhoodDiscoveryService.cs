@@ -74,7 +74,7 @@ namespace CALVAVO.Model.Services
 
     private readonly DispatcherTimer _UpdateIntervalTimer = new DispatcherTimer();
 
-    private readonly IPEndPoint _BroadcastEndPointSend = new IPEndPoint(IPAddress.Broadcast, ServicePortAssignments.SensorDiscoveryDefaultPortNum);
+    private readonly IPEndPoint _BroadcastEndPointSend = new IPEndPoint(ServicePortAssignments.SensorDiscoveryBroadcastAddress, ServicePortAssignments.SensorDiscoveryDefaultPortNum);
     private readonly IPEndPoint _BroadcastEndPointReceive = new IPEndPoint(IPAddress.Any, ServicePortAssignments.SensorDiscoveryDefaultPortNum);
 
     private readonly byte[] _ReceiveBuffer = new byte[RECEIVE_BUFFER_MAX_LENGTH];
@@ -315,7 +315,7 @@ namespace CALVAVO.Model.Services
 
           if(_ChannelStatus != null)
           {
-            _ChannelStatus.SetDisconnected(ChannelStateType.Disabled);
+            _ChannelStatus.SetDisconnected(ChannelStateType.DISCONNECTED);
             ((ServiceChannels)Scope.SensorNeighborhoodService).Running.State = false;
           }
         }

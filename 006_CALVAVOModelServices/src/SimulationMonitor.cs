@@ -1,13 +1,13 @@
-using System.Collections;
-using System.Collections.Generic;
 using CALVAVO.GaldeNo;
-using CALVAVO.Model.BusManager;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.FunctionBlock;
 using CALVAVO.Model.NonSafetyInput;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.SafetyInput;
 using CALVAVO.Model.Terminals;
+using EnablingDevice = CALVAVO.Model.FunctionBlock.EnablingDevice;
+using Block = CALVAVO.Model.Element.Block;
+using Input = CALVAVO.Model.Element.Input;
 
 namespace CALVAVO.Model.Services
 {
@@ -62,16 +62,16 @@ namespace CALVAVO.Model.Services
 					if (_LockoutStatesTimeStamps.Count <= 0)
 					{
 						_LockoutStatesTimeStamps.Add(controllerElapsedMsec);
-						_LockoutStatesLog.Add(controlMode == ControlModeType.CONTROL_MODE_LOCKOUT);
+						_LockoutStatesLog.Add(controlMode == ControlModeType.SYSTEM_LOCKOUT);
 					}
 					else
 					{
-						if ((_ControlMode == ControlModeType.CONTROL_MODE_LOCKOUT) && (controlMode != ControlModeType.CONTROL_MODE_LOCKOUT))
+						if ((_ControlMode == ControlModeType.SYSTEM_LOCKOUT) && (controlMode != ControlModeType.SYSTEM_LOCKOUT))
 						{
 							_LockoutStatesTimeStamps.Add(controllerElapsedMsec);
 							_LockoutStatesLog.Add(false);
 						}
-						else if ((_ControlMode != ControlModeType.CONTROL_MODE_LOCKOUT) && (controlMode == ControlModeType.CONTROL_MODE_LOCKOUT))
+						else if ((_ControlMode != ControlModeType.SYSTEM_LOCKOUT) && (controlMode == ControlModeType.SYSTEM_LOCKOUT))
 						{
 							_LockoutStatesTimeStamps.Add(controllerElapsedMsec);
 							_LockoutStatesLog.Add(true);
@@ -551,7 +551,7 @@ namespace CALVAVO.Model.Services
 					if (num2 != null)
 					{
 						uint outputDelayTimerValue = SimulationInterop.GetOutputDelayTimerValue((uint)num2.Value);
-						FireEvent_StateChangedTimer(element, (int)outputDelayTimerValue, ElementTimerType.TimerTypeNA);
+						FireEvent_StateChangedTimer(element, (int)outputDelayTimerValue, ElementTimerType.DEFAULT_TIMER);
 						return;
 					}
 				}
@@ -560,8 +560,8 @@ namespace CALVAVO.Model.Services
 					int? num3 = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
 					if (num3 != null)
 					{
-						uint fBTimerValue2 = SimulationInterop.GetFBTimerValue((uint)num3.Value, ElementTimerType.TimerTypeNA);
-						FireEvent_StateChangedTimer(element, (int)fBTimerValue2, ElementTimerType.TimerTypeNA);
+						uint fBTimerValue2 = SimulationInterop.GetFBTimerValue((uint)num3.Value, ElementTimerType.DEFAULT_TIMER);
+						FireEvent_StateChangedTimer(element, (int)fBTimerValue2, ElementTimerType.DEFAULT_TIMER);
 						return;
 					}
 				}
@@ -702,11 +702,11 @@ namespace CALVAVO.Model.Services
 				// reports the muting reset timer.
 				if ((element is MutingBase) && BitIsOffOrTurnedOff(alternate0BitTransitionType) && BitIsOnOrTurnedOn(alternate1BitTransitionType) && BitIsOffOrTurnedOff(alternate2BitTransitionType))
 				{
-					return ElementTimerType.TimerTypeMutingStart;
+					return ElementTimerType.MUTING_TIMER;
 				}
 				return ElementTimerType.TimerTypeMutingReset;
 			}
-			return ElementTimerType.TimerTypeNA;
+			return ElementTimerType.DEFAULT_TIMER;
 		}
 
 		protected override DebouncedTerminal CreateDebounceTerminal(CALVAVO.Model.Terminals.Terminal terminal, bool initialState)

@@ -32,7 +32,7 @@ namespace CALVAVO.Model.Services
     {
         #region public members
 
-        public readonly Module.Module Module;
+        public readonly Model.Module Module;
         public readonly int ModuleIndex;
         public readonly List<TerminalState> TerminalStates;
 
@@ -41,7 +41,7 @@ namespace CALVAVO.Model.Services
 
 
         #region public methods
-        public StateChangedTerminalsEventArgs(Module.Module module, int moduleIndex, List<TerminalState> terminalStates)
+        public StateChangedTerminalsEventArgs(Model.Module module, int moduleIndex, List<TerminalState> terminalStates)
         {
             Module = module;
             ModuleIndex = moduleIndex;

@@ -4,8 +4,6 @@ using CALVAVO.Device;
 using CALVAVO.GaldeNo;
 using CALVAVO.Common;
 using CALVAVO.Networking;
-using CALVAVO.Configuration;
-using CALVAVO.Model.Device;
 using CALVAVO.Model.Property;
 
 namespace CALVAVO.Model.Services

@@ -1,7 +1,6 @@
 using CALVAVO.GaldeNo;
 using CALVAVO.Networking;
 using CALVAVO.Model.Property;
-using CALVAVO.Model.Device;
 using CALVAVO.Device;
 using CALVAVO.Common;
 

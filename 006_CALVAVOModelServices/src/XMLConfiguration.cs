@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CALVAVO.Device;
-using CALVAVO.Displays;
 using CALVAVO.Networking;
 
 namespace CALVAVO.Model.Services
@@ -140,83 +139,83 @@ namespace CALVAVO.Model.Services
         {
             // Module names are case-sensitive in the text, for example "XS8Si" next to "XS8nsi".
             // The ISD variant is written as lowercase "isdd".
-            ModuleTypes.AddEntry(ModuleType.SC26si, "SC26si");
-            ModuleTypes.AddEntry(ModuleType.SC26si_d, "SC26si-d");
-            ModuleTypes.AddEntry(ModuleType.SC26si_e, "SC26si-e");
-            ModuleTypes.AddEntry(ModuleType.SC26si_de, "SC26si-de");
+            ModuleTypes.AddEntry(ModuleType.SC26SI, "SC26si");
+            ModuleTypes.AddEntry(ModuleType.SC26SI_D, "SC26si-d");
+            ModuleTypes.AddEntry(ModuleType.SC26SI_E, "SC26si-e");
+            ModuleTypes.AddEntry(ModuleType.SC26SI_DE, "SC26si-de");
 
-            ModuleTypes.AddEntry(ModuleType.XS26si, "XS26si");
-            ModuleTypes.AddEntry(ModuleType.XS26si_d, "XS26si-d");
-            ModuleTypes.AddEntry(ModuleType.XS26si_e, "XS26si-e");
-            ModuleTypes.AddEntry(ModuleType.XS26si_de, "XS26si-de");
+            ModuleTypes.AddEntry(ModuleType.XS26SI, "XS26si");
+            ModuleTypes.AddEntry(ModuleType.XS26SI_D, "XS26si-d");
+            ModuleTypes.AddEntry(ModuleType.XS26SI_E, "XS26si-e");
+            ModuleTypes.AddEntry(ModuleType.XS26SI_DE, "XS26si-de");
             ModuleTypes.AddEntry(ModuleType.XS26si_ISDd, "XS26si-isdd");
 
-            ModuleTypes.AddEntry(ModuleType.XS8nsi, "XS8nsi");
-            ModuleTypes.AddEntry(ModuleType.XS8Si, "XS8Si");
-            ModuleTypes.AddEntry(ModuleType.XS16si, "XS16si");
-            ModuleTypes.AddEntry(ModuleType.XS2sso, "XS2sso");
-            ModuleTypes.AddEntry(ModuleType.XS4sso, "XS4sso");
-            ModuleTypes.AddEntry(ModuleType.XS1rso, "XS1rso");
-            ModuleTypes.AddEntry(ModuleType.XS2rso, "XS2rso");
+            ModuleTypes.AddEntry(ModuleType.XS8NSI, "XS8nsi");
+            ModuleTypes.AddEntry(ModuleType.XS8SI, "XS8Si");
+            ModuleTypes.AddEntry(ModuleType.XS16SI, "XS16si");
+            ModuleTypes.AddEntry(ModuleType.XS2SSO, "XS2sso");
+            ModuleTypes.AddEntry(ModuleType.XS4SSO, "XS4sso");
+            ModuleTypes.AddEntry(ModuleType.XS1RSO, "XS1rso");
+            ModuleTypes.AddEntry(ModuleType.XS2RSO, "XS2rso");
 
             // The EtherCAT module is written simply as "EtherCAT", not with an SC26si prefix.
-            ModuleTypes.AddEntry(ModuleType.SC26si_Ethercat, "EtherCAT");
+            ModuleTypes.AddEntry(ModuleType.ETHERCAT, "EtherCAT");
 
             // Virtual inputs have their own document names but share this table with physical
             // inputs.
-            InputTypes.AddEntry(ElementType.AdjustableValveMonitor, "AdjustableValveMonitor");
-            InputTypes.AddEntry(ElementType.BypassSwitch, "BypassSwitch");
-            InputTypes.AddEntry(ElementType.EmergencyStop, "EmergencyStop");
-            InputTypes.AddEntry(ElementType.BusMonitor, "BusMonitor");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_ADJUSTABLE_VALVE_MONITOR, "AdjustableValveMonitor");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_BYPASS_SWITCH, "BypassSwitch");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_EMERGENCY_STOP, "EmergencyStop");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_BUS_MONITOR, "BusMonitor");
             // Input types and function block types map to the same ElementType enum.
             // EnablingDevice appears in both tables, so the table in use decides which section it
             // belongs to.
-            InputTypes.AddEntry(ElementType.ISDDevice, "ISDDevice");
-            InputTypes.AddEntry(ElementType.EnablingDevice, "EnablingDevice");
-            InputTypes.AddEntry(ElementType.ExternalDeviceMonitoring, "ExternalDeviceMonitoring");
-            InputTypes.AddEntry(ElementType.GateSwitch, "GateSwitch");
-            InputTypes.AddEntry(ElementType.MutingSensorPair, "MutingSensorPair");
-            InputTypes.AddEntry(ElementType.OpticalSensor, "OpticalSensor");
-            InputTypes.AddEntry(ElementType.ProtectiveStop, "ProtectiveStop");
-            InputTypes.AddEntry(ElementType.RopePull, "RopePull");
-            InputTypes.AddEntry(ElementType.SafetyMat, "SafetyMat");
-            InputTypes.AddEntry(ElementType.TwoHandControl, "TwoHandControl");
-            InputTypes.AddEntry(ElementType.PressControlMuteSensor, "PressControlMuteSensor");
-            InputTypes.AddEntry(ElementType.PressControlSQS, "PressControlSQS");
-            InputTypes.AddEntry(ElementType.FootPedal, "FootPedal");
-            InputTypes.AddEntry(ElementType.CycleInitiation, "CycleInitiation");
-            InputTypes.AddEntry(ElementType.CancelOffDelay, "CancelOffDelay");
-            InputTypes.AddEntry(ElementType.ManualReset, "ManualReset");
-            InputTypes.AddEntry(ElementType.MuteEnable, "MuteEnable");
-            InputTypes.AddEntry(ElementType.OnOff, "OnOff");
-            InputTypes.AddEntry(ElementType.VirtualCancelOffDelay, "VirtualCancelOffDelay");
-            InputTypes.AddEntry(ElementType.VirtualManualReset, "VirtualManualReset");
-            InputTypes.AddEntry(ElementType.VirtualMuteEnable, "VirtualMuteEnable");
-            InputTypes.AddEntry(ElementType.VirtualOnOff, "VirtualOnOff");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_ISD_DEVICE, "ISDDevice");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_ENABLING_DEVICE, "EnablingDevice");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_EXTERNAL_DEVICE_MONITORING, "ExternalDeviceMonitoring");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_GATE_SWITCH, "GateSwitch");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_MUTING_SENSOR_PAIR, "MutingSensorPair");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_OPTICAL_SENSOR, "OpticalSensor");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_PROTECTIVE_STOP, "ProtectiveStop");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_ROPE_PULL, "RopePull");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_SAFETY_MAT, "SafetyMat");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_TWO_HAND_CONTROL, "TwoHandControl");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_PRESS_CONTROL_MUTE_SENSOR, "PressControlMuteSensor");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_PRESS_CONTROL_SQS, "PressControlSQS");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_FOOT_PEDAL, "FootPedal");
+            InputTypes.AddEntry(ElementType.SAFETY_INPUT_CYCLE_INITIATION, "CycleInitiation");
+            InputTypes.AddEntry(ElementType.NON_SAFETY_INPUT_CANCEL_OFF_DELAY, "CancelOffDelay");
+            InputTypes.AddEntry(ElementType.NON_SAFETY_INPUT_MANUAL_RESET, "ManualReset");
+            InputTypes.AddEntry(ElementType.NON_SAFETY_INPUT_MUTE_ENABLE, "MuteEnable");
+            InputTypes.AddEntry(ElementType.NON_SAFETY_INPUT_ON_OFF, "OnOff");
+            InputTypes.AddEntry(ElementType.VIRTUAL_NON_SAFETY_INPUT_CANCEL_OFF_DELAY, "VirtualCancelOffDelay");
+            InputTypes.AddEntry(ElementType.VIRTUAL_NON_SAFETY_INPUT_MANUAL_RESET, "VirtualManualReset");
+            InputTypes.AddEntry(ElementType.VIRTUAL_NON_SAFETY_INPUT_MUTE_ENABLE, "VirtualMuteEnable");
+            InputTypes.AddEntry(ElementType.VIRTUAL_NON_SAFETY_INPUT_ON_OFF, "VirtualOnOff");
 
 
-            FunctionBlockTypes.AddEntry(ElementType.Not, "Not");
-            FunctionBlockTypes.AddEntry(ElementType.And, "And");
-            FunctionBlockTypes.AddEntry(ElementType.Nand, "Nand");
-            FunctionBlockTypes.AddEntry(ElementType.Nor, "Nor");
-            FunctionBlockTypes.AddEntry(ElementType.Or, "Or");
-            FunctionBlockTypes.AddEntry(ElementType.RSFlipFlop, "RSFlipFlop");
-            FunctionBlockTypes.AddEntry(ElementType.SRFlipFlop, "SRFlipFlop");
-            FunctionBlockTypes.AddEntry(ElementType.Xor, "Xor");
+            FunctionBlockTypes.AddEntry(ElementType.LOGIC_BLOCK_NOT, "Not");
+            FunctionBlockTypes.AddEntry(ElementType.LOGIC_BLOCK_AND, "And");
+            FunctionBlockTypes.AddEntry(ElementType.LOGIC_BLOCK_NAND, "Nand");
+            FunctionBlockTypes.AddEntry(ElementType.LOGIC_BLOCK_NOR, "Nor");
+            FunctionBlockTypes.AddEntry(ElementType.LOGIC_BLOCK_OR, "Or");
+            FunctionBlockTypes.AddEntry(ElementType.LOGIC_BLOCK_RS_FLIP_FLOP, "RSFlipFlop");
+            FunctionBlockTypes.AddEntry(ElementType.LOGIC_BLOCK_SR_FLIP_FLOP, "SRFlipFlop");
+            FunctionBlockTypes.AddEntry(ElementType.LOGIC_BLOCK_XOR, "Xor");
             // Bypass is both a function block and a status output type. Each table resolves it
             // within its own section.
-            FunctionBlockTypes.AddEntry(ElementType.Bypass, "Bypass");
-            FunctionBlockTypes.AddEntry(ElementType.Delay, "Delay");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_BYPASS, "Bypass");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_DELAY, "Delay");
             // The document text "OneShot" maps to ElementType.UnderConstruction. The same pair is
             // added again further down this table.
             FunctionBlockTypes.AddEntry(ElementType.UnderConstruction, "OneShot");
-            FunctionBlockTypes.AddEntry(ElementType.EnablingDevice, "EnablingDevice");
-            FunctionBlockTypes.AddEntry(ElementType.LatchReset, "LatchReset");
-            FunctionBlockTypes.AddEntry(ElementType.Muting, "Muting");
-            FunctionBlockTypes.AddEntry(ElementType.MutingTHC, "MutingTHC");
-            FunctionBlockTypes.AddEntry(ElementType.PressControl, "PressControl");
-            FunctionBlockTypes.AddEntry(ElementType.PressControlMode, "PressControlMode");
-            FunctionBlockTypes.AddEntry(ElementType.PressControlInputs, "PressControlInputs");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_ENABLING_DEVICE, "EnablingDevice");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_LATCH_RESET, "LatchReset");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_MUTING, "Muting");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_MUTING_THC, "MutingTHC");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_PRESS_CONTROL, "PressControl");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_MODE, "PressControlMode");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_PRESS_CONTROL_INPUTS, "PressControlInputs");
             // Repeats the "OneShot" entry above. How a repeated pair is handled depends on
             // XMLNameValueMap.AddEntry.
             FunctionBlockTypes.AddEntry(ElementType.UnderConstruction, "OneShot");
@@ -224,35 +223,35 @@ namespace CALVAVO.Model.Services
             // "ManualReset", for the same value, so a document using either name resolves to
             // LatchReset. Which text is written back depends on how XMLNameValueMap handles a
             // repeated value.
-            FunctionBlockTypes.AddEntry(ElementType.LatchReset, "ManualReset");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_LATCH_RESET, "ManualReset");
 
-            SafetyOutputTypes.AddEntry(ElementType.Relay, "Relay");
-            SafetyOutputTypes.AddEntry(ElementType.SolidState, "SolidState");
+            SafetyOutputTypes.AddEntry(ElementType.SAFETY_OUTPUT_RELAY, "Relay");
+            SafetyOutputTypes.AddEntry(ElementType.SAFETY_OUTPUT_SOLID_STATE, "SolidState");
 
-            StatusOutputTypes.AddEntry(ElementType.Bypass, "Bypass");
-            StatusOutputTypes.AddEntry(ElementType.OutputDelayInProgress, "OutputDelayInProgress");
-            StatusOutputTypes.AddEntry(ElementType.MuteLamp, "MuteLamp");
-            StatusOutputTypes.AddEntry(ElementType.SystemLockout, "SystemLockout");
-            StatusOutputTypes.AddEntry(ElementType.TrackInput, "TrackInput");
-            StatusOutputTypes.AddEntry(ElementType.TrackInputFault, "TrackInputFault");
-            StatusOutputTypes.AddEntry(ElementType.TrackInputFaultAll, "TrackInputFaultAll");
-            StatusOutputTypes.AddEntry(ElementType.TrackInputGroup1, "TrackInputGroup1");
-            StatusOutputTypes.AddEntry(ElementType.TrackInputGroup2, "TrackInputGroup2");
-            StatusOutputTypes.AddEntry(ElementType.TrackInputGroup3, "TrackInputGroup3");
-            StatusOutputTypes.AddEntry(ElementType.TrackOutput, "TrackOutput");
-            StatusOutputTypes.AddEntry(ElementType.TrackOutputFault, "TrackOutputFault");
-            StatusOutputTypes.AddEntry(ElementType.TrackOutputFaultAll, "TrackOutputFaultAll");
-            StatusOutputTypes.AddEntry(ElementType.TrackOutputLogicalState, "TrackOutputLogicalState");
-            StatusOutputTypes.AddEntry(ElementType.WaitingForManualReset, "WaitingForManualReset");
-            StatusOutputTypes.AddEntry(ElementType.TrackFunctionBlock, "TrackFunctionBlock");
-            StatusOutputTypes.AddEntry(ElementType.TrackPressFunctionBlock, "TrackPressFunctionBlock");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_BYPASS, "Bypass");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_OUTPUT_DELAY_IN_PROGRESS, "OutputDelayInProgress");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_MUTE, "MuteLamp");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_SYSTEM_LOCKOUT, "SystemLockout");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_INPUT, "TrackInput");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT, "TrackInputFault");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT_ALL, "TrackInputFaultAll");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP1, "TrackInputGroup1");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP2, "TrackInputGroup2");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP3, "TrackInputGroup3");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_OUTPUT, "TrackOutput");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT, "TrackOutputFault");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT_ALL, "TrackOutputFaultAll");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_OUTPUT_LOGICAL_STATE, "TrackOutputLogicalState");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_WAITING_FOR_MANUAL_RESET, "WaitingForManualReset");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_FUNCTION_BLOCK, "TrackFunctionBlock");
+            StatusOutputTypes.AddEntry(ElementType.STATUS_OUTPUT_TRACK_PRESS_FUNCTION_BLOCK, "TrackPressFunctionBlock");
 
             // These six node kinds also appear in PropertyTypes with an "OutputNode:" prefix. This
             // table holds the bare names.
-            OutputNodeTypes.AddEntry(PropertyType.OutputNodePrimary, "Primary");
-            OutputNodeTypes.AddEntry(PropertyType.OutputNodeSecondary, "Secondary");
-            OutputNodeTypes.AddEntry(PropertyType.OutputNodeHigh,"High");
-            OutputNodeTypes.AddEntry(PropertyType.OutputNodeLow, "Low");
+            OutputNodeTypes.AddEntry(PropertyType.NODE_OUTPUT_PRIMARY, "Primary");
+            OutputNodeTypes.AddEntry(PropertyType.NODE_OUTPUT_SECONDARY, "Secondary");
+            OutputNodeTypes.AddEntry(PropertyType.NODE_OUTPUT_HIGH,"High");
+            OutputNodeTypes.AddEntry(PropertyType.NODE_OUTPUT_LOW, "Low");
             // "Up" and "Down" map here to OutputNodeUp and OutputNodeDown. In PropertyTypes, the
             // prefixed forms map to OutputPressSelectorUP and OutputPressSelectorDOWN, so the two
             // tables give different enum values for the same node name.
@@ -261,129 +260,129 @@ namespace CALVAVO.Model.Services
 
             // The "Complimentary" spelling is part of the document text and must stay as written
             // for saved files to match.
-            CircuitTypes.AddEntry(CircuitType.Complimentary2Terminal, "Complimentary2Terminal");
-            CircuitTypes.AddEntry(CircuitType.Complimentary3Terminal, "Complimentary3Terminal");
-            CircuitTypes.AddEntry(CircuitType.ComplimentaryPNPSwitch, "ComplimentaryPNPSwitch");
-            CircuitTypes.AddEntry(CircuitType.DualChannel2Terminal, "DualChannel2Terminal");
-            CircuitTypes.AddEntry(CircuitType.DualChannel2TerminalCategory4, "DualChannel2TerminalCategory4");
-            CircuitTypes.AddEntry(CircuitType.DualChannel3Terminal, "DualChannel3Terminal");
-            CircuitTypes.AddEntry(CircuitType.DualChannel3TerminalCategory4, "DualChannel3TerminalCategory4");
-            CircuitTypes.AddEntry(CircuitType.DualChannel4Terminal, "DualChannel4Terminal");
-            CircuitTypes.AddEntry(CircuitType.DualChannelPNPSwitch, "DualChannelPNPSwitch");
-            CircuitTypes.AddEntry(CircuitType.DualComplimentary4Terminal, "DualComplimentary4Terminal");
-            CircuitTypes.AddEntry(CircuitType.DualComplimentary5Terminal, "DualComplimentary5Terminal");
-            CircuitTypes.AddEntry(CircuitType.DualComplimentaryPNPSwitch, "DualComplimentaryPNPSwitch");
+            CircuitTypes.AddEntry(CircuitType.COMPLIMENTARY_2_TERMINAL, "Complimentary2Terminal");
+            CircuitTypes.AddEntry(CircuitType.COMPLIMENTARY_3_TERMINAL, "Complimentary3Terminal");
+            CircuitTypes.AddEntry(CircuitType.COMPLIMENTARY_PNP_SWITCH, "ComplimentaryPNPSwitch");
+            CircuitTypes.AddEntry(CircuitType.DUAL_CHANNEL_2_TERMINAL, "DualChannel2Terminal");
+            CircuitTypes.AddEntry(CircuitType.DUAL_CHANNEL_2_TERMINAL_CATEGORY_4, "DualChannel2TerminalCategory4");
+            CircuitTypes.AddEntry(CircuitType.DUAL_CHANNEL_3_TERMINAL, "DualChannel3Terminal");
+            CircuitTypes.AddEntry(CircuitType.DUAL_CHANNEL_3_TERMINAL_CATEGORY_4, "DualChannel3TerminalCategory4");
+            CircuitTypes.AddEntry(CircuitType.DUAL_CHANNEL_4_TERMINAL, "DualChannel4Terminal");
+            CircuitTypes.AddEntry(CircuitType.DUAL_CHANNEL_PNP_SWITCH, "DualChannelPNPSwitch");
+            CircuitTypes.AddEntry(CircuitType.DUAL_COMPLIMENTARY_4_TERMINAL, "DualComplimentary4Terminal");
+            CircuitTypes.AddEntry(CircuitType.DUAL_COMPLIMENTARY_5_TERMINAL, "DualComplimentary5Terminal");
+            CircuitTypes.AddEntry(CircuitType.DUAL_COMPLIMENTARY_PNP_SWITCH, "DualComplimentaryPNPSwitch");
             // The RO and SSO names follow the output terminal labels. The _SC10 variants are
             // separate circuit kinds, not aliases of RO1 or RO2.
-            CircuitTypes.AddEntry(CircuitType.RO1, "RO1");
-            CircuitTypes.AddEntry(CircuitType.RO2, "RO2");
-            CircuitTypes.AddEntry(CircuitType.RO1_SC10, "RO1_SC10");
-            CircuitTypes.AddEntry(CircuitType.RO2_SC10, "RO2_SC10");
-            CircuitTypes.AddEntry(CircuitType.SafetyMat4Terminal, "SafetyMat4Terminal");
-            CircuitTypes.AddEntry(CircuitType.Analog2Terminal, "Analog2Terminal");
-            CircuitTypes.AddEntry(CircuitType.Isd2Terminal, "Isd2Terminal");
-            CircuitTypes.AddEntry(CircuitType.SingleChannel1Terminal, "SingleChannel1Terminal");
-            CircuitTypes.AddEntry(CircuitType.SingleChannel2Terminal, "SingleChannel2Terminal");
-            CircuitTypes.AddEntry(CircuitType.SingleChannelPNPSwitch, "SingleChannelPNPSwitch");
-            CircuitTypes.AddEntry(CircuitType.SSO1A, "SSO1A");
-            CircuitTypes.AddEntry(CircuitType.SSO1AB, "SSO1AB");
-            CircuitTypes.AddEntry(CircuitType.SSO1B, "SSO1B");
-            CircuitTypes.AddEntry(CircuitType.SSO2A, "SSO2A");
-            CircuitTypes.AddEntry(CircuitType.SSO2AB, "SSO2AB");
-            CircuitTypes.AddEntry(CircuitType.SSO2B, "SSO2B");
-            CircuitTypes.AddEntry(CircuitType.SSO3A, "SSO3A");
-            CircuitTypes.AddEntry(CircuitType.SSO3AB, "SSO3AB");
-            CircuitTypes.AddEntry(CircuitType.SSO3B, "SSO3B");
-            CircuitTypes.AddEntry(CircuitType.SSO4A, "SSO4A");
-            CircuitTypes.AddEntry(CircuitType.SSO4AB, "SSO4AB");
-            CircuitTypes.AddEntry(CircuitType.SSO4B, "SSO4B");
-            CircuitTypes.AddEntry(CircuitType.StatusOutput, "StatusOutput");
-            CircuitTypes.AddEntry(CircuitType.PressStatusThreeTerminal, "PressStatusThreeTerminal");
-            CircuitTypes.AddEntry(CircuitType.PressStatusTwoTerminal, "PressStatusTwoTerminal");
+            CircuitTypes.AddEntry(CircuitType.RELAY_OUTPUT_1, "RO1");
+            CircuitTypes.AddEntry(CircuitType.RELAY_OUTPUT_2, "RO2");
+            CircuitTypes.AddEntry(CircuitType.RELAY_OUTPUT_1_SC10, "RO1_SC10");
+            CircuitTypes.AddEntry(CircuitType.RELAY_OUTPUT_2_SC10, "RO2_SC10");
+            CircuitTypes.AddEntry(CircuitType.SAFETY_MAT_4_TERMINAL, "SafetyMat4Terminal");
+            CircuitTypes.AddEntry(CircuitType.ANALOG_2_TERMINAL, "Analog2Terminal");
+            CircuitTypes.AddEntry(CircuitType.ISD_2_TERMINAL, "Isd2Terminal");
+            CircuitTypes.AddEntry(CircuitType.SINGLE_CHANNEL_1_TERMINAL, "SingleChannel1Terminal");
+            CircuitTypes.AddEntry(CircuitType.SINGLE_CHANNEL_2_TERMINAL, "SingleChannel2Terminal");
+            CircuitTypes.AddEntry(CircuitType.SINGLE_CHANNEL_PNP_SWITCH, "SingleChannelPNPSwitch");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_1A, "SSO1A");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_1AB, "SSO1AB");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_1B, "SSO1B");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_2A, "SSO2A");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_2AB, "SSO2AB");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_2B, "SSO2B");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_3A, "SSO3A");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_3AB, "SSO3AB");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_3B, "SSO3B");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_4A, "SSO4A");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_4AB, "SSO4AB");
+            CircuitTypes.AddEntry(CircuitType.SOLID_STATE_OUTPUT_4B, "SSO4B");
+            CircuitTypes.AddEntry(CircuitType.STATUS_OUTPUT, "StatusOutput");
+            CircuitTypes.AddEntry(CircuitType.PRESS_STATUS_THREE_TERMINAL, "PressStatusThreeTerminal");
+            CircuitTypes.AddEntry(CircuitType.PRESS_STATUS_TWO_TERMINAL, "PressStatusTwoTerminal");
 
             IsdNodeTypes.AddEntry(IsdNodeType.CONNECTION_BOX, "CONNECTION_BOX");
             IsdNodeTypes.AddEntry(IsdNodeType.DOOR_SWITCH, "DOOR_SWITCH");
             IsdNodeTypes.AddEntry(IsdNodeType.E_STOP, "E_STOP");
 
-            PowerUpTypes.AddEntry(PowerUpType.Automatic, "Automatic");
-            PowerUpTypes.AddEntry(PowerUpType.Manual, "Manual");
-            PowerUpTypes.AddEntry(PowerUpType.Normal, "Normal");
+            PowerUpTypes.AddEntry(PowerUpType.POWER_UP_AUTOMATIC, "Automatic");
+            PowerUpTypes.AddEntry(PowerUpType.POWER_UP_MANUAL, "Manual");
+            PowerUpTypes.AddEntry(PowerUpType.POWER_UP_NORMAL, "Normal");
 
             // SystemResetTypes and ResetTypes use the same two texts but separate enums, so one
             // string cannot be shared across both tables.
-            SystemResetTypes.AddEntry(SystemResetType.Monitored, "Monitored");
-            SystemResetTypes.AddEntry(SystemResetType.NonMonitored, "NonMonitored");
+            SystemResetTypes.AddEntry(SystemResetType.SYSTEM_RESET_MONITORED, "Monitored");
+            SystemResetTypes.AddEntry(SystemResetType.SYSTEM_RESET_NON_MONITORED, "NonMonitored");
 
-            ResetTypes.AddEntry(ResetType.Monitored, "Monitored");
-            ResetTypes.AddEntry(ResetType.NonMonitored, "NonMonitored");
+            ResetTypes.AddEntry(ResetType.RESET_MONITORED, "Monitored");
+            ResetTypes.AddEntry(ResetType.RESET_NON_MONITORED, "NonMonitored");
 
-            InputTrackingGroupTypes.AddEntry(InputTrackingGroupType.InputGroup1, "InputGroup1");
-            InputTrackingGroupTypes.AddEntry(InputTrackingGroupType.InputGroup2, "InputGroup2");
-            InputTrackingGroupTypes.AddEntry(InputTrackingGroupType.InputGroup3, "InputGroup3");
+            InputTrackingGroupTypes.AddEntry(InputTrackingGroupType.INPUT_GROUP_1, "InputGroup1");
+            InputTrackingGroupTypes.AddEntry(InputTrackingGroupType.INPUT_GROUP_2, "InputGroup2");
+            InputTrackingGroupTypes.AddEntry(InputTrackingGroupType.INPUT_GROUP_3, "InputGroup3");
 
             // ManualResetTypes has its own "Manual" and "Automatic" entries. These do not overlap
             // with PowerUpTypes because each table is looked up separately.
-            ManualResetTypes.AddEntry(ManualResetType.Manual, "Manual");
-            ManualResetTypes.AddEntry(ManualResetType.Automatic, "Automatic");
+            ManualResetTypes.AddEntry(ManualResetType.MANUAL, "Manual");
+            ManualResetTypes.AddEntry(ManualResetType.AUTOMATIC, "Automatic");
 
-            ManualResetOptionTypes.AddEntry(ManualResetOptionType.ManualPowerUp, "ManualPowerUp");
-            ManualResetOptionTypes.AddEntry(ManualResetOptionType.System, "System");
+            ManualResetOptionTypes.AddEntry(ManualResetOptionType.MANUAL_POWER_UP, "ManualPowerUp");
+            ManualResetOptionTypes.AddEntry(ManualResetOptionType.SYSTEM, "System");
             // These three names match status output names, but here they map to
             // ManualResetOptionType, not ElementType.
-            ManualResetOptionTypes.AddEntry(ManualResetOptionType.TrackInputGroup1, "TrackInputGroup1");
-            ManualResetOptionTypes.AddEntry(ManualResetOptionType.TrackInputGroup2, "TrackInputGroup2");
-            ManualResetOptionTypes.AddEntry(ManualResetOptionType.TrackInputGroup3, "TrackInputGroup3");
+            ManualResetOptionTypes.AddEntry(ManualResetOptionType.TRACK_INPUT_GROUP_1, "TrackInputGroup1");
+            ManualResetOptionTypes.AddEntry(ManualResetOptionType.TRACK_INPUT_GROUP_2, "TrackInputGroup2");
+            ManualResetOptionTypes.AddEntry(ManualResetOptionType.TRACK_INPUT_GROUP_3, "TrackInputGroup3");
 
-            MutingModeTypes.AddEntry(MutingModeType.Exit, "Exit");
-            MutingModeTypes.AddEntry(MutingModeType.OnePair, "OnePair");
-            MutingModeTypes.AddEntry(MutingModeType.TwoPair, "TwoPair");
-            MutingModeTypes.AddEntry(MutingModeType.TwoPairDirectional, "TwoPairDirectional");
-            MutingModeTypes.AddEntry(MutingModeType.OnePairRobotics, "OnePairRobotics");
+            MutingModeTypes.AddEntry(MutingModeType.EXIT, "Exit");
+            MutingModeTypes.AddEntry(MutingModeType.ONE_PAIR, "OnePair");
+            MutingModeTypes.AddEntry(MutingModeType.TWO_PAIR, "TwoPair");
+            MutingModeTypes.AddEntry(MutingModeType.TWO_PAIR_DIRECTIONAL, "TwoPairDirectional");
+            MutingModeTypes.AddEntry(MutingModeType.ONE_PAIR_ROBOTICS, "OnePairRobotics");
 
-            OneShotTypes.AddEntry(OneShotType.Normal, "Normal");
-            OneShotTypes.AddEntry(OneShotType.Heartbeat, "Heartbeat");
+            OneShotTypes.AddEntry(OneShotType.NORMAL, "Normal");
+            OneShotTypes.AddEntry(OneShotType.HEARTBEAT, "Heartbeat");
 
-            BypassOverrideModeTypes.AddEntry(BypassOverrideModeType.None, "None");
-            BypassOverrideModeTypes.AddEntry(BypassOverrideModeType.Bypass, "Bypass");
-            BypassOverrideModeTypes.AddEntry(BypassOverrideModeType.MuteDependentOverride, "MuteDependentOverride");
+            BypassOverrideModeTypes.AddEntry(BypassOverrideModeType.NONE, "None");
+            BypassOverrideModeTypes.AddEntry(BypassOverrideModeType.BYPASS, "Bypass");
+            BypassOverrideModeTypes.AddEntry(BypassOverrideModeType.MUTE_DEPENDENT_OVERRIDE, "MuteDependentOverride");
 
-            InputStartupTestTypes.AddEntry(InputStartupTestType.Off, "Off");
-            InputStartupTestTypes.AddEntry(InputStartupTestType.On, "On");
+            InputStartupTestTypes.AddEntry(InputStartupTestType.STARTUP_TEST_OFF, "Off");
+            InputStartupTestTypes.AddEntry(InputStartupTestType.STARTUP_TEST_ON, "On");
 
-            SimulteneityTypes.AddEntry(SimultaneityType.Concurrent, "Concurrent");
-            SimulteneityTypes.AddEntry(SimultaneityType.Simultaneous, "Simultaneous");
+            SimulteneityTypes.AddEntry(SimultaneityType.CONCURRENT, "Concurrent");
+            SimulteneityTypes.AddEntry(SimultaneityType.SIMULTANEOUS, "Simultaneous");
 
-            OutputControlTypes.AddEntry(OutputControlType.Primary, "Primary");
-            OutputControlTypes.AddEntry(OutputControlType.Secondary, "Secondary");
+            OutputControlTypes.AddEntry(OutputControlType.PRIMARY, "Primary");
+            OutputControlTypes.AddEntry(OutputControlType.SECONDARY, "Secondary");
 
-            OutputDelayTypes.AddEntry(DelayType.None, "None");
-            OutputDelayTypes.AddEntry(DelayType.OffDelay, "OffDelay");
-            OutputDelayTypes.AddEntry(DelayType.OnDelay, "OnDelay");
+            OutputDelayTypes.AddEntry(DelayType.NONE, "None");
+            OutputDelayTypes.AddEntry(DelayType.OFF_DELAY, "OffDelay");
+            OutputDelayTypes.AddEntry(DelayType.ON_DELAY, "OnDelay");
 
-            OffDelayCancelTypes.AddEntry(OffDelayCancelType.DoNotCancel, "DoNotCancel");
-            OffDelayCancelTypes.AddEntry(OffDelayCancelType.ControlInputCancels, "ControlInputCancels");
-            OffDelayCancelTypes.AddEntry(OffDelayCancelType.CancelDelayNodeCancels, "CancelDelayNodeCancels");
+            OffDelayCancelTypes.AddEntry(OffDelayCancelType.DO_NOT_CANCEL, "DoNotCancel");
+            OffDelayCancelTypes.AddEntry(OffDelayCancelType.CONTROL_INPUT_CANCELS, "ControlInputCancels");
+            OffDelayCancelTypes.AddEntry(OffDelayCancelType.CANCEL_DELAY_NODE_CANCELS, "CancelDelayNodeCancels");
             // One-shot cancel modes share the "DoNotCancel" text with off-delay cancel, but they
             // live in their own table and enum.
-            OneShotCancelTypes.AddEntry(OneShotCancelType.DoNotCancel, "DoNotCancel");
-            OneShotCancelTypes.AddEntry(OneShotCancelType.CancelOneShotCancels, "CancelOneShotCancels");
+            OneShotCancelTypes.AddEntry(OneShotCancelType.DO_NOT_CANCEL, "DoNotCancel");
+            OneShotCancelTypes.AddEntry(OneShotCancelType.CANCEL_DELAY_NODE_CANCELS, "CancelOneShotCancels");
 
-            OffDelayEndLogicTypes.AddEntry(OffDelayEndLogicType.KeepOn, "KeepOn");
-            OffDelayEndLogicTypes.AddEntry(OffDelayEndLogicType.TurnOff, "TurnOff");
+            OffDelayEndLogicTypes.AddEntry(OffDelayEndLogicType.KEEP_OUTPUT_ON, "KeepOn");
+            OffDelayEndLogicTypes.AddEntry(OffDelayEndLogicType.TURN_OUTPUT_OFF, "TurnOff");
 
-            CancelTypes.AddEntry(OffDelayCancelType.DoNotCancel, "DoNotCancel");
-            CancelTypes.AddEntry(OffDelayCancelType.CancelDelayNodeCancels, "CancelDelayNodeCancels");
+            CancelTypes.AddEntry(OffDelayCancelType.DO_NOT_CANCEL, "DoNotCancel");
+            CancelTypes.AddEntry(OffDelayCancelType.CANCEL_DELAY_NODE_CANCELS, "CancelDelayNodeCancels");
 
             // The text starts with a digit ("0VDC", "24VDC"), while the enum names put VDC first.
-            SignalConventionTypes.AddEntry(SignalConventionType.VDC0, "0VDC");
-            SignalConventionTypes.AddEntry(SignalConventionType.VDC24, "24VDC");
+            SignalConventionTypes.AddEntry(SignalConventionType.VDC_0, "0VDC");
+            SignalConventionTypes.AddEntry(SignalConventionType.VDC_24, "24VDC");
 
-            FlashingRateTypes.AddEntry(FlashingRateType.None, "None");
-            FlashingRateTypes.AddEntry(FlashingRateType.Normal, "Normal");
-            FlashingRateTypes.AddEntry(FlashingRateType.Fast, "Fast");
+            FlashingRateTypes.AddEntry(FlashingRateType.NONE, "None");
+            FlashingRateTypes.AddEntry(FlashingRateType.NORMAL, "Normal");
+            FlashingRateTypes.AddEntry(FlashingRateType.FAST, "Fast");
 
-            InputClassTypes.AddEntry(InputClassType.Regular, "Regular");
-            InputClassTypes.AddEntry(InputClassType.Reset, "Reset");
+            InputClassTypes.AddEntry(InputClassType.REGULAR, "Regular");
+            InputClassTypes.AddEntry(InputClassType.RESET, "Reset");
 
             BooleanTypes.AddEntry(true, "True");
             BooleanTypes.AddEntry(false, "False");
@@ -402,155 +401,155 @@ namespace CALVAVO.Model.Services
             NodeMutabilityTypes.AddEntry(NodeMutability.Normal, "Normal");
             NodeMutabilityTypes.AddEntry(NodeMutability.Muted, "Muted");
 
-            LinkOptionTypes.AddEntry(LinkOptionType.AutoNegotiate, "AutoNegotiate");
-            LinkOptionTypes.AddEntry(LinkOptionType.FullDuplex10MBPS, "FullDuplex10MBPS");
-            LinkOptionTypes.AddEntry(LinkOptionType.FullDuplex100MBPS, "FullDuplex100MBPS");
-            LinkOptionTypes.AddEntry(LinkOptionType.HalfDuplex10MBPS, "HalfDuplex10MBPS");
-            LinkOptionTypes.AddEntry(LinkOptionType.HalfDuplex100MBPS, "HalfDuplex100MBPS");
+            LinkOptionTypes.AddEntry(LinkOptionType.AUTO_NEGOTIATE, "AutoNegotiate");
+            LinkOptionTypes.AddEntry(LinkOptionType.FULL_DUPLEX_10_MBPS, "FullDuplex10MBPS");
+            LinkOptionTypes.AddEntry(LinkOptionType.FULL_DUPLEX_100_MBPS, "FullDuplex100MBPS");
+            LinkOptionTypes.AddEntry(LinkOptionType.HALF_DUPLEX_10_MBPS, "HalfDuplex10MBPS");
+            LinkOptionTypes.AddEntry(LinkOptionType.HALF_DUPLEX_100_MBPS, "HalfDuplex100MBPS");
 
             // Word order for 32-bit values sent over the network. LSW is the least significant
             // 16-bit word and MSW the most significant one.
-            NumericalFormat32BitTypes.AddEntry(NumericalFormat32Bit.SendLSWThenMSW, "SendLSWThenMSW");
-            NumericalFormat32BitTypes.AddEntry(NumericalFormat32Bit.SendMSWThenLSW, "SendMSWThenLSW");
+            NumericalFormat32BitTypes.AddEntry(NumericalFormat32Bit.SEND_LSW_THEN_MSW, "SendLSWThenMSW");
+            NumericalFormat32BitTypes.AddEntry(NumericalFormat32Bit.SEND_MSW_THEN_LSW, "SendMSWThenLSW");
 
-            StringLengthTypes.AddEntry(StringLengthType.Length16Bit, "Length16Bit");
-            StringLengthTypes.AddEntry(StringLengthType.Length32Bit, "Length32Bit");
+            StringLengthTypes.AddEntry(StringLengthType.LENGTH_16_BIT, "Length16Bit");
+            StringLengthTypes.AddEntry(StringLengthType.LENGTH_32_BIT, "Length32Bit");
 
-            PropertyTypes.AddEntry(PropertyType.ActuationCode, "ActuationCode");
-            PropertyTypes.AddEntry(PropertyType.Circuit, "Circuit");
-            PropertyTypes.AddEntry(PropertyType.CreationDate, "CreationDate");
-            PropertyTypes.AddEntry(PropertyType.SafetyOutputDelay, "SafetyOutputDelay");
-            PropertyTypes.AddEntry(PropertyType.VoltageRange, "VoltageRange");
-            PropertyTypes.AddEntry(PropertyType.EnableStartupTest, "EnableStartupTest");
+            PropertyTypes.AddEntry(PropertyType.ACTUATION_CODE, "ActuationCode");
+            PropertyTypes.AddEntry(PropertyType.CIRCUIT, "Circuit");
+            PropertyTypes.AddEntry(PropertyType.CREATION_DATE, "CreationDate");
+            PropertyTypes.AddEntry(PropertyType.SAFETY_OUTPUT_DELAY, "SafetyOutputDelay");
+            PropertyTypes.AddEntry(PropertyType.VOLTAGE_RANGE, "VoltageRange");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_ENABLE_STARTUP_TEST, "EnableStartupTest");
 
-            PropertyTypes.AddEntry(PropertyType.HasDisplay, "HasDisplay");
-            PropertyTypes.AddEntry(PropertyType.HasEthernet, "HasEthernet");
-            PropertyTypes.AddEntry(PropertyType.IsExpandable, "IsExpandable");
-            PropertyTypes.AddEntry(PropertyType.HasIsd, "HasIsd");
-            PropertyTypes.AddEntry(PropertyType.SupportAnalogInput, "SupportAnalogInput");
-            PropertyTypes.AddEntry(PropertyType.InputActiveLockout, "InputActiveLockout");
-            PropertyTypes.AddEntry(PropertyType.MonitoredReset, "MonitoredReset");
-            PropertyTypes.AddEntry(PropertyType.MuteOnPowerUp, "MuteOnPowerUp");
-            PropertyTypes.AddEntry(PropertyType.EthercatEnabled, "EthercatEnabled");
-            PropertyTypes.AddEntry(PropertyType.ProfinetEnabled, "ProfinetEnabled");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_HAS_DISPLAY, "HasDisplay");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_HAS_ETHERNET, "HasEthernet");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_IS_EXPANDABLE, "IsExpandable");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_HAS_ISD, "HasIsd");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_HAS_ANALOG_INPUT, "SupportAnalogInput");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_INPUT_ACTIVE_LOCKOUT, "InputActiveLockout");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_MONITORED_RESET, "MonitoredReset");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_MUTE_ON_POWER_UP, "MuteOnPowerUp");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_ETHERCAT_ENABLED, "EthercatEnabled");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_PROFINET_ENABLED, "ProfinetEnabled");
             // The text differs from the enum name. IsVoltage24 is stored as "Is24VoltageModel".
-            PropertyTypes.AddEntry(PropertyType.IsVoltage24, "Is24VoltageModel");
-            PropertyTypes.AddEntry(PropertyType.DisableTestPulse, "DisableTestPulse");
-            PropertyTypes.AddEntry(PropertyType.ManualUpstrokeSetting, "ManualUpstrokeSetting");
-            PropertyTypes.AddEntry(PropertyType.HasClosedLoopOutputControl, "HasClosedLoopOutputControl");
-            PropertyTypes.AddEntry(PropertyType.IsSingleSignalInitiation, "IsSingleSignalInitiation");
-            PropertyTypes.AddEntry(PropertyType.IsPressDualPressure, "IsPressDualPressure");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_IS24VOLTAGEMODEL, "Is24VoltageModel");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_DISABLETESTPULSE, "DisableTestPulse");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_MANUAL_UPSTROKE_SETTING, "ManualUpstrokeSetting");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_HAS_CLOSED_LOOP_OUTPUT_CONTROL, "HasClosedLoopOutputControl");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_IS_SINGLE_SIGNAL_INITIATION, "IsSingleSignalInitiation");
+            PropertyTypes.AddEntry(PropertyType.BOOLEAN_IS_PRESS_DUAL_PRESSURE, "IsPressDualPressure");
 
-            PropertyTypes.AddEntry(PropertyType.BypassOverrideMode, "BypassOverrideMode");
-            PropertyTypes.AddEntry(PropertyType.MutingMode, "MutingMode");
-            PropertyTypes.AddEntry(PropertyType.OutputControl, "OutputControl");
-            PropertyTypes.AddEntry(PropertyType.PowerUpMode, "PowerUpMode");
-            PropertyTypes.AddEntry(PropertyType.OneShotMode, "OneShotMode");
-            PropertyTypes.AddEntry(PropertyType.SignalConvention, "SignalConvention");
-            PropertyTypes.AddEntry(PropertyType.FlashingRate, "FlashingRate");
-            PropertyTypes.AddEntry(PropertyType.LogicType, "LogicType");
-            PropertyTypes.AddEntry(PropertyType.Simulteneity, "Simulteneity");
+            PropertyTypes.AddEntry(PropertyType.ENUMERATION_BYPASS_OVERRIDE_MODE, "BypassOverrideMode");
+            PropertyTypes.AddEntry(PropertyType.ENUMERATION_MUTING_MODE, "MutingMode");
+            PropertyTypes.AddEntry(PropertyType.ENUMERATION_OUTPUT_CONTROL, "OutputControl");
+            PropertyTypes.AddEntry(PropertyType.ENUMERATION_POWER_UP_MODE, "PowerUpMode");
+            PropertyTypes.AddEntry(PropertyType.ENUMERATION_ONESHOT_MODE, "OneShotMode");
+            PropertyTypes.AddEntry(PropertyType.ENUMERATION_SIGNAL_CONVENTION, "SignalConvention");
+            PropertyTypes.AddEntry(PropertyType.ENUMERATION_FLASHING_RATE, "FlashingRate");
+            PropertyTypes.AddEntry(PropertyType.ENUMERATION_INPUT_CLASS, "LogicType");
+            PropertyTypes.AddEntry(PropertyType.ENUMERATION_SIMULTANEITY, "Simulteneity");
 
-            PropertyTypes.AddEntry(PropertyType.EthernetSettings, "EthernetSettings");
-            PropertyTypes.AddEntry(PropertyType.ModbusSettings, "ModbusSettings");
-            PropertyTypes.AddEntry(PropertyType.EIPPCCCSettings, "EIPPCCCSettings");
+            PropertyTypes.AddEntry(PropertyType.ETHERNET_SETTINGS, "EthernetSettings");
+            PropertyTypes.AddEntry(PropertyType.MODBUS_SETTINGS, "ModbusSettings");
+            PropertyTypes.AddEntry(PropertyType.EIP_PCCC_SETTINGS, "EIPPCCCSettings");
             // The text differs from the enum name. DataTimeoutSetting is stored as
             // "NetworkTimeout".
-            PropertyTypes.AddEntry(PropertyType.DataTimeoutSetting, "NetworkTimeout");
+            PropertyTypes.AddEntry(PropertyType.NETWORK_TIMEOUT, "NetworkTimeout");
 
-            // The empty property name maps to PropertyType.None, so an empty name in the document
+            // The empty property name maps to PropertyType.NODE_EMPTY, so an empty name in the document
             // resolves to None rather than being unknown.
-            PropertyTypes.AddEntry(PropertyType.None, "");
+            PropertyTypes.AddEntry(PropertyType.NODE_EMPTY, "");
 
             // Node properties use a "Kind:Name" form. Code reading these names must keep the colon
             // and the prefix.
-            PropertyTypes.AddEntry(PropertyType.InputNodePrimary, "InputNode:Primary");
-            PropertyTypes.AddEntry(PropertyType.InputNodeAVM, "InputNode:AVM");
-            PropertyTypes.AddEntry(PropertyType.InputNodeBypass, "InputNode:Bypass");
-            PropertyTypes.AddEntry(PropertyType.InputNodeCancelDelay, "InputNode:CancelDelay");
-            PropertyTypes.AddEntry(PropertyType.InputNodeEDM, "InputNode:EDM");
-            PropertyTypes.AddEntry(PropertyType.InputNodeEnablingDevice, "InputNode:EnablingDevice");
-            PropertyTypes.AddEntry(PropertyType.InputNodeESRP, "InputNode:ESRP");
-            PropertyTypes.AddEntry(PropertyType.InputNodeFaultReset, "InputNode:FaultReset");
-            PropertyTypes.AddEntry(PropertyType.InputNodeJog, "InputNode:Jog");
-            PropertyTypes.AddEntry(PropertyType.InputNodeLatchReset, "InputNode:LatchReset");
-            PropertyTypes.AddEntry(PropertyType.InputNodeMuteEnable, "InputNode:MuteEnable");
-            PropertyTypes.AddEntry(PropertyType.InputNodeMutePair1, "InputNode:MutePair1");
-            PropertyTypes.AddEntry(PropertyType.InputNodeMutePair2, "InputNode:MutePair2");
-            PropertyTypes.AddEntry(PropertyType.InputNodeReset, "InputNode:Reset");
-            PropertyTypes.AddEntry(PropertyType.InputNodeResetEnable, "InputNode:ResetEnable");
-            PropertyTypes.AddEntry(PropertyType.InputNodeSet, "InputNode:Set");
-            PropertyTypes.AddEntry(PropertyType.InputNodeTHC, "InputNode:THC");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRIMARY, "InputNode:Primary");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_AVM, "InputNode:AVM");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_BYPASS, "InputNode:Bypass");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_CANCEL_DELAY, "InputNode:CancelDelay");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_EDM, "InputNode:EDM");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_ENABLING_DEVICE, "InputNode:EnablingDevice");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_ESRP, "InputNode:ESRP");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_FAULT_RESET, "InputNode:FaultReset");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_JOG, "InputNode:Jog");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_LATCH_RESET, "InputNode:LatchReset");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_MUTE_ENABLE, "InputNode:MuteEnable");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_MUTE_PAIR_1, "InputNode:MutePair1");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_MUTE_PAIR_2, "InputNode:MutePair2");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_RESET, "InputNode:Reset");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_RESET_ENABLE, "InputNode:ResetEnable");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_SET, "InputNode:Set");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_THC, "InputNode:THC");
             // Several press-control values drop "Node" from their enum names, but the text still
             // uses the "InputNode:" prefix.
-            PropertyTypes.AddEntry(PropertyType.InputPressControlTOS, "InputNode:PressControlTOS");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlBOS, "InputNode:PressControlBOS");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlMode, "InputNode:PressControlMode");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_TOS, "InputNode:PressControlTOS");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_BOS, "InputNode:PressControlBOS");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_MODE, "InputNode:PressControlMode");
             // The mode inputs are stored without the "PressControl" part, for example
             // "InputNode:ModeRun" for InputPressControlModeRun.
-            PropertyTypes.AddEntry(PropertyType.InputPressControlModeRun, "InputNode:ModeRun");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlModeInchUp, "InputNode:ModeInchUp");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlModeInchDown, "InputNode:ModeInchDown");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlInputs, "InputNode:PressControlInputs");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_MODE_RUN, "InputNode:ModeRun");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_MODE_INCH_UP, "InputNode:ModeInchUp");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_MODE_INCH_DOWN, "InputNode:ModeInchDown");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_INPUTS, "InputNode:PressControlInputs");
             // The enum value PressControlPIP has no "Input" prefix, but its text is still
             // "InputNode:PressControlPIP".
-            PropertyTypes.AddEntry(PropertyType.PressControlPIP, "InputNode:PressControlPIP");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlSQS, "InputNode:PressControlSQS");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlMutSafety, "InputNode:PressControlMutSafety");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlFootPd, "InputNode:PressControlFootPd");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlPressure, "InputNode:PressControlPressure");
-            PropertyTypes.AddEntry(PropertyType.InputPressControlMuteSensor, "InputNode:PressControlMuteSensor");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_PIP, "InputNode:PressControlPIP");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_SQS, "InputNode:PressControlSQS");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_MUTSAFETY, "InputNode:PressControlMutSafety");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_FOOTPEDAL, "InputNode:PressControlFootPd");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_PRESSURE, "InputNode:PressControlPressure");
+            PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_MUTE_SENSOR, "InputNode:PressControlMuteSensor");
 
-            PropertyTypes.AddEntry(PropertyType.OutputNodePrimary, "OutputNode:Primary");
-            PropertyTypes.AddEntry(PropertyType.OutputNodeSecondary, "OutputNode:Secondary");
-            PropertyTypes.AddEntry(PropertyType.OutputNodeHigh, "OutputNode:High");
-            PropertyTypes.AddEntry(PropertyType.OutputNodeLow, "OutputNode:Low");
+            PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_PRIMARY, "OutputNode:Primary");
+            PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_SECONDARY, "OutputNode:Secondary");
+            PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_HIGH, "OutputNode:High");
+            PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_LOW, "OutputNode:Low");
             // Prefixed Up and Down map to the press selector values, which differ from
             // OutputNodeUp and OutputNodeDown in OutputNodeTypes.
-            PropertyTypes.AddEntry(PropertyType.OutputPressSelectorUP, "OutputNode:Up");
-            PropertyTypes.AddEntry(PropertyType.OutputPressSelectorDOWN, "OutputNode:Down");
+            PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_UP, "OutputNode:Up");
+            PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_DOWN, "OutputNode:Down");
 
-            PropertyTypes.AddEntry(PropertyType.MasterLocation, "MasterLocation");
-            PropertyTypes.AddEntry(PropertyType.ReferenceLocations, "ReferenceLocations");
+            PropertyTypes.AddEntry(PropertyType.LOCATION_MASTER, "MasterLocation");
+            PropertyTypes.AddEntry(PropertyType.LOCATION_REFERENCES, "ReferenceLocations");
 
-            PropertyTypes.AddEntry(PropertyType.ProjectDate, "ProjectDate");
+            PropertyTypes.AddEntry(PropertyType.PROJECT_DATE, "ProjectDate");
 
-            PropertyTypes.AddEntry(PropertyType.LinkToSafetyOutputSelection, "LinkToSafetyOutputSelection");
-            PropertyTypes.AddEntry(PropertyType.ManualResetSelection, "ManualResetSelection");
-            PropertyTypes.AddEntry(PropertyType.ModuleSelection, "ModuleSelection");
-            PropertyTypes.AddEntry(PropertyType.ResetOptions, "ResetOptions");
-            PropertyTypes.AddEntry(PropertyType.SafetyOutputSelection, "SafetyOutputSelection");
-            PropertyTypes.AddEntry(PropertyType.InputSelection, "InputSelection");
-            PropertyTypes.AddEntry(PropertyType.MutingBlockSelection, "MutingBlockSelection");
-            PropertyTypes.AddEntry(PropertyType.BypassBlockSelection, "BypassBlockSelection");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_LINK_TO_SAFETY_OUTPUT, "LinkToSafetyOutputSelection");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_MANUAL_RESET_INPUT, "ManualResetSelection");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_MODULE, "ModuleSelection");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_RESET_OPTIONS, "ResetOptions");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_SAFETY_OUTPUT, "SafetyOutputSelection");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_INPUT, "InputSelection");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_MUTING_BLOCK, "MutingBlockSelection");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_BYPASS_BLOCK, "BypassBlockSelection");
 
-            PropertyTypes.AddEntry(PropertyType.VirtualStatusOutputNumber, "VirtualStatusOutputNumber");
-            PropertyTypes.AddEntry(PropertyType.VirtualInputBitIndex, "VirtualInputBitIndex");
-            PropertyTypes.AddEntry(PropertyType.VirtualResetBitIndex, "VirtualResetBitIndex");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_VIRTUAL_STATUS_OUTPUT_NUMBER, "VirtualStatusOutputNumber");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_VIRTUAL_INPUT_BITINDEX, "VirtualInputBitIndex");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_VIRTUAL_RESET_BITINDEX, "VirtualResetBitIndex");
 
-            PropertyTypes.AddEntry(PropertyType.FunctionBlockSelection, "FunctionBlockSelection");
-            PropertyTypes.AddEntry(PropertyType.EthercatLocation, "EthercatLocation");
-            PropertyTypes.AddEntry(PropertyType.ProfinetLocation, "ProfinetLocation");
-            PropertyTypes.AddEntry(PropertyType.PressFunctionBlockSelection, "PressFunctionBlockSelection");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_FUNCTION_BLOCK, "FunctionBlockSelection");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_ETHERCAT_LOCATION, "EthercatLocation");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_PROFINET_LOCATION, "ProfinetLocation");
+            PropertyTypes.AddEntry(PropertyType.SELECTION_PRESS_FUNCTION_BLOCK, "PressFunctionBlockSelection");
 
-            PropertyTypes.AddEntry(PropertyType.Author, "Author");
-            PropertyTypes.AddEntry(PropertyType.ConfigurationName, "ConfigurationName");
-            PropertyTypes.AddEntry(PropertyType.Name, "Name");
-            PropertyTypes.AddEntry(PropertyType.Note, "Note");
-            PropertyTypes.AddEntry(PropertyType.ProjectName, "ProjectName");
-            PropertyTypes.AddEntry(PropertyType.BypassTimeLimit, "BypassTimeLimit");
-            PropertyTypes.AddEntry(PropertyType.MaximumEnablingTimeLimit, "MaximumEnablingTimeLimit");
-            PropertyTypes.AddEntry(PropertyType.DebounceClosedToOpenTimeLimit, "DebounceClosedToOpenTimeLimit");
-            PropertyTypes.AddEntry(PropertyType.DebounceOpenToClosedTimeLimit, "DebounceOpenToClosedTimeLimit");
-            PropertyTypes.AddEntry(PropertyType.MutingTimeLimit, "MutingTimeLimit");
-            PropertyTypes.AddEntry(PropertyType.MutingEndDelayTimeLimit, "MutingEndDelayTimeLimit");
+            PropertyTypes.AddEntry(PropertyType.TEXT_STRING_AUTHOR, "Author");
+            PropertyTypes.AddEntry(PropertyType.TEXT_STRING_CONFIGURATION_NAME, "ConfigurationName");
+            PropertyTypes.AddEntry(PropertyType.TEXT_STRING_NAME, "Name");
+            PropertyTypes.AddEntry(PropertyType.TEXT_STRING_NOTE, "Note");
+            PropertyTypes.AddEntry(PropertyType.TEXT_STRING_PROJECT_NAME, "ProjectName");
+            PropertyTypes.AddEntry(PropertyType.TIME_LIMIT_BYPASS, "BypassTimeLimit");
+            PropertyTypes.AddEntry(PropertyType.TIME_LIMIT_MAXIMUM_ENABLING, "MaximumEnablingTimeLimit");
+            PropertyTypes.AddEntry(PropertyType.TIME_LIMIT_DEBOUNCE_CLOSED_OPEN, "DebounceClosedToOpenTimeLimit");
+            PropertyTypes.AddEntry(PropertyType.TIME_LIMIT_DEBOUNCE_OPEN_CLOSED, "DebounceOpenToClosedTimeLimit");
+            PropertyTypes.AddEntry(PropertyType.TIME_LIMIT_MUTING, "MutingTimeLimit");
+            PropertyTypes.AddEntry(PropertyType.TIME_LIMIT_MUTING_END_DELAY, "MutingEndDelayTimeLimit");
 
-            PropertyTypes.AddEntry(PropertyType.DelayTimeLimit, "DelayTimeLimit");
-            PropertyTypes.AddEntry(PropertyType.ISDChannel, "ISDChannel");
-            PropertyTypes.AddEntry(PropertyType.InchPeriod, "InchPeriod");
-            PropertyTypes.AddEntry(PropertyType.InchDutyCycle, "InchDutyCycle");
-            PropertyTypes.AddEntry(PropertyType.PressControlColorConfig, "PressControlColorConfig");
-            PropertyTypes.AddEntry(PropertyType.ClosedLoopOutputs, "ClosedLoopOutputs");
+            PropertyTypes.AddEntry(PropertyType.TIME_LIMIT_DELAY, "DelayTimeLimit");
+            PropertyTypes.AddEntry(PropertyType.ISD_CHANNEL, "ISDChannel");
+            PropertyTypes.AddEntry(PropertyType.TIME_LIMIT_INCH_PERIOD, "InchPeriod");
+            PropertyTypes.AddEntry(PropertyType.TIME_LIMIT_INCH_DUTY_CYCLE, "InchDutyCycle");
+            PropertyTypes.AddEntry(PropertyType.PRESS_CONTROL_COLOR_CONFIG, "PressControlColorConfig");
+            PropertyTypes.AddEntry(PropertyType.CLOSED_LOOP_OUTPUTS, "ClosedLoopOutputs");
 
             // A property found under this name is treated as retired. It has no PropertyTypes
             // entry, so a lookup by its name there finds nothing.

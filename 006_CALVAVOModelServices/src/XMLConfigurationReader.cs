@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Windows;
 using CALVAVO.Common;
 using CALVAVO.Device;
 using CALVAVO.Model.Element;
@@ -18,6 +16,7 @@ using CALVAVO.Model.Resets;
 using CALVAVO.Model.Terminals;
 using CALVAVO.Model.VirtualNonSafetyInput;
 using CALVAVO.Networking;
+using Owner = CALVAVO.Model.Property.Owner;
 
 namespace CALVAVO.Model.Services {
 	/// <summary>
@@ -620,7 +619,7 @@ namespace CALVAVO.Model.Services {
 			string attributeValue = ReadAttributeValue(attributeID);
 			bool foundValue = false;
 			if (!OffDelayCancelTypes.HasEntry(attributeValue)) {
-				offDelayCancelType = OffDelayCancelType.Nothing;
+				offDelayCancelType = OffDelayCancelType.DO_NOT_CANCEL;
 				foundValue = false;
 			}
 			else {
@@ -703,7 +702,7 @@ namespace CALVAVO.Model.Services {
 			string attributeValue = ReadAttributeValue(attributeID);
 			bool foundValue = false;
 			if (!CancelTypes.HasEntry(attributeValue)) {
-				CancelType = OffDelayCancelType.Nothing;
+				CancelType = OffDelayCancelType.DO_NOT_CANCEL;
 				foundValue = false;
 			}
 			else {
@@ -865,7 +864,7 @@ namespace CALVAVO.Model.Services {
 					(property as TextString).Value = ReadAttributeAsText("Value");
 					break;
 
-				case PropertyType.Module:
+				case PropertyType.SELECTION_MODULE:
 					if (_Project == null) {
 						ThrowReadException(ErrorCodeType.NULL_PROJECT_DETECTED);
 					}
@@ -883,7 +882,7 @@ namespace CALVAVO.Model.Services {
 					newProperties.Module.Value = _Project.Modules[index];
 					break;
 
-				case PropertyType.CircuitType:
+				case PropertyType.CIRCUIT:
 					List<Terminal> terminals = new List<Terminal>();
 
 					if (newModule == null) {
@@ -1012,13 +1011,13 @@ namespace CALVAVO.Model.Services {
 				case PropertyType.EthernetLinkEstablished:
 				case PropertyType.EthernetLinkActive:
 				case PropertyType.Override:
-				case PropertyType.HasIsd:
+				case PropertyType.BOOLEAN_HAS_ISD:
 				case PropertyType.IsAutoConfigure:
 				case PropertyType.IsReversedOrder:
 					(property as Property.Boolean).Value = ReadAttributeAsBoolean("Value");
 					break;
 
-				case PropertyType.CreationDate:
+				case PropertyType.CREATION_DATE:
 					Property.CreationDate creationDateProperty = property as Property.CreationDate;
 					int year = 0;
 					int month = 0;
@@ -1039,7 +1038,7 @@ namespace CALVAVO.Model.Services {
 					creationDateProperty.Value = new DateTime(year, month, day, hour, minutes, seconds);
 					break;
 
-				case PropertyType.ProjectDate:
+				case PropertyType.PROJECT_DATE:
 					Property.ProjectDate projectDateProperty = property as Property.ProjectDate;
 					int year2 = 0;
 					int month2 = 0;
@@ -1062,7 +1061,7 @@ namespace CALVAVO.Model.Services {
 				case PropertyType.SafetyOutputOffDelayMax:
 				case PropertyType.MuteEnableResetDelay:
 				case PropertyType.MutingPPDelay:
-				case PropertyType.MutingTimeLimit:
+				case PropertyType.TIME_LIMIT_MUTING:
 					Property.TimeLimit timeLimit = property as Property.TimeLimit;
 					timeLimit.Value = ReadAttributeAsTimeSpan("Value", timeLimit.LowerLimit, timeLimit.UpperLimit);
 					break;
@@ -1082,7 +1081,7 @@ namespace CALVAVO.Model.Services {
 					timeLimit4.Value = ReadAttributeAsTimeSpan("Value", timeLimit4.LowerLimit, timeLimit4.UpperLimit);
 					break;
 
-				case PropertyType.NetworkTimeout:
+				case PropertyType.NETWORK_TIMEOUT:
 					Property.NetworkTimeout networkTimeout = property as Property.NetworkTimeout;
 					networkTimeout.Value = ReadAttributeAsTimeSpan("Value", networkTimeout.LowerLimit, networkTimeout.UpperLimit);
 					networkTimeout.Enabled = ReadAttributeAsBoolean("Enabled");
@@ -1096,7 +1095,7 @@ namespace CALVAVO.Model.Services {
 					mutingTimeLimit.IsInfinite = ReadAttributeAsBoolean("Infinite");
 					break;
 
-				case PropertyType.SafetyOutputDelay:
+				case PropertyType.SAFETY_OUTPUT_DELAY:
 					newProperties.OutputDelay.DelayType = ReadAttributeAsOutputDelayType("DelayType");
 					// The delay time is clamped rather than rejected, so a file written with wider
 					// limits still loads.
@@ -1114,7 +1113,7 @@ namespace CALVAVO.Model.Services {
 					}
 					break;
 
-				case PropertyType.OneShot:
+				case PropertyType.ENUMERATION_ONESHOT_MODE:
 					Property.Enumerations.OneShotMode oneShotModeTimeLimit = newProperties.OneShotMode;
 					oneShotModeTimeLimit.OneShotModeType = ReadAttributeAsOneShotModeType("OneShotType");
 					// As with the output delay, the one-shot delay time is clamped to the property
@@ -1151,7 +1150,7 @@ namespace CALVAVO.Model.Services {
 					}
 					break;
 
-				case PropertyType.MutingBlockSelection:
+				case PropertyType.SELECTION_MUTING_BLOCK:
 					Element.Base mutingElement = null;
 					// Bit index selections require the target element to be defined already. That
 					// means it must come earlier in the first pass, or the reference must be read
@@ -1167,7 +1166,7 @@ namespace CALVAVO.Model.Services {
 					newProperties.SafetyOutputSelector.Value = (mutingElement as Element.SafetyOutput);
 					break;
 
-				case PropertyType.LinkToSafetyOutputSelection:
+				case PropertyType.SELECTION_LINK_TO_SAFETY_OUTPUT:
 					Element.Base linkToSafetyOutputElement = null;
 					index = 0;
 
@@ -1191,7 +1190,7 @@ namespace CALVAVO.Model.Services {
 
 					break;
 
-				case PropertyType.InputSelection:
+				case PropertyType.SELECTION_INPUT:
 					Element.Base inputElement = null;
 					index = ReadAttributeAsInt32("BitIndex", 1, _Project.BitIndexes.MaximumBitIndex);
 					inputElement = _Project.BitIndexes.GetElementViaBitIndex(index);
@@ -1204,7 +1203,7 @@ namespace CALVAVO.Model.Services {
 					newProperties.InputSelector.Value = (inputElement as Element.Input);
 					break;
 
-				case PropertyType.FunctionBlockSelection:
+				case PropertyType.SELECTION_FUNCTION_BLOCK:
 					Element.Base fblockElement = null;
 					index = ReadAttributeAsInt32("BitIndex", 1, _Project.BitIndexes.MaximumBitIndex);
 					fblockElement = _Project.BitIndexes.GetElementViaBitIndex(index);
@@ -1230,14 +1229,14 @@ namespace CALVAVO.Model.Services {
 					newProperties.PressFunctionBlockSelector.Value = (fblockpressElement as PressControl);
 					break;
 
-				case PropertyType.EthercatLocation:
+				case PropertyType.SELECTION_ETHERCAT_LOCATION:
 					// Group is cast directly from 0 to 3 into the group enumeration, and Index
 					// must fit in a byte range of 0 to 255.
 					newProperties.EthercatLocation.Group = (EthercatLocation.EthercatGroup)ReadAttributeAsInt32("Group", 0, 3);
 					newProperties.EthercatLocation.Index = ReadAttributeAsInt32("Index", 0, 255);
 					break;
 
-				case PropertyType.ProfinetLocation:
+				case PropertyType.SELECTION_PROFINET_LOCATION:
 					newProperties.ProfinetLocation.Group = (ProfinetLocation.ProfinetGroup)ReadAttributeAsInt32("Group", 0, 3);
 					newProperties.ProfinetLocation.Index = ReadAttributeAsInt32("Index", 0, 255);
 					break;
@@ -1282,46 +1281,46 @@ namespace CALVAVO.Model.Services {
 					newProperties.BypassBlockSelector.Value = (bypassElementSelector as Element.FunctionBlock);
 					break;
 
-				case PropertyType.VirtualStatusOutputNumber:
+				case PropertyType.SELECTION_VIRTUAL_STATUS_OUTPUT_NUMBER:
 					// Virtual status output numbers are zero-based, below the maximum count.
 					newProperties.VirtualStatusOutputNumber.Value = ReadAttributeAsInt32("Value", 0, Constants.MAXIMUM_VIRTUAL_STATUS_OUTPUTS - 1);
 					break;
-				case PropertyType.EthernetInputBit:
+				case PropertyType.SELECTION_VIRTUAL_INPUT_BITINDEX:
 					// Ethernet input bits range from 0 to 63, and reset bits from 0 to 15.
 					newProperties.VirtualInputBitIndex.Value = ReadAttributeAsInt32("Value", 0, 63);
 					break;
-				case PropertyType.EthernetResetBit:
+				case PropertyType.SELECTION_VIRTUAL_RESET_BITINDEX:
 					newProperties.VirtualResetBitIndex.Value = ReadAttributeAsInt32("Value", 0, 15);
 					break;
 
-				case PropertyType.BypassOverrideMode:
+				case PropertyType.ENUMERATION_BYPASS_OVERRIDE_MODE:
 					((Property.ChoiceList<BypassOverrideModeType>)newProperties.BypassOverrideMode).Value = this.ReadAttributeAsBypassOverrideModeType("Value");
 					break;
-				case PropertyType.MutingMode:
+				case PropertyType.ENUMERATION_MUTING_MODE:
 					((Property.ChoiceList<MutingModeType>)newProperties.MutingMode).Value = this.ReadAttributeAsMutingModeType("Value");
 					break;
-				case PropertyType.OutputControlMode:
+				case PropertyType.ENUMERATION_OUTPUT_CONTROL:
 					((Property.ChoiceList<OutputControlType>)newProperties.OutputControl).Value = this.ReadAttributeAsOutputControlType("Value");
 					break;
-				case PropertyType.PowerUpMode:
+				case PropertyType.ENUMERATION_POWER_UP_MODE:
 					((Property.ChoiceList<PowerUpType>)newProperties.PowerUpMode).Value = this.ReadAttributeAsPowerUpType("Value");
 					break;
-				case PropertyType.SimultaneityMode:
+				case PropertyType.ENUMERATION_SIMULTANEITY:
 					((Property.ChoiceList<SimultaneityType>)newProperties.Simultaneity).Value = this.ReadAttributeAsSimulteneityType("Value");
 					break;
-				case PropertyType.SignalConventionMode:
+				case PropertyType.ENUMERATION_SIGNAL_CONVENTION:
 					((Property.ChoiceList<SignalConventionType>)newProperties.SignalConvention).Value = this.ReadAttributeAsSignalConventionType("Value");
 					break;
 
-				case PropertyType.FlashingRate:
+				case PropertyType.ENUMERATION_FLASHING_RATE:
 					((Property.ChoiceList<FlashingRateType>)newProperties.FlashingRate).Value = this.ReadAttributeAsFlashingRateType("Value");
 					break;
 
-				case PropertyType.InputClass:
+				case PropertyType.ENUMERATION_INPUT_CLASS:
 					(newProperties.InputClass as Property.ChoiceList<InputClassType>).Value = this.ReadAttributeAsInputClassType("Value");
 					break;
 
-				case PropertyType.EthernetConfiguration:
+				case PropertyType.ETHERNET_SETTINGS:
 
 					newProperties.EthernetSettings.IPAddress.Text = ReadAttributeAsText("IPAddress");
 					newProperties.EthernetSettings.SubnetMask.Text = ReadAttributeAsText("SubnetMask");
@@ -1345,23 +1344,23 @@ namespace CALVAVO.Model.Services {
 					newProperties.EthernetSettings.ControllerName = ReadAttributeAsText("ControllerName");
 					break;
 
-				case PropertyType.ModbusConfiguration:
+				case PropertyType.MODBUS_SETTINGS:
 					newProperties.ModbusSettings.SwapCharacterBytes = ReadAttributeAsBoolean("SwapCharacterBytes");
 					newProperties.ModbusSettings.NumericalFormat32Bit = ReadAttributeAsNumericalFormat32BitType("NumericalFormat32Bit");
 					break;
 
-				case PropertyType.EthernetIpPccConfiguration:
+				case PropertyType.EIP_PCCC_SETTINGS:
 					newProperties.EIPPCCCSettings.SwapCharacterBytes = ReadAttributeAsBoolean("SwapCharacterBytes");
 					newProperties.EIPPCCCSettings.NumericalFormat32Bit = ReadAttributeAsNumericalFormat32BitType("NumericalFormat32Bit");
 					newProperties.EIPPCCCSettings.StringLengthType = ReadAttributeAsStringLengthType("StringLengthType");
 					break;
 
-				case PropertyType.OutputNodePrimary:
-				case PropertyType.OutputNodeSecondary:
+				case PropertyType.NODE_OUTPUT_PRIMARY:
+				case PropertyType.NODE_OUTPUT_SECONDARY:
 				case PropertyType.OutputNodeUp:
 				case PropertyType.OutputNodeDown:
-				case PropertyType.OutputNodeHigh:
-				case PropertyType.OutputNodeLow:
+				case PropertyType.NODE_OUTPUT_HIGH:
+				case PropertyType.NODE_OUTPUT_LOW:
 					Property.OutputNode node = property as Property.OutputNode;
 
 					if (node.IsCollapsible) {
@@ -1372,7 +1371,7 @@ namespace CALVAVO.Model.Services {
 					}
 					break;
 
-				case PropertyType.MasterLocation:
+				case PropertyType.LOCATION_MASTER:
 					if (_Project == null) {
 						ThrowReadException(ErrorCodeType.NULL_PROJECT_DETECTED);
 					}
@@ -1395,7 +1394,7 @@ namespace CALVAVO.Model.Services {
 					newProperties.MasterLocation.Value.Column = pageColumn;
 					break;
 
-				case PropertyType.EnableStartupTest:
+				case PropertyType.BOOLEAN_ENABLE_STARTUP_TEST:
 					(property as Property.Boolean).Value = ReadAttributeAsBoolean("Value");
 					break;
 				case PropertyType.BusMonitorVoltage:
@@ -1417,12 +1416,12 @@ namespace CALVAVO.Model.Services {
 						newProperties.VoltageRange.Value.UpperValue = (decimal)upperVoltageLimit / Constants.BUS_MONITOR_VOLTAGE_CONVERTER_VER_2;
 					}
 					break;
-				case PropertyType.ActuationCode:
+				case PropertyType.ACTUATION_CODE:
 					int iActuationCode = ReadAttributeAsInt32("Value", 0, 65535);
 					newProperties.ActuationCode.Value = (ushort)iActuationCode;
 					break;
 
-				case PropertyType.PressControl3ColorConfig:
+				case PropertyType.PRESS_CONTROL_COLOR_CONFIG:
 					List<PressControl3ColorEvent> events = new List<PressControl3ColorEvent>();
 					// EventCount is only range-checked. The loop below reads Event siblings until
 					// none remain, and always reads at least one.
@@ -1461,7 +1460,7 @@ namespace CALVAVO.Model.Services {
 					#endregion ReadEvents
 
 					break;
-				case PropertyType.ClosedLoopOutputs:
+				case PropertyType.CLOSED_LOOP_OUTPUTS:
 					List<ClosedLoopOutputNode> nodes = new List<ClosedLoopOutputNode>();
 
 					// Count is only range-checked. Node siblings are read until none remain, at
@@ -1526,11 +1525,11 @@ namespace CALVAVO.Model.Services {
 					inputNode.Visibility = ReadAttributeAsNodeVisibility("Visibility");
 					// A THC node that has a static source must stay expanded. A file that asks for
 					// Collapsed in that case is silently expanded instead of rejected.
-					if (xmlNodeType == PropertyType.InputNodeTHC && inputNode.Visibility == NodeVisibility.Collapsed) {
+					if (xmlNodeType == PropertyType.NODE_INPUT_THC && inputNode.Visibility == NodeVisibility.Collapsed) {
 						foreach (InputNode.Source src in (newProperties.InputNodeTHC as InputNode).Sources) {
 							if (src.Mutability == NodeMutability.Static) {
 								//THC node cannot be collapsed if it contains static source id
-								inputNode.Visibility = NodeVisibility.Expanded;
+								inputNode.Visibility = NodeVisibility.Visible;
 								break;
 							}
 						}
@@ -1538,7 +1537,7 @@ namespace CALVAVO.Model.Services {
 				}
 				else {
 					// A collapsible node without a Visibility value defaults to Expanded.
-					inputNode.Visibility = NodeVisibility.Expanded;
+					inputNode.Visibility = NodeVisibility.Visible;
 				}
 			}
 
@@ -1609,13 +1608,13 @@ namespace CALVAVO.Model.Services {
 						ThrowReadException(ErrorCodeType.ELEMENT_VIA_BIT_INDEX_FAILED);
 					}
 					Property.OutputNode node = null;
-					if (xmlNodeType == PropertyType.OutputNodePrimary) {
+					if (xmlNodeType == PropertyType.NODE_OUTPUT_PRIMARY) {
 						if (element.Properties.OutputNodePrimary == null) {
 							ThrowReadException(ErrorCodeType.OUTPUT_NODE_PRIMARY_NOT_FOUND);
 						}
 						node = element.Properties.OutputNodePrimary;
 					}
-					else if (xmlNodeType == PropertyType.OutputNodeSecondary) {
+					else if (xmlNodeType == PropertyType.NODE_OUTPUT_SECONDARY) {
 						if (element.Properties.OutputNodeSecondary == null) {
 							ThrowReadException(ErrorCodeType.OUTPUT_NODE_SECONDARY_NOT_FOUND);
 						}
@@ -1633,13 +1632,13 @@ namespace CALVAVO.Model.Services {
 						}
 						node = element.Properties.OutputNodeDown;
 					}
-					else if (xmlNodeType == PropertyType.OutputNodeHigh) {
+					else if (xmlNodeType == PropertyType.NODE_OUTPUT_HIGH) {
 						if (element.Properties.OutputNodeHigh == null) {
 							ThrowReadException(ErrorCodeType.OUTPUT_NODE_HIGH_NOT_FOUND);
 						}
 						node = element.Properties.OutputNodeHigh;
 					}
-					else if (xmlNodeType == PropertyType.OutputNodeLow) {
+					else if (xmlNodeType == PropertyType.NODE_OUTPUT_LOW) {
 						if (element.Properties.OutputNodeLow == null) {
 							ThrowReadException(ErrorCodeType.OUTPUT_NODE_LOW_NOT_FOUND);
 						}
@@ -1906,11 +1905,11 @@ namespace CALVAVO.Model.Services {
 				ParseLocationPop(ELEMENT_ID_PROPERTY);
 
 				Element.SafetyOutput newOutput = null;
-				if (xmlOutputType == ElementType.OutputFailSafe1SolidState) {
+				if (xmlOutputType == ElementType.SAFETY_OUTPUT_SOLID_STATE) {
 					newOutput = _Project.AddNewEquipmentSolidStateSafetyOutput(elementDescriptor, properties);
 					_Project.BitIndexes.DefineEntry(newOutput, xmlBitIndex);
 				}
-				else if (xmlOutputType == ElementType.OutputFailSafe1Relay) {
+				else if (xmlOutputType == ElementType.SAFETY_OUTPUT_RELAY) {
 					newOutput = _Project.AddNewEquipmentRelaySafetyOutput(elementDescriptor, properties);
 					_Project.BitIndexes.DefineEntry(newOutput, xmlBitIndex);
 				}
@@ -1940,16 +1939,16 @@ namespace CALVAVO.Model.Services {
 				int xmlBitIndex = ReadAttributeAsInt32("BitIndex", 1, _Project.BitIndexes.MaximumBitIndex);
 
 				VirtualNonSafetyInputDescriptor inputDescriptor = null;
-				if (xmlInputType == ElementType.VirtualInputManualReset) {
+				if (xmlInputType == ElementType.VIRTUAL_NON_SAFETY_INPUT_MANUAL_RESET) {
 					inputDescriptor = VirtualManualReset.FamilyDescriptor;
 				}
-				else if (xmlInputType == ElementType.VirtualInputOnOff) {
+				else if (xmlInputType == ElementType.VIRTUAL_NON_SAFETY_INPUT_ON_OFF) {
 					inputDescriptor = VirtualOnOff.FamilyDescriptor;
 				}
-				else if (xmlInputType == ElementType.VirtualInputMuteEnable) {
+				else if (xmlInputType == ElementType.VIRTUAL_NON_SAFETY_INPUT_MUTE_ENABLE) {
 					inputDescriptor = VirtualMuteEnable.FamilyDescriptor;
 				}
-				else if (xmlInputType == ElementType.VirtualInputCancelOffDelay) {
+				else if (xmlInputType == ElementType.VIRTUAL_NON_SAFETY_INPUT_CANCEL_OFF_DELAY) {
 					inputDescriptor = VirtualCancelOffDelay.FamilyDescriptor;
 				}
 				else {
@@ -2031,11 +2030,11 @@ namespace CALVAVO.Model.Services {
 				// Mode blocks and minimum-input press control blocks are read through fixed
 				// descriptors. For the press control block, the choice depends on whether the
 				// controller is expandable.
-				if (xmlBlockType == ElementType.FunctionBlockMode) {
+				if (xmlBlockType == ElementType.FUNCTION_BLOCK_MODE) {
 					ReadFunctionBlock(Mode.FamilyDescriptor, xmlBitIndex);
 					blockDescriptorFound = true;
 				}
-				else if (xmlBlockType == ElementType.FunctionBlockPressControlMinimumInputs) {
+				else if (xmlBlockType == ElementType.FUNCTION_BLOCK_PRESS_CONTROL_INPUTS) {
 					if (_Project.IsExpandable) {
 						ReadFunctionBlock(PressControlInputsWithSQS.FamilyDescriptor, xmlBitIndex);
 					}
@@ -2055,7 +2054,7 @@ namespace CALVAVO.Model.Services {
 			ParseLocationPop(ELEMENT_ID_ENTRY);
 		}
 
-		private void SetBlockSpecificInformation(Block block) {
+		private void SetBlockSpecificInformation(Element.Block block) {
 			if (block is PressControl) {
 				var pressBlock = block as PressControl;
 				if (block.Properties.MasterLocation != null) {

@@ -2,7 +2,6 @@ using CALVAVO.Common;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Functional;
 using CALVAVO.Model.Interfaces;
-using CALVAVO.Model.ModeSelector;
 using CALVAVO.Model.Property;
 using System;
 using System.Collections.Generic;
@@ -159,7 +158,7 @@ namespace CALVAVO.Model.Services
         /// Booleans use the project's own text form from BooleanTypes.ToText, not the .NET "True"
         /// and "False".
         /// </summary>
-        private void WriteAttributeAsBoolean(String attributeID, Boolean attributeValue)
+        private void WriteAttributeAsBoolean(String attributeID, bool attributeValue)
         {
             WriteAttributeAsText(attributeID, BooleanTypes.ToText(attributeValue));
         }
@@ -187,9 +186,9 @@ namespace CALVAVO.Model.Services
             switch (property.Type)
             {
                 case PropertyType.SIGNAL_ACTION_TIMEOUT:
-                case PropertyType.VIRTUAL_INPUT_BITINDEX:
-                case PropertyType.VIRTUAL_RESET_BITINDEX:
-                case PropertyType.PROFINET_LOCATION:
+                case PropertyType.SELECTION_VIRTUAL_INPUT_BITINDEX:
+                case PropertyType.SELECTION_VIRTUAL_RESET_BITINDEX:
+                case PropertyType.SELECTION_PROFINET_LOCATION:
                 case PropertyType.ACTUATION_CODE:
                 case PropertyType.NETWORK_TIMEOUT:
                     return ConfigDocumentVersion >= 15;
@@ -228,12 +227,12 @@ namespace CALVAVO.Model.Services
 
             // An OFF flashing rate is not written. The FLASHING_RATE case below therefore only
             // ever writes values other than OFF.
-            if (property.Type == PropertyType.FLASHING_RATE && ((Property.Enumerations.FlashingRate)property).Value == FlashingRateType.OFF)    // Dont include if value is off
+            if (property.Type == PropertyType.ENUMERATION_FLASHING_RATE && ((Property.Enumerations.FlashingRate)property).Value == FlashingRateType.NONE)    // Dont include if value is off
                 return;
 
             // Only Class B is written. A missing INPUT_CLASS property therefore stands for every
             // other class.
-            if (property.Type == PropertyType.INPUT_CLASS && ((Property.Enumerations.InputClass)property).Value != InputClassType.CLASS_B)    // Only include if value is Class B
+            if (property.Type == PropertyType.ENUMERATION_INPUT_CLASS && ((Property.Enumerations.InputClass)property).Value != InputClassType.CLASS_B)    // Only include if value is Class B
                 return;
 
             _XMLWriter.WriteStartElement(ELEMENT_ID_PROPERTY);
@@ -263,7 +262,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.CIRCUIT_DEFINITION:
+                case PropertyType.CIRCUIT:
                     {
                         var value = property as Circuit;
 
@@ -389,9 +388,9 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.MUTING_TIME_LIMIT:
+                case PropertyType.TIME_LIMIT_MUTING:
                     {
-                        var value = property as TimeLimits.Muting;
+                        var value = property as Property.TimeLimits.Muting;
 
                         WriteAttributeAsTimeSpan("Value", value.Value);
 
@@ -399,17 +398,17 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.INCH_PERIOD:
+                case PropertyType.TIME_LIMIT_INCH_PERIOD:
                     {
-                        var value = property as TimeLimits.InchPeriod;
+                        var value = property as Property.TimeLimits.InchPeriod;
 
                         WriteAttributeAsTimeSpan("Value", value.Value);
                     }
                     break;
 
-                case PropertyType.INCH_DUTY_CYCLE:
+                case PropertyType.TIME_LIMIT_INCH_DUTY_CYCLE:
                     {
-                        var value = property as TimeLimits.InchDutyCycle;
+                        var value = property as Property.TimeLimits.InchDutyCycle;
 
                         WriteAttributeAsTimeSpan("Value", value.Value);
                     }
@@ -433,7 +432,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.MUTING_MODE:
+                case PropertyType.ENUMERATION_MUTING_MODE:
                     {
                         var value = property as Property.ChoiceList<MutingModeType>;
 
@@ -441,7 +440,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.OUTPUT_CONTROL:
+                case PropertyType.ENUMERATION_OUTPUT_CONTROL:
                     {
                         var value = property as Property.ChoiceList<OutputControlType>;
 
@@ -449,7 +448,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.POWER_UP:
+                case PropertyType.ENUMERATION_POWER_UP_MODE:
                     {
                         var value = property as Property.ChoiceList<PowerUpType>;
 
@@ -457,7 +456,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.SIMULTANEITY_MODE:
+                case PropertyType.ENUMERATION_SIMULTANEITY:
                     {
                         var value = property as Property.ChoiceList<SimultaneityType>;
 
@@ -465,7 +464,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.SIGNAL_CONVENTION:
+                case PropertyType.ENUMERATION_SIGNAL_CONVENTION:
                     {
                         var value = property as Property.Enumerations.SignalConvention;
 
@@ -473,7 +472,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.FLASHING_RATE:
+                case PropertyType.ENUMERATION_FLASHING_RATE:
                     {
                         var value = property as Property.Enumerations.FlashingRate;
 
@@ -481,7 +480,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.INPUT_CLASS:
+                case PropertyType.ENUMERATION_INPUT_CLASS:
                     {
                         var value = property as Property.Enumerations.InputClass;
 
@@ -489,7 +488,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.ETHERNET:
+                case PropertyType.ETHERNET_SETTINGS:
                     {
                         var value = property as Property.EthernetSettings;
 
@@ -513,7 +512,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.MODBUS_TCP_IDS:
+                case PropertyType.MODBUS_SETTINGS:
                     {
                         var value = property as Property.ModbusSettings;
 
@@ -523,7 +522,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.EIPIDS_PCCC:
+                case PropertyType.EIP_PCCC_SETTINGS:
                     {
                         var value = property as Property.EIPPCCCSettings;
 
@@ -535,7 +534,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.OUTPUT_DELAY:
+                case PropertyType.SAFETY_OUTPUT_DELAY:
                     {
                         var value = property as Property.Enumerations.SafetyOutputDelay;
 
@@ -549,7 +548,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.ONE_SHOT:
+                case PropertyType.ENUMERATION_ONESHOT_MODE:
                     {
                         var value = property as Property.Enumerations.OneShotMode;
 
@@ -561,7 +560,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.LOCATION_X:
+                case PropertyType.SELECTION_MODULE:
                     {
                         var value = property as Property.Selections.Module;
 
@@ -569,7 +568,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.MANUAL_RESET:
+                case PropertyType.SELECTION_RESET_OPTIONS:
                     {
                         var value = property as Property.Selections.ResetOptions;
 
@@ -586,7 +585,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.LINK_X:
+                case PropertyType.SELECTION_SAFETY_OUTPUT:
                     {
                         var value = property as Property.Selections.SafetyOutput;
 
@@ -598,7 +597,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.FB_LOCATION:
+                case PropertyType.SELECTION_FUNCTION_BLOCK:
                     {
                         var value = property as Property.Selections.FunctionBlock;
 
@@ -608,7 +607,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.PRESS_CONTROL:
+                case PropertyType.SELECTION_PRESS_FUNCTION_BLOCK:
                     {
                         var value = property as Property.Selections.PressFunctionBlock;
 
@@ -628,7 +627,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.PROFINET_LOCATION:
+                case PropertyType.SELECTION_PROFINET_LOCATION:
                     {
                         var value = property as Property.Selections.ProfinetLocation;
 
@@ -637,7 +636,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.MUTING_LAMP_INDICATOR:
+                case PropertyType.SELECTION_LINK_TO_SAFETY_OUTPUT:
                     {
                         var value = property as Property.Selections.LinkToSafetyOutput;
 
@@ -658,7 +657,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.MUTING_SENSOR:
+                case PropertyType.SELECTION_INPUT:
                     {
                         var value = property as Property.Selections.Input;
 
@@ -668,7 +667,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.MANUAL_RESET_SECOND_INPUT:
+                case PropertyType.SELECTION_MANUAL_RESET_INPUT:
                     {
                         var value = property as Property.Selections.ManualResetInput;
 
@@ -680,7 +679,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.MUTING_OUTPUT:
+                case PropertyType.SELECTION_MUTING_BLOCK:
                     {
                         var value = property as Property.Selections.MutingBlock;
 
@@ -690,7 +689,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.BYPASS_OUTPUT:
+                case PropertyType.SELECTION_BYPASS_BLOCK:
                     {
                         var value = property as Property.Selections.BypassBlock;
 
@@ -699,21 +698,21 @@ namespace CALVAVO.Model.Services
                         WriteAttributeAsInt32("BitIndex", _Project.BitIndexes.GetBitIndexViaElement(value.Value));
                     }
                     break;
-                case PropertyType.VIRTUAL_OUTPUT_NUMBER:
+                case PropertyType.SELECTION_VIRTUAL_STATUS_OUTPUT_NUMBER:
                     {
                         var vso = property as Property.Selections.VirtualStatusOutputNumber;
 
                         WriteAttributeAsInt32("Value", vso.Value);
                     }
                     break;
-                case PropertyType.VIRTUAL_INPUT_BITINDEX:
+                case PropertyType.SELECTION_VIRTUAL_INPUT_BITINDEX:
                     {
                         var vi = property as Property.Selections.VirtualInputBitIndex;
 
                         WriteAttributeAsInt32("Value", vi.Value);
                     }
                     break;
-                case PropertyType.VIRTUAL_RESET_BITINDEX:
+                case PropertyType.SELECTION_VIRTUAL_RESET_BITINDEX:
                     {
                         var vr = property as Property.Selections.VirtualResetBitIndex;
 
@@ -925,7 +924,7 @@ namespace CALVAVO.Model.Services
                     WriteAttributeAsInt32("Value", ((ActuationCode)property).Value);
                     break;
 
-                case PropertyType.PRESSCONTROL_3COLORED_CONFIG:
+                case PropertyType.PRESS_CONTROL_COLOR_CONFIG:
                     {
                         List<PressControl3ColorEvent> pressControlColorConfig = (property as PressControlColorConfig).Value;
 
@@ -1102,7 +1101,7 @@ namespace CALVAVO.Model.Services
 
                 WriteAttributeAsInt32("BitIndex", _Project.BitIndexes.GetBitIndexViaElement(input));
 
-                if (input.Type == ElementType.INPUT_BUSMONITOR)
+                if (input.Type == ElementType.SAFETY_INPUT_BUS_MONITOR)
                 {
                     // The flag is only reassigned when a bus monitor input is reached. Every later
                     // input in this loop is then written with the last bus monitor's value, and

@@ -1,8 +1,4 @@
 using System;
-using CALVAVO.GaldeNo.Services;
-using SC.Communications;
-using CALVAVO.Model.Instruction;
-using CALVAVO.GaldeNo.Interop;
 using System.Runtime.Serialization;
 
 namespace CALVAVO.Model.Services {

@@ -1,5 +1,3 @@
-using CALVAVO.Common.Extensions;
-using CALVAVO.Common.GalaSoft.MvvmLight;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
 

@@ -1,8 +1,5 @@
 using System;
 using CALVAVO.Common.Collections;
-using CALVAVO.Common.Extensions;
-using CALVAVO.Common.GalaSoft.MvvmLight;
-using CALVAVO.Common.GalaSoft.MvvmLight.Messaging;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Language;
 using CALVAVO.Model;
@@ -13,7 +10,6 @@ using CALVAVO.Model.Element.Network;
 using CALVAVO.Model.Element.ParticipationList;
 using CALVAVO.Model.Element.ProgramLogic;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.ViewModel.Element;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
 

@@ -7,7 +7,6 @@ namespace CALVAVO.ViewModel
     using CALVAVO.Common.Collections;
     using CALVAVO.Model.Services;
     using CALVAVO.ViewModel.Command;
-    using CALVAVO.ViewModel.Display;
     using CALVAVO.ViewModel.Messages;
 
     /// <summary>

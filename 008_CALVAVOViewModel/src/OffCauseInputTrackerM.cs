@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Input;
-using CALVAVO.Common.Extensions;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Services;

@@ -18,7 +18,7 @@ namespace CALVAVO.ViewModel
         IFunctionalMonitor _functionalMonitor;
         private bool _visible;
         private List<FaultLogRecord> _lockoutLogRecords;
-        private ControlModeType _currentMode = ControlModeType.MainNormal;
+        private ControlModeType _currentMode = ControlModeType.NORMAL;
         private TimeSpan _upTime;
         private IEnumerable<OffCauseOutputTrackerVM> _sets;
 

@@ -47,6 +47,7 @@ using CALVAVO.ViewModel.Tree;
 using CALVAVO.ViewModel.WiringDiagram;
 
 using CALVAVO.Model.Event;
+using Property = CALVAVO.Model.Property;
 
 namespace CALVAVO.ViewModel
 {
@@ -545,7 +546,7 @@ namespace CALVAVO.ViewModel
                             //Check to see if we are connected via Ethernet, if so login with allow changes
                             if (DeviceVM.IsEthernetConnection() == true)
                             {
-                                ServiceResult<NetworkLoginService> loggedIn = _device.Device.NetworkLogin(NetworkLoginMode.ProtectedGroupAllowChanges);
+                                ServiceResult<NetworkLoginService> loggedIn = _device.Device.NetworkLogin(NetworkLoginMode.ProtectedGroupAllowChanges, null);
                                 if (loggedIn.Success && loggedIn.ReturnValue.GetAuthorizedUser() == AUTH_USER.Privileged)
                                 {
                                     ReadFlexBlock1ToBinaryProject(binaryProject);

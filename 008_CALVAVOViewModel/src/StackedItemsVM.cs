@@ -1,6 +1,4 @@
 using CALVAVO.Common.Collections;
-using CALVAVO.Common.Extensions;
-using CALVAVO.Common.GalaSoft.MvvmLight;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Language;
 using CALVAVO.Model;
@@ -11,7 +9,6 @@ using CALVAVO.Model.Element.Network;
 using CALVAVO.Model.Element.ProgramLogic;
 using CALVAVO.Model.Services;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.ViewModel.Element;
 using CALVAVO.ViewModel.Text;
 
 namespace CALVAVO.ViewModel

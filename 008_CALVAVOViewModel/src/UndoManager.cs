@@ -5,14 +5,12 @@ using System.Collections.Generic;
 using System.Linq;
 using CALVAVO.ViewModel;
 using CALVAVO.Common.Collections;
-using CALVAVO.Common.GalaSoft.MvvmLight;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Interfaces;
 using CALVAVO.ViewModel.Command;
 using System.Collections.Specialized;
 using CALVAVO.Model.Services;
-using CALVAVO.ViewModel.Element;
 using CALVAVO.ViewModel.WiringDiagram;
 
 namespace CALVAVO.ViewModel

@@ -1,5 +1,4 @@
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Device;
 
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.TextStrings;
@@ -16,7 +15,7 @@ namespace CALVAVO.Model.FunctionBlock
         /// <summary>
         /// Class that describes a Function Block Delay
         /// </summary>
-        public class Descriptor : CALVAVO.Model.Element.BlockElementDescriptor
+        public class Descriptor : CALVAVO.Model.BlockElementDescriptor
         {
             /// <summary>
             /// Constructor

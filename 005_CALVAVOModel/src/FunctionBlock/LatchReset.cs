@@ -33,7 +33,7 @@ namespace CALVAVO.Model.FunctionBlock
 				new Property.TextStrings.Name(
 					"LR",
 					1,
-					CALVAVO.Constants.MAXIMUM_ELEMENT_NAME_LENGTH
+					Constants.MAXIMUM_ELEMENT_NAME_LENGTH
 				)
 			);
 
@@ -49,7 +49,7 @@ namespace CALVAVO.Model.FunctionBlock
 			_FamilyProperties.AddProperty(new Property.InputNodeResetEnable(0, 1, true));
 
 			_FamilyProperties.AddProperty(new Property.OutputNodePrimary(1, // Min
-																		   CALVAVO.Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
+																		   Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
 																		   false, // AllowExpandable
 																		   false)); // configureable 
 

@@ -1,10 +1,7 @@
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
-using CALVAVO.Model.Property.InputNode;
 using CALVAVO.Model.Property.Locations;
-using CALVAVO.Model.Property.OutputNode;
 using CALVAVO.Model.Property.TextStrings;
-using PropertyID = CALVAVO.Model.Property.PropertyID;
 using ElementType = CALVAVO.Model.ElementType;
 namespace CALVAVO.Model.FunctionBlock
 {

@@ -2,7 +2,6 @@ using CALVAVO.Common;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Functional;
-using Language.UI.Localization;
 
 namespace CALVAVO.Model.FunctionBlock
 {

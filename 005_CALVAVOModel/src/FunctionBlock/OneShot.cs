@@ -1,15 +1,10 @@
 using System;
 
 using CALVAVO.Model.Property;
-using CALVAVO.Model.Property.InputNode;
-using CALVAVO.Model.Property.OutputNode;
 using CALVAVO.Model.Property.Enumerations;
 using CALVAVO.Model.Property.TextStrings;
 using CALVAVO.Model.Property.Locations;
 using CALVAVO.Model.Element;
-using PropertyID = CALVAVO.Model.Property.PropertyID;
-using Language = CALVAVO.Model.Property.Enumerations.Language;
-using InputType = CALVAVO.Model.Property.Enumerations.InputType;
 namespace CALVAVO.Model.FunctionBlock
 {
     public class OneShot:CALVAVO.Model.Element.FunctionBlock

@@ -4,7 +4,6 @@ using CALVAVO.Common;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Functional;
-using Language.UI.Localization;
 
 namespace CALVAVO.Model.FunctionBlock
 {
@@ -47,7 +46,7 @@ namespace CALVAVO.Model.FunctionBlock
 			// Searches the shared family property set, not this instance's, so clearing affects
 			// the template every new PressControl starts from.
 			var closedLoopProperty = (from property in _FamilyProperties
-									  where (property.Type == Model.Property.PropertyType.CLOSED_LOOP_OUTPUTS)
+									  where (property.Type == Model.PropertyType.CLOSED_LOOP_OUTPUTS)
 									  select property).FirstOrDefault() as Model.Property.ClosedLoopOutputs;
 
 			// Throws if no CLOSED_LOOP_OUTPUTS property is found, since the as-cast then yields
@@ -71,7 +70,7 @@ namespace CALVAVO.Model.FunctionBlock
 				new Property.TextStrings.Name(
 					"PC",
 					1,
-					CALVAVO.Constants.MAXIMUM_ELEMENT_NAME_LENGTH
+					Constants.MAXIMUM_ELEMENT_NAME_LENGTH
 				)
 			);
 
@@ -86,19 +85,19 @@ namespace CALVAVO.Model.FunctionBlock
 			_FamilyProperties.AddProperty(new Property.InputNodePressControlInputs(0, 1, true));
 
 			_FamilyProperties.AddProperty(new Property.OutputNodePrimary(1, // Min
-																		   CALVAVO.Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
+																		   Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
 																		   false, // AllowExpandable
 																		   false)); // configureable
 			_FamilyProperties.AddProperty(new Property.OutputNodeSecondary(1, // Min
-																			 CALVAVO.Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
+																			 Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
 																			 false, // AllowExpandable
 																			 false)); // configureable
 			_FamilyProperties.AddProperty(new Property.OutputNodeHigh(1, // Min
-																		CALVAVO.Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
+																		Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
 																		true, // AllowExpandable
 																		false)); // configureable
 			_FamilyProperties.AddProperty(new Property.OutputNodeLow(1, // Min
-																	   CALVAVO.Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
+																	   Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
 																	   true, // AllowExpandable
 																	   false)); // configureable
 

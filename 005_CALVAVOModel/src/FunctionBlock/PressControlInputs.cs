@@ -2,7 +2,6 @@ using CALVAVO.Common;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Functional;
-using Language.UI.Localization;
 
 namespace CALVAVO.Model.FunctionBlock
 {
@@ -34,7 +33,7 @@ namespace CALVAVO.Model.FunctionBlock
 				new Property.TextStrings.Name(
 					"PI",
 					1,
-					CALVAVO.Constants.MAXIMUM_ELEMENT_NAME_LENGTH
+					Constants.MAXIMUM_ELEMENT_NAME_LENGTH
 				)
 			);
 
@@ -43,7 +42,7 @@ namespace CALVAVO.Model.FunctionBlock
 			_FamilyProperties.AddProperty(new Property.InputNodePressControlMutableSafety(0, 1, true));
 
 			_FamilyProperties.AddProperty(new Property.OutputNodePrimary(1, // Min
-																		   CALVAVO.Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
+																		   Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
 																		   false, // AllowExpandable
 																		   false)); // configureable 
 

@@ -2,7 +2,6 @@ using CALVAVO.Common;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Functional;
-using Language.UI.Localization;
 
 namespace CALVAVO.Model.FunctionBlock
 {
@@ -39,7 +38,7 @@ namespace CALVAVO.Model.FunctionBlock
 				new Property.TextStrings.Name(
 					"PI",
 					1,
-					CALVAVO.Constants.MAXIMUM_ELEMENT_NAME_LENGTH
+					Constants.MAXIMUM_ELEMENT_NAME_LENGTH
 				)
 			);
 			// All five inputs are optional, with at most one connection each.
@@ -51,7 +50,7 @@ namespace CALVAVO.Model.FunctionBlock
 			_FamilyProperties.AddProperty(new Property.Booleans.IsPressDualPressure());
 
 			_FamilyProperties.AddProperty(new Property.OutputNodePrimary(1, // Min
-																		   CALVAVO.Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
+																		   Constants.MAXIMUM_OUTPUT_NODE_CONNECTIONS, // Max
 																		   false, // AllowExpandable
 																		   false)); // configureable 
 

@@ -1,5 +1,4 @@
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Language;
 
 namespace CALVAVO.Model.InputTracking
 {

@@ -1,6 +1,6 @@
 using System;
 using CALVAVO.Common.Collections;
-using CALVAVO.Model.Language;
+using CALVAVO.Model.Element;
 
 namespace CALVAVO.Model.InputTracking
 {

@@ -1,5 +1,4 @@
 using System;
-using CALVAVO.Model.Language;
 using CALVAVO.Model.Element;
 
 namespace CALVAVO.Model.LadderLogic
@@ -57,7 +56,7 @@ namespace CALVAVO.Model.LadderLogic
 
             // Elements are laid out left to right on startRow in rung order, each advancing
             // columnsUsed by the width it took.
-            foreach (CALVAVO.Model.Element.Element element in rung)
+            foreach (Element element in rung)
             {
                 // Each of these element types fills exactly one cell.
                 if ((element is SingleContact) ||
@@ -227,7 +226,7 @@ namespace CALVAVO.Model.LadderLogic
                         // Element cells are never cleared here, only connector cells.
                         if (cell.Type == LadderCellType.ELEMENT)
                         {
-                            if (cell.Element is CALVAVO.Model.Element.OutputElement)
+                            if (cell.Element is OutputElement)
                             {
                                 terminatingElementFound = true;
                                 terminatingColumn = column;
@@ -261,7 +260,7 @@ namespace CALVAVO.Model.LadderLogic
         /// <param name="columnIndex">Column index to justify at</param>
         public void RightJustifyOutputs(int columnIndex)
         {
-            if (columnIndex >= LadderLogic.Constants.LADDER_LOGIC_COLUMNS)
+            if (columnIndex >= Constants.LADDER_LOGIC_COLUMNS)
             {
                 throw new Exception("Invalid columnIndex specified");
             }
@@ -275,7 +274,7 @@ namespace CALVAVO.Model.LadderLogic
                     {
                         // Only the first output in each row is moved; the break also skips
                         // anything right of it.
-                        if ((cell.Type == LadderCellType.ELEMENT) && (cell.Element is CALVAVO.Model.Element.OutputElement))
+                        if ((cell.Type == LadderCellType.ELEMENT) && (cell.Element is OutputElement))
                         {
                             bool moveRequired = false;
                             // Overwrites cells from the output's column up to columnIndex - 1 with
@@ -318,7 +317,7 @@ namespace CALVAVO.Model.LadderLogic
                         Cell cell = this._Cells[row, column];
                         if (cell != null)
                         {
-                            if ((cell.Type == LadderCellType.ELEMENT) && (cell.Element is CALVAVO.Model.Element.OutputElement))
+                            if ((cell.Type == LadderCellType.ELEMENT) && (cell.Element is OutputElement))
                             {
                                 if (column > rightColumn)
                                 {

@@ -1,7 +1,6 @@
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Locations;
-using CALVAVO.Model.Property.LogicAlgebra;
 using CALVAVO.Model.Property.TextStrings;
 
 namespace CALVAVO.Model.LogicBlock

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Booleans;
-using CALVAVO.Model.Property.Circuits;
 using CALVAVO.Model.Property.Locations;
-using CALVAVO.Model.Property.LogicAlgebra;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Property.TextStrings;
 
@@ -44,7 +42,7 @@ namespace CALVAVO.Model.NonSafetyInput
             _FamilyProperties.AddProperty(new CALVAVO.Model.Property.Locations.References());
         }
 
-        public ManualReset(Descriptor descriptor, CALVAVO.Model.Element.Module parentModule, CALVAVO.Model.Property.Owner initialProperties)
+        public ManualReset(Descriptor descriptor, CALVAVO.Model.Module parentModule, CALVAVO.Model.Property.Owner initialProperties)
             : base(descriptor.ElementType, parentModule, initialProperties)
         {
         }
@@ -59,7 +57,7 @@ namespace CALVAVO.Model.NonSafetyInput
             /// <summary>
             /// Factory that creates a ManualReset bound to this descriptor's element type.
             /// </summary>
-            public override CALVAVO.Model.Element.IPhysicalElement CreateElement(CALVAVO.Model.Element.Module ParentModule, CALVAVO.Model.Property.Owner InitialProperties)
+            public override CALVAVO.Model.Element.IPhysicalElement CreateElement(CALVAVO.Model.Module ParentModule, CALVAVO.Model.Property.Owner InitialProperties)
             {
                 return new ManualReset(this, ParentModule, InitialProperties);
             }

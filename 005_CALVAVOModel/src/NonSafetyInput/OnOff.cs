@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
-using CALVAVO.Model.Property.Circuits;
 using CALVAVO.Model.Property.Locations;
-using CALVAVO.Model.Property.LogicAlgebra;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Property.TextStrings;
 using CALVAVO.Model.Property.TimeLimits;
@@ -43,7 +41,7 @@ namespace CALVAVO.Model.NonSafetyInput
             _FamilyProperties.AddProperty(new CALVAVO.Model.Property.Locations.References());
         }
 
-        public OnOff(Descriptor descriptor, CALVAVO.Model.Element.Module parentModule, CALVAVO.Model.Property.Owner initialProperties)
+        public OnOff(Descriptor descriptor, CALVAVO.Model.Module parentModule, CALVAVO.Model.Property.Owner initialProperties)
             : base(descriptor.ElementType, parentModule, initialProperties)
         {
         }
@@ -58,7 +56,7 @@ namespace CALVAVO.Model.NonSafetyInput
             /// <summary>
             /// Factory that creates an OnOff bound to this descriptor's element type.
             /// </summary>
-            public override CALVAVO.Model.Element.IPhysicalElement CreateElement(CALVAVO.Model.Element.Module ParentModule, CALVAVO.Model.Property.Owner InitialProperties)
+            public override CALVAVO.Model.Element.IPhysicalElement CreateElement(CALVAVO.Model.Module ParentModule, CALVAVO.Model.Property.Owner InitialProperties)
             {
                 return new OnOff(this, ParentModule, InitialProperties);
             }

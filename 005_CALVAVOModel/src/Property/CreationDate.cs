@@ -9,7 +9,7 @@ namespace CALVAVO.Model.Property
     {
         protected DateTime _Value = DateTime.Now;
 
-        public CreationDate() : base(CALVAVO.Model.Property.PropertyType.CREATION_DATE)
+        public CreationDate() : base(CALVAVO.Model.PropertyType.CREATION_DATE)
         {
 
         }

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using CALVAVO.Common;
-using CALVAVO.Model.Property.Configuration;
 using CALVAVO.Networking;
 
 namespace CALVAVO.Model.Property

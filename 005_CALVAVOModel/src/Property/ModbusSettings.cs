@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using CALVAVO.Common;
-using CALVAVO.Model.Property.Configuration;
 using CALVAVO.Networking;
 
 namespace CALVAVO.Model.Property

@@ -5,6 +5,8 @@ using System.Linq;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Functional;
+using Base = CALVAVO.Model.Element.Base;
+using Boolean = System.Boolean;
 
 namespace CALVAVO.Model.Rules
 {
@@ -16,14 +18,14 @@ namespace CALVAVO.Model.Rules
     public class FunctionalDiagram
     {
         /// <summary>
-        /// Any result from IsElementProperlyConnected other than ConnectionPriorityType.NONE counts
-        /// as a fault. So NONE means nothing is missing, not that the input is unused.
+        /// Any result from IsElementProperlyConnected other than RoutingStatus.VALID counts
+        /// as a fault. So VALID means nothing is missing, not that the input is unused.
         /// </summary>
         public static RulingType Case_NNNN_IsFunctionalInputInUse(Project project, Base input)
         {
-            // Whichever priority level comes back, the result is the same not-connected ruling.
-            // The level is not passed on to the caller.
-            if (project.IsElementProperlyConnected(input) != ConnectionPriorityType.NONE)
+            // Whichever routing fault comes back, the result is the same not-connected ruling.
+            // The fault is not passed on to the caller.
+            if (project.IsElementProperlyConnected(input) != RoutingStatus.VALID)
             {
                 return RulingType.INVALID_FUNCTIONAL_INPUT_NOT_CONNECTED;
             }
@@ -32,11 +34,11 @@ namespace CALVAVO.Model.Rules
         }
 
         /// <summary>
-        /// Same NONE test as for inputs, but for a function or logic block as a whole.
+        /// Same VALID test as for inputs, but for a function or logic block as a whole.
         /// </summary>
         public static RulingType Case_NNNN_IsFunctionalBlockProperlyConnected(Project project, Block block)
         {
-            if (project.IsElementProperlyConnected(block) != ConnectionPriorityType.NONE)
+            if (project.IsElementProperlyConnected(block) != RoutingStatus.VALID)
             {
                 return RulingType.INVALID_FUNCTIONAL_BLOCK_NOT_PROPERLY_CONNCTED;
             }
@@ -44,11 +46,11 @@ namespace CALVAVO.Model.Rules
         }
 
         /// <summary>
-        /// Same NONE test, applied to a safety output element.
+        /// Same VALID test, applied to a safety output element.
         /// </summary>
         public static RulingType Case_NNNN_IsFunctionalSafetyOutputProperlyConnected(Project project, SafetyOutput safetyOutput)
         {
-            if (project.IsElementProperlyConnected(safetyOutput) != ConnectionPriorityType.NONE)
+            if (project.IsElementProperlyConnected(safetyOutput) != RoutingStatus.VALID)
             {
                 return RulingType.INVALID_FUNCTIONAL_SAFETY_OUTPUT_NOT_PROPERLY_CONNCTED;
             }
@@ -349,7 +351,7 @@ namespace CALVAVO.Model.Rules
             if (new Func<SafetyOutput, bool>(so => so != null && !so.IsAvailable)(outputNode.Owner.Parent as SafetyOutput) ||
                 new Func<SafetyOutput, bool>(so => so != null && !so.IsAvailable)(inputNode.Owner.Parent as SafetyOutput))
             {
-                flags.ConnectionRule = Functional.ConnectionRule.L1;
+                flags.ConnectionRule = ConnectionRule.L1;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -359,7 +361,7 @@ namespace CALVAVO.Model.Rules
             // Rule A3
             if (outputNode.Owner.Parent == inputNode.Owner.Parent)
             {
-                flags.ConnectionRule = Functional.ConnectionRule.A3;
+                flags.ConnectionRule = ConnectionRule.A3;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -384,7 +386,7 @@ namespace CALVAVO.Model.Rules
                 !(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.IManualReset) &&
                 !outputNodeReset)
             {
-                flags.ConnectionRule = Functional.ConnectionRule.G5;
+                flags.ConnectionRule = ConnectionRule.G5;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -396,7 +398,7 @@ namespace CALVAVO.Model.Rules
                 !(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.IManualReset) &&
                 !outputNodeReset)
             {
-                flags.ConnectionRule = Functional.ConnectionRule.G2;
+                flags.ConnectionRule = ConnectionRule.G2;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -404,7 +406,7 @@ namespace CALVAVO.Model.Rules
                 !(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.IManualReset) &&
                 !outputNodeReset)
             {
-                flags.ConnectionRule = Functional.ConnectionRule.G1;
+                flags.ConnectionRule = ConnectionRule.G1;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -415,7 +417,7 @@ namespace CALVAVO.Model.Rules
                 {
                     if (!(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.IManualReset) && !outputNodeReset)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.G3;
+                        flags.ConnectionRule = ConnectionRule.G3;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
@@ -430,7 +432,7 @@ namespace CALVAVO.Model.Rules
                     !(outputNode.Owner.Parent is CALVAVO.Model.SafetyInput.SafetyMat) && 
                     !(outputNode.Owner.Parent is CALVAVO.Model.SafetyInput.ProtectiveStop))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.I1;
+                    flags.ConnectionRule = ConnectionRule.I1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
 
@@ -447,7 +449,7 @@ namespace CALVAVO.Model.Rules
                     outputNode.Owner.Circuit.CircuitValue != CircuitDefinition.ComplimentaryPNPSwitch &&
                     outputNode.Owner.Circuit.CircuitValue != CircuitDefinition.SafetyMat4Terminal)
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.I2;
+                    flags.ConnectionRule = ConnectionRule.I2;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -455,7 +457,7 @@ namespace CALVAVO.Model.Rules
             if (inputNode.Type == PropertyType.NODE_INPUT_CANCEL_DELAY &&
                 !(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.ICancelOffDelay))
             {
-                flags.ConnectionRule = Functional.ConnectionRule.C1;
+                flags.ConnectionRule = ConnectionRule.C1;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -468,7 +470,7 @@ namespace CALVAVO.Model.Rules
                 !(inputNode is InputNodeReset) &&
                 !(inputNode is InputNodePrimary && inputNodeReset == true))
             {
-                flags.ConnectionRule = Functional.ConnectionRule.G4;
+                flags.ConnectionRule = ConnectionRule.G4;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -481,14 +483,14 @@ namespace CALVAVO.Model.Rules
                 !(inputNode is InputNodeReset) &&
                 !(inputNode is InputNodePrimary && inputNodeReset == true))
             {
-                flags.ConnectionRule = Functional.ConnectionRule.G6;
+                flags.ConnectionRule = ConnectionRule.G6;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
             if (outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.ICancelOffDelay &&
                 !(inputNode is InputNodeCancelDelay))
             {
-                flags.ConnectionRule = Functional.ConnectionRule.C2;
+                flags.ConnectionRule = ConnectionRule.C2;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -498,7 +500,7 @@ namespace CALVAVO.Model.Rules
                 outputNode.Owner.Circuit.CircuitValue == CircuitDefinition.DualChannel2Terminal &&
                 !(inputNode is InputNodeEDM))
             {
-                flags.ConnectionRule = Functional.ConnectionRule.D1;
+                flags.ConnectionRule = ConnectionRule.D1;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -510,7 +512,7 @@ namespace CALVAVO.Model.Rules
             if (outputNode.Owner.Parent is CALVAVO.Model.SafetyInput.MutingSensorPair &&
                 !(inputNode is InputNodeMutePair1) && !(inputNode is InputNodeMutePair2))
             {
-                    flags.ConnectionRule = Functional.ConnectionRule.I3;
+                    flags.ConnectionRule = ConnectionRule.I3;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -523,7 +525,7 @@ namespace CALVAVO.Model.Rules
                 {
                     if (inputNode.Type != PropertyType.NODE_INPUT_THC)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.K1;
+                        flags.ConnectionRule = ConnectionRule.K1;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
@@ -531,7 +533,7 @@ namespace CALVAVO.Model.Rules
                 {
                     if (inputNode.Type != PropertyType.NODE_INPUT_PRIMARY)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.K1;
+                        flags.ConnectionRule = ConnectionRule.K1;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
 
@@ -543,7 +545,7 @@ namespace CALVAVO.Model.Rules
                          (inputNode.Owner.OutputNodePrimary.Destinations[0].Owner.Parent is FunctionBlock.MutingTHC ||
                           inputNode.Owner.OutputNodePrimary.Destinations[0].Owner.Parent is FunctionBlock.PressControl)))
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.B2;
+                        flags.ConnectionRule = ConnectionRule.B2;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
@@ -552,7 +554,7 @@ namespace CALVAVO.Model.Rules
                     if (inputNode.Owner.Parent is CALVAVO.Model.LogicBlock.RSFlipFlop ||
                         inputNode.Owner.Parent is CALVAVO.Model.LogicBlock.SRFlipFlop)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.K1;
+                        flags.ConnectionRule = ConnectionRule.K1;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                     else if (inputNode.Owner.Parent is CALVAVO.Model.Element.SafetyOutput &&
@@ -562,9 +564,9 @@ namespace CALVAVO.Model.Rules
                         // whose latch-reset input is hidden. Rule L4 below adds a refusal for a
                         // manual power-up mode.
                         if (inputNode.Owner.OutputDelay.DelayType == DelayType.OFF_DELAY ||
-                            inputNode.Owner.InputNodeLatchReset.Visibility == CALVAVO.Model.Element.Visibility.INVISIBLE)
+                            inputNode.Owner.InputNodeLatchReset.Visibility == NodeVisibility.Collapsed)
                         {
-                            flags.ConnectionRule = Functional.ConnectionRule.K1;
+                            flags.ConnectionRule = ConnectionRule.K1;
                             return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                         }
                     }
@@ -574,7 +576,7 @@ namespace CALVAVO.Model.Rules
                     inputNode.Type == PropertyType.NODE_INPUT_PRIMARY &&
                     inputNode.Owner.PowerUpMode.Value == PowerUpType.POWER_UP_MANUAL)
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.L4;
+                    flags.ConnectionRule = ConnectionRule.L4;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -626,7 +628,7 @@ namespace CALVAVO.Model.Rules
                 // Connecting output to a Bypass is per rule B5.
                 if (inputNode.Owner.InputActiveLockout.Value == false)
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.B5;
+                    flags.ConnectionRule = ConnectionRule.B5;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -643,7 +645,7 @@ namespace CALVAVO.Model.Rules
                     if (bypassDestination.Owner.Parent is CALVAVO.Model.FunctionBlock.MutingTHC &&
                         bypassDestination is CALVAVO.Model.Property.InputNodeTHC)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.B2;
+                        flags.ConnectionRule = ConnectionRule.B2;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
@@ -659,14 +661,14 @@ namespace CALVAVO.Model.Rules
                     if (inputNode.Owner.Parent is CALVAVO.Model.FunctionBlock.MutingTHC &&
                         inputNode is CALVAVO.Model.Property.InputNodeTHC)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.B3;
+                        flags.ConnectionRule = ConnectionRule.B3;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
 
                     if (outputNode.Destinations[0].Owner.Parent is CALVAVO.Model.FunctionBlock.MutingTHC &&
                         outputNode.Destinations[0] is CALVAVO.Model.Property.InputNodeTHC)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.B4;
+                        flags.ConnectionRule = ConnectionRule.B4;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
@@ -681,14 +683,14 @@ namespace CALVAVO.Model.Rules
                               inputNode.Owner.Parent is CALVAVO.Model.FunctionBlock.PressControl) ||
                             !(inputNode is CALVAVO.Model.Property.InputNodeTHC))
                         {
-                            flags.ConnectionRule = Functional.ConnectionRule.J3;
+                            flags.ConnectionRule = ConnectionRule.J3;
                             return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                         }
                     }
                     else if (inputNode.Owner.Parent is CALVAVO.Model.FunctionBlock.MutingTHC &&
                         inputNode is CALVAVO.Model.Property.InputNodeTHC)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.J3;
+                        flags.ConnectionRule = ConnectionRule.J3;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
@@ -707,13 +709,13 @@ namespace CALVAVO.Model.Rules
                         outputNode.Owner.InputNodePrimary.ConnectedSources[0] != null &&
                         !(outputNode.Owner.InputNodePrimary.ConnectedSources[0].Node.Owner.Parent is CALVAVO.Model.SafetyInput.TwoHandControl))
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.J3;
+                        flags.ConnectionRule = ConnectionRule.J3;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
                 else
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.K1;
+                    flags.ConnectionRule = ConnectionRule.K1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -732,7 +734,7 @@ namespace CALVAVO.Model.Rules
                     !(inputNode.Owner.Parent is CALVAVO.Model.Element.SafetyOutput) &&
                     !(FunctionalDiagram.IsLogicBlock(inputNode.Owner.Parent)))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.J1;
+                    flags.ConnectionRule = ConnectionRule.J1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -744,22 +746,22 @@ namespace CALVAVO.Model.Rules
                 // primary input unless that Bypass's first destination is a press control without
                 // single-signal initiation.
                 if (!((inputNode.Owner.Parent is CALVAVO.Model.FunctionBlock.PressControl) &&
-                    inputNode.Type == CALVAVO.Model.Property.PropertyType.NODE_INPUT_THC))
+                    inputNode.Type == PropertyType.NODE_INPUT_THC))
                 {
                     if (inputNode.Owner.Parent is CALVAVO.Model.FunctionBlock.Bypass &&
-                        inputNode.Type == CALVAVO.Model.Property.PropertyType.NODE_INPUT_PRIMARY)
+                        inputNode.Type == PropertyType.NODE_INPUT_PRIMARY)
                     {
                         if (inputNode.Owner.OutputNodePrimary.Destinations.Count > 0 &&
                             inputNode.Owner.OutputNodePrimary.Destinations[0].Owner.Parent is CALVAVO.Model.FunctionBlock.PressControl &&
                             (inputNode.Owner.OutputNodePrimary.Destinations[0].Owner.Parent as CALVAVO.Model.FunctionBlock.PressControl).Properties.IsSingleSignalInitiation.Value == false)
                         {
-                            flags.ConnectionRule = Functional.ConnectionRule.P5;
+                            flags.ConnectionRule = ConnectionRule.P5;
                             return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                         }
                     }
                     else
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.P5;
+                        flags.ConnectionRule = ConnectionRule.P5;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
@@ -770,9 +772,9 @@ namespace CALVAVO.Model.Rules
                 !(inputNode.Owner.Parent is CALVAVO.Model.FunctionBlock.PressControl ||
                   inputNode.Owner.Parent is CALVAVO.Model.FunctionBlock.PressControlInputsWithSQS))
             {
-                if (!(inputNode.Owner.Parent is CALVAVO.Model.FunctionBlock.Bypass && inputNode.Type == CALVAVO.Model.Property.PropertyType.NODE_INPUT_PRIMARY))
+                if (!(inputNode.Owner.Parent is CALVAVO.Model.FunctionBlock.Bypass && inputNode.Type == PropertyType.NODE_INPUT_PRIMARY))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.P5;
+                    flags.ConnectionRule = ConnectionRule.P5;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -785,7 +787,7 @@ namespace CALVAVO.Model.Rules
                  inputNode.Owner.OutputDelay.DelayType == DelayType.OFF_DELAY ||
                  inputNode.Owner.PowerUpMode.Value == PowerUpType.POWER_UP_MANUAL))
             {
-                flags.ConnectionRule = Functional.ConnectionRule.P8;
+                flags.ConnectionRule = ConnectionRule.P8;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
@@ -829,14 +831,14 @@ namespace CALVAVO.Model.Rules
                 if (inputNode is InputNodeReset &&
                     !(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.IManualReset))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.K1;
+                    flags.ConnectionRule = ConnectionRule.K1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
 
                 if (inputNode is InputNodePressControlMode &&
                     !(outputNode.Owner.Parent is FunctionBlock.Mode))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.K1;
+                    flags.ConnectionRule = ConnectionRule.K1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
 
@@ -844,14 +846,14 @@ namespace CALVAVO.Model.Rules
                     !(outputNode.Owner.Parent is FunctionBlock.PressControlInputs || 
                       outputNode.Owner.Parent is FunctionBlock.PressControlInputsWithSQS))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.K1;
+                    flags.ConnectionRule = ConnectionRule.K1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
 
                 if ((inputNode is InputNodePressControlTOS || inputNode is InputNodePressControlBOS) &&
                     !(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.OnOff))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.P2;
+                    flags.ConnectionRule = ConnectionRule.P2;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -862,7 +864,7 @@ namespace CALVAVO.Model.Rules
                 if ((inputNode is InputNodeModeRun || inputNode is InputNodeModeInchUp || inputNode is InputNodeModeInchDown) &&
                     !(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.IOnOff))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.P1;
+                    flags.ConnectionRule = ConnectionRule.P1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -873,7 +875,7 @@ namespace CALVAVO.Model.Rules
                 if (!(inputNode.Owner.Parent is FunctionBlock.PressControl) ||
                         !(inputNode is InputNodePressControlMode))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.K1;
+                    flags.ConnectionRule = ConnectionRule.K1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -884,7 +886,7 @@ namespace CALVAVO.Model.Rules
                 if (!(inputNode.Owner.Parent is FunctionBlock.PressControl) ||
                         !(inputNode is InputNodePressControlInputs))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.K1;
+                    flags.ConnectionRule = ConnectionRule.K1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -894,7 +896,7 @@ namespace CALVAVO.Model.Rules
                 if (!(inputNode.Owner.Parent is FunctionBlock.PressControl) ||
                         !(inputNode is InputNodePressControlInputs))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.K1;
+                    flags.ConnectionRule = ConnectionRule.K1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -905,7 +907,7 @@ namespace CALVAVO.Model.Rules
             {
                 if (inputNode is InputNodePressControlPIP && !(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.OnOff))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.P2;
+                    flags.ConnectionRule = ConnectionRule.P2;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
 
@@ -913,14 +915,14 @@ namespace CALVAVO.Model.Rules
                     !(outputNode.Owner.Parent is CALVAVO.Model.SafetyInput.FootPedal) &&
                     !(outputNode.Owner.Parent is CALVAVO.Model.NonSafetyInput.OnOff))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.P7;
+                    flags.ConnectionRule = ConnectionRule.P7;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
 
                 if (inputNode is InputNodePressControlMuteSensor &&
                     !(outputNode.Owner.Parent is CALVAVO.Model.SafetyInput.PressControlMuteSensor))
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.P4;
+                    flags.ConnectionRule = ConnectionRule.P4;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
 
@@ -1100,14 +1102,14 @@ namespace CALVAVO.Model.Rules
                 if (outputNode.Destinations[0] is InputNodePrimary &&
                     outputNode.Destinations[0].Owner.Parent is FunctionBlock.Muting)
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.H2;
+                    flags.ConnectionRule = ConnectionRule.H2;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
 
                 if (inputNode.Owner.Parent is FunctionBlock.Muting &&
                     inputNode is InputNodePrimary)
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.H1;
+                    flags.ConnectionRule = ConnectionRule.H1;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -1124,12 +1126,12 @@ namespace CALVAVO.Model.Rules
                     if (inputNode.Owner.OutputNodePrimary.Destinations[0] is InputNodePrimary &&
                         inputNode.Owner.OutputNodePrimary.Destinations[0].Owner.Parent is FunctionBlock.Muting)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.F2;
+                        flags.ConnectionRule = ConnectionRule.F2;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                     else if (inputNode.Owner.OutputNodePrimary.Destinations[0] is InputNodePressControlMutableSafety)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.F2;
+                        flags.ConnectionRule = ConnectionRule.F2;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
@@ -1147,7 +1149,7 @@ namespace CALVAVO.Model.Rules
             {
                 if (inputNode.Owner.Parent is SafetyOutput && inputNode is InputNodePrimary)
                 {
-                    flags.ConnectionRule = Functional.ConnectionRule.L2;
+                    flags.ConnectionRule = ConnectionRule.L2;
                     return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                 }
             }
@@ -1160,15 +1162,15 @@ namespace CALVAVO.Model.Rules
             {
                 if (inputNode.Owner.Parent is SafetyOutput)
                 {
-                    if (inputNode.Owner.InputNodeLatchReset.Visibility == Visibility.INVISIBLE)
+                    if (inputNode.Owner.InputNodeLatchReset.Visibility == NodeVisibility.Collapsed)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.L3;
+                        flags.ConnectionRule = ConnectionRule.L3;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
 
                     if (inputNode.Owner.PowerUpMode.Value == PowerUpType.POWER_UP_MANUAL)
                     {
-                        flags.ConnectionRule = Functional.ConnectionRule.L4;
+                        flags.ConnectionRule = ConnectionRule.L4;
                         return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
                     }
                 }
@@ -1220,14 +1222,14 @@ namespace CALVAVO.Model.Rules
             // Rule B7 
             if ((outputNodeSafetyESTOP || outputNodeSafetyROPE) && inputNodeBypass)
             {
-                flags.ConnectionRule = Functional.ConnectionRule.B7;
+                flags.ConnectionRule = ConnectionRule.B7;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 
             // Rule E4
             if ((outputNodeSafetyESTOP || outputNodeSafetyROPE) && inputNodeEnablingDevice)
             {
-                flags.ConnectionRule = Functional.ConnectionRule.E4;
+                flags.ConnectionRule = ConnectionRule.E4;
                 return RulingType.INVALID_FUNCTIONAL_CONNECTION_FAILS_SPECIFIC_RULE;
             }
 

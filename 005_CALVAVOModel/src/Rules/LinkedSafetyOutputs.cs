@@ -23,7 +23,7 @@ namespace CALVAVO.Model.Rules
             }
 
             // No Delay allowed
-            if (safetyOutputProperties.OutputDelay.DelayType != DelayType.NO_DELAY)
+            if (safetyOutputProperties.OutputDelay.DelayType != DelayType.NONE)
             {
                 // The delay check runs first, so an unconnected output with a delay reports the
                 // delay ruling.

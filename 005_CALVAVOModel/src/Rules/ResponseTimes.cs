@@ -4,7 +4,6 @@ using CALVAVO.Model.LogicBlock;
 using CALVAVO.Model.NonSafetyInput;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.SafetyInput;
-using CALVAVO.Model.TaggedText;
 namespace CALVAVO.Model.Rules
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.LogicBlock;
-using CALVAVO.Model.TaggedText;
 
 namespace CALVAVO.Model.Rules
 {
@@ -28,15 +27,15 @@ namespace CALVAVO.Model.Rules
             {
                 case ElementType.STATUS_OUTPUT_OUTPUT_DELAY_IN_PROGRESS:
                     {
-                        // Any delay type other than NO_DELAY, including OFF_DELAY, allows the
+                        // Any delay type other than NONE, including OFF_DELAY, allows the
                         // delay-in-progress status.
-                        if (safetyOutput.Properties.OutputDelay.DelayType != DelayType.NO_DELAY)
+                        if (safetyOutput.Properties.OutputDelay.DelayType != DelayType.NONE)
                             return RulingType.VALID;
                         return RulingType.INVALID_STATUS_OUTPUT_DELAY_IN_PROGRESS_REQUIRES_OUTPUT_DELAY;
                     }
 
-                case ElementType.STATUS_OUTPUT_OUTPUT_STATE_POWER:
-                case ElementType.STATUS_OUTPUT_LINE_CONDITION:
+                case ElementType.STATUS_OUTPUT_TRACK_OUTPUT:
+                case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT:
                 case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_LOGICAL_STATE:
                     return RulingType.VALID;
 
@@ -67,7 +66,7 @@ namespace CALVAVO.Model.Rules
 
             // This check runs before the switch, so a fault-tracking binding to a virtual input
             // returns a ruling rather than passing.
-            if (statusOutputType == ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT && physicalInput is VirtualNonSafetyInput)
+            if (statusOutputType == ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT && physicalInput is Element.VirtualNonSafetyInput)
             {
                 return RulingType.INVALID_VIRTUAL_INPUTS_DO_NOT_HAVE_FAULTS;
             }
@@ -75,10 +74,10 @@ namespace CALVAVO.Model.Rules
             switch (statusOutputType)
             {
                 case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT:
-                case ElementType.STATUS_OUTPUT_TRACK_INPUT_STATIC_STATE:    // NFY-276
-                case ElementType.STATUS_OUTPUT_TRACK_INPUT_TRAVERSE:
-                case ElementType.STATUS_OUTPUT_TRACK_INPUT_LOGICAL_STATE:
-                case ElementType.STATUS_OUTPUT_TRACK_INPUT_PHYSICAL_STATE:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT:    // NFY-276
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP1:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP2:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP3:
                     return RulingType.VALID;
 
                 // Status types meant for outputs land here and throw.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using CALVAVO.Model.Property.Selections;
-using CALVAVO.Model.Util;
 
 namespace CALVAVO.Model.SafetyInput {
 	/// <summary>

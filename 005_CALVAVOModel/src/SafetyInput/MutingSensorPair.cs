@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.TimeLimits;
-using CALVAVO.Model.Util;
 using System;
 
 namespace CALVAVO.Model.SafetyInput {

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using CALVAVO.Model.Common;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Interaction;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Enumerations;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Terminals;
-using CALVAVO.Resources;
 
 namespace CALVAVO.Model.StatusOutputs
 {

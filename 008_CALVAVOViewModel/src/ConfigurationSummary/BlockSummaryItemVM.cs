@@ -7,7 +7,6 @@ using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
-using CALVAVO.Util;
 using CALVAVO.ViewModel.Info;
 using CALVAVO.ViewModel.Text;
 

@@ -16,10 +16,8 @@ using CALVAVO.Model.Safety;
 using CALVAVO.Model.Terminals;
 using CALVAVO.Model.View.Overview;
 using CALVAVO.Language;
-using CALVAVO.ViewModel.Decorator;
 using CALVAVO.ViewModel.Info;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.ViewModel.View.ProtectiveCircuit;
 
 namespace CALVAVO.ViewModel.ConfigurationSummary
 {

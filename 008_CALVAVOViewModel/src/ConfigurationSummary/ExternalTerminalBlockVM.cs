@@ -4,7 +4,6 @@ using System.Windows;
 using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
-using CALVAVO.Resources;
 using CALVAVO.ViewModel.Info;
 using CALVAVO.ViewModel.Text;
 

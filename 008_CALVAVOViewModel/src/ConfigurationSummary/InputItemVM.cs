@@ -8,7 +8,6 @@ using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
-using CALVAVO.Resources;
 using CALVAVO.ViewModel.Info;
 using CALVAVO.ViewModel.Text;
 using Base = CALVAVO.Model.Element.Base;

@@ -6,7 +6,6 @@ using CALVAVO.Device;
 using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
-using CALVAVO.Resources;
 using CALVAVO.ViewModel.Text;
 
 namespace CALVAVO.ViewModel.ConfigurationSummary

@@ -8,7 +8,6 @@ using CALVAVO.Model.Element;
 using CALVAVO.Device;
 using CALVAVO.Common.Collections;
 using CALVAVO.Common.WeakEvents;
-using CALVAVO.Resources;
 using CALVAVO.Model.Property;
 using CALVAVO.ViewModel.Text;
 

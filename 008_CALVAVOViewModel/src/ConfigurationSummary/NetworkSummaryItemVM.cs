@@ -7,7 +7,6 @@ using CALVAVO.Common.WeakEvents;
 using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Property;
-using CALVAVO.Util;
 using CALVAVO.ViewModel.Communication;
 using CALVAVO.ViewModel.Text;
 

@@ -5,7 +5,6 @@ using CALVAVO.Common.Collections;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
-using CALVAVO.Resources;
 using CALVAVO.ViewModel.ConfigurationSummary;
 using CALVAVO.ViewModel.Text;
 using log4net;

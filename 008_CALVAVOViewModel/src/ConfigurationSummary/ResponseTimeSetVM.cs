@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using CALVAVO.Model;
-using CALVAVO.Resources;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.ViewModel.Extensions;
 using CALVAVO.Model.Element;
 using log4net;
 

@@ -5,7 +5,6 @@ using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
-using CALVAVO.ViewModel.ConfigurationSummary.RowPartials;
 using CALVAVO.ViewModel.Info;
 using CALVAVO.ViewModel.Text;
 

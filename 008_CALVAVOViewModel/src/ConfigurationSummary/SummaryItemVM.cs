@@ -9,7 +9,6 @@ using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.InputTracking;
 using CALVAVO.Model.Property;
-using CALVAVO.Util;
 using CALVAVO.ViewModel.Info;
 using CALVAVO.ViewModel.Text;
 

@@ -9,9 +9,7 @@ using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Services;
-using CALVAVO.Resources;
 using CALVAVO.ViewModel.ConfigurationSummary;
-using CALVAVO.ViewModel.Extensions;
 using CALVAVO.ViewModel.Info;
 using CALVAVO.ViewModel.Text;
 

@@ -4,7 +4,6 @@ using CALVAVO.Common.WeakEvents;
 using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.InputTracking;
-using CALVAVO.Util;
 using CALVAVO.ViewModel.Text;
 
 namespace CALVAVO.ViewModel.ConfigurationSummary

@@ -8,11 +8,9 @@ using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Microcontrollers;
 using CALVAVO.Model.Query;
-using CALVAVO.Model.Property.Selections.EthercatLocation;
+using static CALVAVO.Model.Property.Selections.EthercatLocation;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.ViewModel.Model;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.ViewModel.Time;
 
 namespace CALVAVO.ViewModel.Dialogs
 {

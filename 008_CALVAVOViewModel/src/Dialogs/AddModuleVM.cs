@@ -4,7 +4,6 @@ using CALVAVO.Model;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.Language;
 using System.Windows.Input;
-using CALVAVO.ViewModel.Extensions;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
 

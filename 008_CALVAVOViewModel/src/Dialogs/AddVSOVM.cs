@@ -14,7 +14,6 @@ using CALVAVO.ViewModel.Messages;
 using CALVAVO.Model.Computer;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.FunctionBlock;
-using CALVAVO.Services;
 using CALVAVO.ViewModel.Communication;
 using CALVAVO.Model.Computer.Profinet;
 using CALVAVO.Model.Property.Selections;

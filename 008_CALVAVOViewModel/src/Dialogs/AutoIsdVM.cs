@@ -3,11 +3,8 @@ using DALRITRO.Common;
 using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Property;
-using CALVAVO.ViewModel.Circuit;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.ViewModel.Drawing;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.ViewModel.Time;
 
 namespace CALVAVO.ViewModel.Dialogs
 {

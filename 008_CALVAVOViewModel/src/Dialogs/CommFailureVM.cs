@@ -5,7 +5,7 @@ using CALVAVO.GaldeNo;
 using CALVAVO.Common;
 using CALVAVO.Language;
 using CALVAVO.Model.Services;
-using CALVAVO.Model.Services.BinaryProject;
+using static CALVAVO.Model.Services.BinaryProject;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
 

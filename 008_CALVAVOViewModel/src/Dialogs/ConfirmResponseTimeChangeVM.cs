@@ -5,7 +5,6 @@ using CALVAVO.Model.Services;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
 using CALVAVO.ViewModel.ConfigurationSummary;
-using CALVAVO.ViewModel.IO;
 using CALVAVO.ViewModel.Text;
 
 namespace CALVAVO.ViewModel.Dialogs

@@ -4,9 +4,7 @@ using CALVAVO.Model;
 using CALVAVO.Model.Services;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
-using CALVAVO.ViewModel.Configuration;
 using CALVAVO.ViewModel.ConfigurationSummary;
-using CALVAVO.ViewModel.IO;
 using CALVAVO.ViewModel.Text;
 using CALVAVO.Model.Interfaces;
 

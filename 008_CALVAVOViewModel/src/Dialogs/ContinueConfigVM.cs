@@ -3,8 +3,8 @@ using CALVAVO.Model;
 using CALVAVO.Model.Services;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
-using CALVAVO.ViewModel.IO;
 using CALVAVO.ViewModel.Text;
+using CALVAVO.Language;
 
 namespace CALVAVO.ViewModel.Dialogs
 {

@@ -14,7 +14,7 @@ using CALVAVO.ViewModel.Text;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
 
-using CALVAVO.Model.Services.BinaryProject;
+using static CALVAVO.Model.Services.BinaryProject;
 
 using Mindscape.Raygun4Net;
 

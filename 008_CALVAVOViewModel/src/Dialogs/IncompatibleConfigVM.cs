@@ -5,13 +5,11 @@ using System.Windows.Forms;
 
 using CALVAVO.GaldeNo;
 using CALVAVO.Common;
-using CALVAVO.Config;
 using CALVAVO.Device;
 using CALVAVO.Language;
 using CALVAVO.Model.Services;
 using CALVAVO.ViewModel.Communication;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.ViewModel.Device;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
 using System.Windows;

@@ -5,11 +5,10 @@ using GalaSoft.MvvmLight.Command;
 using System.Linq;
 using System.Windows.Input;
 using Messages = CALVAVO.ViewModel.Messages;
-using ICSharpCode.SharpZipLib.Zip;
 using System.Windows;
 using CALVAVO.Language;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.Model.Services.BinaryProject;
+using static CALVAVO.Model.Services.BinaryProject;
 using CALVAVO.ViewModel.Text;
 
 namespace CALVAVO.ViewModel.Dialogs

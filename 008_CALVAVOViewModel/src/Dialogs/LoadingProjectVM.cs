@@ -4,7 +4,6 @@ using CALVAVO.Model;
 using CALVAVO.Model.Services;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
-using CALVAVO.ViewModel.IO;
 using CALVAVO.ViewModel.Text;
 
 namespace CALVAVO.ViewModel.Dialogs

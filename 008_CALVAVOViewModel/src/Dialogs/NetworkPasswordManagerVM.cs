@@ -54,7 +54,7 @@ namespace CALVAVO.ViewModel.Dialogs
       this._needInfo = needInfo;
       if (this._device == null)
       {
-        int num = (int) MessageBox.Show((string) ViewModelBase.GetTranslatedString(TextKey.PasswordNeeded, (SupportedLanguage) null));
+        int num = (int) MessageBox.Show((string) ViewModelBase.GetTranslatedString(TextKey.PasswordNeeded, null));
       }
       else
       {
@@ -136,8 +136,8 @@ namespace CALVAVO.ViewModel.Dialogs
         // block.
         if (readBlock.ReturnValue.FBlockInfo.Cid > FlexBlock1.MAX_SUPPORT_CID)
         {
-          string messageBoxText = ViewModelBase.GetTranslatedString(TextKey.PasswordMaximumLimitation, (SupportedLanguage) null);
-          string caption = ViewModelBase.GetTranslatedString(TextKey.IgnoreTheLimitationConfirm, (SupportedLanguage) null);
+          string messageBoxText = ViewModelBase.GetTranslatedString(TextKey.PasswordMaximumLimitation, null);
+          string caption = ViewModelBase.GetTranslatedString(TextKey.IgnoreTheLimitationConfirm, null);
           int num = (int) MessageBox.Show(messageBoxText, caption);
         }
         ReadFlexBlockService returnValue = readBlock.ReturnValue;
@@ -435,7 +435,7 @@ namespace CALVAVO.ViewModel.Dialogs
       }
       else
       {
-        if (this.Dirty && MessageBox.Show(ViewModelBase.GetTranslatedString(TextKey.DontSaveTheChanges, (SupportedLanguage) null), ViewModelBase.GetTranslatedString(TextKey.ChangeManagementCaption, this.RootVM.CurrentLanguage), MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel)
+        if (this.Dirty && MessageBox.Show(ViewModelBase.GetTranslatedString(TextKey.DontSaveTheChanges, null), ViewModelBase.GetTranslatedString(TextKey.ChangeManagementCaption, this.RootVM.CurrentLanguage), MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel)
           return;
         PasswordManagerVM passwordManagerVm = new PasswordManagerVM(this._device, this._enteredPassword, this._needInfo);
         this.ShowDialog((DialogBase) passwordManagerVm);

@@ -19,7 +19,7 @@ namespace CALVAVO.ViewModel.Dialogs
     /// device data block they are written into, and the block's info record whose CRC has to match
     /// it.
     /// </summary>
-    public class PasswordManagerBase : DialogBase
+    public abstract class PasswordManagerBase : DialogBase
     {
         /// <summary>
         /// Slot 0 belongs to user 1, slot 1 to user 2 and slot 2 to user 3. A null or empty slot

@@ -10,7 +10,6 @@ using CALVAVO.Language;
 using CALVAVO.Model.Services;
 using CALVAVO.ViewModel.Text;
 using CALVAVO.Model;
-using CALVAVO.XM;
 
 namespace CALVAVO.ViewModel.Dialogs
 {
@@ -338,7 +337,7 @@ namespace CALVAVO.ViewModel.Dialogs
 
 			var operation = _device.PasswordsWrite2(settings, _enteredPassword);
 
-			CommProgressVM progressDialog = new CommProgressVM(operation, userCanRestart: false);
+			CommProgressVM progressDialog = new CommProgressVM(operation, autoCloseOnCompletion: false);
 			progressDialog.HeaderText = TextVM.FromTextKey(TextKey.STRING_PASSWORD_MANAGER);
 			ShowDialog(progressDialog);
 

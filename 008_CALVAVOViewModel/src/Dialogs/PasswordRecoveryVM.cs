@@ -3,7 +3,6 @@
 using GalaSoft.MvvmLight;
 using System;
 
-using CALVAVO.Config;
 using CALVAVO.Language;
 using CALVAVO.ViewModel.Communication;
 using CALVAVO.ViewModel.Command;
@@ -138,7 +137,7 @@ namespace CALVAVO.ViewModel.Dialogs
         Close();
 
         XS26Device d = RootVM.DeviceVM.Device;
-        PasswordManagerVM passwordManagerDlg = new PasswordManagerVM(d);
+        PasswordManagerVM passwordManagerDlg = new PasswordManagerVM(d, null);
         if (d != null && !d.CveLveSupported)
         {
           passwordManagerDlg.UsbOnly = true;

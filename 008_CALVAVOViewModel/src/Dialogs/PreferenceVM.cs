@@ -9,9 +9,6 @@ using CALVAVO.Model;
 using CALVAVO.Model.Command;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.IndustrialEthernet;
-using CALVAVO.ViewModel.Interface;
-using CALVAVO.ViewModel.Modules.Setting;
-using CALVAVO.ViewModel.Modules.Setting.Ethernet;
 using CALVAVO.ViewModel.Text;
 
 namespace CALVAVO.ViewModel.Dialogs

@@ -21,7 +21,6 @@ using CALVAVO.Model.Services.Logger;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Functional;
 using CALVAVO.ViewModel.Functional.Routing;
-using CALVAVO.ViewModel.Interfaces;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Printing;
 using CALVAVO.ViewModel.Text;

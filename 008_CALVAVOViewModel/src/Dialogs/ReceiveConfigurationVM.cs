@@ -8,6 +8,7 @@ using CALVAVO.Model.Services;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
 using CALVAVO.ViewModel.Text;
+using CALVAVO.Language;
 
 namespace CALVAVO.ViewModel.Dialogs
 {

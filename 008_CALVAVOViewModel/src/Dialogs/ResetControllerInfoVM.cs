@@ -7,15 +7,11 @@ using CALVAVO.Model.Services.Validator.Network;
 using CALVAVO.Model.Validator;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
-using CALVAVO.ViewModel.Configuration;
-using CALVAVO.ViewModel.FaultLogReport;
-using CALVAVO.ViewModel.IO;
-using CALVAVO.ViewModel.Network;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.ViewModel.Threading;
 using CALVAVO.ViewModel.WiringDiagram;
 using CALVAVO.Model.Services.Security;
 using CALVAVO.Model.Services.Validator;
+using CALVAVO.Language;
 
 namespace CALVAVO.ViewModel.Dialogs
 {

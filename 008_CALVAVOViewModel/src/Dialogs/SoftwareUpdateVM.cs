@@ -4,19 +4,12 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Input;
 using log4net;
-using Newtonsoft.Json;
-using CALVAVO.Communications.Communication;
 using CALVAVO.Model.Services;
 using CALVAVO.Model.Services.IO;
-using CALVAVO.Communications.ProductFeature;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.SoftwareUpdate;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.ViewModel.Update;
 using CALVAVO.Language;
-using CALVAVO.Communications;
-using CALVAVO.Communications.Connection;
-using CALVAVO.Communications.ProductFeature.Model;
 
 namespace CALVAVO.ViewModel.Dialogs
 {

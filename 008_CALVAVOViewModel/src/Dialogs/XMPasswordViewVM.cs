@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.ViewModel.Extensions;
 using CALVAVO.Model.Services;
 using System.ComponentModel;
 using CALVAVO.Model;

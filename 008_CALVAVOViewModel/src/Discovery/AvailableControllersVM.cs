@@ -19,9 +19,7 @@ using CALVAVO.Model.Services;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
 using CALVAVO.ViewModel.Dialogs;
-using CALVAVO.ViewModel.Pages;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.Services;
 
 namespace CALVAVO.ViewModel.Discovery
 {

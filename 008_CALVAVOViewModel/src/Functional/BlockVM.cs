@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using GalaSoft.MvvmLight.Messaging;
 using CALVAVO.Common;
 using CALVAVO.Common.Geometry;
-using CALVAVO.Communications;
 using CALVAVO.Language;
 using CALVAVO.Model.Functional;
 using CALVAVO.ViewModel.Dialogs;
-using CALVAVO.ViewModel.Inspector;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
 

@@ -18,7 +18,6 @@ using CALVAVO.Model.Functional;
 
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Messages;
-using CALVAVO.ViewModel.Temp;
 using CALVAVO.ViewModel.Functional.Routing;
 
 using System.Windows.Input;

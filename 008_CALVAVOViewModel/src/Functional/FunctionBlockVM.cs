@@ -6,7 +6,6 @@ using GalaSoft.MvvmLight.Messaging;
 using CALVAVO.Common;
 using CALVAVO.Common.Collections;
 using CALVAVO.Common.Geometry;
-using CALVAVO.Communications;
 using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
@@ -15,8 +14,6 @@ using CALVAVO.Model.Functional;
 using CALVAVO.Model.Property;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Dialogs;
-using CALVAVO.ViewModel.Edit;
-using CALVAVO.ViewModel.Inspector;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
 

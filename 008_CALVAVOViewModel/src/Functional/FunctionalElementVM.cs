@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using CALVAVO.Common.WPF.Drag;
-using CALVAVO.ViewModel.Diagnostic;
 using CALVAVO.Model.Services;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.ViewModel.Text;

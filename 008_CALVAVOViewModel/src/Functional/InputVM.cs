@@ -10,9 +10,7 @@ using CALVAVO.Model.Rules;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Dialogs;
 using CALVAVO.ViewModel.Messages;
-using CALVAVO.ViewModel.ObjectTree;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.XM;
 
 namespace CALVAVO.ViewModel.Functional
 {

@@ -9,7 +9,6 @@ using CALVAVO.Model.Functional;
 using CALVAVO.Model.Property;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Messages;
-using CALVAVO.XM;
 
 namespace CALVAVO.ViewModel.Functional
 {

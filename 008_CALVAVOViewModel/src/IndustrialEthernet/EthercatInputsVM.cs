@@ -1,4 +1,3 @@
-using SC.Model.IndustrialEthernet;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
@@ -9,7 +8,6 @@ using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.IndustrialEthernet;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.ViewModel.Misc;
 using CALVAVO.ViewModel.Text;
 
 namespace CALVAVO.ViewModel.IndustrialEthernet

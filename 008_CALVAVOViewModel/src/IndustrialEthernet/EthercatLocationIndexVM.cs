@@ -2,7 +2,7 @@ using GalaSoft.MvvmLight;
 using System.Linq;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Property.Selections.EthercatLocation;
+using static CALVAVO.Model.Property.Selections.EthercatLocation;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;

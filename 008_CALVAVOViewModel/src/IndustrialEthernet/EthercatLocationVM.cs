@@ -2,9 +2,8 @@ using System.Linq;
 using GalaSoft.MvvmLight;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Property.Selections.EthercatLocation;
+using static CALVAVO.Model.Property.Selections.EthercatLocation;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.ViewModel.Interfaces;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
 

@@ -12,7 +12,7 @@ using CALVAVO.Model.Collections;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.IndustrialEthernet;
 using CALVAVO.Model.Property.Selections;
-using CALVAVO.Model.Property.Selections.EthercatLocation;
+using static CALVAVO.Model.Property.Selections.EthercatLocation;
 using CALVAVO.ViewModel.Text;
 using Tuple = System.Tuple;
 

@@ -1,5 +1,5 @@
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Property.Selections.ProfinetLocation;
+using static CALVAVO.Model.Property.Selections.ProfinetLocation;
 using System.Linq;
 using CALVAVO.ViewModel.Text;
 using CALVAVO.ViewModel.Command;

@@ -6,7 +6,6 @@ using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Dialogs;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.ViewModel.Setup;
 using log4net;
 using CALVAVO.Model.Property;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using GalaSoft.MvvmLight.Command;
 using CALVAVO.Model.Element;
-using CALVAVO.ViewModel.Icons;
 
 namespace CALVAVO.ViewModel.IndustrialEthernet
 {

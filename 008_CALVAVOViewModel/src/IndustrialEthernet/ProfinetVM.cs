@@ -4,7 +4,7 @@ using GalaSoft.MvvmLight.Command;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
-using CALVAVO.Model.Property.Selections.ProfinetLocation;
+using static CALVAVO.Model.Property.Selections.ProfinetLocation;
 using CALVAVO.Common.Collections;
 using ViewModelBase = GalaSoft.MvvmLight.ViewModelBase;
 using CALVAVO.ViewModel.Command;

@@ -1,7 +1,3 @@
-using CALVAVO.ViewModel.Base;
-using CALVAVO.ViewModel.Globalization;
-using CALVAVO.ViewModel.Services;
-using CALVAVO.ViewModel.ViewModelBase;
 
 namespace CALVAVO.ViewModel.IndustrialEthernet
 {

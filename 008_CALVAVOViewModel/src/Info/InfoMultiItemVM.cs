@@ -5,7 +5,6 @@ using System.Windows.Input;
 using CALVAVO.Common.Collections;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.ViewModel.Command;
-using CALVAVO.ViewModel.Document;
 using CALVAVO.ViewModel.Messages;
 
 namespace CALVAVO.ViewModel.Info

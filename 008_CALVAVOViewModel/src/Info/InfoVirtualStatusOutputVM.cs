@@ -12,11 +12,9 @@ using CALVAVO.Model.Property;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.ViewModel.Visual;
 using System.ComponentModel;
 using CALVAVO.Model.FunctionBlock;
 using System.Collections.Specialized;
-using CALVAVO.Communications.Services.Client;
 using CALVAVO.Model.Terminals;
 
 namespace CALVAVO.ViewModel.Info

@@ -10,9 +10,7 @@ namespace CALVAVO.ViewModel.Info
     using CALVAVO.Model;
     using CALVAVO.Model.Collections;
     using CALVAVO.ViewModel.Command;
-    using CALVAVO.ViewModel.Language;
     using CALVAVO.ViewModel.Messages;
-    using InfoElement = Model.Element;
 
     /// <summary>View model to handle the SelectedItems list.</summary>
     public partial class SelectedItemsVM : ViewModelBase

@@ -6,7 +6,6 @@ using CALVAVO.Model.LadderLogic;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.Window.Text;
 
 namespace CALVAVO.ViewModel.LL
 {

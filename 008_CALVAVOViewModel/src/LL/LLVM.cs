@@ -1,7 +1,4 @@
 using GalaSoft.MvvmLight.Command;
-using SC.Model;
-using SC.ViewModel.Messages;
-using SC.ViewModel.Text;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +8,6 @@ using CALVAVO.Model;
 using CALVAVO.Model.Drawing;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.LadderLogic;
-using CALVAVO.ViewModel.Model;
 using CALVAVO.ViewModel.Text;
 
 namespace CALVAVO.ViewModel.LL

@@ -1,11 +1,8 @@
-using SC.ViewModel.Command;
-using SC.ViewModel.Messages;
 using System;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.LadderLogic;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.Window.Text;
 
 namespace CALVAVO.ViewModel.LL
 {

@@ -1,4 +1,3 @@
-using CALVAVO.ViewModel.Controls;
 
 namespace CALVAVO.ViewModel.Messages
 {

@@ -242,7 +242,7 @@ namespace CALVAVO.ViewModel.Simulator {
             }
         }
 
-        public Boolean IsPaused {
+        public bool IsPaused {
             get { return !IsPlaying; }
         }
 
@@ -283,7 +283,7 @@ namespace CALVAVO.ViewModel.Simulator {
             StepTimeUntil(newTime);
         }
 
-        public Boolean CanStep() {
+        public bool CanStep() {
             return !IsPlaying;
         }
         #endregion
@@ -377,7 +377,7 @@ namespace CALVAVO.ViewModel.Simulator {
             RaisePropertyChanged(() => PlayButtonToolTip);
         }
 
-        public Boolean CanReset() {
+        public bool CanReset() {
             return !IsPlaying;
         }
         #endregion

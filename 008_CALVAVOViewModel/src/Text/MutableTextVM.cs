@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using CALVAVO.Language;
 using CALVAVO.Common.Collections;
 using System.Windows;
-using CALVAVO.ViewModel.Command.IO;
 using GalaSoft.MvvmLight.Messaging;
 using CALVAVO.ViewModel.Messages;
 

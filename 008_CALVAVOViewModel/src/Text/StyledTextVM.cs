@@ -1,4 +1,3 @@
-using CALVAVO.ViewModel.Command.IO;
 using CALVAVO.Language;
 using System.Globalization;
 using System;
@@ -7,7 +6,6 @@ using System.Windows.Media;
 using GalaSoft.MvvmLight.Messaging;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.Common.Collections;
-using CALVAVO.ViewModel.Browser;
 
 namespace CALVAVO.ViewModel.Text {
     /// <summary>

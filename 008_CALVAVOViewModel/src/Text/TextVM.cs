@@ -605,7 +605,7 @@ namespace CALVAVO.ViewModel.Text
         /// <summary>
         /// TextID is shown as literal text and is not looked up as a key.
         /// </summary>
-        public static TextVM FromModelType( ModuleDescriptor moduleDescriptor )
+        public static TextVM FromModelType( CALVAVO.Device.ModuleDescriptor moduleDescriptor )
         {
             return new StringTextVM( moduleDescriptor.TextID );
         }

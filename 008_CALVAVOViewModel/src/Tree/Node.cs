@@ -1,5 +1,4 @@
 using CALVAVO.Common.Collections;
-using CALVAVO.Common.Tools;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Language;
 using CALVAVO.Model;
@@ -8,7 +7,6 @@ using CALVAVO.Model.Element;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Functional;
 using CALVAVO.ViewModel.Messages;
-using CALVAVO.ViewModel.Popup;
 using CALVAVO.ViewModel.Text;
 using System;
 using System.ComponentModel;

@@ -7,7 +7,6 @@ using Base = CALVAVO.Model.Element.Base;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Element;
-using CALVAVO.Communications.ConnectionHandlers;
 using CALVAVO.ViewModel;
 
 namespace CALVAVO.ViewModel.WiringDiagram

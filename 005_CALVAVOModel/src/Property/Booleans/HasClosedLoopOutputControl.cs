@@ -1,6 +1,5 @@
 namespace CALVAVO.Model.Property.Booleans
 {
-    using CALVAVO.Model.Command;
     using CALVAVO.Model.Common;
     using CALVAVO.Model.Element;
 

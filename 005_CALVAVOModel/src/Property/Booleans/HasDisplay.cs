@@ -1,9 +1,7 @@
 namespace CALVAVO.Model.Property.Booleans
 {
-    using CALVAVO.Model.Command;
     using CALVAVO.Model.Common;
     using CALVAVO.Model.Element;
-    using CALVAVO.Model.Memory;
 
     public class HasDisplay : Boolean
     {

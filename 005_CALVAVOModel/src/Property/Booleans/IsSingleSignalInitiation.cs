@@ -1,7 +1,6 @@
 namespace CALVAVO.Model.Property.Booleans
 {
     using CALVAVO.Model.Common;
-    using CALVAVO.Model.Memory;
 
     public class IsSingleSignalInitiation : Boolean
     {

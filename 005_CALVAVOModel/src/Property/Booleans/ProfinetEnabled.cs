@@ -1,6 +1,5 @@
 using System;
 using CALVAVO.Model.Common;
-using CALVAVO.Model.Memory;
 
 namespace CALVAVO.Model.Property.Booleans
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CALVAVO.Model.Common;
-using CALVAVO.Model.Memory;
 
 namespace CALVAVO.Model.Property.Enumerations
 {

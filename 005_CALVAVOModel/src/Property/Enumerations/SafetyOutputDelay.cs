@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using CALVAVO.Model.Common;
-using CALVAVO.Model.Language;
-using CALVAVO.Model.Memory;
 
 namespace CALVAVO.Model.Property.Enumerations
 {

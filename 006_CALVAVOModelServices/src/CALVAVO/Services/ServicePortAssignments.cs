@@ -1,3 +1,6 @@
+using System.Configuration;
+using System.Net;
+
 namespace CALVAVO.Services
 {
     /// <summary>
@@ -6,6 +9,12 @@ namespace CALVAVO.Services
     public class ServicePortAssignments
     {
         public static readonly int SensorDiscoveryDefaultPortNum = 63754;
+        /// <summary>
+        /// Where discovery requests are sent: the limited broadcast address, unless the application
+        /// setting SensorDiscoveryBroadcastAddress names another one (127.0.0.1 reaches a controller
+        /// on this machine). Set it before the discovery service is created.
+        /// </summary>
+        public static IPAddress SensorDiscoveryBroadcastAddress = IPAddress.Parse(ConfigurationManager.AppSettings["SensorDiscoveryBroadcastAddress"] ?? "255.255.255.255");
         /// <summary>
         /// Send ports are tried in order; the final 0 lets the OS choose any free port.
         /// </summary>

@@ -7,8 +7,6 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
     using CALVAVO.Model;
     using CALVAVO.Model.Property;
     using CALVAVO.Model.Property.Enumerations;
-    using CALVAVO.ViewModel.Actions;
-    using CALVAVO.ViewModel.Property;
     using CALVAVO.ViewModel.Text;
 
     public class EditOneShotCancelType : EditPropertyEnumBase

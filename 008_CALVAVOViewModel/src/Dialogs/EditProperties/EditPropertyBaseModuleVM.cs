@@ -10,14 +10,10 @@ using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Query;
 using CALVAVO.Model.Terminals;
 using CALVAVO.Model.Terminals.IsdTerminals;
-using CALVAVO.ViewModel.Commands;
 using CALVAVO.ViewModel.Messages;
-using CALVAVO.ViewModel.Project;
 using CALVAVO.ViewModel.Text;
 using XV = CALVAVO.Model.Element;
-using XL = CALVAVO.Model.Language;
 using XT = CALVAVO.Model.Property.Selections;
-using XC = CALVAVO.ViewModel.Commands;
 using XTS = CALVAVO.Model.Property.TextStrings;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties

@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight;
 
-using CALVAVO.Common.WeakEvents.Extensions;
+using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model.Property;
 using CALVAVO.ViewModel;
 using CALVAVO.ViewModel.Text;

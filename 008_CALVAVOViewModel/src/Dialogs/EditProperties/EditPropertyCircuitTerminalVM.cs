@@ -7,7 +7,6 @@ using CALVAVO.Model;
 using CALVAVO.Model.Terminals;
 using CALVAVO.Model.Element;
 using CALVAVO.ViewModel.Text;
-using XU = CALVAVO.ViewModel.Utilities;
 using System.ComponentModel;
 
 

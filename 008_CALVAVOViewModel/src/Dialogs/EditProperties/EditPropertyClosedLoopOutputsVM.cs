@@ -9,15 +9,11 @@ using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Query;
 using CALVAVO.Model.Terminals;
-using CALVAVO.ViewModel.Commands;
 using CALVAVO.ViewModel.Messages;
-using CALVAVO.ViewModel.Project;
 using CALVAVO.ViewModel.Text;
 using System.ComponentModel;
 using XV = CALVAVO.Model.Element;
-using XL = CALVAVO.Model.Language;
 using XT = CALVAVO.Model.Property.Selections;
-using XC = CALVAVO.ViewModel.Commands;
 using XTS = CALVAVO.Model.Property.TextStrings;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties

@@ -42,17 +42,17 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
         {
             // A change smaller than one increment is widened to a full step, so a spinner nudge is
             // not rounded back to the old value.
-            if (newValue > this.adg.Value && (newValue - this.adg.Value) < this.adg.Increment)
+            if (newValue > this._property.Value && (newValue - this._property.Value) < this._property.Increment)
             {
-                newValue = this.adg.Value + this.adg.Increment;
+                newValue = this._property.Value + this._property.Increment;
             }
-            else if (newValue < this.adg.Value && (this.adg.Value - newValue) < this.adg.Increment)
+            else if (newValue < this._property.Value && (this._property.Value - newValue) < this._property.Increment)
             {
-                newValue = this.adg.Value - this.adg.Increment;
+                newValue = this._property.Value - this._property.Increment;
             }
 
             // Round newValue so that it's an integer multiple of the set increment.
-            long inc = this.adg.Increment.Ticks;
+            long inc = this._property.Increment.Ticks;
             long increments = newValue.Ticks / inc; // Number of set increments in newValue, rounded down, e.g. 2.8 => 2
             // Round half down. Example: increment 50 ms, 1.125 s gives 22 steps with remainder 25
             // ms, which is not greater than 25, so the result is 1.100 s. At 1.130 s it becomes
@@ -71,7 +71,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             if (newValue < limitInchDutyCycle)
                 newValue = limitInchDutyCycle;
 
-            this.adg.Value = newValue;
+            this._property.Value = newValue;
         }
     }
 }

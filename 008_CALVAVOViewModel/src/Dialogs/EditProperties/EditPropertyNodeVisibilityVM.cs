@@ -307,7 +307,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				// input belongs to a foot pedal.
 				if (_property.Type == PropertyType.PressControlReEnableRequired)
 				{
-					Boolean bEnableEditor = false;
+					bool bEnableEditor = false;
 					if (_property.Owner.Parent is Model.FunctionBlock.PressControlInputsWithSQS parent)
 					{
 						var sources = parent.ParentFunctionBlock.Properties.InputNodeTHC.ConnectedSources;

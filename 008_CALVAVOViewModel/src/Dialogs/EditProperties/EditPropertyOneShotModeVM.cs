@@ -5,8 +5,6 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
     using CALVAVO.Model;
     using CALVAVO.Model.Property;
     using CALVAVO.Model.Property.Enumerations;
-    using CALVAVO.ViewModel.Actions;
-    using CALVAVO.ViewModel.Property;
     using CALVAVO.ViewModel.Text;
 
     public class EditPropertyOneShotModeVM : EditPropertyEnumVM<OneShotType>

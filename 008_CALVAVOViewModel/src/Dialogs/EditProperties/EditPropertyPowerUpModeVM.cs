@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using CALVAVO.Common.WeakEvents.Extensions;
+using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Enumerations;

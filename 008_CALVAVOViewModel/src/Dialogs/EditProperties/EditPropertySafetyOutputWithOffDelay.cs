@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using CALVAVO.Common.WeakEvents.Extensions;
+using CALVAVO.Common.WeakEvents;
 using CALVAVO.Language;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;

@@ -9,15 +9,10 @@ using CALVAVO.Model.Language;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Query;
 using CALVAVO.Model.Terminals;
-using CALVAVO.ViewModel.Commands;
-using CALVAVO.ViewModel.Project;
 using CALVAVO.ViewModel.Text;
-using XU = CALVAVO.ViewModel.Utilities;
 using XV = CALVAVO.Model.Element;
-using XL = CALVAVO.Model.Language;
 using XM = CALVAVO.Model.Property;
 using XT = CALVAVO.Model.Property.Selections;
-using XC = CALVAVO.ViewModel.Commands;
 using XTS = CALVAVO.Model.Property.TextStrings;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties

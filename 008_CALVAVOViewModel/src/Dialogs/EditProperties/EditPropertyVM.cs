@@ -30,7 +30,10 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
     /// <summary>
     /// Model properties this row edits; may be empty for rows that edit nothing.
     /// </summary>
-    public abstract IEnumerable<Base> PropertiesHandled();
+    public virtual IEnumerable<Base> PropertiesHandled()
+    {
+      yield break;
+    }
 
     public virtual bool Visible
     {

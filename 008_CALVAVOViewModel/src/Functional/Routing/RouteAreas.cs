@@ -8,7 +8,6 @@ using CALVAVO.Model.Functional;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 
-using CALVAVO.ViewModel.Services;
 using System.Linq;
 using System.Xml.Linq;
 using CALVAVO.Model.Database;
@@ -16,7 +15,6 @@ using CALVAVO.Common.WeakEvents;
 using CALVAVO.Common.Geometry;
 using CALVAVO.Model.Property;
 using GalaSoft.MvvmLight.Messaging;
-using CALVAVO.ViewModel.Messaging;
 
 namespace CALVAVO.ViewModel.Functional.Routing
 {

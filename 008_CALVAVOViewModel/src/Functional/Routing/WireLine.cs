@@ -1,4 +1,3 @@
-using CALVAVO.ViewModel.Functional.UserLogic;
 
 namespace CALVAVO.ViewModel.Functional.Routing
 {

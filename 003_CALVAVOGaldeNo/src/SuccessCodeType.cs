@@ -1,0 +1,45 @@
+namespace CALVAVO.GaldeNo
+{
+    /// <summary>
+    /// The u16 success code at the start of a reply; values are the wire codes (see SuccessCode).
+    /// The WFI_ spellings are the flex-block names of the general codes they equal.
+    /// </summary>
+    public enum SuccessCodeType : ushort
+    {
+        SUCCESS = 0,
+        PENDING_ENTER_CONFIGURATION_MODE = 1,
+        ERROR_ENTER_CONFIGURATION_MODE_FAILED = 2,
+        ERROR_GENERAL_PURPOSE = 3,
+        ERROR_ILLEGAL_DATA_VALUE = 4,
+        ERROR_ILLEGAL_PARAMETER = 5,
+        ERROR_PASSWORD_INCORRECT = 6,
+        ERROR_CONFIGURATION_MODE_ALREADY_ACTIVE = 7,
+        ERROR_CONFIGURATION_MODE_EXPECTED = 8,
+        ERROR_CONFIGURATION_PAGE_OUT_OF_BOUNDS = 9,
+        ERROR_CONFIGURATION_SIZE_MISMATCH = 10,
+        ERROR_CONFIGURAITON_CRC_MISMATCH = 11,
+        ERROR_NVM_WRITE_FAILED = 12,
+        ERROR_BIT_ARRAY_ID_INVALID = 13,
+        ERROR_FAULT_LOG_ENTRY_INDEX_INVALID = 14,
+        ERROR_MODULE_INDEX_INVALID = 15,
+        ERROR_CONFIGURATION_LOG_WRITE_ERROR = 16,
+        ERROR_NVRAM_READ_ERROR = 17,
+        ERROR_CONFIGURATION_BAD_FORMAT_ID = 18,
+        ERROR_INVALID_CONFIGURATION_SEQUENCE = 19,
+        ERROR_INVALID_INVERSE_FIELD = 20,
+        ERROR_CONFIGURATION_TOO_LARGE = 21,
+        ERROR_NOTES_TOO_LARGE = 22,
+        ERROR_NVRAM_CONTENT_INVALID = 23,
+        CONFIG_WRITE_COMPLETED = 24,
+
+        WFI_PASSWORD_FAILURE = ERROR_PASSWORD_INCORRECT,
+        WFI_BLOCK_ID_OUT_OF_RANGE = ERROR_ILLEGAL_PARAMETER,
+        WFI_INVALID_SIZE = ERROR_CONFIGURATION_SIZE_MISMATCH,
+        WFI_CRC_INVALID = ERROR_CONFIGURAITON_CRC_MISMATCH,
+
+        /// <summary>
+        /// Any code SuccessCode does not know; not a wire value.
+        /// </summary>
+        ERROR_UNKNOWN_SUCCESS_CODE_VALUE = 0xFFFF
+    }
+}

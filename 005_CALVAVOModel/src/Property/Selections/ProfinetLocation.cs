@@ -1,0 +1,138 @@
+using System;
+using System.ComponentModel;
+
+namespace CALVAVO.Model.Property.Selections
+{
+    /// <summary>
+    /// Where a virtual status output sits in the PROFINET data: a group and an index in it.
+    /// </summary>
+    public class ProfinetLocation : Base, INotifyPropertyChanged
+    {
+        /// <summary>
+        /// The groups of the PROFINET data; the values are written to project files.
+        /// </summary>
+        public enum ProfinetGroup
+        {
+            FAULTS,
+            INPUTS,
+            OUTPUTS,
+            USER_DEFINED
+        }
+
+        /// <summary>
+        /// A group and index pair. It converts to and from a uint holding the group in the upper
+        /// bits and the index in the low 16 bits.
+        /// </summary>
+        public struct ProfinetLocationValue : IEquatable<ProfinetLocationValue>
+        {
+            private readonly ProfinetGroup _Group;
+            private readonly int _Index;
+
+            public ProfinetLocationValue(ProfinetGroup group, int index)
+            {
+                _Group = group;
+                _Index = index;
+            }
+
+            public ProfinetGroup Group { get { return _Group; } }
+
+            public int Index { get { return _Index; } }
+
+            public bool Equals(ProfinetLocationValue other)
+            {
+                return _Group == other._Group && _Index == other._Index;
+            }
+
+            public override bool Equals(object obj)
+            {
+                return obj is ProfinetLocationValue && Equals((ProfinetLocationValue)obj);
+            }
+
+            public override int GetHashCode()
+            {
+                return ((int)_Group << 16) ^ _Index;
+            }
+
+            public override string ToString()
+            {
+                return string.Format("{0}[{1}]", _Group, _Index);
+            }
+
+            public static bool operator ==(ProfinetLocationValue a, ProfinetLocationValue b)
+            {
+                return a.Equals(b);
+            }
+
+            public static bool operator !=(ProfinetLocationValue a, ProfinetLocationValue b)
+            {
+                return !a.Equals(b);
+            }
+
+            public static explicit operator uint(ProfinetLocationValue value)
+            {
+                return ((uint)value._Group << 16) | (uint)(value._Index & 0xFFFF);
+            }
+
+            public static implicit operator ProfinetLocationValue(uint value)
+            {
+                return new ProfinetLocationValue((ProfinetGroup)(value >> 16), (int)(value & 0xFFFF));
+            }
+        }
+
+        private ProfinetLocationValue _Value;
+
+        public ProfinetLocation()
+            : base(PropertyType.SELECTION_PROFINET_LOCATION)
+        {
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public ProfinetLocationValue Value
+        {
+            get { return _Value; }
+            set
+            {
+                if (_Value != value)
+                {
+                    _Value = value;
+                    FirePropertyChanged();
+                }
+            }
+        }
+
+        public ProfinetGroup Group
+        {
+            get { return _Value.Group; }
+            set { Value = new ProfinetLocationValue(value, _Value.Index); }
+        }
+
+        public int Index
+        {
+            get { return _Value.Index; }
+            set { Value = new ProfinetLocationValue(_Value.Group, value); }
+        }
+
+        private void FirePropertyChanged()
+        {
+            PropertyChangedEventHandler handler = this.PropertyChanged;
+            if (handler != null)
+            {
+                handler(this, new PropertyChangedEventArgs("Value"));
+                handler(this, new PropertyChangedEventArgs("Group"));
+                handler(this, new PropertyChangedEventArgs("Index"));
+            }
+        }
+
+        public override bool DoesValueMatch(Base Other)
+        {
+            ProfinetLocation other = Other as ProfinetLocation;
+            return other != null && other._Value == _Value;
+        }
+
+        public override Base CreateCopy()
+        {
+            return new ProfinetLocation() { _Value = this._Value };
+        }
+    }
+}
