@@ -11,6 +11,11 @@ namespace CALVAVO.Model
         /// </summary>
         DEFAULT_TIMER,
         MUTING_TIMER,
-        BYPASS_TIMER
+        BYPASS_TIMER,
+        /// <summary>
+        /// The muting reset timer the simulation monitor reads for muting and enabling device
+        /// blocks outside the muting start state.
+        /// </summary>
+        TimerTypeMutingReset
     }
 }

@@ -100,5 +100,47 @@ namespace CALVAVO.Model
         VIRTUAL_NON_SAFETY_INPUT_ON_OFF,
         VIRTUAL_NON_SAFETY_INPUT_MUTE_ENABLE,
         VIRTUAL_NON_SAFETY_INPUT_CANCEL_OFF_DELAY,
+
+        /// <summary>
+        /// Kinds the services name (live monitor, timing analyzer file, XML reader) that no
+        /// descriptor here creates; appended so the values above keep their numbers.
+        /// </summary>
+        PrimarySafetyOutput,
+        StatusOutputHFOutputSourcing,
+        StatusOutputHFOutputSinking,
+        StatusOutputOutputSinking,
+        StatusOutputOutputSourcing,
+        StatusOutputRelayOutputNO,
+        StatusOutputRelayOutputNC,
+        StatusOutputScanPulse,
+        InputFailSafe1StartupTest,
+        /// <summary>
+        /// Kinds the view models name (summary rows, editor rules, help and industrial-Ethernet tables) that no
+        /// descriptor here creates; appended so the values above keep their numbers.
+        /// </summary>
+        None,
+        ConfigurationInformation,
+        ExternalTerminalBlock,
+        Order,
+        InputTrackingUnit,
+        ResponseTime,
+        InputNode,
+        OutputNode,
+        ConditionalOutput,
+        Pulsing,
+        Encoder,
+        FailSafeVariables,
+        ReliefValve,
+        HMI,
+        PrimaryFrequency,
+        TestOutput,
+        SSI,
+        HOMING_CELL_BLOCK,
+        BmsRotaryDipswitch,
+        BmsDipswitch,
+        BmsPushbutton,
+        AnalogOutputAvgADCVal,
+        VIRTUAL_SENSOR_PWM_ANALOG_INPUT,
+        _XC9120_DMY_ZV_LOAD_BLK
     }
 }

@@ -12,6 +12,11 @@ namespace CALVAVO.Model
         /// </summary>
         None,
         Normal,
-        Muted
+        Muted,
+        /// <summary>
+        /// A source that can be neither muted nor unmuted; the XML reader keeps a THC node with
+        /// such a source expanded. It has no document text.
+        /// </summary>
+        Static
     }
 }

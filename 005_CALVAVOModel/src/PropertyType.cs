@@ -133,6 +133,14 @@ namespace CALVAVO.Model
         CLOSED_LOOP_OUTPUTS,
         BOOLEAN_HAS_ISD,
         BOOLEAN_ETHERCAT_ENABLED,
-        SELECTION_ETHERCAT_LOCATION
+        SELECTION_ETHERCAT_LOCATION,
+        /// <summary>
+        /// Named by the XML reader, which lets an owner lack it; no property here has this type.
+        /// </summary>
+        SafetyOutputStatusRecordNumber,
+        /// <summary>
+        /// Node type the node-visibility editor leaves visible when its row is hidden; no property here has this type.
+        /// </summary>
+        BasicFunctionBlocks
     }
 }

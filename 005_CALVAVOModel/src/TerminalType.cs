@@ -50,6 +50,25 @@ namespace CALVAVO.Model
         /// The two ISD inputs come last at 31 and 32, after the relays.
         /// </summary>
         ISD_INPUT_1                   			=  31,
-        ISD_INPUT_2                   			=  32
+        ISD_INPUT_2                   			=  32,
+        /// <summary>
+        /// Status output and indicator terminal kinds that the live and simulation monitors test
+        /// for; no module here defines them. They continue the numbering after 32.
+        /// </summary>
+        StatusOutputHFOutputSourcing  			=  33,
+        StatusOutputHFOutputSinking   			=  34,
+        StatusOutputOutputSinking     			=  35,
+        StatusOutputOutputSourcing    			=  36,
+        StatusOutputRelayOutputNO     			=  37,
+        StatusOutputRelayOutputNC     			=  38,
+        StatusOutputScanPulse         			=  39,
+        kIndicatorGreen               			=  40,
+        kIndicatorRed                 			=  41,
+        kIndicatorOrange              			=  42,
+        kIndicatorBlue                			=  43,
+        kLevelGreen                   			=  44,
+        kLevelRed                     			=  45,
+        kLevelOrange                  			=  46,
+        kLevelBlue                    			=  47
     }
 }

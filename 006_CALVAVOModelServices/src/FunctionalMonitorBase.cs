@@ -1526,22 +1526,29 @@ namespace CALVAVO.Model.Services
                     { 
                         switch(terminal.Type)
                         {
-                            // NA terminals are always reported active on the first pass, whatever
-                            // the incoming bit says.
-                            case TerminalType.NA:
+                            // Unassigned terminals are always reported active on the first pass,
+                            // whatever the incoming bit says.
+                            case TerminalType.NOT_DEFINED:
                                 terminalStates.Add(new TerminalState(terminal, TrackerStateType.INPUT_ACTIVE));
                                 break;
                             // Safety output terminals start out inactive here. Their later states
                             // are injected from the safety output control bits in the main
                             // UpdateMonitor, not from this bit array.
-                            case TerminalType.SafetyOutput:
+                            case TerminalType.SOLID_STATE_OUTPUT_1A:
+                            case TerminalType.SOLID_STATE_OUTPUT_1B:
+                            case TerminalType.SOLID_STATE_OUTPUT_2A:
+                            case TerminalType.SOLID_STATE_OUTPUT_2B:
+                            case TerminalType.SOLID_STATE_OUTPUT_3A:
+                            case TerminalType.SOLID_STATE_OUTPUT_3B:
+                            case TerminalType.SOLID_STATE_OUTPUT_4A:
+                            case TerminalType.SOLID_STATE_OUTPUT_4B:
                                 terminalStates.Add(new TerminalState(terminal, TrackerStateType.INPUT_INACTIVE));
                                 break;
                             case TerminalType.INPUT:
-                            case TerminalType.InputOutput:
+                            case TerminalType.CONVERTIBLE_ONLY:
                                 if(terminalStatesBitArray.GetBitState(i))  //ON!
                                 {
-                                    // Only Input and InputOutput terminals get a debouncer. Every
+                                    // Only input and convertible terminals get a debouncer. Every
                                     // other slot stays null and is skipped on later passes, so
                                     // those terminals never change state through this method.
                                     debouncedTerminals[i] = CreateDebounceTerminal(terminal, true);

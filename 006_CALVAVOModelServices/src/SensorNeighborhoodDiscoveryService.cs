@@ -369,10 +369,10 @@ namespace CALVAVO.Model.Services
           DiscoveryPacket discoveryReplyPacket = DiscoveryPacket.ParseDiscoveryPacket(_PacketReader, recvBytes, _ProtocolIdBytes);
           Scope.SensorNeighborhoodService.Packet_Parse.State = false;
 
-          // FLSH packets are dropped here, and so are packets of any other type than IVaDS.
+          // FLSH packets are dropped here, and so are packets of any other type than REPLY.
           if(discoveryReplyPacket != null && discoveryReplyPacket.ContDiscoverInfo.cmd != "FLSH")
           {
-            if (discoveryReplyPacket.PacketType == PacketType.IVaDS)
+            if (discoveryReplyPacket.PacketType == PacketType.REPLY)
             {
               using (new ScopeSentinel(Scope.SensorNeighborhoodService.Packet_Reply_Discovery))
               {
@@ -546,7 +546,8 @@ namespace CALVAVO.Model.Services
               TimeSpan delta;
 
               // At the 750 ms interval, 8 s is about 10 unanswered broadcasts; 40 s is about 53.
-              if(_DiscoveredSensors[i].ContDiscoverInfo.pciConnectState == PciConnectionState.PciConnected)
+              if(_DiscoveredSensors[i].ContDiscoverInfo.pciConnectState == PciConnectionState.USB ||
+                 _DiscoveredSensors[i].ContDiscoverInfo.pciConnectState == PciConnectionState.Network)
               {
                 delta = TimeSpan.FromSeconds(40);
               }

@@ -39,6 +39,10 @@ namespace CALVAVO.Model.Services
         USER_CONFIRM,
         USER_CONFIRM_ENTER_CONFIG,
         WRITE_CONTROLLER_NAME,
-        WRITE_FLEX_BLOCK
+        WRITE_FLEX_BLOCK,
+        /// <summary>
+        /// Completion the send-configuration dialog closes on; no service here reports it.
+        /// </summary>
+        UPDATE_BAUD_RATE
     }
 }

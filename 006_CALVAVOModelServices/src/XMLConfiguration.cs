@@ -148,7 +148,7 @@ namespace CALVAVO.Model.Services
             ModuleTypes.AddEntry(ModuleType.XS26SI_D, "XS26si-d");
             ModuleTypes.AddEntry(ModuleType.XS26SI_E, "XS26si-e");
             ModuleTypes.AddEntry(ModuleType.XS26SI_DE, "XS26si-de");
-            ModuleTypes.AddEntry(ModuleType.XS26si_ISDd, "XS26si-isdd");
+            ModuleTypes.AddEntry(ModuleType.XS26SI_DEI, "XS26si-isdd");
 
             ModuleTypes.AddEntry(ModuleType.XS8NSI, "XS8nsi");
             ModuleTypes.AddEntry(ModuleType.XS8SI, "XS8Si");
@@ -206,9 +206,9 @@ namespace CALVAVO.Model.Services
             // within its own section.
             FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_BYPASS, "Bypass");
             FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_DELAY, "Delay");
-            // The document text "OneShot" maps to ElementType.UnderConstruction. The same pair is
+            // The document text "OneShot" maps to ElementType.FUNCTION_BLOCK_ONESHOT. The same pair is
             // added again further down this table.
-            FunctionBlockTypes.AddEntry(ElementType.UnderConstruction, "OneShot");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_ONESHOT, "OneShot");
             FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_ENABLING_DEVICE, "EnablingDevice");
             FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_LATCH_RESET, "LatchReset");
             FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_MUTING, "Muting");
@@ -218,7 +218,7 @@ namespace CALVAVO.Model.Services
             FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_PRESS_CONTROL_INPUTS, "PressControlInputs");
             // Repeats the "OneShot" entry above. How a repeated pair is handled depends on
             // XMLNameValueMap.AddEntry.
-            FunctionBlockTypes.AddEntry(ElementType.UnderConstruction, "OneShot");
+            FunctionBlockTypes.AddEntry(ElementType.FUNCTION_BLOCK_ONESHOT, "OneShot");
             // LatchReset already has the text "LatchReset". This adds a second name,
             // "ManualReset", for the same value, so a document using either name resolves to
             // LatchReset. Which text is written back depends on how XMLNameValueMap handles a
@@ -252,11 +252,8 @@ namespace CALVAVO.Model.Services
             OutputNodeTypes.AddEntry(PropertyType.NODE_OUTPUT_SECONDARY, "Secondary");
             OutputNodeTypes.AddEntry(PropertyType.NODE_OUTPUT_HIGH,"High");
             OutputNodeTypes.AddEntry(PropertyType.NODE_OUTPUT_LOW, "Low");
-            // "Up" and "Down" map here to OutputNodeUp and OutputNodeDown. In PropertyTypes, the
-            // prefixed forms map to OutputPressSelectorUP and OutputPressSelectorDOWN, so the two
-            // tables give different enum values for the same node name.
-            OutputNodeTypes.AddEntry(PropertyType.OutputNodeUp, "Up");
-            OutputNodeTypes.AddEntry(PropertyType.OutputNodeDown, "Down");
+            OutputNodeTypes.AddEntry(PropertyType.NODE_OUTPUT_UP, "Up");
+            OutputNodeTypes.AddEntry(PropertyType.NODE_OUTPUT_DOWN, "Down");
 
             // The "Complimentary" spelling is part of the document text and must stay as written
             // for saved files to match.
@@ -504,8 +501,6 @@ namespace CALVAVO.Model.Services
             PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_SECONDARY, "OutputNode:Secondary");
             PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_HIGH, "OutputNode:High");
             PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_LOW, "OutputNode:Low");
-            // Prefixed Up and Down map to the press selector values, which differ from
-            // OutputNodeUp and OutputNodeDown in OutputNodeTypes.
             PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_UP, "OutputNode:Up");
             PropertyTypes.AddEntry(PropertyType.NODE_OUTPUT_DOWN, "OutputNode:Down");
 

@@ -658,7 +658,7 @@ namespace CALVAVO.Model.Services {
 		}
 
 		/// <summary>
-		/// An unknown value returns false with StartPulse as the fallback, without throwing.
+		/// An unknown value returns false with KEEP_OUTPUT_ON as the fallback, without throwing.
 		/// </summary>
 		private bool TryReadAttributeAsOffDelayEndLogicType(string attributeID, out OffDelayEndLogicType offDelayEndLogicType) {
 			bool foundValue = false;
@@ -670,7 +670,7 @@ namespace CALVAVO.Model.Services {
 				foundValue = true;
 			}
 			else {
-				offDelayEndLogicType = OffDelayEndLogicType.StartPulse;
+				offDelayEndLogicType = OffDelayEndLogicType.KEEP_OUTPUT_ON;
 				foundValue = false;
 			}
 			ParseLocationPop(attributeID);
@@ -856,11 +856,11 @@ namespace CALVAVO.Model.Services {
 
 			PropertyType xmlPropertyType = property.Type;
 			switch (xmlPropertyType) {
-				case PropertyType.InputFunctionalName:
-				case PropertyType.OutputTrackingName:
-				case PropertyType.ResetTrackingName:
-				case PropertyType.FunctionalBlockName:
-				case PropertyType.SpecialFunctionName:
+				case PropertyType.TEXT_STRING_AUTHOR:
+				case PropertyType.TEXT_STRING_CONFIGURATION_NAME:
+				case PropertyType.TEXT_STRING_NAME:
+				case PropertyType.TEXT_STRING_NOTE:
+				case PropertyType.TEXT_STRING_PROJECT_NAME:
 					(property as TextString).Value = ReadAttributeAsText("Value");
 					break;
 
@@ -910,8 +910,8 @@ namespace CALVAVO.Model.Services {
 						string xmlTerminal = ReadAttributeAsText("Value");
 
 						//patch for loading old version cfg files into newer project file
-						if (xmlCircuitType == CircuitType.S3Dual) {
-							// For S3Dual circuits, terminal IDs in older files are renumbered
+						if (xmlCircuitType == CircuitType.RELAY_OUTPUT_2) {
+							// For second relay output circuits, terminal IDs in older files are renumbered
 							// position by position. For example, "33" in slot 0 becomes "43". The
 							// rename depends on the slot, so "43" is rewritten only when it
 							// appears in slot 2.
@@ -952,7 +952,7 @@ namespace CALVAVO.Model.Services {
 					newProperties.Circuit.SetValue(xmlCircuitDefinition, terminals);
 					break;
 
-				case PropertyType.ISDEntries:
+				case PropertyType.ISD_CHANNEL:
 					List<ISDSensor> sensors = new List<ISDSensor>();
 					int iIndex = ReadAttributeAsInt32("Index", 1, 8);
 					int iCount = ReadAttributeAsInt32("Count", 0, 32);
@@ -998,22 +998,22 @@ namespace CALVAVO.Model.Services {
 					newProperties.ISDChannel.SetValue(iIndex, iCount, sensors, bAuto, bRevOrder, bPowerUpAck);
 					break;
 
-				case PropertyType.SafetyOutputOperatingMode:
-				case PropertyType.SpecialFunctionMode:
-				case PropertyType.BypassBlockMode:
-				case PropertyType.MutingBlockMode:
-				case PropertyType.MutingActive:
-				case PropertyType.SafetyOutputAvailableAtPowerUp:
-				case PropertyType.SpecialOutputValue:
-				case PropertyType.SpecialFunctionCurrentMuted:
-				case PropertyType.SpecialFunctionCurrentBypassed:
-				case PropertyType.SpecialFunctionRegister:
-				case PropertyType.EthernetLinkEstablished:
-				case PropertyType.EthernetLinkActive:
-				case PropertyType.Override:
+				case PropertyType.BOOLEAN_HAS_DISPLAY:
+				case PropertyType.BOOLEAN_HAS_ETHERNET:
+				case PropertyType.BOOLEAN_HAS_ANALOG_INPUT:
+				case PropertyType.BOOLEAN_INPUT_ACTIVE_LOCKOUT:
+				case PropertyType.BOOLEAN_IS_EXPANDABLE:
+				case PropertyType.BOOLEAN_MONITORED_RESET:
+				case PropertyType.BOOLEAN_MUTE_ON_POWER_UP:
+				case PropertyType.BOOLEAN_PROFINET_ENABLED:
+				case PropertyType.BOOLEAN_MANUAL_UPSTROKE_SETTING:
+				case PropertyType.BOOLEAN_HAS_CLOSED_LOOP_OUTPUT_CONTROL:
+				case PropertyType.BOOLEAN_IS_SINGLE_SIGNAL_INITIATION:
+				case PropertyType.BOOLEAN_IS_PRESS_DUAL_PRESSURE:
+				case PropertyType.BOOLEAN_IS24VOLTAGEMODEL:
 				case PropertyType.BOOLEAN_HAS_ISD:
-				case PropertyType.IsAutoConfigure:
-				case PropertyType.IsReversedOrder:
+				case PropertyType.BOOLEAN_DISABLETESTPULSE:
+				case PropertyType.BOOLEAN_ETHERCAT_ENABLED:
 					(property as Property.Boolean).Value = ReadAttributeAsBoolean("Value");
 					break;
 
@@ -1057,26 +1057,25 @@ namespace CALVAVO.Model.Services {
 					projectDateProperty.Value = new DateTime(year2, month2, day2, hour2, minutes2, seconds2);
 					break;
 
-				case PropertyType.SignalOffDelay:
-				case PropertyType.SafetyOutputOffDelayMax:
-				case PropertyType.MuteEnableResetDelay:
-				case PropertyType.MutingPPDelay:
-				case PropertyType.TIME_LIMIT_MUTING:
+				case PropertyType.TIME_LIMIT_BYPASS:
+				case PropertyType.TIME_LIMIT_DEBOUNCE_CLOSED_OPEN:
+				case PropertyType.TIME_LIMIT_DEBOUNCE_OPEN_CLOSED:
+				case PropertyType.TIME_LIMIT_MAXIMUM_ENABLING:
 					Property.TimeLimit timeLimit = property as Property.TimeLimit;
 					timeLimit.Value = ReadAttributeAsTimeSpan("Value", timeLimit.LowerLimit, timeLimit.UpperLimit);
 					break;
 
-				case PropertyType.SafetyOutputOffDelayMin:
+				case PropertyType.TIME_LIMIT_MUTING_END_DELAY:
 					Property.TimeLimit timeLimit2 = property as Property.TimeLimit;
 					timeLimit2.Value = ReadAttributeAsTimeSpan("Value", timeLimit2.LowerLimit, timeLimit2.UpperLimit);
 					break;
 
-				case PropertyType.SpecialFunctionMutingMin:
+				case PropertyType.TIME_LIMIT_INCH_PERIOD:
 					Property.TimeLimit timeLimit3 = property as Property.TimeLimit;
 					timeLimit3.Value = ReadAttributeAsTimeSpan("Value", timeLimit3.LowerLimit, timeLimit3.UpperLimit);
 					break;
 
-				case PropertyType.SpecialFunctionMutingMax:
+				case PropertyType.TIME_LIMIT_INCH_DUTY_CYCLE:
 					Property.TimeLimit timeLimit4 = property as Property.TimeLimit;
 					timeLimit4.Value = ReadAttributeAsTimeSpan("Value", timeLimit4.LowerLimit, timeLimit4.UpperLimit);
 					break;
@@ -1087,7 +1086,7 @@ namespace CALVAVO.Model.Services {
 					networkTimeout.Enabled = ReadAttributeAsBoolean("Enabled");
 					break;
 
-				case PropertyType.MutingActiveTimeoutBehavior:
+				case PropertyType.TIME_LIMIT_MUTING:
 					Property.TimeLimits.Muting mutingTimeLimit = property as Property.TimeLimits.Muting;
 					mutingTimeLimit.Value = ReadAttributeAsTimeSpan(attributeID: "Value",
 						minimumValue: mutingTimeLimit.LowerLimit,
@@ -1126,7 +1125,7 @@ namespace CALVAVO.Model.Services {
 					}
 					break;
 
-				case PropertyType.ManualResetOption:
+				case PropertyType.SELECTION_RESET_OPTIONS:
 					ManualResetOptionType resetOption;
 					int resetOptionCount = 0;
 					// The count may be 0, in which case no Entry children are expected.
@@ -1150,7 +1149,7 @@ namespace CALVAVO.Model.Services {
 					}
 					break;
 
-				case PropertyType.SELECTION_MUTING_BLOCK:
+				case PropertyType.SELECTION_SAFETY_OUTPUT:
 					Element.Base mutingElement = null;
 					// Bit index selections require the target element to be defined already. That
 					// means it must come earlier in the first pass, or the reference must be read
@@ -1216,7 +1215,7 @@ namespace CALVAVO.Model.Services {
 					newProperties.FunctionBlockSelector.Value = (fblockElement as Element.Block);
 					break;
 
-				case PropertyType.FunctionBlockPressSelection:
+				case PropertyType.SELECTION_PRESS_FUNCTION_BLOCK:
 					Element.Base fblockpressElement = null;
 					index = ReadAttributeAsInt32("BitIndex", 1, _Project.BitIndexes.MaximumBitIndex);
 					fblockpressElement = _Project.BitIndexes.GetElementViaBitIndex(index);
@@ -1241,7 +1240,7 @@ namespace CALVAVO.Model.Services {
 					newProperties.ProfinetLocation.Index = ReadAttributeAsInt32("Index", 0, 255);
 					break;
 
-				case PropertyType.ManualResetBlockSelection:
+				case PropertyType.SELECTION_MANUAL_RESET_INPUT:
 					Element.Base manualResetSelector = null;
 					index = ReadAttributeAsInt32("BitIndex", 1, _Project.BitIndexes.MaximumBitIndex);
 					manualResetSelector = _Project.BitIndexes.GetElementViaBitIndex(index);
@@ -1255,7 +1254,7 @@ namespace CALVAVO.Model.Services {
 					newProperties.ManualResetInputSelector.Value = (manualResetSelector as IManualReset);
 					break;
 
-				case PropertyType.MutingBlockElementSelection:
+				case PropertyType.SELECTION_MUTING_BLOCK:
 					Element.Base mutingElementSelector = null;
 					index = ReadAttributeAsInt32("BitIndex", 1, _Project.BitIndexes.MaximumBitIndex);
 					mutingElementSelector = _Project.BitIndexes.GetElementViaBitIndex(index);
@@ -1268,7 +1267,7 @@ namespace CALVAVO.Model.Services {
 					newProperties.MutingBlockSelector.Value = (mutingElementSelector as Element.FunctionBlock);
 					break;
 
-				case PropertyType.BypassBlockElementSelection:
+				case PropertyType.SELECTION_BYPASS_BLOCK:
 					Element.Base bypassElementSelector = null;
 					index = ReadAttributeAsInt32("BitIndex", 1, _Project.BitIndexes.MaximumBitIndex);
 					bypassElementSelector = _Project.BitIndexes.GetElementViaBitIndex(index);
@@ -1357,8 +1356,8 @@ namespace CALVAVO.Model.Services {
 
 				case PropertyType.NODE_OUTPUT_PRIMARY:
 				case PropertyType.NODE_OUTPUT_SECONDARY:
-				case PropertyType.OutputNodeUp:
-				case PropertyType.OutputNodeDown:
+				case PropertyType.NODE_OUTPUT_UP:
+				case PropertyType.NODE_OUTPUT_DOWN:
 				case PropertyType.NODE_OUTPUT_HIGH:
 				case PropertyType.NODE_OUTPUT_LOW:
 					Property.OutputNode node = property as Property.OutputNode;
@@ -1397,7 +1396,7 @@ namespace CALVAVO.Model.Services {
 				case PropertyType.BOOLEAN_ENABLE_STARTUP_TEST:
 					(property as Property.Boolean).Value = ReadAttributeAsBoolean("Value");
 					break;
-				case PropertyType.BusMonitorVoltage:
+				case PropertyType.VOLTAGE_RANGE:
 					// The attribute names carry a trailing space. ReadAttributeAsInt32 trims the
 					// name before the lookup, so "LowerValue " matches the "LowerValue" attribute.
 					int lowerVoltageLimit = ReadAttributeAsInt32("LowerValue ", Constants.BUS_MONITOR_LOWER_VOLTAGE_LIMIT, Constants.BUS_MONITOR_UPPER_VOLTAGE_LIMIT);
@@ -1547,7 +1546,7 @@ namespace CALVAVO.Model.Services {
 			inputNode.EnabledSourcesCount = length;
 
 			Nullable<TimeSpan> sourceTimeLimit = null;
-			if ((inputNode as Property.Base).Type == PropertyType.AllSafe && !String.IsNullOrEmpty(_XMLParser.GetAttributeValue("MonitoringTimeLimit"))) {
+			if ((inputNode as Property.Base).Type == PropertyType.NODE_INPUT_AVM && !String.IsNullOrEmpty(_XMLParser.GetAttributeValue("MonitoringTimeLimit"))) {
 				sourceTimeLimit = ReadAttributeAsTimeSpan("MonitoringTimeLimit", InputNodeAVM.AVMSource._MonitoringTimeLimitLower,
 						InputNodeAVM.AVMSource._MonitoringTimeLimitUpper);
 			}
@@ -1578,12 +1577,12 @@ namespace CALVAVO.Model.Services {
 				}
 
 				NodePolarity polarity = ReadAttributeAsNodePolarity("Polarity");
-				if (polarity != NodePolarity.UseDefault) {
+				if (polarity != NodePolarity.None) {
 					inputNode.EnabledSources[sourceIndex].Polarity = polarity;
 				}
 
 				NodeMutability nodeMutability = ReadAttributeAsNodeMutability("Mutability");
-				if (nodeMutability != NodeMutability.UseDefault) {
+				if (nodeMutability != NodeMutability.None) {
 					inputNode.EnabledSources[sourceIndex].Mutability = nodeMutability;
 				}
 
@@ -1594,14 +1593,14 @@ namespace CALVAVO.Model.Services {
 							ReadAttributeAsTimeSpan("MonitoringTimeLimit",
 							src.MonitoringTimeLimitLower, 
 							src.MonitoringTimeLimitUpper);
-					// A MonitoringTimeLimit on the node itself, read for AllSafe nodes, overrides
+					// A MonitoringTimeLimit on the node itself, read for AVM nodes, overrides
 					// each source's own value. Each source's attribute is still required and
 					// range-checked either way.
 					src.MonitoringTimeLimit = sourceTimeLimit.HasValue ? sourceTimeLimit.Value : attributeValue;
 				}
 
-				// We don't need to trap InputNodeInitialLogicSignalConvention since we don't keep track of it
-				if (xmlNodeType != PropertyType.InputNodeInitialLogicSignalConvention) {
+				// An empty Type (NODE_EMPTY) marks an unconnected slot, which has no output node to resolve
+				if (xmlNodeType != PropertyType.NODE_EMPTY) {
 					int xmlBitIndex = ReadAttributeAsInt32("BitIndex", 1, _Project.BitIndexes.MaximumBitIndex);
 					Element.Base element = _Project.BitIndexes.GetElementViaBitIndex(xmlBitIndex);
 					if (element == null) {
@@ -1620,13 +1619,13 @@ namespace CALVAVO.Model.Services {
 						}
 						node = element.Properties.OutputNodeSecondary;
 					}
-					else if (xmlNodeType == PropertyType.OutputNodeUp) {
+					else if (xmlNodeType == PropertyType.NODE_OUTPUT_UP) {
 						if (element.Properties.OutputNodeUp == null) {
 							ThrowReadException(ErrorCodeType.OUTPUT_NODE_UP_NOT_FOUND);
 						}
 						node = element.Properties.OutputNodeUp;
 					}
-					else if (xmlNodeType == PropertyType.OutputNodeDown) {
+					else if (xmlNodeType == PropertyType.NODE_OUTPUT_DOWN) {
 						if (element.Properties.OutputNodeDown == null) {
 							ThrowReadException(ErrorCodeType.OUTPUT_NODE_DOWN_NOT_FOUND);
 						}

@@ -185,7 +185,7 @@ namespace CALVAVO.Model.Services
         {
             switch (property.Type)
             {
-                case PropertyType.SIGNAL_ACTION_TIMEOUT:
+                case PropertyType.BOOLEAN_PROFINET_ENABLED:
                 case PropertyType.SELECTION_VIRTUAL_INPUT_BITINDEX:
                 case PropertyType.SELECTION_VIRTUAL_RESET_BITINDEX:
                 case PropertyType.SELECTION_PROFINET_LOCATION:
@@ -193,12 +193,12 @@ namespace CALVAVO.Model.Services
                 case PropertyType.NETWORK_TIMEOUT:
                     return ConfigDocumentVersion >= 15;
 
-                case PropertyType.BUS_MONITOR_ENABLE:
-                    // Bus monitor enable is never written for MasterId 4, even though it counts as
+                case PropertyType.BOOLEAN_ETHERCAT_ENABLED:
+                    // EtherCAT enable is never written for MasterId 4, even though it counts as
                     // a version 17 property for other models.
                     return (_Project.MasterId != 4 && ConfigDocumentVersion >= 17);
 
-                case PropertyType.ETHERCAT_LOCATION_V2:
+                case PropertyType.SELECTION_ETHERCAT_LOCATION:
                     // This is tied to whether EtherCAT is added to the project, not to the
                     // document version.
                     return _Project.IsEthercatAdded;
@@ -210,7 +210,7 @@ namespace CALVAVO.Model.Services
 
         /// <summary>
         /// Writes one Property element for a property, with its attributes and any child elements.
-        /// Is24VoltageModel only affects the VOLTAGE case. The switch must cover every type that
+        /// Is24VoltageModel only affects the VOLTAGE_RANGE case. The switch must cover every type that
         /// can reach this point. Any other type throws after the Property element has already been
         /// opened.
         /// </summary>
@@ -230,9 +230,9 @@ namespace CALVAVO.Model.Services
             if (property.Type == PropertyType.ENUMERATION_FLASHING_RATE && ((Property.Enumerations.FlashingRate)property).Value == FlashingRateType.NONE)    // Dont include if value is off
                 return;
 
-            // Only Class B is written. A missing INPUT_CLASS property therefore stands for every
-            // other class.
-            if (property.Type == PropertyType.ENUMERATION_INPUT_CLASS && ((Property.Enumerations.InputClass)property).Value != InputClassType.CLASS_B)    // Only include if value is Class B
+            // Only the reset class is written. A missing INPUT_CLASS property therefore stands for
+            // the regular class.
+            if (property.Type == PropertyType.ENUMERATION_INPUT_CLASS && ((Property.Enumerations.InputClass)property).Value != InputClassType.RESET)    // Only include if value is reset
                 return;
 
             _XMLWriter.WriteStartElement(ELEMENT_ID_PROPERTY);
@@ -241,11 +241,11 @@ namespace CALVAVO.Model.Services
 
             switch (property.Type)
             {
-                case PropertyType.ADDITIONAL_INFO:
-                case PropertyType.COMPANY_NAME:
-                case PropertyType.TITLE1:
-                case PropertyType.TITLE2:
-                case PropertyType.TITLE3:
+                case PropertyType.TEXT_STRING_AUTHOR:
+                case PropertyType.TEXT_STRING_CONFIGURATION_NAME:
+                case PropertyType.TEXT_STRING_NAME:
+                case PropertyType.TEXT_STRING_NOTE:
+                case PropertyType.TEXT_STRING_PROJECT_NAME:
                     {
                         var value = property as Property.TextString;
 
@@ -306,25 +306,25 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.RESET_ONLY:
+                case PropertyType.BOOLEAN_ENABLE_STARTUP_TEST:
                     WriteAttributeAsBoolean("Value", (property as Property.Boolean).Value);
                     break;
 
-                case PropertyType.PROJECT_LOCK:
-                case PropertyType.GUARD_LOCK:
-                case PropertyType.CASCADE1:
-                case PropertyType.CASCADE2:
-                case PropertyType.CASCADE3:
-                case PropertyType.AMG_ENABLE:
-                case PropertyType.AREASCAN:
-                case PropertyType.SIGNAL_ACTION_TIMEOUT:
-                case PropertyType.AREASCAN_ERRORMESSAGE:
-                case PropertyType.DUAL_XM_ENABLE:
-                case PropertyType.IO_ERRORMESSAGE:
-                case PropertyType.MUTING_SEQ_ISSUE:
-                case PropertyType.ENABLE_IN_RUN_MODE:
-                case PropertyType.MONITOR_LOGICAL_OUTPUTS:
-                case PropertyType.BUS_MONITOR_ENABLE:
+                case PropertyType.BOOLEAN_HAS_DISPLAY:
+                case PropertyType.BOOLEAN_HAS_ETHERNET:
+                case PropertyType.BOOLEAN_HAS_ANALOG_INPUT:
+                case PropertyType.BOOLEAN_INPUT_ACTIVE_LOCKOUT:
+                case PropertyType.BOOLEAN_IS_EXPANDABLE:
+                case PropertyType.BOOLEAN_MONITORED_RESET:
+                case PropertyType.BOOLEAN_PROFINET_ENABLED:
+                case PropertyType.BOOLEAN_MANUAL_UPSTROKE_SETTING:
+                case PropertyType.BOOLEAN_HAS_CLOSED_LOOP_OUTPUT_CONTROL:
+                case PropertyType.BOOLEAN_IS_SINGLE_SIGNAL_INITIATION:
+                case PropertyType.BOOLEAN_IS_PRESS_DUAL_PRESSURE:
+                case PropertyType.BOOLEAN_IS24VOLTAGEMODEL:
+                case PropertyType.BOOLEAN_HAS_ISD:
+                case PropertyType.BOOLEAN_DISABLETESTPULSE:
+                case PropertyType.BOOLEAN_ETHERCAT_ENABLED:
                     {
                         var value = property as Property.Boolean;
 
@@ -368,11 +368,10 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.ALLOWABLE_TIME_GAP:
-                case PropertyType.INTERRUPTION_LIMIT:
-                case PropertyType.MUTING_RESET_TIME:
-                case PropertyType.RESET_TIME_LIMIT:
-                case PropertyType.SIMULTANEITY_TIME_LIMIT:
+                case PropertyType.TIME_LIMIT_BYPASS:
+                case PropertyType.TIME_LIMIT_DEBOUNCE_CLOSED_OPEN:
+                case PropertyType.TIME_LIMIT_DEBOUNCE_OPEN_CLOSED:
+                case PropertyType.TIME_LIMIT_MAXIMUM_ENABLING:
                     {
                         var property2 = property as Property.TimeLimit;
 
@@ -380,7 +379,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.CASC_BLANKING_TIME:
+                case PropertyType.TIME_LIMIT_MUTING_END_DELAY:
                     {
                         var value = property as TimeLimit;
 
@@ -424,7 +423,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.BYPASS_LAMP_MODE:
+                case PropertyType.ENUMERATION_BYPASS_OVERRIDE_MODE:
                     {
                         var value = property as Property.ChoiceList<BypassOverrideModeType>;
 
@@ -617,7 +616,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.ETHERCAT_LOCATION_V2:
+                case PropertyType.SELECTION_ETHERCAT_LOCATION:
                     {
                         var value = property as Property.Selections.EthercatLocation;
 
@@ -720,36 +719,36 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.ISOLATING_INPUT_SIGNALS:
-                case PropertyType.LATCH_RESET_AUTO_RESET_INPUT_SIGNALS:
-                case PropertyType.MUTING_EXIT_SIGNALS:
-                case PropertyType.MUTING_INTERRUPTION_SIGNALS:
-                case PropertyType.MUTING_INTERRUPTION_SEQUENCE_A_SIGNALS:
-                case PropertyType.MUTING_INTERRUPTION_SEQUENCE_B_SIGNALS:
-                case PropertyType.MUTING_INTERRUPTION_SEQUENCE_C_SIGNALS:
-                case PropertyType.LINEAR_INPUT_SIGNALS:
-                case PropertyType.OUTPUT_NODE:
-                case PropertyType.STATUS_OUTPUT_1_INPUT_SIGNALS:
-                case PropertyType.STATUS_OUTPUT_2_INPUT_SIGNALS:
-                case PropertyType.STATUS_OUTPUT_3_INPUT_SIGNALS:
-                case PropertyType.STATUS_OUTPUT_4_INPUT_SIGNALS:
-                case PropertyType.STATUS_OUTPUT_5_INPUT_SIGNALS:
-                case PropertyType.STATUS_OUTPUT_6_INPUT_SIGNALS:
-                case PropertyType.STATUS_OUTPUT_7_INPUT_SIGNALS:
-                case PropertyType.STATUS_OUTPUT_8_INPUT_SIGNALS:
-                case PropertyType.STATUS_OUTPUT_9_INPUT_SIGNALS:
-                case PropertyType.RESET_INPUT_SIGNALS:
-                case PropertyType.SECONDARY_INPUT_SIGNALS:
-                case PropertyType.VIRTUAL_NON_SAFETY_INPUT_SIGNALS:
-                case PropertyType.MANUAL_RESET_SECOND_INPUT_SIGNALS:
-                case PropertyType.TEST_SIGNALS:
-                case PropertyType.BYPASS_INPUT_SIGNALS:
-                case PropertyType.ENABLE_INPUT_SIGNALS:
-                case PropertyType.MUTE_ENABLE_SIGNALS:
-                case PropertyType.CANCEL_OFF_DELAY_SIGNALS:
-                case PropertyType.MONITORING_INPUT_SIGNALS:
-                case PropertyType.INCH_INPUT_SIGNALS:
-                case PropertyType.ISD_INPUT_SIGNALS:
+                case PropertyType.NODE_INPUT_PRIMARY:
+                case PropertyType.NODE_INPUT_THC:
+                case PropertyType.NODE_INPUT_MUTE_PAIR_1:
+                case PropertyType.NODE_INPUT_MUTE_PAIR_2:
+                case PropertyType.NODE_INPUT_MUTE_ENABLE:
+                case PropertyType.NODE_INPUT_BYPASS:
+                case PropertyType.NODE_INPUT_ESRP:
+                case PropertyType.NODE_INPUT_ENABLING_DEVICE:
+                case PropertyType.NODE_INPUT_SET:
+                case PropertyType.NODE_INPUT_RESET:
+                case PropertyType.NODE_INPUT_RESET_ENABLE:
+                case PropertyType.NODE_INPUT_JOG:
+                case PropertyType.NODE_INPUT_AVM:
+                case PropertyType.NODE_INPUT_EDM:
+                case PropertyType.NODE_INPUT_CANCEL_DELAY:
+                case PropertyType.NODE_INPUT_LATCH_RESET:
+                case PropertyType.NODE_INPUT_FAULT_RESET:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_TOS:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_BOS:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_MODE:
+                case PropertyType.NODE_INPUT_MODE_RUN:
+                case PropertyType.NODE_INPUT_MODE_INCH_UP:
+                case PropertyType.NODE_INPUT_MODE_INCH_DOWN:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_INPUTS:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_PIP:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_SQS:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_MUTSAFETY:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_FOOTPEDAL:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_PRESSURE:
+                case PropertyType.NODE_INPUT_PRESS_CONTROL_MUTE_SENSOR:
                     {
                         var property2 = property as Property.InputNode;
 
@@ -851,12 +850,12 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.ST_OUT_N_EVENTS:
-                case PropertyType.ST_OUT_AB_EVENTS:
-                case PropertyType.ST_OUT_C_EVENTS:
-                case PropertyType.PASS_THROUGH_UNLATCHED_EVENTS:
-                case PropertyType.PASS_THROUGH_LATCHED_UNLATCHED_EVENTS:
-                case PropertyType.OUTPUT_NODE_EVENTS:
+                case PropertyType.NODE_OUTPUT_PRIMARY:
+                case PropertyType.NODE_OUTPUT_SECONDARY:
+                case PropertyType.NODE_OUTPUT_UP:
+                case PropertyType.NODE_OUTPUT_DOWN:
+                case PropertyType.NODE_OUTPUT_HIGH:
+                case PropertyType.NODE_OUTPUT_LOW:
                     {
                         var property2 = property as Property.OutputNode;
 
@@ -892,7 +891,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.PARTIAL_MUTING_SIGNAL:
+                case PropertyType.BOOLEAN_MUTE_ON_POWER_UP:
                     {
                         var property2 = property as Property.Boolean;
 
@@ -900,7 +899,7 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                case PropertyType.VOLTAGE:
+                case PropertyType.VOLTAGE_RANGE:
                     if (Is24VoltageModel)
                     {
                         // The 24 V model stores voltage in hundredths, for example 24.5 becomes
@@ -975,10 +974,10 @@ namespace CALVAVO.Model.Services
                     }
                     break;
 
-                // An end-of-section marker produces an empty Property element that only has Type.
-                // The element sections skip markers before calling this method. Project, Ethernet,
-                // controller and virtual status output properties pass them through.
-                case PropertyType.ENDOFSECTION:
+                // Reference locations produce an empty Property element that only has Type; the
+                // references themselves are written with the functional pages. The element
+                // sections skip them before calling this method.
+                case PropertyType.LOCATION_REFERENCES:
                     break;
 
                 default:
@@ -1111,10 +1110,10 @@ namespace CALVAVO.Model.Services
 
                 foreach (var input_property in input.Properties)
                 {
-                    if (input_property.Type == PropertyType.ENDOFSECTION)
+                    if (input_property.Type == PropertyType.LOCATION_REFERENCES)
                         continue;
 
-                    // The flag is passed on so that the VOLTAGE property picks its scaling.
+                    // The flag is passed on so that the VOLTAGE_RANGE property picks its scaling.
                     WriteElementProperty(input_property, hasParentIs24VoltageModel);
                 }
 
@@ -1148,7 +1147,7 @@ namespace CALVAVO.Model.Services
 
                 foreach (var input_property in input.Properties)
                 {
-                    if (input_property.Type == PropertyType.ENDOFSECTION)
+                    if (input_property.Type == PropertyType.LOCATION_REFERENCES)
                         continue;
 
                     WriteElementProperty(input_property);
@@ -1226,7 +1225,7 @@ namespace CALVAVO.Model.Services
 
                 foreach (var safetyOutput_property in safetyOutput.Properties)
                 {
-                    if (safetyOutput_property.Type == PropertyType.ENDOFSECTION)
+                    if (safetyOutput_property.Type == PropertyType.LOCATION_REFERENCES)
                         continue;
 
                     WriteElementProperty(safetyOutput_property);
@@ -1278,7 +1277,7 @@ namespace CALVAVO.Model.Services
 
                 foreach (var functionBlock_property in functionBlock.Properties)
                 {
-                    if (functionBlock_property.Type == PropertyType.ENDOFSECTION)
+                    if (functionBlock_property.Type == PropertyType.LOCATION_REFERENCES)
                         continue;
 
                     WriteElementProperty(functionBlock_property);
@@ -1309,7 +1308,7 @@ namespace CALVAVO.Model.Services
 
                 foreach (var statusOutput_property in statusOutput.Properties)
                 {
-                    if (statusOutput_property.Type == PropertyType.ENDOFSECTION)
+                    if (statusOutput_property.Type == PropertyType.LOCATION_REFERENCES)
                         continue;
 
                     WriteElementProperty(statusOutput_property);
