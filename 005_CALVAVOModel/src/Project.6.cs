@@ -861,6 +861,11 @@ namespace CALVAVO.Model
 
                 this._FunctionalElements.Add(newElement);
                 InitializeFunctionalNodeConnections(newElement.Properties);
+                // A full input column places the input on a new page (GetNextAvailableFunctionalInputLocation).
+                if (!this._FunctionalPages.Contains(newElement.Properties.MasterLocation.Value.Page))
+                {
+                    this._FunctionalPages.Add(newElement.Properties.MasterLocation.Value.Page);
+                }
                 newElement.Properties.MasterLocation.Value.Page.AddElementEntry(newElement, newElement.Properties.MasterLocation.Value);
 
                 //Apply initial properties, such as I/O fault settings (note - do not apply them before adding the module to the collection,

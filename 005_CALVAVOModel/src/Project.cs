@@ -77,7 +77,10 @@ namespace CALVAVO.Model
     private static readonly Property.Owner _FamilyProjectProperties = new Property.Owner();
     private static readonly Property.Owner _FamilyEthernetProperties = new Property.Owner();
 
-    public static Dictionary<string, int> DictTerminalIndex;
+    /// <summary>
+    /// The 1-based ISD channel of each input pin: two pins a channel, as in GetIndex.
+    /// </summary>
+    public static Dictionary<string, int> DictTerminalIndex = Enumerable.Range(1, 16).ToDictionary(n => "IN" + n, n => (n + 1) / 2);
 
     #endregion
 
