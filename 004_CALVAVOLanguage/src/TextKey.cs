@@ -1970,5 +1970,18 @@ namespace CALVAVO.Language
 		txt_isd_no_limit,
 		txt_isd_wrongactuator,
 		up,
+		Alert_Communications_Cancelled,
+		Alert_Communications_Error,
+		CC_Password_Recovery_Not_Supported,
+		DialogFailed_With_7002_7005,
+		InvalidCurrentPasswordAttempt,
+		MessageBox_Title_Alert,
+		Module_Description,
+		Module_MicroA_Version,
+		Module_MicroB_Version,
+		Module_MicroC_Version,
+		Module_MicroD_Version,
+		Module_MicroE2_Version,
+		Module_MicroE_Version,
 	}
 }

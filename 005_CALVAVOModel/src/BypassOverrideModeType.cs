@@ -28,5 +28,9 @@ namespace CALVAVO.Model
     /// Note: OOR switches must have an 2 N.C and 2 N.O contacts
     /// </summary>
     MUTE_DEPENDENT_OVERRIDE,
+    /// <summary>
+    /// The override-mode editor leaves this out of the choices; no property offers it.
+    /// </summary>
+    Invalid
   }
 }

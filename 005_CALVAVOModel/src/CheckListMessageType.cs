@@ -25,6 +25,12 @@ namespace CALVAVO.Model
     ENABLING_DEVICE_ED_NODE_NEEDS_ED_INPUT_AS_CONTRIBUTOR,
     MANUAL_RESET_MANUAL_POWERUP_NEEDS_USER,
 
-    VIRTUALNONSAFETYINPUT_NEEDS_INDUSTRIAL_ETHERNET
+    VIRTUALNONSAFETYINPUT_NEEDS_INDUSTRIAL_ETHERNET,
+    /// <summary>
+    /// Messages the ladder view and the build-issue texts test for; no rule here raises them.
+    /// </summary>
+    InsufficientData,
+    MessageInterpreterInvalid,
+    ATTACHED_RACK_NOT_EXPANDABLE
   }
 }

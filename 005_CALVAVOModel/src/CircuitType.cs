@@ -57,5 +57,21 @@ namespace CALVAVO.Model
         ISD_2_TERMINAL,
         PRESS_STATUS_THREE_TERMINAL,
         PRESS_STATUS_TWO_TERMINAL,
+        /// <summary>
+        /// Circuits the view models test for (terminal choice, circuit info, debounce rules, texts) that no
+        /// module here offers; appended so the values above keep their numbers.
+        /// </summary>
+        DualConvening,
+        OSSDTwoChannel,
+        OSSDFourChannel,
+        OSSDSixChannel,
+        OutputGroup,
+        SICL,
+        SICH,
+        XC9120_DCA_EX_50MS,
+        XC9120_DCA_IN_50MS,
+        XC9120_DCA_IN_ONLY_50MS,
+        _2XN_INPUT_MUTE_SUPERVISOR,
+        _2XN_INPUT_MASTER_PAIR_MUTE_SUPERVISOR__2_BRIDGES
     }
 }

@@ -12,6 +12,16 @@ namespace CALVAVO.Model
         DOOR_SWITCH,
         E_STOP,
         CONNECTION_BOX,
-        NONE
+        NONE,
+        /// <summary>
+        /// Device kinds and chain states the ISD pages show; appended after NONE.
+        /// </summary>
+        Actuator,
+        LightCurtain,
+        Other,
+        Loading,
+        Ready,
+        ReadyButNotReported,
+        SafetyInput
     }
 }

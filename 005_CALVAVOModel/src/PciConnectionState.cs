@@ -21,6 +21,11 @@ namespace CALVAVO.Model
         USB = 2,
         Network = 3,
         Network_Access_Off = 4,
-        Rebooting = 5
+        Rebooting = 5,
+        /// <summary>
+        /// Discovery states the controller list treats as not connectable; they continue the numbering after 5.
+        /// </summary>
+        DisabledInEngineering,
+        ReleasePciFail
     }
 }

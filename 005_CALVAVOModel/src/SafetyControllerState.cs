@@ -15,5 +15,9 @@ namespace CALVAVO.Model
         Normal_Auto_PowerUp = 17,
         Config_Entering = 129,
         Config_Leaving  = 65,
+        /// <summary>
+        /// A state after which the controller list asks for a hardware reset; it continues the numbering after 65.
+        /// </summary>
+        PciConnectionLost
     }
 }

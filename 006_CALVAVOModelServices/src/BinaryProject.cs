@@ -16,6 +16,24 @@ namespace CALVAVO.Model.Services
         {
         }
 
+        /// <summary>The project could not be converted to a binary configuration.</summary>
+        public class ParseProjectException : Exception
+        {
+            public ParseProjectException(string message) : base(message) { }
+        }
+
+        /// <summary>The binary configuration did not pass the rule check.</summary>
+        public class BinaryRuleCheckException : Exception
+        {
+            public BinaryRuleCheckException(string message) : base(message) { }
+        }
+
+        /// <summary>The binary configuration could not be parsed back into a project.</summary>
+        public class Mod64BinaryParseException : Exception
+        {
+            public Mod64BinaryParseException(string message) : base(message) { }
+        }
+
         private readonly byte[] _Configuration;
         private readonly uint _ConfigurationCRC;
         private readonly byte[] _Notes;
@@ -45,7 +63,7 @@ namespace CALVAVO.Model.Services
                                                         ref notes, (uint)notes.Length, ref notesSize, ref notesCRC);
             if (result != 0)
             {
-                throw new InvalidDataException(string.Format("The project could not be converted to a binary configuration ({0}).", result));
+                throw new ParseProjectException(string.Format("The project could not be converted to a binary configuration ({0}).", result));
             }
             return new BinaryProject(configuration, configurationSize, configurationCRC, notes, notesSize, notesCRC)
             {
@@ -99,7 +117,7 @@ namespace CALVAVO.Model.Services
 
         public UserAttributes User3 { get; } = new UserAttributes();
 
-        public FlexBlock1 flexBlock1 { get; private set; }
+        public FlexBlock1 flexBlock1 { get; set; }
 
         /// <summary>
         /// The file this was last read from or written to.
@@ -134,7 +152,7 @@ namespace CALVAVO.Model.Services
             int xmlSize = XS26InteropLibrary.BinaryToXML(_Configuration, (uint)_Configuration.Length, _Notes, (uint)_Notes.Length, ref xml, (uint)xml.Length);
             if (xmlSize < 0)
             {
-                throw new InvalidDataException(string.Format("The binary configuration could not be converted to XML ({0}).", xmlSize));
+                throw new Mod64BinaryParseException(string.Format("The binary configuration could not be converted to XML ({0}).", xmlSize));
             }
             return new XmlProject(new MemoryStream(xml, 0, xmlSize));
         }

@@ -12,7 +12,7 @@ namespace CALVAVO.ViewModel
     {
       // The parameterless constructor leaves Name null and every flag false, including Visible, so
       // a new item starts hidden.
-      _Type = IsdNodeType.Unknown;
+      _Type = IsdNodeType.NONE;
     }
 
     /// <summary>

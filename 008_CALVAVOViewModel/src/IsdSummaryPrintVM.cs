@@ -95,11 +95,11 @@ namespace CALVAVO.ViewModel
         {
             switch (type)
             {
-                case IsdNodeType.ConnectionBox:
+                case IsdNodeType.CONNECTION_BOX:
                     return IsdTypeExtended.CONNECTION_BOX;
-                case IsdNodeType.DoorSwitch:
+                case IsdNodeType.DOOR_SWITCH:
                     return IsdTypeExtended.DOOR_SWITCH;
-                case IsdNodeType.ESTOP:
+                case IsdNodeType.E_STOP:
                     return IsdTypeExtended.E_STOP;
                 // Node types not listed are printed as door switches.
                 default:

@@ -46,8 +46,8 @@ using CALVAVO.ViewModel.Text;
 using CALVAVO.ViewModel.Tree;
 using CALVAVO.ViewModel.WiringDiagram;
 
-using CALVAVO.Model.Event;
 using Property = CALVAVO.Model.Property;
+using CALVAVO.GaldeNo;
 
 namespace CALVAVO.ViewModel
 {
@@ -1120,61 +1120,61 @@ namespace CALVAVO.ViewModel
             string name = string.Empty;
             switch (m.ModuleType)
             {
-                case ModuleType.CALVAVO_2de:
+                case ModuleType.XS26SI_DEI:
                     name = "CALVAVO-2de";
                     break;
-                case ModuleType.SCx_B_26_2T_5:
+                case ModuleType.XS26SI_DE:
                     name = "SCx-B-26-2T-5";
                     break;
-                case ModuleType.SCx_N_Cat:
+                case ModuleType.ETHERCAT:
                     name = "SCx-N-Cat";
                     break;
-                case ModuleType.SCx_B_26_2T_8:
+                case ModuleType.XS26SI:
                     name = "SCx-B-26-2T-8";
                     break;
-                case ModuleType.SC26_2:
+                case ModuleType.SC26SI:
                     name = "SC26-2";
                     break;
-                case ModuleType.SC26_2de:
+                case ModuleType.SC26SI_DE:
                     name = "SC26-2de";
                     break;
-                case ModuleType.SC26_2e:
+                case ModuleType.SC26SI_E:
                     name = "SC26-2e";
                     break;
-                case ModuleType.SC26_2d:
+                case ModuleType.SC26SI_D:
                     name = "SC26-2d";
                     break;
-                case ModuleType.SCx_B_26_2T_6:
+                case ModuleType.XS26SI_E:
                     name = "SCx-B-26-2T-6";
                     break;
-                case ModuleType.SC26_2evm:
+                case ModuleType.SC26SI_EVM:
                     name = "SC26-2evm";
                     break;
-                case ModuleType.SCx_B_26_2T_7:
+                case ModuleType.XS26SI_D:
                     name = "SCx-B-26-2T-7";
                     break;
-                case ModuleType.XS8ni:
+                case ModuleType.XS8NSI:
                     name = "XS8ni";
                     break;
-                case ModuleType.XS8si:
+                case ModuleType.XS8SI:
                     name = "XS8si";
                     break;
-                case ModuleType.SCx_I_16:
+                case ModuleType.XS16SI:
                     name = "SCx-I-16";
                     break;
-                case ModuleType.XS2so:
+                case ModuleType.XS2SSO:
                     name = "XS2so";
                     break;
-                case ModuleType.SCx_O_4T:
+                case ModuleType.XS4SSO:
                     name = "SCx-O-4T";
                     break;
-                case ModuleType.SCx_O_2R:
+                case ModuleType.XS2RSO:
                     name = "SCx-O-2R";
                     break;
-                case ModuleType.XS1ro:
+                case ModuleType.XS1RSO:
                     name = "XS1ro";
                     break;
-                case ModuleType.SCR_P:
+                case ModuleType.SC10_2ROE:
                     name = "SCR P";
                     break;
             }

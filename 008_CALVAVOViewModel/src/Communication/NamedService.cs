@@ -11,7 +11,7 @@ namespace CALVAVO.ViewModel.Communication
     {
         protected readonly TextVM _displayText;
         public NamedService(TextVM displayText)
-            : base(ServiceType.Interpreter)
+            : base(ServiceType.SERVICE_UNKNOWN)
         {
             this._displayText = displayText;
         }

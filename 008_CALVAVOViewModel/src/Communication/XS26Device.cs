@@ -562,7 +562,7 @@ namespace CALVAVO.ViewModel.Communication
 			return new ServiceResult<TRet>(serviceResult, retval);
 		}
 
-		public ServiceResult<PasswordResults> CheckPassword(PasswordDemandType demandTypes, string password, ReadPasswordSettingsService passwordInfo)
+		public ServiceResult<PasswordResults> CheckPassword(PasswordDemandType demandTypes, string password, ReadPasswordSettingsService passwordInfo = null)
 		{
 			bool viewConfigurationAllowed = false;
 			bool changeConfigurationAllowed = false;
@@ -571,7 +571,7 @@ namespace CALVAVO.ViewModel.Communication
 			if (passwordInfo == null)
 			{
 				var passwordInfoServiceResult = PasswordsRead();
-				if (demandTypes == PasswordDemandType.NONE)
+				if (demandTypes == PasswordDemandType.RESET_FACTORY_DEFAULT)
 				{
 					if (passwordInfoServiceResult.ReturnValue.User1.Password.Value != password && passwordInfoServiceResult.ReturnValue.User2.Password.Value != password && passwordInfoServiceResult.ReturnValue.User3.Password.Value != password)
 					{
@@ -592,7 +592,7 @@ namespace CALVAVO.ViewModel.Communication
 			}
 
 			int? user = passwordInfo.GetUser(password);
-			var completionInfo = new ServiceCompletionInfo(ServiceType.EnterConfigurationMode, ServiceCompletionType.Success, ResultCode.ssSUCCESS);
+			var completionInfo = new ServiceCompletionInfo(ServiceType.CONFIGURATION_MODE_ENTER, ServiceCompletionType.Success, ResultCode.ssSUCCESS);
 			if (user == null) // if wrong password for all users
 			{
 				return new ServiceResult<PasswordResults>(completionInfo, PasswordResults.INCORRECT_PASSWORD);
@@ -1375,7 +1375,7 @@ namespace CALVAVO.ViewModel.Communication
 
 		private class FailService : BaseService
 		{
-			public FailService() : base(ServiceType.BBTestService) { }
+			public FailService() : base(ServiceType.SERVICE_UNKNOWN) { }
 			public void StartService()
 			{
 				SetCompletionInfo(ServiceCompletionType.UnableToExecute, ResultCode.ssPARAMETER_NOT_ALLOWED);
@@ -1389,7 +1389,7 @@ namespace CALVAVO.ViewModel.Communication
 			public event EventHandler<BaseServiceTaskInfoEventArgs> ServiceTaskInfo;
 			private DelayedEventQueue _queue;
 
-			public SlowService() : base(ServiceType.BBTestService) { }
+			public SlowService() : base(ServiceType.SERVICE_UNKNOWN) { }
 			public void StartService()
 			{
 				_queue = new DelayedEventQueue("", TimeSpan.FromSeconds(7));
@@ -1412,7 +1412,7 @@ namespace CALVAVO.ViewModel.Communication
 			bool _continueToConfigMode = true;
 
 			public UserConfirmConfigModeService(IMessenger messenger)
-				: base(ServiceType.UserConfirmConfigMode)
+				: base(ServiceType.USER_CONFIRM_ENTER_CONFIG)
 			{
 				_messenger = messenger;
 			}
@@ -1455,7 +1455,7 @@ namespace CALVAVO.ViewModel.Communication
 			readonly Func<BinaryProject, ConfirmVM> _getConfirmDialog;
 
 			public UserConfirmService(IMessenger messenger, Func<BinaryProject, ConfirmVM> getConfirmDialog)
-				: base(ServiceType.UserConfirm)
+				: base(ServiceType.USER_CONFIRM)
 			{
 				_messenger = messenger;
 				_getConfirmDialog = getConfirmDialog;

@@ -9,15 +9,14 @@ using GalaSoft.MvvmLight.Messaging;
 using CALVAVO.Common.Collections;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
-using CALVAVO.Model.Demand;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.InputTracking;
-using CALVAVO.Model.Safety;
 using CALVAVO.Model.Terminals;
-using CALVAVO.Model.View.Overview;
 using CALVAVO.Language;
 using CALVAVO.ViewModel.Info;
 using CALVAVO.ViewModel.Text;
+using Input = CALVAVO.Model.Element.Input;
+using Block = CALVAVO.Model.Element.Block;
 
 namespace CALVAVO.ViewModel.ConfigurationSummary
 {

@@ -86,7 +86,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
             _module.PropertyChanged += _module_PropertyChanged;
             // With the EtherCAT module at position 1, later module numbers shift down by one, e.g.
             // index 3 is shown as module 2.
-            if ((_module.ModuleType == ModuleType.SC10EtherCAT) && HasEtherCat())
+            if ((_module.ModuleType == ModuleType.ETHERCAT) && HasEtherCat())
             {
               this.Heading = new FormatTextVM(new KeyTextVM(TextKey.TXT_MODULE_LINE),
                                                   new StringTextVM((_moduleIndex - 1).ToString()),
@@ -109,7 +109,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
     private bool HasEtherCat()
     {
       //is second module hecat?
-      return _modules.Count > 1 && _modules[1].ModuleType == ModuleType.XSEtherCat;
+      return _modules.Count > 1 && _modules[1].ModuleType == ModuleType.ETHERCAT;
     }
 
     private void _module_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -85,7 +85,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
         // one, e.g. position 2 is shown as M1 while position 0 stays M0.
         if (HasEtherCat())
         {
-          if (mod.Descriptor.ModuleType == ModuleType.XSEtherCat)
+          if (mod.Descriptor.ModuleType == ModuleType.ETHERCAT)
           {
             _table[idx, 0] = new StringTextVM("");
           }
@@ -100,14 +100,14 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
           _table[idx, 0] = new FormatTextVM(new StringTextVM("M{0}:"), new StringTextVM(idx.ToString()));
         }
 
-        _table[idx, 1] = TextVM.FromModuleType(mod.ModuleType, hideCountry: false);
+        _table[idx, 1] = TextVM.FromModuleType(mod.ModuleType, shortform: false);
       }
     }
 
     private bool HasEtherCat()
     {
       //is second module hecat?
-      return _modules.Count > 1 && _modules[1].ModuleType == ModuleType.XSEtherCat;
+      return _modules.Count > 1 && _modules[1].ModuleType == ModuleType.ETHERCAT;
     }
 
     public override TableVM Table

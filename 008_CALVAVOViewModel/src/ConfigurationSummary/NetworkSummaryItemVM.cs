@@ -103,16 +103,16 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                     this._table[rowIndex, 1] = this._project.EthernetProperties.ModbusSettings.SwapCharacterBytes ? (TextVM)new KeyTextVM(CALVAVO.Language.TextKey.Yes) : (TextVM)new KeyTextVM(CALVAVO.Language.TextKey.No);
                     ++rowIndex;
                     this._table[rowIndex, 0] = (TextVM)new KeyTextVM(CALVAVO.Language.TextKey.EthernetModbus_32BitDataFormat);
-                    this._table[rowIndex, 1] = (TextVM)new KeyTextVM(this._project.EthernetProperties.ModbusSettings.NumericalFormat32Bit == NumericalFormat32Bit.High16BitsFirst ? CALVAVO.Language.TextKey.HighWordFirst : CALVAVO.Language.TextKey.LowWordFirst);
+                    this._table[rowIndex, 1] = (TextVM)new KeyTextVM(this._project.EthernetProperties.ModbusSettings.NumericalFormat32Bit == NumericalFormat32Bit.SEND_MSW_THEN_LSW ? CALVAVO.Language.TextKey.HighWordFirst : CALVAVO.Language.TextKey.LowWordFirst);
                     ++rowIndex;
                     this._table[rowIndex, 0] = (TextVM)new KeyTextVM(CALVAVO.Language.TextKey.EthernetIPPCCC_DataArray);
                     this._table[rowIndex, 1] = this._project.EthernetProperties.EIPPCCCSettings.SwapCharacterBytes ? (TextVM)new KeyTextVM(CALVAVO.Language.TextKey.Yes) : (TextVM)new KeyTextVM(CALVAVO.Language.TextKey.No);
                     ++rowIndex;
                     this._table[rowIndex, 0] = (TextVM)new KeyTextVM(CALVAVO.Language.TextKey.EthernetIPPCCC_32BitDataFormat);
-                    this._table[rowIndex, 1] = (TextVM)new KeyTextVM(this._project.EthernetProperties.EIPPCCCSettings.NumericalFormat32Bit == NumericalFormat32Bit.High16BitsFirst ? CALVAVO.Language.TextKey.HighWordFirst : CALVAVO.Language.TextKey.LowWordFirst);
+                    this._table[rowIndex, 1] = (TextVM)new KeyTextVM(this._project.EthernetProperties.EIPPCCCSettings.NumericalFormat32Bit == NumericalFormat32Bit.SEND_MSW_THEN_LSW ? CALVAVO.Language.TextKey.HighWordFirst : CALVAVO.Language.TextKey.LowWordFirst);
                     ++rowIndex;
                     this._table[rowIndex, 0] = (TextVM)new KeyTextVM(CALVAVO.Language.TextKey.EthernetIPPCCC_StringLength);
-                    this._table[rowIndex, 1] = (TextVM)new KeyTextVM(this._project.EthernetProperties.EIPPCCCSettings.StringLengthType == StringLengthType.Byte ? CALVAVO.Language.TextKey.Byte : CALVAVO.Language.TextKey.Word);
+                    this._table[rowIndex, 1] = (TextVM)new KeyTextVM(this._project.EthernetProperties.EIPPCCCSettings.StringLengthType == StringLengthType.LENGTH_16_BIT ? CALVAVO.Language.TextKey.Byte : CALVAVO.Language.TextKey.Word);
                 }
                 // Network timeout and actuation code rows exist only for FeatureID 2 and above.
                 if (this._project.FeatureID >= 2)

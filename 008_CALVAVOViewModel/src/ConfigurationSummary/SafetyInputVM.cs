@@ -7,6 +7,7 @@ using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.ViewModel.Info;
 using CALVAVO.ViewModel.Text;
+using Base = CALVAVO.Model.Element.Base;
 
 namespace CALVAVO.ViewModel.ConfigurationSummary
 {

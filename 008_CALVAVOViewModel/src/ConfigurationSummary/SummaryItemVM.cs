@@ -144,8 +144,8 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                     this._table.AddKVP(ColonKVP(kvpInfo));
                 if (this._element is CALVAVO.Model.Element.SafetyInput)
                 {
-                    this._table.AddNameValue(ColonText(this._outputsAffectedLabel), (object)this._outputsAffectedValue);
-                    this._table.AddNameValue(ColonText(this._safetyOutputsAffectedLabel), (object)this._safetyOutputsAffectedValue);
+                    this._table.AddNameValue(ColonText(this._outputsAffectedLabel), this._outputsAffectedValue);
+                    this._table.AddNameValue(ColonText(this._safetyOutputsAffectedLabel), this._safetyOutputsAffectedValue);
                 }
             }
             if (this._status_element == null)

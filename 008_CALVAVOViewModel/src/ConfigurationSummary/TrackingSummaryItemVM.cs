@@ -49,7 +49,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                 // InputTrackingGroups holds at least three groups.
                 switch (this._input_group.Type)
                 {
-                    case InputTrackingGroupType.After:
+                    case InputTrackingGroupType.INPUT_GROUP_1:
                         if (this._project.InputTrackingGroups[0].Entries.Count > 0 || this._project.InputTrackingGroups[1].Entries.Count > 0 || this._project.InputTrackingGroups[2].Entries.Count > 0)
                         {
                             TextVM textVm = (TextVM)new StyledTextVM((TextVM)new KeyTextVM(CALVAVO.Language.TextKey.SummaryInputTrackingAfter))
@@ -60,7 +60,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                             break;
                         }
                         break;
-                    case InputTrackingGroupType.WithBefore:
+                    case InputTrackingGroupType.INPUT_GROUP_2:
                         if (this._project.InputTrackingGroups[0].Entries.Count > 0 || this._project.InputTrackingGroups[1].Entries.Count > 0 || this._project.InputTrackingGroups[2].Entries.Count > 0)
                         {
                             TextVM textVm = (TextVM)new StyledTextVM((TextVM)new KeyTextVM(CALVAVO.Language.TextKey.SummaryInputTrackingWithBefore))
@@ -71,7 +71,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                             break;
                         }
                         break;
-                    case InputTrackingGroupType.WithoutBefore:
+                    case InputTrackingGroupType.INPUT_GROUP_3:
                         if (this._project.InputTrackingGroups[0].Entries.Count > 0 || this._project.InputTrackingGroups[1].Entries.Count > 0 || this._project.InputTrackingGroups[2].Entries.Count > 0)
                         {
                             TextVM textVm = (TextVM)new StyledTextVM((TextVM)new KeyTextVM(CALVAVO.Language.TextKey.SummaryInputTrackingWithoutBefore))

@@ -49,7 +49,7 @@ namespace CALVAVO.ViewModel.Dialogs
         {
             get
             {
-                return CALVAVO.ViewModel.Text.TextVM.FromCategoryNRemaining(CategoryType.Message, this.RootVM.Model, null);
+                return CALVAVO.ViewModel.Text.TextVM.FromCategoryNRemaining(CategoryType.VIRTUAL_STATUS_OUTPUT, this.RootVM.Model, null);
             }
         }
 

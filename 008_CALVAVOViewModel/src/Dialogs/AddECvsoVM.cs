@@ -6,7 +6,6 @@ using System.Windows.Input;
 using DALRITRO.Common;
 using CALVAVO.Language;
 using CALVAVO.Model;
-using CALVAVO.Model.Microcontrollers;
 using CALVAVO.Model.Query;
 using static CALVAVO.Model.Property.Selections.EthercatLocation;
 using CALVAVO.ViewModel.Command;

@@ -212,7 +212,7 @@ namespace CALVAVO.ViewModel.Dialogs
             Module nextModule = _module ?? findNextAllowedModuleWithAdressing();
             CALVAVO.Model.Property.Owner newProperties = Project.CreateDefaultElementProperties(nextModule, selectedDescriptor, GridPlacement);
             //if ISD is present in the project, set any ISD input that is added to manual addressing with the autoconfig flags from other ISD input
-            if (selectedDescriptor.ElementType == ElementType.ISD && _project.HasISDInput())
+            if (selectedDescriptor.ElementType == ElementType.SAFETY_INPUT_ISD_DEVICE && _project.HasISDInput())
             {
                 newProperties.ISDChannel.Autoconfig = _project.AutoConfig;
                 newProperties.ISDChannel.ReversedOrder = _project.ReversedOrder;

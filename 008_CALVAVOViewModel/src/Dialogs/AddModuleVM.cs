@@ -118,14 +118,14 @@ namespace CALVAVO.ViewModel.Dialogs
         }, (md) => {
             // An Ethernet module needs a base with Ethernet that is expandable, and only one may
             // be added.
-            if (_category == CategoryType.Ethernet) {
+            if (_category == CategoryType.IO_MODULE) {
                 if (_parent.Project.IsEthercatAdded || !_parent.Project.BaseModule.Properties.HasEthernet.Value || !_parent.Project.BaseModule.Properties.IsExpandable.Value) 
                 { 
                     return false; 
                 }
             }
 
-            if (_category != CategoryType.Ethernet) {
+            if (_category != CategoryType.IO_MODULE) {
                 // Other modules are refused at the module limit unless EtherCAT has been added.
                 if(!_parent.Project.IsEthercatAdded && _parent.Project.Modules.Count == Constants.MAXIMUM_MODULES) { 
                     return false;

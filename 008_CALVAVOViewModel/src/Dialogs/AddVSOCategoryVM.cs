@@ -61,7 +61,7 @@ namespace CALVAVO.ViewModel.Dialogs
 
 		public TextVM MiscText
 		{
-			get { return TextVM.FromCategoryNRemaining(CategoryType.MISCELLANEOUS, RootVM.Model); }
+			get { return TextVM.FromCategoryNRemaining(CategoryType.VIRTUAL_STATUS_OUTPUT, RootVM.Model); }
 		}
 
 		public AddVSOVM Parent

@@ -6,16 +6,13 @@ using CALVAVO.ViewModel.Command;
 using System.Windows.Input;
 using CALVAVO.Language;
 using CALVAVO.ViewModel.Text;
-using CALVAVO.Model.Property.Selections.FBSelections;
 using CALVAVO.ViewModel.Dialogs.EditProperties;
 using CALVAVO.Model.Query;
 using CALVAVO.Model.Property;
 using CALVAVO.ViewModel.Messages;
-using CALVAVO.Model.Computer;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.FunctionBlock;
 using CALVAVO.ViewModel.Communication;
-using CALVAVO.Model.Computer.Profinet;
 using CALVAVO.Model.Property.Selections;
 
 namespace CALVAVO.ViewModel.Dialogs

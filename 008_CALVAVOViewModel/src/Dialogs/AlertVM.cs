@@ -68,7 +68,7 @@ namespace CALVAVO.ViewModel.Dialogs
                 if (null == _okCommand)
                 {
                     _okCommand = new StandardCommand(OnOK);
-                    _okCommand.Label = new KeyTextVM(KeyText.Button_OK);
+                    _okCommand.Label = new KeyTextVM(KeyText.BUTTON_OK);
                 }
 
                 return _okCommand;

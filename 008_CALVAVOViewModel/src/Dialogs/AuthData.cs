@@ -1,4 +1,5 @@
 using CALVAVO.Model.Services;
+using CALVAVO.GaldeNo;
 
 namespace CALVAVO.ViewModel.Dialogs
 {

@@ -28,7 +28,7 @@ namespace CALVAVO.ViewModel.Dialogs
             _tip = label;
             // ScEventClause gets an explanatory tooltip when the model has no ISD. Every other
             // case uses the label as its tooltip.
-            if ((_elementType == ElementType.ScEventClause) && (!RootVM.Model.HasIsd))
+            if ((_elementType == ElementType.SAFETY_INPUT_ISD_DEVICE) && (!RootVM.Model.HasIsd))
                 _tip = TextVM.Create(TextKey.ToolTip_MODEL_HAS_NO_ISD);
         }
         #endregion //Constructors

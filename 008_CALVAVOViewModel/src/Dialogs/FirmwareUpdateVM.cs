@@ -125,67 +125,55 @@ namespace CALVAVO.ViewModel.Dialogs
 
     string GetProgressString(ProgressReportArg progArg)
     {
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.START)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_START_UPDATE)
         return progArg.LastStatus;
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.UNLOCKING)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_PREPARING_CONTROLLER)
       {
         // Unlocking device...
         return GetTranslatedString(TextKey.UNLOCKING_DEVICE, this.RootVM.CurrentLanguage);
       }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.RECEIVE_FIRMWARE)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_WRITE_FW_NUMBER)
       {
         // Receiving firmware...
         return GetTranslatedString(TextKey.RECEIVING_FIRMWARE, this.RootVM.CurrentLanguage);
       }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.VALIDATE_FIRMWARE)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PG_WRITING_FIRMWARE_FLASH_RANGE)
       {
         // Validating firmware...
         return GetTranslatedString(TextKey.VALIDATING_FIRMWARE, this.RootVM.CurrentLanguage);
       }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.ERASING_BOOT_BLOCK)
-      {
-        // Erasing block 
-        string s = progArg.LastStatus.Substring(progArg.LastStatus.LastIndexOf(' ') + 1);
-        return GetTranslatedString(TextKey.ERASING_BLOCK, this.RootVM.CurrentLanguage) + s;
-      }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.ERASING_MAIN_BLOCK)
-      {
-        // Erasing block 
-        string s = progArg.LastStatus.Substring(progArg.LastStatus.LastIndexOf(' ') + 1);
-        return GetTranslatedString(TextKey.ERASING_MAIN_BLOCK, this.RootVM.CurrentLanguage) + s;
-      }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.PROGRAMMING)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_FIRMWARE_WRITE_PAGE_DONE)
       {
         // Programming...
         return GetTranslatedString(TextKey.PROGRAMMING_DEVICE, this.RootVM.CurrentLanguage);
       }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.INFORM_NEUTRINO)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_EXITING_FIRMWARE_UPDATE)
       {
         // Informing the device that firmware download is complete
         return GetTranslatedString(TextKey.INFORMING_DEVICE_THAT_DOWNLOAD_COMPLETE, this.RootVM.CurrentLanguage);
       }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.REALLOCATING)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_WRIG_FIRMWARE_FLASH_RANGE_DONE)
       {
         // Realllocating reserved area ...
         return GetTranslatedString(TextKey.FIRMWAREDOWNLOAD_REALLOCATING, this.RootVM.CurrentLanguage);
       }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.VERIFYING_MAIN_AREA)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_CRC_FIRMWARE)
       {
         // Verifying main area
         string s = progArg.LastStatus.Substring(progArg.LastStatus.LastIndexOf(' ') + 1);
         return GetTranslatedString(TextKey.FRIMWAREDOWNLOAD_VERIFYING_MAIN_AREA, this.RootVM.CurrentLanguage) + s;
       }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.RESTARTING_DEVICE)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_RESETING_DEVICE_UPDATE)
       {
         // Restarting the device
         return GetTranslatedString(TextKey.FIRMWAREDOWNLOAD_RESETTING, this.RootVM.CurrentLanguage);
       }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.COMPLETE)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_FIRMWARE_INSTALLED)
       {
         // Finished more or less
         return GetTranslatedString(TextKey.FIRMWAREDOWNLOAD_COMPLETE_MORE_OR_LESS, this.RootVM.CurrentLanguage);
       }
-      if (progArg.MsgEnum == (long)FirmwareDownloadStatus.FAILED)
+      if (progArg.MsgEnum == (long)ProgressReportArg.ProgressMsg.PGMSG_FIRMWARE_INSTALLED_FAILED)
       {
         return GetTranslatedString(TextKey.FIRMWAREDOWNLOAD_FAILED, this.RootVM.CurrentLanguage);
       }
@@ -423,7 +411,7 @@ namespace CALVAVO.ViewModel.Dialogs
       {
         InstallFirmware();
       };
-      UserPasswordVM passwordDlg = UserPasswordVM.PromptForNetworkPassword(PasswordDemandType.DEMAND_USER1, action, d, MessengerInstance);
+      UserPasswordVM.PromptForNetworkPassword(PasswordDemandType.DEMAND_USER1, action, d, MessengerInstance);
     }
 
     public async void InstallFirmware()
@@ -467,7 +455,7 @@ namespace CALVAVO.ViewModel.Dialogs
       commProgress.Completed += (s, e) =>
       {
         progress.ProgressChanged -= Progress_ProgressChanged;
-        if(e.CompletionInfo.ServiceType == ServiceType.UPDATE_DEVICE_FIRMWARE &&
+        if(e.CompletionInfo.ServiceType == ServiceType.FIRMWARE_UPDATE &&
           e.CompletionInfo.CompletionType == ServiceCompletionType.TIMEOUT)
         {
           // Still disconnected 

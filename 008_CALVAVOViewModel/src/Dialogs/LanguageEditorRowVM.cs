@@ -49,7 +49,7 @@ namespace CALVAVO.ViewModel.Dialogs
         {
             get
             {
-                return (string)_translation[_textKey, CALVAVO.Language.Translation.EntryType.Current];
+                return (string)_translation[_textKey, CALVAVO.Language.Translation.EntryType.Blended];
             }
             // Only a real change becomes an override, so rebinding the same text does not create
             // overrides for untouched keys.

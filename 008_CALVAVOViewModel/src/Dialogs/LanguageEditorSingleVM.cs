@@ -27,7 +27,7 @@ namespace CALVAVO.ViewModel.Dialogs
             _textKey = textKey;
             _translation = Translations.Current[RootVM.CurrentLanguage];
             // Starts from the existing override, not from the default text.
-            NewTranslation = (string)_translation[_textKey, Translation.EntryType.NonDefault];
+            NewTranslation = (string)_translation[_textKey, Translation.EntryType.Overridden];
         }
 
         public string English
@@ -42,7 +42,7 @@ namespace CALVAVO.ViewModel.Dialogs
         {
             get
             {
-                return (string)_translation[_textKey, Translation.EntryType.Default];
+                return (string)_translation[_textKey, Translation.EntryType.Original];
             }
         }
 

@@ -94,7 +94,7 @@ namespace CALVAVO.ViewModel.Dialogs
                 if (null == _closeCommand)
                 {
                     _closeCommand = new StandardCommand(Close);
-                    _closeCommand.Label = TextVM.FromTextKey(KeyText.Button_Close);
+                    _closeCommand.Label = TextVM.FromTextKey(KeyText.BUTTON_CLOSE);
                 }
 
                 return _closeCommand;

@@ -302,7 +302,7 @@ namespace CALVAVO.ViewModel.Dialogs
       {
         // A failed password-settings step returns early, so this handler shows no failure dialog
         // for it.
-        if (e.CompletionInfo.ServiceType == ServiceType.LCT_WRITE_PASSWORD_SETTINGS && e.CompletionInfo.CompletionType == ServiceCompletionType.FAILURE)
+        if (e.CompletionInfo.ServiceType == ServiceType.PASSWORD_SETTINGS_WRITE && e.CompletionInfo.CompletionType == ServiceCompletionType.FAILURE)
           return;
         if (e.Success)
         {

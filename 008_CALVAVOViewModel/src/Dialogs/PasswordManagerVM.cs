@@ -346,7 +346,7 @@ namespace CALVAVO.ViewModel.Dialogs
 			operation.Completed += (s, e) =>
 			{
 				// Check for a restart request
-				if (e.CompletionInfo.ServiceType == ServiceType.SOFTWARE_RESET && e.CompletionInfo.CompletionType == ServiceCompletionType.REQUEST)
+				if (e.CompletionInfo.ServiceType == ServiceType.SYSTEM_RESET && e.CompletionInfo.CompletionType == ServiceCompletionType.REQUEST)
 				{
 					return;
 				}

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Input;
 using CALVAVO.Language;
 using CALVAVO.Model;
-using CALVAVO.Model.Command;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.IndustrialEthernet;
 using CALVAVO.ViewModel.Text;

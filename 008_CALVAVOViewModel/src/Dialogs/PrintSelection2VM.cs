@@ -17,7 +17,6 @@ using log4net;
 using CALVAVO.Common.WPF.Printing;
 using CALVAVO.Language;
 using CALVAVO.Model;
-using CALVAVO.Model.Services.Logger;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Functional;
 using CALVAVO.ViewModel.Functional.Routing;

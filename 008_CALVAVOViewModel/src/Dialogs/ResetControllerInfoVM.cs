@@ -2,15 +2,10 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using CALVAVO.Model;
 using CALVAVO.Model.Services;
-using CALVAVO.Model.Services.IO;
-using CALVAVO.Model.Services.Validator.Network;
-using CALVAVO.Model.Validator;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
 using CALVAVO.ViewModel.Text;
 using CALVAVO.ViewModel.WiringDiagram;
-using CALVAVO.Model.Services.Security;
-using CALVAVO.Model.Services.Validator;
 using CALVAVO.Language;
 
 namespace CALVAVO.ViewModel.Dialogs

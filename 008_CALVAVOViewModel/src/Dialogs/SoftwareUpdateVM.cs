@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Input;
 using log4net;
 using CALVAVO.Model.Services;
-using CALVAVO.Model.Services.IO;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.SoftwareUpdate;
 using CALVAVO.ViewModel.Text;

@@ -13,6 +13,7 @@ using CALVAVO.Language;
 using System.Windows;
 using System.Threading.Tasks;
 using CALVAVO.Device;
+using CALVAVO.GaldeNo;
 
 namespace CALVAVO.ViewModel.Dialogs
 {
@@ -553,7 +554,7 @@ namespace CALVAVO.ViewModel.Dialogs
                             ShowDialog(new AlertVM(new CALVAVO.ViewModel.Text.KeyTextVM(LocalizedText.InvalidCurrentPasswordAttempt)));
                             break;
                         case PasswordResults.INSUFFICIENT_PRIVILEDGE:
-                            ShowDialog(new AlertVM(new CALVAVO.ViewModel.Text.KeyTextVM(LocalizedText.InsufficientPriviledgeToCompleteOperation)));
+                            ShowDialog(new AlertVM(new CALVAVO.ViewModel.Text.KeyTextVM(LocalizedText.LABEL_INSUFFICIENT_PRIVILEDGE)));
                             break;
                         default:
                             // A password or communications result not handled here throws.

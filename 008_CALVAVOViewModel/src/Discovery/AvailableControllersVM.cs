@@ -20,6 +20,7 @@ using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Communication;
 using CALVAVO.ViewModel.Dialogs;
 using CALVAVO.ViewModel.Text;
+using CALVAVO.Services;
 
 namespace CALVAVO.ViewModel.Discovery
 {
@@ -80,7 +81,7 @@ namespace CALVAVO.ViewModel.Discovery
             _NetworkNeighborhoodDiscoveryService.IsEnabled = true;
             UpdateDiscoveryStatus(true);   // Start
 
-            _SensorNeighborhoodDiscoveryService.DiscoveredSensors.CollectionChanged += DiscoveredSensors_CollectionChanged;
+            ((INotifyCollectionChanged)_SensorNeighborhoodDiscoveryService.DiscoveredSensors).CollectionChanged += DiscoveredSensors_CollectionChanged;
             _SensorNeighborhoodDiscoveryService.UpdateIPAddressOnDiscoveryEntry += new EventHandler<EventArgs>(_SensorNeighborhoodDiscoveryService_UpdateIPAddressOnDiscoveryEntry);
 
             UpdateExistingUsbConnectionInfo();
@@ -119,7 +120,7 @@ namespace CALVAVO.ViewModel.Discovery
             _NetworkNeighborhoodDiscoveryService.NetworkInterfaces.CollectionChangedBulk -= NetworkInterfaces_CollectionChangedBulk;
             _SensorNeighborhoodDiscoveryService.IsEnabled = false;
             _NetworkNeighborhoodDiscoveryService.IsEnabled = false;
-            _SensorNeighborhoodDiscoveryService.DiscoveredSensors.CollectionChanged -= DiscoveredSensors_CollectionChanged;
+            ((INotifyCollectionChanged)_SensorNeighborhoodDiscoveryService.DiscoveredSensors).CollectionChanged -= DiscoveredSensors_CollectionChanged;
             _UpdateIntervalTimer.Stop();
             _UpdateIntervalTimer.Tick -= _UpdateUSBInfoIntervalTimer_Tick;
         }
@@ -314,7 +315,7 @@ namespace CALVAVO.ViewModel.Discovery
         //Property for the TCP stream options-Command, Websocket, Webinspect
         public IEnumerable<TCPStreamType> TcpStreamTypesValues
         {
-            get { return Enum.GetValues(typeof(TCPStreamType)).Cast<TCPStreamType>(); }
+            get { return Enum.GetValues(typeof(TCPStreamType)).Cast<TCPStreamType>().Distinct(); }
         }
 
         public void InitializeList()
@@ -393,7 +394,7 @@ namespace CALVAVO.ViewModel.Discovery
             {
                 foreach (ControllerInformation contInfo in _controllerList)
                 {
-                    if (contInfo.ConnectionState == ConnectionStatus.Connected)
+                    if (contInfo.ConnectionState == (int)ConnectionStatus.Connected)
                     {
                         return contInfo;
                     }
@@ -508,8 +509,8 @@ namespace CALVAVO.ViewModel.Discovery
 
             switch (contInfo.ControllerStateValue)
             {
-                case SafetyControllerState.InvalidCodeVersion:
-                case SafetyControllerState.Exception:
+                case SafetyControllerState.System_Lockout:
+                case SafetyControllerState.System_Lockout_Local:
                 case SafetyControllerState.PciConnectionLost:
                     return true;
             }
@@ -890,7 +891,7 @@ namespace CALVAVO.ViewModel.Discovery
             // with the same IP distinguishable.
             ControllerList.Add(new ControllerInformation() { Name = "Unknown (Manual Entry" + numManualEntries.ToString() + ")", Status = ConnectionStatus.Available, 
                 Connection = ConnectionType.Network, IPAddress = _ManualAddress, SubnetMask = "Unknown", 
-                MACAddress = "Unknown", FirmwareVersion = "Unknown", PciConnectionStateValue = PciConnectionState.ConnectionIdleCheck, 
+                MACAddress = "Unknown", FirmwareVersion = "Unknown", PciConnectionStateValue = PciConnectionState.Manual, 
                 PciConnectionStateStr = (string)CALVAVO.Language.Translations.Current[RootVM.CurrentLanguage][ControllerInformation.PciConnectionStateKeys[0]],
                 IsManual = true});
             UpdateControllerConnectionEnabling();

@@ -486,7 +486,7 @@ namespace CALVAVO.ViewModel.Discovery
         {
             if (!contDiscoverInfo.cveEnable && !contDiscoverInfo.lveEnable)
             {
-                return PciConnectionState.CreatePciFail;
+                return PciConnectionState.Not_Found;
             }
 
             return contDiscoverInfo.pciConnectState;
@@ -501,15 +501,15 @@ namespace CALVAVO.ViewModel.Discovery
             {
                 // Disabled is treated as connectable here, while the text for it differs from
                 // Available.
-                case PciConnectionState.Disabled:
+                case PciConnectionState.Network_Access_Off:
                 case PciConnectionState.Available:
                     SetConnectionState(ConnectionStatus.Available);
                     break;
-                case PciConnectionState.SiblingConnected:
+                case PciConnectionState.USB:
                 case PciConnectionState.DisabledInEngineering:
-                case PciConnectionState.Connected:
-                case PciConnectionState.ResetRequired:
-                case PciConnectionState.CreatePciFail:
+                case PciConnectionState.Network:
+                case PciConnectionState.Rebooting:
+                case PciConnectionState.Not_Found:
                 case PciConnectionState.ReleasePciFail:
                     SetConnectionState(ConnectionStatus.Unavailable);
                     break;
@@ -526,9 +526,9 @@ namespace CALVAVO.ViewModel.Discovery
         {
             switch (connectionState)
             {
-                case PciConnectionState.Connected:
-                case PciConnectionState.ResetRequired:
-                case PciConnectionState.CreatePciFail:
+                case PciConnectionState.Network:
+                case PciConnectionState.Rebooting:
+                case PciConnectionState.Not_Found:
                 case PciConnectionState.ReleasePciFail:
                     return ConnectionStatus.Unavailable;
 

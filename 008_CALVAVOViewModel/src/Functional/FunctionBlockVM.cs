@@ -116,7 +116,7 @@ namespace CALVAVO.ViewModel.Functional
             {
                 var pc = _element as PressControl;
                 if ((message.Selected) &&
-                    (pc.Properties.InputNodePressControlInputs.Visibility == NodeVisibility.NORMAL))
+                    (pc.Properties.InputNodePressControlInputs.Visibility == NodeVisibility.Visible))
                 {
                     _outputNodeHigh.Visible = true;
                     _outputNodeLow.Visible = true;

@@ -300,7 +300,7 @@ namespace CALVAVO.ViewModel.Functional
                         TimerTypeLabel = "OS";
                     }
                 }
-                else if (message.ElementTimer.TimerType == Model.ElementTimerType.Muting)
+                else if (message.ElementTimer.TimerType == Model.ElementTimerType.MUTING_TIMER)
                 {
                     if (_element.Properties.Muting != null)
                     {

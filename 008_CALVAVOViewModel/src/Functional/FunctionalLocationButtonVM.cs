@@ -7,7 +7,6 @@ using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.FunctionBlock;
 using CALVAVO.Model.Functional;
-using CALVAVO.Model.Status;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Dialogs;
 using CALVAVO.ViewModel.Messages;

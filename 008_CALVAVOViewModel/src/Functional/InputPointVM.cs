@@ -69,7 +69,7 @@ namespace CALVAVO.ViewModel.Functional
             if (source.IsConnected)
                 _attachingPoint = source.Node;
 
-            IsMuted = source.Mutability == NodeMutability.Control;
+            IsMuted = source.Mutability == NodeMutability.Muted;
             _container = container;
             MessengerInstance.Register<FindAllMessage>(this, OnFindAllMessageBroadcast);
             // Dragging needs a RootVM with editing enabled and an unconnected slot; it is
@@ -97,7 +97,7 @@ namespace CALVAVO.ViewModel.Functional
             if (_functionalConnection.EnabledSources.Count > SlotIndex){
                 InputNode.Source source = _functionalConnection.EnabledSources[_slotIndex];
                 IsInvertedInput = source.Polarity == NodePolarity.Inverted;
-                IsMuted = source.Mutability == NodeMutability.Control;              
+                IsMuted = source.Mutability == NodeMutability.Muted;              
             }
         }
 
@@ -133,8 +133,8 @@ namespace CALVAVO.ViewModel.Functional
         /// </summary>
         public bool ShowLabel => _element is FunctionBlock ||
                                  _element is SafetyOutput ||
-                                 _element.Type == global::CALVAVO.Model.ElementType.SafetyDeviceMuting_2HL ||
-                                 _element.Type == global::CALVAVO.Model.ElementType.SafetyDeviceMuting_2HLBIT;
+                                 _element.Type == global::CALVAVO.Model.ElementType.SAFETY_INPUT_MUTING_SENSOR_PAIR ||
+                                 _element.Type == global::CALVAVO.Model.ElementType.SAFETY_INPUT_PRESS_CONTROL_MUTE_SENSOR;
 
         public override string ToString()
         {

@@ -9,6 +9,7 @@ using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
+using Base = CALVAVO.Model.Element.Base;
 
 namespace CALVAVO.ViewModel.Functional
 {
@@ -88,7 +89,7 @@ namespace CALVAVO.ViewModel.Functional
 		{
 			// A hidden node keeps no points at all; once it is visible again, the next call
 			// rebuilds them from index 0.
-			if (_node.Visibility == NodeVisibility.Inaccessible)
+			if (_node.Visibility == NodeVisibility.Collapsed)
 			{
 				//it's a controlNode or collapsed node
 				//we remove all points

@@ -12,11 +12,9 @@ using CALVAVO.Common.WeakEvents;
 using CALVAVO.Common.WPF.Drag;
 using CALVAVO.Language;
 using CALVAVO.Model;
-using CALVAVO.Model.Configuration;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.FunctionBlock;
 using CALVAVO.Model.Functional;
-using CALVAVO.Model.Inspector;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.SafetyInput;
 using CALVAVO.ViewModel.Command;
@@ -88,8 +86,8 @@ namespace CALVAVO.ViewModel.Functional
 
         private void functionalConnection_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            Visible = _functionalConnection.Visibility == NodeVisibility.NORMAL;
-            IsInvertedOutput = _functionalConnection.Polarity == NodePolarity.INVERTED;
+            Visible = _functionalConnection.Visibility == NodeVisibility.Visible;
+            IsInvertedOutput = _functionalConnection.Polarity == NodePolarity.Inverted;
         }
 
         public bool IsInvertedOutput
@@ -105,7 +103,7 @@ namespace CALVAVO.ViewModel.Functional
 
         public bool ShowLabel
         {
-            get { return _element.Type == ElementType.PRESS_CONTROL || _element.Type == ElementType.HOMING_CELL_BLOCK; }
+            get { return _element.Type == ElementType.FUNCTION_BLOCK_PRESS_CONTROL || _element.Type == ElementType.HOMING_CELL_BLOCK; }
         }
 
         public FunctionalPageVM FunctionalPage
@@ -247,7 +245,7 @@ namespace CALVAVO.ViewModel.Functional
             if ((master != null) && (goNode is InputNodeTHC))
             {
                 var functionBlock = master.PressInputsFunctionBlock;
-                if ((functionBlock != null) && (functionBlock.Properties.InputNodePressControlFootPedal.Visibility == NodeVisibility.NORMAL))
+                if ((functionBlock != null) && (functionBlock.Properties.InputNodePressControlFootPedal.Visibility == NodeVisibility.Visible))
                 {
                     ViewModelBase.Invoke(() => new AlertVM(new KeyTextVM(Language.TextKey.STR_EROOR_MESSAGE_INVALID_SOURCE))
                     {

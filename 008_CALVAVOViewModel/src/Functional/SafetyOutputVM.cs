@@ -40,10 +40,10 @@ namespace CALVAVO.ViewModel.Functional
 
         public SafetyOutputVM(SafetyOutput safetyOutput, FunctionalPageVM parent) : base(parent, new PageEntry(safetyOutput))
         {
-            var nodes = safetyOutput.Properties.InputNodes.Where(n => n.NodeDirection == NodeDirection.Input);
+            var nodes = safetyOutput.Properties.InputNodes.Where(n => n.NodeDirection == NodeDirection.INPUT);
             // Each input-direction node becomes its own point collection. The union presents them
             // to the view as one flat list.
-            var points = safetyOutput.Properties.InputNodes.Where(n => n.NodeDirection == NodeDirection.Input)
+            var points = safetyOutput.Properties.InputNodes.Where(n => n.NodeDirection == NodeDirection.INPUT)
                 .Select(np => new NodeToPoints(np, parent.Project, safetyOutput, parent));
             _inputPoints = new UnionBulkObservableCollection<InputPointVM>(new BulkObservableCollection<IBulkObservableCollection<InputPointVM>>(points));
             _log.DebugFormat("[SafetyOutputVM.Ctr : {0}] _x = {1}", Name, nodes.Count());
@@ -78,18 +78,18 @@ namespace CALVAVO.ViewModel.Functional
             // flags.
             switch (SafetyOutput.Properties.Circuit.CircuitValue.Type)
             {
-                case CircuitType.Output2Channel:
-                case CircuitType.Output2ChannelTestSource:
-                case CircuitType.Output2ChannelPulsed:
-                case CircuitType.Output2ChannelTestSourcePulsed:
-                case CircuitType.Output2ChannelTestSourceDual:
-                case CircuitType.Output2ChannelTestSourceDualPulsed:
-                case CircuitType.Output2ChannelSOLID:
-                case CircuitType.Output2ChannelSOLIDPulsed:
+                case CircuitType.SOLID_STATE_OUTPUT_1A:
+                case CircuitType.SOLID_STATE_OUTPUT_1B:
+                case CircuitType.SOLID_STATE_OUTPUT_2A:
+                case CircuitType.SOLID_STATE_OUTPUT_2B:
+                case CircuitType.SOLID_STATE_OUTPUT_3A:
+                case CircuitType.SOLID_STATE_OUTPUT_3B:
+                case CircuitType.SOLID_STATE_OUTPUT_4A:
+                case CircuitType.SOLID_STATE_OUTPUT_4B:
                     IsSingleChannel = true;
                     break;
-                case CircuitType.Relay2Channel:
-                case CircuitType.Relay3Channel:
+                case CircuitType.RELAY_OUTPUT_2:
+                case CircuitType.RELAY_OUTPUT_2_SC10:
                     IsThreeChannelRelay = true;
                     break;
                 default:

@@ -93,11 +93,11 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
                         data.HasItem = true;
                         switch (element.Type)
                         {
-                            case ElementType.SingleChannelSelector:
-                            case ElementType.DualChannelSelector:
-                            case ElementType.VirtualNonSafetyOutput:
-                            case ElementType.VirtualStatusOutput:
-                            case ElementType.SafetyMat:
+                            case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT:
+                            case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT_ALL:
+                            case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT:
+                            case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT_ALL:
+                            case ElementType.STATUS_OUTPUT_SYSTEM_LOCKOUT:
                                 data.ShowFaultInfo = true;
                                 break;
                         }

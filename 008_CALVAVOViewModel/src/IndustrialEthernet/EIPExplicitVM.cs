@@ -76,11 +76,11 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
 
                         switch (vout.Type)
                         {
-                            case ElementType.FaultMonitoringBlock:
-                            case ElementType.ExtendedFaultMonitoringBlock:
-                            case ElementType.IndependentStandardFaultMonitoringBlock:
-                            case ElementType.IndependentExtendedFaultMonitoringBlock:
-                            case ElementType.TsvFaultMonitoringBlock:
+                            case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT:
+                            case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT_ALL:
+                            case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT:
+                            case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT_ALL:
+                            case ElementType.STATUS_OUTPUT_SYSTEM_LOCKOUT:
                                 data.ShowFaultInfo = true;
                                 break;
                             default:

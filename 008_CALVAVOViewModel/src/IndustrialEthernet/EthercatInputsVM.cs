@@ -6,7 +6,6 @@ using CALVAVO.Common.Collections;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.IndustrialEthernet;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Text;
 
@@ -22,7 +21,7 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
         private readonly EthercatInputRowVM[] _rows = new EthercatInputRowVM[32];
         private readonly Dictionary<int, EthercatInputLocationVM> _inputVms = new Dictionary<int, EthercatInputLocationVM>();
         private readonly Dictionary<int, EthercatInputLocationVM> _resetVms = new Dictionary<int, EthercatInputLocationVM>();
-        private readonly List<WeakEvents.Scope> _updateScopes = new List<WeakEvents.Scope>();
+        private readonly List<Scope> _updateScopes = new List<Scope>();
 
         /// <summary>
         /// Constructor.

@@ -8,9 +8,7 @@ using System.Xml;
 using CALVAVO.Common.Collections;
 using CALVAVO.Language;
 using CALVAVO.Model;
-using CALVAVO.Model.Collections;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.IndustrialEthernet;
 using CALVAVO.Model.Property.Selections;
 using static CALVAVO.Model.Property.Selections.EthercatLocation;
 using CALVAVO.ViewModel.Text;
@@ -674,8 +672,8 @@ static Tuple<string, string, string, string>[] RCD =
 
             foreach (VirtualNonSafetyInput input in _project.VirtualNonSafetyInputs)
             {
-                if (input.Type == ElementType.VirtualNonSafetyInputMuteEnableIndividual ||
-                    input.Type == ElementType.VirtualNonSafetyInputMuteEnableGroup)
+                if (input.Type == ElementType.VIRTUAL_NON_SAFETY_INPUT_MUTE_ENABLE ||
+                    input.Type == ElementType.VIRTUAL_NON_SAFETY_INPUT_MUTE_ENABLE)
                 {
                     int bitIndex = input.Properties.VirtualInputBitIndex.Value;
                     // Bits 0-31 go to column 0 (0x1600) and bits 32-63 to column 1 (0x1601). Bit
@@ -684,8 +682,8 @@ static Tuple<string, string, string, string>[] RCD =
                     SlotStrsOnOff[bitIndex % 32, bitIndex / 32] = ReplaceSpecial(input.FullName);
                     HighBitOnOff[(bitIndex % 32) >> 3, bitIndex / 32] = bitIndex % 8;
                 }
-                else if (input.Type == ElementType.VirtualNonSafetyInputResetIndividual ||
-                    input.Type == ElementType.VirtualNonSafetyInputResetGroup)
+                else if (input.Type == ElementType.VIRTUAL_NON_SAFETY_INPUT_MANUAL_RESET ||
+                    input.Type == ElementType.VIRTUAL_NON_SAFETY_INPUT_MANUAL_RESET)
                 {
                     int bitIndex = input.Properties.VirtualResetBitIndex.Value;
                     // Reset bits fold into 16 rows. Column 0 holds the control name and column 1

@@ -88,67 +88,67 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
 
             switch (vso.Type)
             {
-                case ElementType.VI_ISD_CHAIN:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.ISD_CHAIN), new StringTextVM(vso.Properties.InputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_LMS_SENSOR:
+                case ElementType.STATUS_OUTPUT_OUTPUT_DELAY_IN_PROGRESS:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.ISD_CHAIN), new StringTextVM(vso.Properties.SafetyOutputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_EDM_MONITORING:
+                case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT_ALL:
                     text = new KeyTextVM(Language.TextKey.EDM_MONITOR);
                     break;
 
-                case ElementType.VI_MANUAL_RESET_DSC:
+                case ElementType.STATUS_OUTPUT_WAITING_FOR_MANUAL_RESET:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.MANUAL_RESET_INPUT), new StringTextVM(vso.Properties.ManualResetInputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_MUTING_DSC:
+                case ElementType.STATUS_OUTPUT_MUTE:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.MUTE_ENABLE_INPUT), new StringTextVM(vso.Properties.MutingBlockSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_MUSP_SSDI:
+                case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.MUSP_OUTPUT_VALID), new StringTextVM(vso.Properties.SafetyOutputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_OVERRIDE_DSC:
+                case ElementType.STATUS_OUTPUT_BYPASS:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.OVERRIDE_ENABLE_INPUT), new StringTextVM(vso.Properties.BypassBlockSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_ISD_SENSOR:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.SENSOR_INPUT), new StringTextVM(vso.Properties.InputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_ISD_SSD:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT_ALL:
                     text = new KeyTextVM(Language.TextKey.ISD_FB);
                     break;
 
-                case ElementType.VI_SSD:
+                case ElementType.STATUS_OUTPUT_TRACK_OUTPUT:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.SAFETY_OUTPUT), new StringTextVM(vso.Properties.SafetyOutputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_DY_OD:
+                case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_LOGICAL_STATE:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.DUAL_CHANNEL_MONITORING), new StringTextVM(vso.Properties.SafetyOutputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_MUSP_DI:
+                case ElementType.STATUS_OUTPUT_SYSTEM_LOCKOUT:
                     text = new KeyTextVM(Language.TextKey.MUSP);
                     break;
 
-                case ElementType.VI_ISD_MUTING_LAMP:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP1:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.MUTING_INPUT), new StringTextVM(vso.Properties.InputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_ISD_EDM_VALID:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP2:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.EDM_VALID_INPUT), new StringTextVM(vso.Properties.InputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_ISD_RESTART_FEEDBACK:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP3:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.RESTART_FEEDBACK_INPUT), new StringTextVM(vso.Properties.InputSelector.Value.FullName));
                     break;
 
-                case ElementType.VI_ISD_MAT_DSC:
+                case ElementType.STATUS_OUTPUT_TRACK_FUNCTION_BLOCK:
                     text = new FormatTextVM(new KeyTextVM(Language.TextKey.ISD_CHAIN), new StringTextVM(vso.Properties.FunctionBlockSelector.Value.FullName));
                     break;
                 

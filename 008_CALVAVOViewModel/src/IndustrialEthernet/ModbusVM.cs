@@ -89,9 +89,9 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
                         tvm.Function = text;
                         tvm.LabelFunction = text;
 
-                        if (vso.Type == Model.ElementType.ESTOP || vso.Type == Model.ElementType.MUTE ||
-                            vso.Type == Model.ElementType.OUTPUT ||
-                            vso.Type == Model.ElementType.MUTOR || vso.Type == Model.ElementType.ENABLE)
+                        if (vso.Type == Model.ElementType.STATUS_OUTPUT_SYSTEM_LOCKOUT || vso.Type == Model.ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT ||
+                            vso.Type == Model.ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT ||
+                            vso.Type == Model.ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT_ALL || vso.Type == Model.ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT_ALL)
                         {
                             tvm.ShowFaultInfo = true;
                         }
@@ -123,6 +123,22 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
         }
 
         #endregion
+
+        /// <summary>
+        /// Fills free virtual status output slots with one output of each kind the project can
+        /// still add, each with that kind's default properties.
+        /// </summary>
+        public void AutoConfigure()
+        {
+            foreach (var descriptor in Project.QueryAddableVirtualStatusOutputs().Where(r => r.IsAvailable).Select(r => r.Value).ToList())
+            {
+                if (Project.TotalRemainingVirtualStatusOutputs == 0)
+                {
+                    break;
+                }
+                Project.AddNewVirtualStatusOutput(descriptor, Project.CreateDefaultVirtualStatusOutputProperties(descriptor));
+            }
+        }
 
         private static readonly ILog _log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
     }

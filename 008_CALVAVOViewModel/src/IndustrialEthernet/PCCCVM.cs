@@ -77,9 +77,9 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
                         tvm.Function = text;
                         tvm.LabelFunction = text;
 
-                        if (vso.Type == Model.ElementType.ESTOP || vso.Type == Model.ElementType.MUTE ||
-                            vso.Type == Model.ElementType.OUTPUT ||
-                            vso.Type == Model.ElementType.MUTOR || vso.Type == Model.ElementType.ENABLE)
+                        if (vso.Type == Model.ElementType.STATUS_OUTPUT_SYSTEM_LOCKOUT || vso.Type == Model.ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT ||
+                            vso.Type == Model.ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT ||
+                            vso.Type == Model.ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT_ALL || vso.Type == Model.ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT_ALL)
                         {
                             tvm.ShowFaultInfo = true;
                         }

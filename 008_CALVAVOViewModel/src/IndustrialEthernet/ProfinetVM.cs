@@ -19,7 +19,6 @@ using CALVAVO.ViewModel.IndustrialEthernet;
 using System.IO;
 using System.Xml;
 using System.Globalization;
-using static CALVAVO.Model.Property.Selections.IncType;
 using System.Xml.Serialization;
 
 namespace CALVAVO.ViewModel.IndustrialEthernet

@@ -7,6 +7,7 @@ using CALVAVO.Common.Collections;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
+using CALVAVO.Common;
 
 namespace CALVAVO.ViewModel.IndustrialEthernet
 {

@@ -10,6 +10,7 @@ using CALVAVO.Model.Property;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
+using Base = CALVAVO.Model.Element.Base;
 
 namespace CALVAVO.ViewModel.Info
 {

@@ -18,6 +18,8 @@ using CALVAVO.ViewModel.Text;
 using System.Windows.Input;
 using CALVAVO.Common.WPF.Drag;
 using CALVAVO.Model.FunctionBlock;
+using Block = CALVAVO.Model.Element.Block;
+using Base = CALVAVO.Model.Element.Base;
 
 namespace CALVAVO.ViewModel.Info
 {

@@ -42,8 +42,8 @@ namespace CALVAVO.ViewModel.Info
 
             // Free terminals are counted from AvailableTerminals by type. AnalogueOutput terminals
             // are counted as convertible, and InputOutput terminals as inputs.
-            this.ConvertibleTerminalsRemaining = terminals.Where(t => t.Type == Model.TerminalType.AnalogueOutput).Count();
-            this.InputTerminalsRemaining = terminals.Where(t => t.Type == TerminalType.InputOutput).Count();
+            this.ConvertibleTerminalsRemaining = terminals.Where(t => t.Type == Model.TerminalType.CONVERTIBLE_SSO).Count();
+            this.InputTerminalsRemaining = terminals.Where(t => t.Type == TerminalType.INPUT).Count();
 
             this.IsFull = this._model.IsFull;
             this.SlotNumber = this._model.SlotNumber;
@@ -53,7 +53,7 @@ namespace CALVAVO.ViewModel.Info
 
             // The two count rows appear only when the module has any terminal of either type at
             // all, used or free. A module with none shows only its quick-view properties.
-            if (this._model.AllTerminals().Any(t => (t.Type == TerminalType.AnalogueOutput || t.Type == TerminalType.InputOutput)))
+            if (this._model.AllTerminals().Any(t => (t.Type == TerminalType.CONVERTIBLE_SSO || t.Type == TerminalType.INPUT)))
             {
                 propertiesList.Add(new KVPInfo(TextVM.FromTextKey(TextKey.AvailableConvertableTerminals), new StringTextVM(ConvertibleTerminalsRemaining.ToString())));
                 propertiesList.Add(new KVPInfo(TextVM.FromTextKey(TextKey.AvailableInputTerminals), new StringTextVM(InputTerminalsRemaining.ToString())));
@@ -161,7 +161,7 @@ namespace CALVAVO.ViewModel.Info
             Model.Property.Owner props = this._model.Properties.CreateCopy();
 
             var vm = new Dialogs.EditProperties.EditPropertiesVM(_project, props,
-                    (savedProps) => _project.UpdateModuleProperties(this._model,savedProps), ElementType.Module);
+                    (savedProps) => _project.UpdateModuleProperties(this._model,savedProps), ElementType.MODULE);
             
             MessengerInstance.Send<ShowDialogMessage>(new ShowDialogMessage(vm));
         }

@@ -10,6 +10,7 @@ using CALVAVO.Model.Property;
 using CALVAVO.ViewModel.Command;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
+using Base = CALVAVO.Model.Element.Base;
 
 namespace CALVAVO.ViewModel.Info
 {
@@ -44,7 +45,7 @@ namespace CALVAVO.ViewModel.Info
                 .Select(p => p.Node).FirstOrDefault();
             OutputDelayType = _model.Properties.OutputDelay.DelayType;
             // Delay time is null when the delay type is None, so no stale value is shown.
-            OutputDelayTime = OutputDelayType != DelayType.None ? _model.Properties.OutputDelay.DelayValue : default(TimeSpan?);
+            OutputDelayTime = OutputDelayType != DelayType.NONE ? _model.Properties.OutputDelay.DelayValue : default(TimeSpan?);
             EditCommand.RaiseCanExecuteChanged();
             // Split is refreshed but join is not, so CanJoin is only re-queried through other
             // paths.

@@ -16,6 +16,7 @@ using System.ComponentModel;
 using CALVAVO.Model.FunctionBlock;
 using System.Collections.Specialized;
 using CALVAVO.Model.Terminals;
+using Base = CALVAVO.Model.Element.Base;
 
 namespace CALVAVO.ViewModel.Info
 {
@@ -103,30 +104,30 @@ namespace CALVAVO.ViewModel.Info
             // cast assumes that selector's Value is set and of that type.
             switch (ElementType)
             {
-                case ElementType.VSOSwitchDevice:
-                case ElementType.VSOStatusDefault:
-                case ElementType.VSOAnyFault:
-                case ElementType.VSODeviceFault:
-                case ElementType.VSODeviceStatus:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP1:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP2:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP3:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT:
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT:
                     TrackedObject = ((Base)_model.Properties.InputSelector.Value).FullName;
                     IsTracking = true;
                     break;
 
-                case ElementType.VSOSafetyOutput:
-                case ElementType.VSOSafetyBlanking:
+                case ElementType.STATUS_OUTPUT_TRACK_OUTPUT:
+                case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT:
                     TrackedObject = ((Base)_model.Properties.SafetyOutputSelector.Value).FullName;
                     IsTracking = true;
                     break;
 
-                case ElementType.VSOManualReset:
+                case ElementType.STATUS_OUTPUT_WAITING_FOR_MANUAL_RESET:
                     TrackedObject = ((Model.Element.IBase)_model.Properties.ManualResetInputSelector.Value).FullName;
                     IsTracking = false;
                     break;
-                case ElementType.VSOLogicalBlock:
+                case ElementType.STATUS_OUTPUT_TRACK_FUNCTION_BLOCK:
                     TrackedObject = ((Base)_model.Properties.FunctionBlockSelector.Value).FullName;
                     IsTracking = false;
                     break;
-                case ElementType.VSOMachineDitherMute:
+                case ElementType.STATUS_OUTPUT_TRACK_PRESS_FUNCTION_BLOCK:
                     TrackedObject = ((Base)_model.Properties.FunctionBlockSelector.Value).FullName;
                     IsTracking = false;
                     break;

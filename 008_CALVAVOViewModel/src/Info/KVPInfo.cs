@@ -44,7 +44,7 @@ namespace CALVAVO.ViewModel.Info
     /// </summary>
     public TextVM Help { get; private set; }
 
-    public KVPInfo(TextVM name, TextVM value, TextVM help)
+    public KVPInfo(TextVM name, TextVM value, TextVM help = null)
     {
       Name = name;
       Value = value;
@@ -172,7 +172,7 @@ namespace CALVAVO.ViewModel.Info
       {
         // The override mode is shown only when the owner has a bypass node whose Visibility is
         // Unused. A missing node or any other visibility yields nothing.
-        if(property.Owner.InputNodeBypass == null || property.Owner.InputNodeBypass.Visibility != NodeVisibility.Unused)
+        if(property.Owner.InputNodeBypass == null || property.Owner.InputNodeBypass.Visibility != NodeVisibility.Collapsed)
           yield break;
 
         BypassOverrideMode p = (BypassOverrideMode)property;
@@ -191,7 +191,7 @@ namespace CALVAVO.ViewModel.Info
       else if(property is OutputControl)
       {
         // Same gate as the bypass override, but applied to the owner's jog node.
-        if (property.Owner.InputNodeJog == null || property.Owner.InputNodeJog.Visibility != NodeVisibility.Unused)
+        if (property.Owner.InputNodeJog == null || property.Owner.InputNodeJog.Visibility != NodeVisibility.Collapsed)
           yield break;
         OutputControl p = (OutputControl)property;
         yield return new KVPInfo() { Name = TextVM.FromPropertyType(property.Type), Value = TextVM.FromOutputControlType(p.Value) };
@@ -220,12 +220,12 @@ namespace CALVAVO.ViewModel.Info
 
         // With no delay, only the delay type is shown. Otherwise the duration and the cancel type
         // follow, and the end logic is added only when the cancel type is Restart.
-        if(prop.DelayType != DelayType.None)
+        if(prop.DelayType != DelayType.NONE)
         {
           yield return new KVPInfo() { Name = new KeyTextVM(TextKey.GENERAL_DURATION), Value = new TimeSpanTextVM(prop.DelayValue) };
           yield return new KVPInfo() { Name = TextVM.FromTextKey(TextKey.PROPERTY_SAFETY_OUTPUT_DELAY_EDIT_OFF_DELAY_CANCEL_HEADER), Value = TextVM.FromOffDelayCancelType(prop.OffDelayCancelType) };
 
-          if(prop.OffDelayCancelType == OffDelayCancelType.Restart)
+          if(prop.OffDelayCancelType == OffDelayCancelType.CONTROL_INPUT_CANCELS)
           {
             OffDelayEndLogicType valueType = prop.OffDelayEndLogicType;
             yield return new KVPInfo() { Name = TextVM.FromTextKey(TextKey.PROPERTY_SAFETY_OUTPUT_DELAY_EDIT_OFF_DELAY_END_HEADER), Value = TextVM.FromOffDelayEndLogicType(prop.OffDelayEndLogicType) };
@@ -267,7 +267,7 @@ namespace CALVAVO.ViewModel.Info
         // other case, including a missing pair 2, it gets the "pair 1" label.
         if(prop is InputNodeMutePair1)
         {
-          if(prop.Owner.InputNodeMutePair2 != null && prop.Owner.InputNodeMutePair2.Visibility == NodeVisibility.Unused)
+          if(prop.Owner.InputNodeMutePair2 != null && prop.Owner.InputNodeMutePair2.Visibility == NodeVisibility.Collapsed)
           {
             nameVM = TextVM.FromTextKey(TextKey.PROPERTY_MUTE_PAIR1_EDIT_GRP_SINGLE);
           }
@@ -292,7 +292,7 @@ namespace CALVAVO.ViewModel.Info
             yield return new KVPInfo() { Name = new FormatTextVM(TextVM.FromTextKey(TextKey.PROPERTY_INPUT_INVERTED), new TextVM[] { nameVM }), Value = new ConcatTextVM(invertedTextVMArray, new StringTextVM(", ")) };
           }
 
-          TextVM[] mutableTextVMArray = prop.ConnectedSources.Where(s => s.Mutability == NodeMutability.Mutable).Select(s => TextVM.FromInputNodeSource(s)).ToArray();
+          TextVM[] mutableTextVMArray = prop.ConnectedSources.Where(s => s.Mutability == NodeMutability.Muted).Select(s => TextVM.FromInputNodeSource(s)).ToArray();
 
           if(prop.IsMutable && mutableTextVMArray.Length > 0)
           {
@@ -327,14 +327,14 @@ namespace CALVAVO.ViewModel.Info
 
           // The primary node takes the "single" label when the secondary node exists with
           // Visibility Unused.
-          if(property is OutputNodePrimary && property.Owner.OutputNodeSecondary != null && property.Owner.OutputNodeSecondary.Visibility == NodeVisibility.Unused)
+          if(property is OutputNodePrimary && property.Owner.OutputNodeSecondary != null && property.Owner.OutputNodeSecondary.Visibility == NodeVisibility.Collapsed)
           {
             nameVM = TextVM.FromTextKey(TextKey.PROPERTY_SAFETY_OUTPUT_CONNECTED_OUTPUT_NODE_PRIMARY_EDIT_GRP_SINGLE);
           }
 
           // A pair is yielded only when this node's Visibility is Unused. The label chosen above
           // is otherwise discarded.
-          if(prop.Visibility != NodeVisibility.Unused)
+          if(prop.Visibility != NodeVisibility.Collapsed)
             yield break;
 
           yield return new KVPInfo() { Name = nameVM, Value = new ConcatTextVM(textVMs, new StringTextVM(", ")) };
@@ -456,7 +456,7 @@ namespace CALVAVO.ViewModel.Info
       {
         // Same bypass-node gate as BypassOverrideMode, so both properties appear or disappear
         // together.
-        if (property.Owner.InputNodeBypass == null || property.Owner.InputNodeBypass.Visibility != NodeVisibility.Unused)
+        if (property.Owner.InputNodeBypass == null || property.Owner.InputNodeBypass.Visibility != NodeVisibility.Collapsed)
           yield break;
         Bypass prop = (Bypass)property;
         yield return new KVPInfo() { Name = TextVM.FromPropertyType(property.Type), Value = new TimeSpanTextVM(prop.Value) };
@@ -484,7 +484,7 @@ namespace CALVAVO.ViewModel.Info
 
         // The muting time appears only when mute pair 1 exists with Visibility Unused. IsInfinite
         // takes precedence over the stored time span.
-        if(property.Owner.InputNodeMutePair1 != null && property.Owner.InputNodeMutePair1.Visibility == NodeVisibility.Unused)
+        if(property.Owner.InputNodeMutePair1 != null && property.Owner.InputNodeMutePair1.Visibility == NodeVisibility.Collapsed)
           yield return new KVPInfo() { Name = TextVM.FromPropertyType(property.Type), Value = prop.IsInfinite ? (TextVM)TextVM.FromTextKey(TextKey.PROPERTY_MUTING_INFINITE) : new TimeSpanTextVM(prop.Value) };
       }
       else if(property is MutingEndDelay)
@@ -494,7 +494,7 @@ namespace CALVAVO.ViewModel.Info
         // The owner's MutingMode is cast directly. A value of another type throws
         // InvalidCastException and a null throws NullReferenceException, both at enumeration time.
         // The end delay is shown only for sequential muting.
-        if(((MutingMode)property.Owner.MutingMode).Value == MutingModeType.Sequential)
+        if(((MutingMode)property.Owner.MutingMode).Value == MutingModeType.TWO_PAIR_DIRECTIONAL)
           yield return new KVPInfo() { Name = TextVM.FromPropertyType(property.Type), Value = new TimeSpanTextVM(prop.Value) };
       }
       else if(property is InchDutyCycle)

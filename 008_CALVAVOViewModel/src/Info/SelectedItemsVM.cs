@@ -8,7 +8,6 @@ namespace CALVAVO.ViewModel.Info
     using CALVAVO.Common.Collections;
     using CALVAVO.Language;
     using CALVAVO.Model;
-    using CALVAVO.Model.Collections;
     using CALVAVO.ViewModel.Command;
     using CALVAVO.ViewModel.Messages;
 
@@ -51,6 +50,17 @@ namespace CALVAVO.ViewModel.Info
             // Sent after InfoView is updated, so receivers see the new info view alongside the new
             // selection.
             this.MessengerInstance.Send(new SelectionChangedMessage(_selectedItems));
+        }
+
+        private void SelectItem(SelectItemMessage message)
+        {
+            if (_log.IsInfoEnabled)
+            {
+                _log.InfoFormat("Select({0})", message.ItemToSelect);
+            }
+
+            // The item replaces the whole selection in one batch; null clears it.
+            _selectedItems.CopyFrom(message.ItemToSelect == null ? new object[0] : new[] { message.ItemToSelect });
         }
 
         private void UnselectItem(UnselectItemMessage message)

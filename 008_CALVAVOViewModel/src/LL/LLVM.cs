@@ -5,7 +5,6 @@ using System.Linq;
 using CALVAVO.Common.Collections;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
-using CALVAVO.Model.Drawing;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.LadderLogic;
 using CALVAVO.ViewModel.Text;
@@ -205,7 +204,7 @@ namespace CALVAVO.ViewModel.LL
                 {
                     if (Cells[i, j] != null)
                     {
-                        if (Cells[i, j].Type == LadderCellType.VDF)
+                        if (Cells[i, j].Type == LadderCellType.ELEMENT)
                         {
                             int InputLines = 0;
                             // The match is on the exact runtime type name, so a type derived from

@@ -123,11 +123,11 @@ namespace CALVAVO.ViewModel.Text
             // Values other than the three fixed groups all share the custom-groups message instead
             // of a text of their own.
             switch (group) {
-                case InputTrackingGroupType._INPUTSENABLED :
+                case InputTrackingGroupType.INPUT_GROUP_1 :
                     return new KeyTextVM(TextKey.INPUTTRACKINGGROUPTYPE_INPUTSENABLED);
-                case InputTrackingGroupType._INPUTSASSERTED :
+                case InputTrackingGroupType.INPUT_GROUP_2 :
                     return new KeyTextVM(TextKey.INPUTTRACKINGGROUPTYPE_INPUTSASSERTED);
-                case InputTrackingGroupType._INPUTSASSIGNED :
+                case InputTrackingGroupType.INPUT_GROUP_3 :
                     return new KeyTextVM(TextKey.INPUTTRACKINGGROUPTYPE_INPUTSASSIGNED);
                 default:
                     return new KeyTextVM(TextKey.MSG_CUSTOM_INPUT_TRACKING_GROUPS);
@@ -523,65 +523,65 @@ namespace CALVAVO.ViewModel.Text
             string tmod = string.Empty;
             switch (m)
             {
-                case ModuleType.CALVAVO_2de:
+                case ModuleType.XS26SI_DEI:
                     tmod = "CALVAVO-2de";
                     break;
-                case ModuleType.SCx_B_26_2T_5:
+                case ModuleType.XS26SI_DE:
                     tmod = shortform ? "SCx" : "SCx-B-26-2T-5";
                     break;
-                case ModuleType.SCx_B_26_2T_NC:
+                case ModuleType.ETHERCAT:
                     tmod = shortform ? "SCx" : "SCx-N-Cat";
                     break;
 
-                case ModuleType.SCx_B_26_2T_8:
+                case ModuleType.XS26SI:
                     tmod = shortform ? "SCx" : "SCx-B-26-2T-8";
                     break;
-                case ModuleType.SC26_2:
+                case ModuleType.SC26SI:
                     tmod = "SC26-2";
                     break;
-                case ModuleType.SC26_2de:
+                case ModuleType.SC26SI_DE:
                     tmod = "SC26-2de";
                     break;
-                case ModuleType.SC26_2e:
+                case ModuleType.SC26SI_E:
                     tmod = "SC26-2e";
                     break;
-                case ModuleType.SC26_2d:
+                case ModuleType.SC26SI_D:
                     tmod = "SC26-2d";
                     break;
-                case ModuleType.SCx_B_26_2T_6:
+                case ModuleType.XS26SI_E:
                     tmod = shortform ? "SCx" : "SCx-B-26-2T-6";
                     break;
-                case ModuleType.SC26_2evm:
+                case ModuleType.SC26SI_EVM:
                     tmod = "SC26-2evm";
                     break;
-                case ModuleType.SCx_B_26_2T_7:
+                case ModuleType.XS26SI_D:
                     tmod = shortform ? "SCx" : "SCx-B-26-2T-7";
                     break;
-                case ModuleType.XS8ni:
+                case ModuleType.XS8NSI:
                     tmod = "XS8ni";
                     break;
-                case ModuleType.XS8si:
+                case ModuleType.XS8SI:
                     tmod = "XS8si";
                     break;
-                case ModuleType.SCx_I_16:
+                case ModuleType.XS16SI:
                     tmod = shortform ? "SCx" : "SCx-I-16";
                     break;
-                case ModuleType.XS2so:
+                case ModuleType.XS2SSO:
                     tmod = "XS2so";
                     break;
-                case ModuleType.SCx_O_4T:
+                case ModuleType.XS4SSO:
                     tmod = shortform ? "SCx" : "SCx-O-4T";
                     break;
-                case ModuleType.SCx_O_2R:
+                case ModuleType.XS2RSO:
                     tmod = shortform ? "SCx" : "SCx-O-2R";
                     break;
-                case ModuleType.XS1ro:
+                case ModuleType.XS1RSO:
                     tmod = "XS1ro";
                     break;
-                case ModuleType.SCxRP:
+                case ModuleType.SC10_2ROE:
                     tmod = "SCR P";
                     break;
-                case ModuleType.SC10_2ro:
+                case ModuleType.SC10_2RO:
                     tmod = "SC10-2ro";
                     break;
 
@@ -650,13 +650,13 @@ namespace CALVAVO.ViewModel.Text
         {
             switch( inputTrackingGroupType )
             {
-                case InputTrackingGroupType._INPUTSENABLED:
+                case InputTrackingGroupType.INPUT_GROUP_1:
                     return new KeyTextVM( TextKey.INPUTTRACKINGGROUPTYPE_INPUTSENABLED );
 
-                case InputTrackingGroupType._INPUTSASSERTED:
+                case InputTrackingGroupType.INPUT_GROUP_2:
                     return new KeyTextVM( TextKey.INPUTTRACKINGGROUPTYPE_INPUTSASSERTED );
 
-                case InputTrackingGroupType._INPUTSASSIGNED:
+                case InputTrackingGroupType.INPUT_GROUP_3:
                     return new KeyTextVM( TextKey.INPUTTRACKINGGROUPTYPE_INPUTSASSIGNED );
 
                 // Other values show their enum name, untranslated.
@@ -687,7 +687,7 @@ namespace CALVAVO.ViewModel.Text
         {
             switch (itemCategory)
             {
-                case CategoryType.SSO:
+                case CategoryType.STATUS_OUTPUT:
                     {
                         // The SSO count is the smaller of the project-wide remainder and the
                         // convertible terminals still available for module (null is passed on to
@@ -697,12 +697,12 @@ namespace CALVAVO.ViewModel.Text
                         int available = QueryResults.Where(t => t.IsAvailable).Count();
                         return new FormatTextVM(new KeyTextVM(TextKey.MSG_REMAINING_STATUS_OUTPUTS), new StringTextVM(Math.Min(totalValue, available).ToString()));
                     }
-                case CategoryType.VSO:
+                case CategoryType.VIRTUAL_STATUS_OUTPUT:
                     return new FormatTextVM(new KeyTextVM(TextKey.MSG_REMAINING_VIRTUAL_STATUS_OUTPUTS), new StringTextVM(project.TotalRemainingVirtualStatusOutputs.ToString()));
-                case CategoryType.AOI:
+                case CategoryType.LOGIC_BLOCK:
                 // AOI and SFBL both draw on the function block pool, so both show its remaining
                 // count.
-                case CategoryType.SFBL:
+                case CategoryType.FUNCTION_BLOCK:
                     return new FormatTextVM(new KeyTextVM(TextKey.MSG_REMAINING_FUNCTION_BLOCKS), new StringTextVM(project.TotalRemainingFunctionBlocks.ToString()));
                 default:
                     return null;

@@ -223,7 +223,7 @@ namespace CALVAVO.ViewModel.Tree
             {
                 DisplayName = new KeyTextVM(TextKey.TEXT_VIEW_TREE_PRODUCKEY_INPUT),
                 IsExpanded = false,
-                Children = inputList.CreateFilteredCopy(p => p.Category == CategoryType.InputSafety).
+                Children = inputList.CreateFilteredCopy(p => p.Category == CategoryType.SAFETY_INPUT).
                     CreateTransform<Model.Element.Input, ElementNode>(si => new ElementNode(Project, si),
                     (si, ex) => ex).CreateCastFromTo(i => (ITreeNodeVM)i, o => (ElementNode)o)
             };
@@ -233,7 +233,7 @@ namespace CALVAVO.ViewModel.Tree
             {
                 DisplayName = new KeyTextVM(TextKey.TEXT_VIEW_TREE_PRODUCKEY_INPUT_TEST),
                 IsExpanded = false,
-                Children = inputList.CreateFilteredCopy(p => p.Category == CategoryType.InputSafetyTest).
+                Children = inputList.CreateFilteredCopy(p => p.Category == CategoryType.NON_SAFETY_INPUT).
                     CreateTransform<Model.Element.Input, ElementNode>(si => new ElementNode(Project, si),
                     (si, ex) => ex).CreateCastFromTo(i => (ITreeNodeVM)i, o => (ElementNode)o)
         };
@@ -253,7 +253,7 @@ namespace CALVAVO.ViewModel.Tree
             {
                 DisplayName = new KeyTextVM(TextKey.TEXT_VIEW_TREE_PRODUCKEY_OUTPUT_TEST),
                 IsExpanded = false,
-                Children = inputList.CreateFilteredCopy(p => p.Category == CategoryType.InputCheck).
+                Children = inputList.CreateFilteredCopy(p => p.Category == CategoryType.VIRTUAL_NON_SAFETY_INPUT).
                     CreateTransform<Model.Element.Input, ElementNode>(si => new ElementNode(Project, si),
                     (si, ex) => ex).CreateCastFromTo(i => (ITreeNodeVM)i, o => (ElementNode)o)
             };

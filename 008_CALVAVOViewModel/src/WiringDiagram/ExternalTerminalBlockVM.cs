@@ -2,6 +2,7 @@ using CALVAVO.Model.Element;
 using CALVAVO.Model.Terminals;
 using CALVAVO.ViewModel.Command;
 using System.Collections.Generic;
+using Input = CALVAVO.Model.Element.Input;
 
 namespace CALVAVO.ViewModel.WiringDiagram
 {

@@ -10,6 +10,7 @@ using CALVAVO.Model;
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Terminals;
 using CALVAVO.ViewModel.Messages;
+using Input = CALVAVO.Model.Element.Input;
 
 namespace CALVAVO.ViewModel.WiringDiagram
 {

@@ -5,7 +5,6 @@ using System.Windows;
 using CALVAVO.Common.Collections;
 using CALVAVO.Model;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.OutputMatrix;
 using CALVAVO.Model.Terminals;
 
 namespace CALVAVO.ViewModel.WiringDiagram
@@ -94,7 +93,7 @@ namespace CALVAVO.ViewModel.WiringDiagram
         /// </summary>
         public bool IsEnabled => ((SafetyOutput)Element).IsUsed;
 
-        public bool IsRelayOutput => _element.Type == ElementType.SC10_RELAY_SAFETY_OUTPUT;
+        public bool IsRelayOutput => _element.Type == ElementType.SAFETY_OUTPUT_RELAY;
 
         public IEnumerable<TerminalVM> Terminals => _terminals.AsEnumerable();
     }

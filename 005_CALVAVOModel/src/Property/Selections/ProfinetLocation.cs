@@ -38,6 +38,29 @@ namespace CALVAVO.Model.Property.Selections
 
             public int Index { get { return _Index; } }
 
+            /// <summary>
+            /// Slot (1 to 12) and bit (0 to 31) of this location in the table of 12 slots of 32 bits
+            /// that lists the groups as USER_DEFINED, FAULTS, INPUTS, OUTPUTS (64, 64, 160 and 96
+            /// locations); e.g. INPUTS index 40 is slot 6, bit 8.
+            /// </summary>
+            public int UserSlot { get { return TablePosition / 32 + 1; } }
+
+            public int UserBit { get { return TablePosition % 32; } }
+
+            private int TablePosition
+            {
+                get
+                {
+                    switch (_Group)
+                    {
+                        case ProfinetGroup.USER_DEFINED: return _Index;
+                        case ProfinetGroup.FAULTS: return 64 + _Index;
+                        case ProfinetGroup.INPUTS: return 128 + _Index;
+                        default: return 288 + _Index;
+                    }
+                }
+            }
+
             public bool Equals(ProfinetLocationValue other)
             {
                 return _Group == other._Group && _Index == other._Index;

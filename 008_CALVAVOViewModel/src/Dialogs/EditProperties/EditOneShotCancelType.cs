@@ -31,13 +31,13 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             var delay = this._property.Owner.InputNodeCancelDelay;
             // Only Delayed shows the cancel-delay node; every other cancel type hides it. With no
             // delay node on the owner, nothing is changed.
-            if (delay != null && this._property.OneShotCancelTypeValue == OneShotCancelType.Delayed)
+            if (delay != null && this._property.OneShotCancelTypeValue == OneShotCancelType.CANCEL_DELAY_NODE_CANCELS)
             {
                 delay.Visibility = NodeVisibility.Visible;
             }
             else if (delay != null)
             {
-                delay.Visibility = NodeVisibility.Hidden;
+                delay.Visibility = NodeVisibility.Collapsed;
             }
 
         }

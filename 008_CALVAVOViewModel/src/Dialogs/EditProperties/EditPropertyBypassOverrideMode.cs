@@ -47,7 +47,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
       {
         // Visibility only follows the bypass input when one exists; otherwise it keeps its current
         // value.
-        Visible = inputBypass.Visibility == NodeVisibility.Yes;
+        Visible = inputBypass.Visibility == NodeVisibility.Visible;
       }
     }
 
@@ -58,9 +58,9 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
         var baseValue = base.Options.Where(o => (BypassOverrideModeType)o != BypassOverrideModeType.Invalid).ToList();
 
         MutingMode mutingMode;
-        if ((mutingMode = _property.Owner.MutingMode) != null && mutingMode.Value == MutingModeType.K1Reversal)
+        if ((mutingMode = _property.Owner.MutingMode) != null && mutingMode.Value == MutingModeType.ONE_PAIR_ROBOTICS)
         {
-          baseValue = baseValue.Where(o => (BypassOverrideModeType)o != BypassOverrideModeType.BypassVariability).ToList();
+          baseValue = baseValue.Where(o => (BypassOverrideModeType)o != BypassOverrideModeType.MUTE_DEPENDENT_OVERRIDE).ToList();
         }
 
         return baseValue;

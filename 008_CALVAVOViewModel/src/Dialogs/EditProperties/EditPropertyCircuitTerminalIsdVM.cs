@@ -67,7 +67,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 
             if (_parent.Parent.ExistingElement != null)
             {
-                terminalUser = _parent.Parent.ExistingElement.TerminalUser;
+                terminalUser = ((CALVAVO.Model.Terminals.IUser)_parent.Parent.ExistingElement).TerminalUser;
             }
 
             _possibleValues0 = Project.QueryAvailableTerminals(_module, _circuitDefinition.CircuitPins[0], terminalUser)

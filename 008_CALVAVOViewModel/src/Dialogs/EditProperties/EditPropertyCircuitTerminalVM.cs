@@ -74,7 +74,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             User ignoreUser = null;
             if ( Parent.Parent.ExistingElement != null)
             {
-                ignoreUser = Parent.Parent.ExistingElement.TerminalUser;
+                ignoreUser = ((CALVAVO.Model.Terminals.IUser)Parent.Parent.ExistingElement).TerminalUser;
             }
 
              // The filtered array is built and then discarded; it has no effect on the choices.

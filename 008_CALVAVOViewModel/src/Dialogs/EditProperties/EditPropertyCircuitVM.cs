@@ -94,7 +94,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             SelectedValue = _property.CircuitValue.Type;
 
             // circuits are fine with duplicate terminals. IS04 pins 7 and 8 for example are both assigned to 3 for the ISD circuit
-            if (_property.CircuitValue.Type == CircuitType.Isd)
+            if (_property.CircuitValue.Type == CircuitType.ISD_2_TERMINAL)
             {
                 return;
             }
@@ -134,7 +134,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
         {
             // ISD elements use a single terminal VM, so Terminals is left as it was and is not
             // rebuilt.
-            if (this.ElementType == ElementType.IndependentSensorDevice)
+            if (this.ElementType == ElementType.SAFETY_INPUT_ISD_DEVICE)
             {
                 this._terminalIsd = new EditPropertyCircuitTerminalIsdVM(this, _moduleProperty.Value, CurrentCircuitDefinition());
                 return;
@@ -167,7 +167,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             User user = null;
             if (Parent.ExistingElement != null)
             {
-                user = Parent.ExistingElement.TerminalUser;
+                user = ((CALVAVO.Model.Terminals.IUser)Parent.ExistingElement).TerminalUser;
             }
             var cd = _property.AllowableCircuits.First(d => d.Type == _property.CircuitValue.Type);
 
@@ -215,7 +215,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                     if (availableTerminals.Any(t => t.Value.TotalUsers >= 1))
                     {
                         // select I/0 terminals only if we have no non-I/0 terminal options or the terminal is an IO test terminal, which is also available in SC-10
-                        if (_moduleProperty.Value.AvailableTerminals.Where(t => t.Type == TerminalType.Input || t.Type == TerminalType.TestPoint).All(t => t.PinID.Contains("IO")))
+                        if (_moduleProperty.Value.AvailableTerminals.Where(t => t.Type == TerminalType.INPUT || t.Type == TerminalType.CONVERTIBLE_ONLY).All(t => t.PinID.Contains("IO")))
                         {
                             freeTerminals = availableTerminals.OrderByDescending(r => r.Value.TotalUsers).ToList();
                         }
@@ -244,7 +244,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                     {
                         // This counts unused input and test-point terminals across the whole
                         // module, not just the candidates for this pin.
-                        if (_moduleProperty.Value.AvailableTerminals.Where(t => (t.Type == TerminalType.Input || t.Type == TerminalType.TestPoint) && t.TotalUsers == 0).Count() == 3)
+                        if (_moduleProperty.Value.AvailableTerminals.Where(t => (t.Type == TerminalType.INPUT || t.Type == TerminalType.CONVERTIBLE_ONLY) && t.TotalUsers == 0).Count() == 3)
                         {
                             freeTerminals = availableTerminals.OrderByDescending(r => r.Value.TotalUsers).ToList();
                         }
@@ -257,7 +257,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                         {
                             // This reads the first module of the project, while the candidates
                             // come from the selected module.
-                            if (_parent.Project.Modules[0].Terminals.AvailableTerminals.Where(t => t.Type == TerminalType.Input && !t.HasUsers).Count() == 1)
+                            if (_parent.Project.Modules[0].Terminals.AvailableTerminals.Where(t => t.Type == TerminalType.INPUT && !t.HasUsers).Count() == 1)
                             {
                                 freeTerminals = availableTerminals.OrderByDescending(r => r.Value.TotalUsers).ToList();
 
@@ -278,12 +278,12 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                     }
 
                     // for sharable safety output pins with three terminal options, prefer the most used terminals
-                    if (Parent.ElementDescriptor.ElementType == ElementType.SafetyOutput && pin.Shareable && availableTerminals.Count == 3)
+                    if (Parent.ElementDescriptor.ElementType == ElementType.SAFETY_OUTPUT_SOLID_STATE && pin.Shareable && availableTerminals.Count == 3)
                     {
                         freeTerminals = availableTerminals.OrderByDescending(r => r.Value.TotalUsers).ToList();
                     }
                     // if this is an ISD, prefer the highest pin name first to prefer IS04
-                    if (Parent.ElementDescriptor.ElementType == ElementType.IndependentSensorDevice && availableTerminals.Count > 1)
+                    if (Parent.ElementDescriptor.ElementType == ElementType.SAFETY_INPUT_ISD_DEVICE && availableTerminals.Count > 1)
                     {
                         // Pin IDs are compared as strings, descending, so the ordering follows the
                         // string comparer rather than numeric pin order.
@@ -325,7 +325,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                     var freeTerminals = availableTerminals.ToList();
 
                     var hasSharableInputs = cd.CircuitPins.Any(p => p.Shareable);
-                    var onlyHasInputs = availableTerminals.All(t => t.Value.Type == TerminalType.Input);
+                    var onlyHasInputs = availableTerminals.All(t => t.Value.Type == TerminalType.INPUT);
 
                     // if this is a <= SIL3 I channel, prefer terminals 1 or 2 (inputs) over 3 or 4 (test outputs), when there's a "hard" choice, so that we get better outcomes
                     // for active/passive tests. we still want the test terminal, but we really want the input terminals, because they can assess inputs faster, since they
@@ -372,7 +372,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             User user = null;
             if (circuitProperty.Owner.Parent != null)
             {
-                user = circuitProperty.Owner.Parent.TerminalUser;
+                user = ((CALVAVO.Model.Terminals.IUser)circuitProperty.Owner.Parent).TerminalUser;
             }
             var cd = circuitProperty.AllowableCircuits.First(d => d.Type == circuitProperty.CircuitValue.Type);            
 
@@ -417,7 +417,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                     if (availableTerminals.Any(t => t.Value.TotalUsers >= 1))
                     {
                         // select I/0 terminals only if we have no non-I/0 terminal options
-                        if (module.AvailableTerminals.Where(t => t.Type == TerminalType.Input || t.Type == TerminalType.TestPoint).All(t => t.PinID.Contains("IO")))
+                        if (module.AvailableTerminals.Where(t => t.Type == TerminalType.INPUT || t.Type == TerminalType.CONVERTIBLE_ONLY).All(t => t.PinID.Contains("IO")))
                         {
                             freeTerminals = availableTerminals.OrderByDescending(r => r.Value.TotalUsers).ToList();
                         }
@@ -440,7 +440,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                     // for four pin circuits, when three input or test terminals are still unused, prefer the most used terminals
                     if (cd.CircuitPins.Count == 4)
                     {
-                        if(module.AvailableTerminals.Where(t=> (t.Type == TerminalType.Input || t.Type == TerminalType.TestPoint) && t.TotalUsers ==0).Count() == 3)
+                        if(module.AvailableTerminals.Where(t=> (t.Type == TerminalType.INPUT || t.Type == TerminalType.CONVERTIBLE_ONLY) && t.TotalUsers ==0).Count() == 3)
                         {
                             freeTerminals = availableTerminals.OrderByDescending(r => r.Value.TotalUsers).ToList();
                         }
@@ -451,7 +451,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                     {
                         if (cd.Type == CircuitType.SICL || cd.Type == CircuitType.SICH || cd.Type == CircuitType.OutputGroup)
                         {
-                            if (project.Modules[0].Terminals.AvailableTerminals.Where(t => t.Type == TerminalType.Input && !t.HasUsers).Count() == 1)
+                            if (project.Modules[0].Terminals.AvailableTerminals.Where(t => t.Type == TerminalType.INPUT && !t.HasUsers).Count() == 1)
                             {
                                 freeTerminals = availableTerminals.OrderByDescending(r => r.Value.TotalUsers).ToList();
 
@@ -470,7 +470,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                     }
 
                     // for sharable safety output pins with three terminal options, prefer the most used terminals
-                    if (circuitProperty.Owner.Parent != null && circuitProperty.Owner.Parent.Type == ElementType.SafetyOutput && pin.Shareable && availableTerminals.Count == 3)
+                    if (circuitProperty.Owner.Parent != null && circuitProperty.Owner.Parent.Type == ElementType.SAFETY_OUTPUT_SOLID_STATE && pin.Shareable && availableTerminals.Count == 3)
                     {
                         freeTerminals = availableTerminals.OrderByDescending(r => r.Value.TotalUsers).ToList();
                     }
@@ -506,7 +506,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                     var freeTerminals = availableTerminals.ToList();
 
                     var hasSharableInputs = cd.CircuitPins.Any(p => p.Shareable);
-                    var onlyHasInputs = availableTerminals.All(t => t.Value.Type == TerminalType.Input);
+                    var onlyHasInputs = availableTerminals.All(t => t.Value.Type == TerminalType.INPUT);
 
                     // with sharable pins and only input terminals to choose from, prefer the most used terminals
                     if (hasSharableInputs & onlyHasInputs)

@@ -6,7 +6,6 @@ using CALVAVO.Model.Property;
 using CALVAVO.ViewModel.Text;
 using CALVAVO.Language;
 using CALVAVO.ViewModel;
-using CALVAVO.Model.Service;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties
 {

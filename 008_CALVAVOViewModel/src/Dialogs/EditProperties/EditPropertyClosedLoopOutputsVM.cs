@@ -2,9 +2,7 @@ using GalaSoft.MvvmLight.Command;
 using System.Collections.Generic;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
-using CALVAVO.Model.CheckPoint;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Language;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Query;
@@ -15,6 +13,7 @@ using System.ComponentModel;
 using XV = CALVAVO.Model.Element;
 using XT = CALVAVO.Model.Property.Selections;
 using XTS = CALVAVO.Model.Property.TextStrings;
+using Base = CALVAVO.Model.Property.Base;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties
 {

@@ -28,7 +28,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
       // forced as soon as the circuit changes.
       if (ComplementaryRuleInEffect())
       {
-        Selected = SimultaneityType.Asynchronous;
+        Selected = SimultaneityType.CONCURRENT;
       }
 
       // Visible and Options are computed from the circuit, so bindings must be told to re-read
@@ -58,7 +58,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
         _parent.ElementType == ElementType.ConditionalOutput ||
         _parent.ElementType == ElementType.Pulsing ||
         _parent.ElementType == ElementType.Encoder ||
-        _parent.ElementType == ElementType.TwoHandControl ||
+        _parent.ElementType == ElementType.SAFETY_INPUT_TWO_HAND_CONTROL ||
         _parent.ElementType == ElementType.FailSafeVariables ||
         _parent.ElementType == ElementType.ReliefValve ||
         _parent.ElementType == ElementType.HMI);
@@ -97,7 +97,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
       if (value is SimultaneityType)
       {
         SimultaneityType typedValue = (SimultaneityType)value;
-        return (!ComplementaryRuleInEffect() || typedValue == SimultaneityType.Asynchronous);
+        return (!ComplementaryRuleInEffect() || typedValue == SimultaneityType.CONCURRENT);
       }
       return false;
     }

@@ -3,19 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
-using CALVAVO.Model.CheckPoint;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Language;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Query;
 using CALVAVO.Model.Terminals;
-using CALVAVO.Model.Terminals.IsdTerminals;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
 using XV = CALVAVO.Model.Element;
 using XT = CALVAVO.Model.Property.Selections;
 using XTS = CALVAVO.Model.Property.TextStrings;
+using Block = CALVAVO.Model.Element.Block;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties
 {

@@ -28,17 +28,17 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
         /// <param name="property">The property managed by this instance.</param>
         public EditPropertyModuleVM(EditPropertiesVM parent, Model.Property.Selections.Module property) : base(parent, property)
         {
-            _parent.Project.QueryValidModulesForNewPhysicalElement(_parent.ElementDescriptor);
+            _parent.Project.QueryValidModulesForNewPhysicalElement((PhysicalElementDescriptor)_parent.ElementDescriptor);
 
             if (_parent.IsNew)
             {
                 // New elements are checked by descriptor because no element instance exists yet;
                 // existing ones are checked by the element itself.
-                _possibleValues = _parent.Project.QueryValidModulesForNewPhysicalElement(_parent.ElementDescriptor);
+                _possibleValues = _parent.Project.QueryValidModulesForNewPhysicalElement((PhysicalElementDescriptor)_parent.ElementDescriptor);
             }
             else
             {
-                _possibleValues = _parent.Project.QueryValidModulesForExistingPhysicalElement(_parent.ExistingElement);
+                _possibleValues = _parent.Project.QueryValidModulesForExistingPhysicalElement((IPhysicalElement)_parent.ExistingElement);
             }
 
             // Unlike the output view model there is no null check here, so this constructor

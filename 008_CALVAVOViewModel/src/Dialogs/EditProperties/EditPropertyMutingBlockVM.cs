@@ -3,6 +3,7 @@ using System.Linq;
 
 using CALVAVO.Model.Element;
 using CALVAVO.Model.Property.Selections;
+using FunctionBlock = CALVAVO.Model.Element.FunctionBlock;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties
 {

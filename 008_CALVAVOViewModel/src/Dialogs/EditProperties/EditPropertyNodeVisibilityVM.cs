@@ -97,8 +97,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				EDMAvailable(null, null);
 			}
 
-			if (Parent.ElementType == ElementType.THC &&
-				_property.Type == PropertyType.ThcMuteEnable)
+			if (Parent.ElementType == ElementType.FUNCTION_BLOCK_MUTING_THC &&
+				_property.Type == PropertyType.NODE_INPUT_MUTE_ENABLE)
 			{
 				// One subscription per THC source existing at construction time. Sources added
 				// later are not watched.
@@ -116,8 +116,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				THC_MSP1_MustBeEnabled_IfAnySourcesAreMuted(null, null);
 			}
 
-			if (Parent.ElementType == ElementType.THC &&
-				_property.Type == PropertyType.ThcMute1 &&
+			if (Parent.ElementType == ElementType.FUNCTION_BLOCK_MUTING_THC &&
+				_property.Type == PropertyType.NODE_INPUT_MUTE_PAIR_1 &&
 				_property.Owner.InputNodeMutePair1 != null)
 			{
 				var ob5 = _property.Owner.InputNodeMutePair1 as INotifyPropertyChanged;
@@ -131,8 +131,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				THC_MuteEnable_VisibleIfMSP1_Visible(null, null);
 			}
 
-			if (Parent.ElementType == ElementType.PressControlInputs &&
-				_property.Type == PropertyType.PressControlReEnableRequired &&
+			if (Parent.ElementType == ElementType.FUNCTION_BLOCK_PRESS_CONTROL_INPUTS &&
+				_property.Type == PropertyType.NODE_INPUT_PRESS_CONTROL_MUTSAFETY &&
 				_property.Owner.InputNodePressControlSQS != null)
 			{
 				var ob5 = _property.Owner.InputNodePressControlSQS as INotifyPropertyChanged;
@@ -145,8 +145,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				PressControlInputs_FootPedalAndMuteSensor_Visible(null, null);
 			}
 
-			if (Parent.ElementType == ElementType.PressControlInputs &&
-				_property.Type == PropertyType.PressControlPadSensor &&
+			if (Parent.ElementType == ElementType.FUNCTION_BLOCK_PRESS_CONTROL_INPUTS &&
+				_property.Type == PropertyType.NODE_INPUT_PRESS_CONTROL_MUTE_SENSOR &&
 				_property.Owner.InputNodePressControlSQS != null)
 			{
 				var ob5 = _property.Owner.InputNodePressControlSQS as INotifyPropertyChanged;
@@ -159,8 +159,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				PressControlInputs_FootPedalAndMuteSensor_Visible(null, null);
 			}
 
-			if (Parent.ElementType == ElementType.PressControlInputs &&
-				_property.Type == PropertyType.PressControlFootPedal &&
+			if (Parent.ElementType == ElementType.FUNCTION_BLOCK_PRESS_CONTROL_INPUTS &&
+				_property.Type == PropertyType.NODE_INPUT_PRESS_CONTROL_FOOTPEDAL &&
 				_property.Owner.Parent is Model.FunctionBlock.PressControlInputsWithSQS)
 			{
 				// When the parent function uses single-signal initiation, the foot pedal node is
@@ -196,7 +196,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				// BasicFunctionBlocks nodes keep their visibility even when the row is hidden.
 				if (_property.Type != PropertyType.BasicFunctionBlocks)
 				{
-					_property.Visibility = NodeVisibility.Disabled;
+					_property.Visibility = NodeVisibility.Collapsed;
 				}
 			}
 		}
@@ -218,7 +218,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 			var reset = _property.Owner.InputNodeResetEnable;
 			// Counts 1 only when both latch-reset and reset-enable exist and reset-enable is not
 			// disabled.
-			int latchResetCount = lr == null ? 0 : (reset == null ? 0 : (reset.Visibility == NodeVisibility.Disabled ? 0 : 1));
+			int latchResetCount = lr == null ? 0 : (reset == null ? 0 : (reset.Visibility == NodeVisibility.Collapsed ? 0 : 1));
 
 			// Example: 2 connected AVM sources plus 1 enabled reset-enable gives 3, so EDM is
 			// disabled. 2 plus 0 gives 2, so it stays enabled.
@@ -244,7 +244,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 			{
 				var avm = _property.Owner.InputNodeAVM;
 				var edm = _property.Owner.InputNodeEDM;
-				int edmCount = edm == null ? 0 : (edm.Visibility == NodeVisibility.Disabled ? 0 : 1);
+				int edmCount = edm == null ? 0 : (edm.Visibility == NodeVisibility.Collapsed ? 0 : 1);
 
 				// Mirrors the EDM rule: AVM sources plus an enabled EDM reaching 3 disables this
 				// node. Without an AVM node there is no limit.
@@ -255,7 +255,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 			else
 			{
 				Visible = false;
-				_property.Visibility = NodeVisibility.Disabled;
+				_property.Visibility = NodeVisibility.Collapsed;
 			}
 		}
 
@@ -272,7 +272,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				return;
 			}
 
-			if (offDelay.DelayType == DelayType.ON)
+			if (offDelay.DelayType == DelayType.OFF_DELAY)
 			{
 				DisabledReason = null;
 				Visible = true;
@@ -305,7 +305,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				Visible = true;
 				// Re-enable-required is hidden when the first source connected to the parent's THC
 				// input belongs to a foot pedal.
-				if (_property.Type == PropertyType.PressControlReEnableRequired)
+				if (_property.Type == PropertyType.NODE_INPUT_PRESS_CONTROL_MUTSAFETY)
 				{
 					bool bEnableEditor = false;
 					if (_property.Owner.Parent is Model.FunctionBlock.PressControlInputsWithSQS parent)
@@ -335,15 +335,15 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 
 		private void THC_MSP1_MustBeEnabled_IfAnySourcesAreMuted(object sender, EventArgs e)
 		{
-			if (Parent.ElementType != ElementType.THC ||
-				_property.Type != PropertyType.ThcMuteEnable)
+			if (Parent.ElementType != ElementType.FUNCTION_BLOCK_MUTING_THC ||
+				_property.Type != PropertyType.NODE_INPUT_MUTE_ENABLE)
 			{
 				return;
 			}
 
 			// When any enabled THC source is mutable, mute-enable is forced visible and given a
 			// non-null DisabledReason. That makes Enabled false, so the user cannot turn it off.
-			if (_property.Owner.InputNodeTHC.EnabledSources.Any(s => s.Mutability == NodeMutability.Mutable))
+			if (_property.Owner.InputNodeTHC.EnabledSources.Any(s => s.Mutability == NodeMutability.Muted))
 			{
 				IsVisible = true;
 				DisabledReason = new StringTextVM("");
@@ -374,7 +374,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				// any other visibility value.
 				if (value != IsVisible)
 				{
-					_property.Visibility = value ? NodeVisibility.Visible : NodeVisibility.Disabled;
+					_property.Visibility = value ? NodeVisibility.Visible : NodeVisibility.Collapsed;
 					RaisePropertyChanged(() => IsVisible);
 				}
 			}

@@ -43,14 +43,14 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 			// removed from the offered choices.
 			if (hasThreeModeEnablingDevice && hasPadMuting)
 			{
-				_choiceEditor = new EditPropertyEnumVM<DelayType>(parent, (ChoiceList<DelayType>)property, ((ChoiceList<DelayType>)property).ValidValues.Where(vv => vv != DelayType.ON));
+				_choiceEditor = new EditPropertyEnumVM<DelayType>(parent, (ChoiceList<DelayType>)property, ((ChoiceList<DelayType>)property).ValidValues.Where(vv => vv != DelayType.OFF_DELAY));
 			}
 
 			// This check runs after the one above, so for an SSI block in a project with an analog
 			// input it replaces that editor and only OFF is removed.
 			if (parent.Project.HasAnlogInput && parent.ElementType == Model.ElementType.SSI)
             {
-				_choiceEditor = new EditPropertyEnumVM<DelayType>(parent, (ChoiceList<DelayType>)property, ((ChoiceList<DelayType>)property).ValidValues.Where(vv => vv != DelayType.OFF));
+				_choiceEditor = new EditPropertyEnumVM<DelayType>(parent, (ChoiceList<DelayType>)property, ((ChoiceList<DelayType>)property).ValidValues.Where(vv => vv != DelayType.NONE));
 
 			}
 
@@ -79,7 +79,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 		private void property_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
 			// The delay time only matters when a delay is active, so it is hidden for OFF.
-			_timeEditor.Visible = ((ChoiceList<DelayType>)_property).Value != DelayType.OFF;
+			_timeEditor.Visible = ((ChoiceList<DelayType>)_property).Value != DelayType.NONE;
 
 		}
 
@@ -121,17 +121,17 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				// it and the binding is refreshed.
 				RaisePropertyChanged(() => Selected);
 
-				Visible = _property.Value == DelayType.ON;
+				Visible = _property.Value == DelayType.OFF_DELAY;
 
 				// Show the Cancel input node only if the Off-Delay type is OFF_WITH_CANCEL.
 				var cancelNode = _property.Owner.InputNodeCancelDelay;
 				// Owners without a cancel-delay input node skip the node update.
 				if (cancelNode != null)
 				{
-					if (Visible && _property.OffDelayCancelType == OffDelayCancelType.OFF_WITH_CANCEL)
+					if (Visible && _property.OffDelayCancelType == OffDelayCancelType.CANCEL_DELAY_NODE_CANCELS)
 						cancelNode.Visibility = NodeVisibility.Visible;
 					else
-						cancelNode.Visibility = NodeVisibility.Disabled;
+						cancelNode.Visibility = NodeVisibility.Collapsed;
 				}
 			}
 
@@ -194,7 +194,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 			{
 				RaisePropertyChanged(() => Selected);
 
-				Visible = _property.Value == DelayType.ON && _property.OffDelayCancelType == OffDelayCancelType.OFF_WITH_CANCEL;
+				Visible = _property.Value == DelayType.OFF_DELAY && _property.OffDelayCancelType == OffDelayCancelType.CANCEL_DELAY_NODE_CANCELS;
 			}
 
 			#region EditPropertyEnumBase overloads and implementation

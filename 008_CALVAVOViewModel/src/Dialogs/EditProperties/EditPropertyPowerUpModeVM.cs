@@ -46,14 +46,14 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
         {
             get
             {
-                if (_parent.ElementType == ElementType.SafetyPLC 
+                if (_parent.ElementType == ElementType.FUNCTION_BLOCK_LATCH_RESET 
                     && _latchResetProperty != null
                     && _latchResetProperty.Visibility == NodeVisibility.Visible)
                 {
                     // Hides AlwaysWaitForReset while the latch-reset node is visible. The stored
                     // Value itself is left unchanged here.
                     return _property.ValidValues.AsEnumerable()
-                        .Where(v => v != PowerUpType.AlwaysWaitForReset);
+                        .Where(v => v != PowerUpType.POWER_UP_MANUAL);
                 }
                 return _property.ValidValues.AsEnumerable();
             }

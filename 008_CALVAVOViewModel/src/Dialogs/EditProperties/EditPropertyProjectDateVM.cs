@@ -2,9 +2,7 @@ using GalaSoft.MvvmLight.Command;
 using System;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
-using CALVAVO.Model.CheckPoint;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Language;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Query;
@@ -31,7 +29,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 
         public TextVM Label
         {
-            get { return TextVM.FromPropertyType(Model.PropertyType.CreationDate); }
+            get { return TextVM.FromPropertyType(Model.PropertyType.CREATION_DATE); }
         }
 
         public DateTime Value

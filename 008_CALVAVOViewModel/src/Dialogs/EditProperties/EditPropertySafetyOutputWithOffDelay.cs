@@ -8,6 +8,7 @@ using CALVAVO.Model.Element;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.ViewModel.Dialogs.EditProperties;
+using SafetyOutput = CALVAVO.Model.Element.SafetyOutput;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties
 {
@@ -36,7 +37,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
         /// </summary>
         private void parent_RequestCloseStart(object sender, EditPropertiesVM.ClosingEventArgs e)
         {
-            if (_property.Owner.OutputDelay.DelayType != DelayType.OffDelay)
+            if (_property.Owner.OutputDelay.DelayType != DelayType.OFF_DELAY)
                 SelectedValue = _noneText;
         }
 
@@ -49,7 +50,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
         private void SetVisibility()
         {
             if (_property.Owner.OutputDelay != null
-                    && _property.Owner.OutputDelay.DelayType == DelayType.OffDelay
+                    && _property.Owner.OutputDelay.DelayType == DelayType.OFF_DELAY
                     && PossibleSafetyOutputValues.Any())
             {
                 Visible = true;

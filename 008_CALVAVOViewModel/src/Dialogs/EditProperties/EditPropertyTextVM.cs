@@ -6,9 +6,7 @@ using CALVAVO.Common;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Language;
 using CALVAVO.Model;
-using CALVAVO.Model.CheckPoint;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Language;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Query;
@@ -21,6 +19,7 @@ using XT = CALVAVO.Model.Property.Selections;
 using XTS = CALVAVO.Model.Property.TextStrings;
 using XT2 = CALVAVO.Model.Property.TextStrings;
 using XM2 = CALVAVO.Model.Property;
+using Block = CALVAVO.Model.Element.Block;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties
 {

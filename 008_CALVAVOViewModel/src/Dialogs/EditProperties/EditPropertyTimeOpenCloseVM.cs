@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
-using CALVAVO.Model.CheckPoint;
-using CALVAVO.Model.Language;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Query;
 using CALVAVO.Model.Terminals;

@@ -10,6 +10,7 @@ using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Property.TimeLimits;
 using CALVAVO.ViewModel.Messages;
 using CALVAVO.ViewModel.Text;
+using Base = CALVAVO.Model.Property.Base;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties
 {

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Model;
-using CALVAVO.Model.CheckPoint;
 using CALVAVO.Model.Element;
-using CALVAVO.Model.Language;
 using CALVAVO.Model.Property;
 using CALVAVO.Model.Property.Selections;
 using CALVAVO.Model.Query;
@@ -16,6 +14,7 @@ using CALVAVO.ViewModel.Text;
 using XV = CALVAVO.Model.Element;
 using XT = CALVAVO.Model.Property.Selections;
 using XTS = CALVAVO.Model.Property.TextStrings;
+using Base = CALVAVO.Model.Property.Base;
 
 namespace CALVAVO.ViewModel.Dialogs.EditProperties
 {

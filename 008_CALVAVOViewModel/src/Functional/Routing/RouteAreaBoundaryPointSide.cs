@@ -148,7 +148,7 @@ namespace CALVAVO.ViewModel.Functional.Routing
 					if (innode == inputNode)
 						break;
 
-					if (innode.Visibility != Model.NodeVisibility.Squelched)
+					if (innode.Visibility != Model.NodeVisibility.Collapsed)
 						result += innode.ConnectedSources.Count;
 				}
 

@@ -10,7 +10,6 @@ using GalaSoft.MvvmLight.Ioc;
 
 using System.Linq;
 using System.Xml.Linq;
-using CALVAVO.Model.Database;
 using CALVAVO.Common.WeakEvents;
 using CALVAVO.Common.Geometry;
 using CALVAVO.Model.Property;
