@@ -187,7 +187,7 @@ namespace CALVAVO.GaldeNo
                 }
                 
             }
-            catch (System.SystemException exc)
+            catch (Exception exc)
             {
                 var builder = new StringBuilder();
                 builder.AppendFormat("Exception: {0}", exc.Message);

@@ -471,7 +471,7 @@ namespace ControllerStandIn
             w.Write(index);
             w.Write(Text(r.Date, 12));
             w.Write(Text(r.Time, 8));
-            w.Write(r.User);
+            w.Write((byte)(r.User - 1));       // users count from 0 on the wire
             w.Write(Text(r.Name, 20));
             w.Write(r.Crc);
         }

@@ -128,7 +128,6 @@ namespace ControllerStandIn
         TcpListener Listen(int port)
         {
             var listener = new TcpListener(BindAddress, port);
-            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             listener.Start();
             OnStop(listener.Stop);
             return listener;
