@@ -30,7 +30,8 @@ namespace CALVAVO.ViewModel.SoftwareUpdate
         #region Private Fields
         
         private Uri _productInfoURL;
-        private  string _productInfoURLString = "https://info.vendor.example/cs/idcplg?IdcService=GET_FILE&dDocName=B_5915810&RevisionSelectionMethod=Latest&allowInterrupt=1";
+        // The appSettings key SoftwareUpdateURL points the check at another server (e.g. the local stand-in).
+        private  string _productInfoURLString = System.Configuration.ConfigurationManager.AppSettings["SoftwareUpdateURL"] ?? "https://info.vendor.example/cs/idcplg?IdcService=GET_FILE&dDocName=B_5915810&RevisionSelectionMethod=Latest&allowInterrupt=1";
        
         private readonly string _productInfoFilePath =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SoftwareUpdatesInfo.xml");
