@@ -2459,6 +2459,7 @@ namespace CALVAVO.ViewModel
                 return new StandardCommand(() =>
                 {
                     PreferenceVM vm = new PreferenceVM(RecentFileProvider, this.Model);
+                    vm.RequestClose += PrefVm_RequestClose;
                     ShowDialog(vm);
                 }
                 );

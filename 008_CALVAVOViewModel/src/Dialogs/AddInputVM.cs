@@ -38,6 +38,28 @@ namespace CALVAVO.ViewModel.Dialogs
             _project = project;
             _module = module;
             _gridPlacement = gridPlacement;
+
+            // One category per input category the module (or, from the logic page, any module)
+            // can take, then the virtual inputs and the references that fit the page cell.
+            var physical = (module == null ? project.QueryAddableFunctionalInputs() : project.QueryAddablePhysicalElements(module)).ToArray();
+            foreach (var cat in physical.Select(r => r.Value.CategoryType).Distinct().ToList())
+            {
+                var category = new IconSelectorCategoryVM { Header = new IconSelectorCategoryHeaderVM(cat), MiscText = TextVM.FromCategoryNRemaining(cat, project, module) };
+                category.Elements.AddRange(physical.Where(r => r.Value.CategoryType == cat).Select(CreatePhysicalInputIcon));
+                Categories.Add(category);
+            }
+            if (project.IsEthernetEnabled)
+            {
+                var virtualInputs = new IconSelectorCategoryVM { Header = new IconSelectorCategoryHeaderVM(CategoryType.VIRTUAL_NON_SAFETY_INPUT) };
+                virtualInputs.Elements.AddRange(project.QueryAddableVirtualNonSafetyInputs().Select(CreateVirtualInputIcon));
+                Categories.Add(virtualInputs);
+            }
+            if (gridPlacement != null && gridPlacement.Page != null)
+            {
+                var references = new IconSelectorReferenceCategoryVM { Header = new IconSelectorReferenceHeaderVM() };
+                references.Elements.AddRange(project.QueryAddableFunctionalReferences(gridPlacement.Page, gridPlacement.Row, gridPlacement.Column).Select(CreateReferenceIcon));
+                Categories.Add(references);
+            }
         }
 
         #region ICommands

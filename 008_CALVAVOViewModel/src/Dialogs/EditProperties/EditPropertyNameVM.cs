@@ -39,8 +39,9 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             if (Value != _originalNameValue)
             {
                 // The existing element is passed so the lookup can leave it out; for a new element
-                // this may be null.
-                problemFound = Parent.Project.IsElementNameUsed(null, Value, _parent.ExistingElement);
+                // this may be null. A module's element is checked against its module's elements.
+                var module = Parent.PropertyOwner.Module;
+                problemFound = Parent.Project.IsElementNameUsed(module == null ? null : module.Value, Value, _parent.ExistingElement);
             }
 
             if (problemFound)

@@ -1,0 +1,43 @@
+using System;
+using System.Linq;
+using CALVAVO.Model;
+using CALVAVO.ViewModel.Dialogs.EditProperties;
+using Xunit;
+using static CALVAVO.ViewModel.Tests.Rig;
+
+namespace CALVAVO.ViewModel.Tests
+{
+	/// <summary>Project edits through the dialogs RootVM opens.</summary>
+	public class ProjectTests
+	{
+		/// <summary>
+		/// The properties dialog as RootVM.OnEditObject opens it for an element: a copy is edited,
+		/// save puts it into the project, a duplicate name can't be saved, cancel changes nothing.
+		/// </summary>
+		[Fact]
+		public void EditPropertiesRenamesAnElementOnSaveOnly()
+		{
+			Project project = NewProject();
+			var output = project.SafetyOutputs[0];
+			string original = output.FullName;
+			Func<EditPropertiesVM> open = () => new EditPropertiesVM(project, output.Properties.CreateCopy(), edited => project.UpdateElementProperties(output, edited), output.Type);
+
+			var cancelled = open();
+			cancelled.Rows.OfType<EditPropertyNameVM>().Single().Value = "Press";
+			cancelled.CancelCommand.Execute(null);
+			Assert.Equal(original, output.FullName);
+
+			var duplicate = open();
+			duplicate.Rows.OfType<EditPropertyNameVM>().Single().Value = project.SafetyOutputs[1].Properties.Name.Value;
+			Assert.False(duplicate.SaveCommand.CanExecute(null));
+
+			var vm = open();
+			bool closed = false;
+			vm.RequestClose += (s, e) => closed = true;
+			vm.Rows.OfType<EditPropertyNameVM>().Single().Value = "Press";
+			vm.SaveCommand.Execute(null);
+			Assert.True(closed);
+			Assert.Equal("Press", output.Properties.Name.Value);
+		}
+	}
+}
