@@ -39,5 +39,25 @@ namespace CALVAVO.ViewModel.Tests
 			Assert.True(closed);
 			Assert.Equal("Press", output.Properties.Name.Value);
 		}
+
+		/// <summary>
+		/// The sample projects of both controller families are listed from the embedded resources
+		/// and open as SampleProject.OnOpen reads them.
+		/// </summary>
+		[Fact]
+		public void SampleProjectsAreListedAndOpen()
+		{
+			var samples = Samples.SampleProject.SampleApplications().Concat(Samples.SampleProject.SampleApplicationsSc10()).ToList();
+			Assert.Equal(2, samples.Count);
+			foreach (var sample in samples)
+			{
+				using (var stream = sample.OpenStream())
+				{
+					Project project = new XmlProject(stream).ToProject(new Model.Services.XMLConfigurationReader());
+					Assert.Single(project.Inputs);
+					Assert.Empty(project.BuildErrors);
+				}
+			}
+		}
 	}
 }
