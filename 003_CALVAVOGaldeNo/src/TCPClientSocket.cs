@@ -459,7 +459,10 @@ namespace CALVAVO.GaldeNo
         public void Close()
         {
             _ReceiveTimer.Stop();
-            if (_tcpClient != null)
+            // Taken in one step: closing the stream ends a pending read, whose callback calls
+            // Close again on another thread and must then find no client.
+            TcpClient tcpClient = Interlocked.Exchange(ref _tcpClient, null);
+            if (tcpClient != null)
             {
                 // Stops the timer and releases the semaphore before the stream is torn down.
                 KeepAliveCleanup();
@@ -469,8 +472,7 @@ namespace CALVAVO.GaldeNo
                     _stream.Close();
                     _stream = null;
                 }
-                _tcpClient.Close();
-                _tcpClient = null;
+                tcpClient.Close();
 
                 // Raised on every Close that had a client, including a failed connect, and carries
                 // the last _ResultCode.

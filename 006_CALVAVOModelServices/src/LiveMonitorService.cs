@@ -740,6 +740,7 @@ namespace CALVAVO.Model.Services
                 _isdRatioSkip = 5;
                 _LiveServiceUpdateRateMsec = LIVE_MONITOR_SERVICE_SLOW_UPDATE_RATE_MSEC;
             }
+            _UpdateIntervalTimer.Interval = _LiveServiceUpdateRateMsec;
         }
 
         private ConnectionMediumType _ConnectionMedium;

@@ -258,7 +258,7 @@ namespace CALVAVO.Model.Services
             {
                 case StateType.READING_BASE_MODULE_INFORMATION:
 
-                    if (_MDLCommand.DetectedExpansionModules > 0 && ReadModelInformationService.FirstTime == false)
+                    if (_MDLCommand.DetectedExpansionModules > 0)
                     {
                         StartReadingExpansionModuleInformation();
                     }
@@ -270,8 +270,6 @@ namespace CALVAVO.Model.Services
                     {
                         StartReadingConfigurationCRC();
                     }
-
-                    ReadModelInformationService.FirstTime = false;
                     break;
 
                 case StateType.READING_EXPANSION_MODULE_INFORMATION:
@@ -381,8 +379,6 @@ namespace CALVAVO.Model.Services
         public SoftwareVersion MicroEVersion => _MDLCommand.MicroEVersion;
 
         public SoftwareVersion2 MicroEVersion2 => _MDLCommand.MicroEVersion2;
-
-        public static bool FirstTime = true;
 
         public ushort MasterID => _MDLCommand.BaseModuleInformation.MasterID;
 

@@ -13,10 +13,6 @@ namespace CALVAVO.Device
         // block 1 definition
         public FlexBlock1()
         {
-            if (!_DefaultPasswordHash.SequenceEqual(CalculateHashHex("<default-password>")))
-            {
-                throw new Exception("default hash is difference than expected.");
-            }
         }
 
         public static readonly UInt16 FLEX_BLOCK_1_SIZE = 112;

@@ -1,0 +1,65 @@
+using System.Linq;
+using CALVAVO.GaldeNo;
+using Xunit;
+using static CALVAVO.Model.Services.Tests.Rig;
+
+namespace CALVAVO.Model.Services.Tests
+{
+	/// <summary>
+	/// The configuration download chain of XS26Device.SendConfig, reading it back, and the logs.
+	/// </summary>
+	[Collection("controller")]
+	public class ConfigurationTests
+	{
+		[Fact]
+		public void SentConfigurationIsConfirmedAndReadBackIdentical()
+		{
+			Project project = StopAndGateProject(out _, out _);
+			BinaryProject sent = BinaryProject.CreateFromProject(project);
+			using (var standIn = StandIn())
+			{
+				Client client = Connect();
+				var write = new ConfigWriteToControllerService();
+				write.SetConfiguation(sent.ConfigurationCRC, sent.ConfigurationToByteArray(), (uint)sent.ConfigurationLength);
+				write.SetNotes(sent.NotesCRC, sent.NotesToByteArray(), (uint)sent.NotesLength);
+				var read = new ConfigReadFromControllerService();
+				var confirm = new ConfirmConfigurationService { CRCConfiguration = sent.ConfigurationCRC, CRCNotes = sent.NotesCRC };
+				var readConfirmed = new ConfigReadFromControllerService();
+				var exit = new ExitConfigModeService2();
+				Ok(client, EnterConfig(), write, new RunRuleCheckerService(), read, confirm, readConfirmed, exit);
+
+				Assert.False(read.ConfigurationConfirmed);
+				BinaryProject received = BinaryProject.CreateFromService(readConfirmed, null);
+				Assert.True(received.IsConfirmed);
+				Assert.True(received.ValidateCRC());
+				Assert.Equal(sent.ConfigurationToByteArray(), received.ConfigurationToByteArray());
+				Assert.Equal(sent.NotesToByteArray(), received.NotesToByteArray());
+				Project back = received.ToXml().ToProject(new XMLConfigurationReader());
+				Assert.Equal(new XmlProject(project, new XMLConfigurationWriter()).CopyToString(), new XmlProject(back, new XMLConfigurationWriter()).CopyToString());
+				Assert.Equal(ControllerStandIn.DeviceState.MODE_NORMAL, standIn.State.Mode);
+
+				var log = new ReadConfigurationLogService();
+				Ok(client, log);
+				Assert.Equal(sent.ConfigurationCRC, Assert.Single(log.LogRecords).ConfigurationCRC);
+				client.Close();
+			}
+		}
+
+		[Fact]
+		public void FaultLogIsReadAndCleared()
+		{
+			using (var standIn = StandIn())
+			{
+				Client client = Connect();
+				var read = new ReadFaultLogService();
+				Ok(client, read);
+				Assert.Equal(new ushort[] { 1, 2 }, read.LogRecords.Select(r => r.FaultNumber));
+				Ok(client, new ClearFaultLogService());
+				var again = new ReadFaultLogService();
+				Ok(client, again);
+				Assert.Empty(again.LogRecords);
+				client.Close();
+			}
+		}
+	}
+}
