@@ -2233,6 +2233,11 @@ namespace CALVAVO.ViewModel
             }
         }
 
+        public StandardCommand SupportCommand
+        {
+            get { return new StandardCommand(() => ShowDialog(new SupportDialogVM())); }
+        }
+
         public StandardCommand ReleaseNotesCommand
         {
             get

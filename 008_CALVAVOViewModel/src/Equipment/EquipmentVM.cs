@@ -7,12 +7,14 @@ using CALVAVO.ViewModel.Dialogs;
 namespace CALVAVO.ViewModel.Equipment
 {
     /// <summary>
-    /// The equipment tab: the project's modules in slot order, and adding an expansion module.
+    /// The equipment tab: the project's modules in slot order, adding an expansion module, and adding
+    /// elements (inputs, status outputs) to a module.
     /// </summary>
     public class EquipmentVM : ViewModelBase
     {
         private readonly Project _project;
         private EditModeCommand _addModuleCommand;
+        private EditModeCommand<Module> _addElementCommand;
 
         public EquipmentVM(Project project)
         {
@@ -39,6 +41,19 @@ namespace CALVAVO.ViewModel.Equipment
                 return _addModuleCommand ?? (_addModuleCommand = new EditModeCommand(MessengerInstance,
                     () => ShowDialog(new AddModuleVM(_project)),
                     () => _project.QueryAddableModules().Any(r => r.IsAvailable)));
+            }
+        }
+
+        /// <summary>
+        /// Opens the element picker for the elements the given module can take.
+        /// </summary>
+        public EditModeCommand<Module> AddElementCommand
+        {
+            get
+            {
+                return _addElementCommand ?? (_addElementCommand = new EditModeCommand<Module>(MessengerInstance,
+                    module => ShowDialog(new AddInputVM(_project, module, null)),
+                    module => module != null && _project.QueryAddablePhysicalElements(module).Any(r => r.IsAvailable)));
             }
         }
     }
