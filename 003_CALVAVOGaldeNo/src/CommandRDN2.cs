@@ -83,24 +83,24 @@ namespace CALVAVO.GaldeNo
         {
             get { return _data.dhcpActive != 0; }
         }
-        public CALVAVO.Networking.IPv4Address IPAddress
+        public CALVAVO.Networking2.IPv4Address IPAddress
         {
             get {
-                if (_dataIsValid) return new CALVAVO.Networking.IPv4Address(_data.ipAddress[0], _data.ipAddress[1], _data.ipAddress[2], _data.ipAddress[3]);
-                else return new CALVAVO.Networking.IPv4Address(0, 0, 0, 0); }
+                if (_dataIsValid) return new CALVAVO.Networking2.IPv4Address(_data.ipAddress[0], _data.ipAddress[1], _data.ipAddress[2], _data.ipAddress[3]);
+                else return new CALVAVO.Networking2.IPv4Address(0, 0, 0, 0); }
         }
-        public CALVAVO.Networking.IPv4Address NetworkMask
+        public CALVAVO.Networking2.IPv4Address NetworkMask
         {
             get {
-                if (_dataIsValid) return new CALVAVO.Networking.IPv4Address(_data.netMask[0], _data.netMask[1], _data.netMask[2], _data.netMask[3]);
-                else return new CALVAVO.Networking.IPv4Address(0, 0, 0, 0); }
+                if (_dataIsValid) return new CALVAVO.Networking2.IPv4Address(_data.netMask[0], _data.netMask[1], _data.netMask[2], _data.netMask[3]);
+                else return new CALVAVO.Networking2.IPv4Address(0, 0, 0, 0); }
         }
 
-        public CALVAVO.Networking.IPv4Address GatewayAddress
+        public CALVAVO.Networking2.IPv4Address GatewayAddress
         {
             get {
-                if (_dataIsValid) return new CALVAVO.Networking.IPv4Address(_data.gwAddress[0], _data.gwAddress[1], _data.gwAddress[2], _data.gwAddress[3]);
-                else return new CALVAVO.Networking.IPv4Address(0, 0, 0, 0); }
+                if (_dataIsValid) return new CALVAVO.Networking2.IPv4Address(_data.gwAddress[0], _data.gwAddress[1], _data.gwAddress[2], _data.gwAddress[3]);
+                else return new CALVAVO.Networking2.IPv4Address(0, 0, 0, 0); }
         }
 
         public int ControllersFID

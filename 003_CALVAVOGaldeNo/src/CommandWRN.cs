@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 using CALVAVO.Model;
 using CALVAVO.Model.Property;
 

@@ -1,4 +1,5 @@
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 
 namespace CALVAVO.GaldeNo
 {

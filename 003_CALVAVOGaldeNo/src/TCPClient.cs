@@ -2,6 +2,8 @@ using System;
 using System.Threading;
 
 using CALVAVO.Networking;
+
+using CALVAVO.Networking2;
 using CALVAVO.Common;
 
 namespace CALVAVO.GaldeNo

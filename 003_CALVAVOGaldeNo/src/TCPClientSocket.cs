@@ -21,7 +21,7 @@ namespace CALVAVO.GaldeNo
 
         private TcpClient _tcpClient;
         private NetworkStream _stream;
-        private Networking.IPv4Address _IPAddress;
+        private Networking2.IPv4Address _IPAddress;
         private int _controllerPort;
         private System.Net.IPAddress _controllerIPAddress;
         private readonly uint _TXBufferSizeMaximum;
@@ -48,7 +48,7 @@ namespace CALVAVO.GaldeNo
 
         System.Diagnostics.Stopwatch _idleClock = new System.Diagnostics.Stopwatch();
 
-        public TCPClientSocket(Networking.IPv4Address IPAddress, int controllerPort,
+        public TCPClientSocket(Networking2.IPv4Address IPAddress, int controllerPort,
             uint txBufferSizeMaximum, uint rxBufferSizeMaximum)
         {
             _IPAddress = IPAddress;

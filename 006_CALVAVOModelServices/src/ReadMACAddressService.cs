@@ -11,7 +11,7 @@ namespace CALVAVO.Model.Services
         {
         }
 		
-        public Networking.MACAddress MACAddress { get { return Command.MACAddress; } }
+        public Networking2.MACAddress MACAddress { get { return Command.MACAddress; } }
     }
 
 }

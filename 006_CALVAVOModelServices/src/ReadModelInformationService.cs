@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using CALVAVO.GaldeNo;
 using CALVAVO.Device;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 
 namespace CALVAVO.Model.Services
 {

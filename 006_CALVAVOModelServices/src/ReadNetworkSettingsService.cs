@@ -1,6 +1,7 @@
 using CALVAVO.GaldeNo;
 using CALVAVO.Device;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 
 namespace CALVAVO.Model.Services
 {

@@ -1,5 +1,6 @@
 using CALVAVO.GaldeNo;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 using CALVAVO.Model.Property;
 using CALVAVO.Device;
 using CALVAVO.Common;

@@ -267,6 +267,66 @@ namespace CALVAVO.Networking2
          return IsIPAddressValid(gatewayAddress);
       }
 
+      public static bool IsIPAddressValid(IPv4Address ipAddress, IPv4Address subnetMask)
+      {
+          if (ipAddress == null)
+          {
+              throw new ArgumentNullException("ipAddress");
+          }
+
+          //Make sure the ipAddress is a valid host address
+          //223.255.255.255 yes; 224.0.0.0 no;
+          if(ipAddress.Byte0 > 223)
+          {
+              return false;
+          }
+          //0.0.0.0 no
+          if (ipAddress.AddressInt == 0x00000000)
+          {
+              return false;
+          }
+          //127.0.0.0 no
+          if (ipAddress.Byte0 == 127 && ipAddress.Byte1 == 0 && ipAddress.Byte2 == 0)
+          {
+              return false;
+          }
+
+          // Now validate if the ipAddress is a valid for the subNet mask
+          if (subnetMask != null)
+          {
+              UInt32 convertedIpAddress = ipAddress.AddressInt;
+              UInt32 convertedSubnet = subnetMask.AddressInt;
+
+              // The Host portion MUST NOT be all ZEROS.
+              if ((convertedIpAddress & convertedSubnet) == convertedIpAddress &&
+                  convertedSubnet != 0xFFFFFFFE)
+              {
+                  return false;
+              }
+              // Or all ONES.
+              if ((convertedIpAddress | convertedSubnet) == 0xFFFFFFFF &&
+                  convertedSubnet != 0xFFFFFFFE)
+              {
+                  return false;
+              }
+          }
+
+          return true;
+      }
+
+      public static bool IsGateAddressValid(IPv4Address gatewayAddress, IPv4Address subnetMask, IPv4Address ipAddress)
+      {
+          if(gatewayAddress.AddressInt == 0x00000000)
+          {
+              return true;
+          }
+          if (!IsIPAddressValid(gatewayAddress, subnetMask))
+          {
+              return false;
+          }
+          return true;
+      }
+
       /// <summary>
       /// Determine if the specified address is a valid subnet mask
       /// </summary>

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using CALVAVO.ViewModel.Command;
 using System.Net;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 
 namespace CALVAVO.ViewModel
 {

@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 using Timer = System.Timers.Timer;
 
 namespace CALVAVO.GaldeNo

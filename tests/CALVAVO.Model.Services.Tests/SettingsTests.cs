@@ -1,6 +1,7 @@
 using CALVAVO.Device;
 using CALVAVO.GaldeNo;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 using Xunit;
 using static CALVAVO.Model.Services.Tests.Rig;
 

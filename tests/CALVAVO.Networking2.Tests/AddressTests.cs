@@ -51,6 +51,17 @@ namespace CALVAVO.Networking2.Tests
 		}
 
 		[Fact]
+		public void NetworkSettingsRejectHostPartsOfAllZerosOrOnes()
+		{
+			IPv4Address mask = IPv4Address.Parse("255.255.255.0");
+			Assert.True(IPv4Address.IsIPAddressValid(IPv4Address.Parse("192.168.0.10"), mask));
+			Assert.False(IPv4Address.IsIPAddressValid(IPv4Address.Parse("192.168.0.0"), mask));
+			Assert.False(IPv4Address.IsIPAddressValid(IPv4Address.Parse("192.168.0.255"), mask));
+			Assert.True(IPv4Address.IsGateAddressValid(IPv4Address.Parse("0.0.0.0"), mask, IPv4Address.Parse("192.168.0.10")));
+			Assert.False(IPv4Address.IsGateAddressValid(IPv4Address.Parse("192.168.0.255"), mask, IPv4Address.Parse("192.168.0.10")));
+		}
+
+		[Fact]
 		public void SubnetMatchUsesTheGivenMask()
 		{
 			var nic = new NetworkInterface("eth0") { IPAddress = IPv4Address.Parse("192.168.1.10"), SubnetMask = IPv4Address.Parse("255.255.255.0") };

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using CALVAVO.Common;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 
 namespace CALVAVO.Model.Property
 {

@@ -7,6 +7,7 @@ using CALVAVO.Model;
 using CALVAVO.GaldeNo;
 using CALVAVO.Device;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 using CALVAVO.Common;
 using CALVAVO.ViewModel.Dialogs;
 using CALVAVO.Language;
@@ -137,7 +138,7 @@ namespace CALVAVO.ViewModel.Communication
 
 			ProgressReportArg.SendProgress(progress, 80, GetTranslatedString(TextKey.ProgressReport1014_PopulateDeviceView));
 			retval.NetworkSettingsReadProperties();
-			if (retval.NetworkProperties != null && retval.NetworkProperties.EthernetSettings.IPAddress.AsUINT == 0)
+			if (retval.NetworkProperties != null && retval.NetworkProperties.EthernetSettings.IPAddress.AddressInt == 0)
 			{
 				Task.Factory.StartNew(()=> {
 					Thread.Sleep(2000);

@@ -77,24 +77,24 @@ namespace CALVAVO.ViewModel.Dialogs
             {
                 if (e.PropertyName == "IPAddress")
                 {
-                    SubnetError = !Networking.IPv4Address.IsSubNetMaskValid(SubnetMask.IPAddress);
-                    IPError = !Networking.IPv4Address.IsIPAddressValid(IPAddress.IPAddress, SubnetMask.IPAddress);
-                    GatewayError = !Networking.IPv4Address.IsGateAddressValid(Gateway.IPAddress, SubnetMask.IPAddress, IPAddress.IPAddress);
+                    SubnetError = !Networking2.IPv4Address.IsSubNetMaskValid(SubnetMask.IPAddress);
+                    IPError = !Networking2.IPv4Address.IsIPAddressValid(IPAddress.IPAddress, SubnetMask.IPAddress);
+                    GatewayError = !Networking2.IPv4Address.IsGateAddressValid(Gateway.IPAddress, SubnetMask.IPAddress, IPAddress.IPAddress);
                 }
             };
             IPAddress.PropertyChanged += delegate(object s, System.ComponentModel.PropertyChangedEventArgs e)
             {
                 if (e.PropertyName == "IPAddress")
                 {
-                    IPError = !Networking.IPv4Address.IsIPAddressValid(IPAddress.IPAddress, SubnetMask.IPAddress);
-                    GatewayError = !Networking.IPv4Address.IsGateAddressValid(Gateway.IPAddress, SubnetMask.IPAddress, IPAddress.IPAddress);
+                    IPError = !Networking2.IPv4Address.IsIPAddressValid(IPAddress.IPAddress, SubnetMask.IPAddress);
+                    GatewayError = !Networking2.IPv4Address.IsGateAddressValid(Gateway.IPAddress, SubnetMask.IPAddress, IPAddress.IPAddress);
                 }
             };
             Gateway.PropertyChanged += delegate(object s, System.ComponentModel.PropertyChangedEventArgs e)
             {
                 if (e.PropertyName == "IPAddress")
                 {
-                    GatewayError = !Networking.IPv4Address.IsGateAddressValid(Gateway.IPAddress, SubnetMask.IPAddress, IPAddress.IPAddress);
+                    GatewayError = !Networking2.IPv4Address.IsGateAddressValid(Gateway.IPAddress, SubnetMask.IPAddress, IPAddress.IPAddress);
                 }
             };
 

@@ -15,6 +15,7 @@ using CALVAVO.Model.Terminals;
 using CALVAVO.Model.Services;
 using CALVAVO.Model.CheckList;
 using CALVAVO.Networking;
+using CALVAVO.Networking2;
 using CALVAVO.ViewModel.Communication;
 
 namespace CALVAVO.ViewModel.Text
@@ -665,12 +666,12 @@ namespace CALVAVO.ViewModel.Text
             }
         }
 
-        public static TextVM FromIPAddress(CALVAVO.Networking.IPv4Address ipAddress)
+        public static TextVM FromIPAddress(CALVAVO.Networking2.IPv4Address ipAddress)
         {
             return new StringTextVM(ipAddress.Text);
         }
         
-        public static TextVM FromMacAddress(CALVAVO.Networking.MACAddress macAddress)
+        public static TextVM FromMacAddress(CALVAVO.Networking2.MACAddress macAddress)
         {
             // Each byte is two upper-case hex digits, e.g. bytes 0, 26, 171, 205, 239, 1 give
             // "00:1A:AB:CD:EF:01".
