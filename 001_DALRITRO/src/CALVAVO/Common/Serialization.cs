@@ -5,7 +5,7 @@ namespace CALVAVO.Common
     /// <summary>
     /// Byte-level conversions for packed reply structures.
     /// </summary>
-    internal static class Serialization
+    public static class Serialization
     {
         /// <summary>
         /// Copies bytes laid out as T's marshalled form into a new T.
