@@ -59,5 +59,27 @@ namespace CALVAVO.ViewModel.Tests
 				}
 			}
 		}
+
+		/// <summary>
+		/// The software-update check downloads the feed from the configured address (the
+		/// update-feed stand-in here) and finds whether a newer release than the installed one exists.
+		/// </summary>
+		[Fact]
+		public void SoftwareUpdateCheckReadsTheConfiguredFeed()
+		{
+			var releases = new[] { UpdateServer.Release.Parse("1:SC26:3:2.3:2026-01-05"), UpdateServer.Release.Parse("1:SC26:4:2.4:2026-06-01") };
+			using (new UpdateServer.Server(18731, releases))
+			{
+				var client = new SoftwareUpdate.SoftwareUpdateClient();
+				var done = new System.Threading.ManualResetEventSlim();
+				client.DownloadCompletedEvent += (s, e) => done.Set();
+				client.DownloadFile();
+				Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
+				var product = client.GetProductInfo(1);
+				Assert.Equal("2.4", product.LatestVersion);
+				Assert.False(product.IsInstalledVersionLatest("2.3.0.0"));
+				Assert.True(product.IsInstalledVersionLatest("2.4.1.0"));
+			}
+		}
 	}
 }
