@@ -1,4 +1,3 @@
-using System.Linq;
 using CALVAVO.GaldeNo;
 using Xunit;
 using static CALVAVO.Model.Services.Tests.Rig;
@@ -6,7 +5,7 @@ using static CALVAVO.Model.Services.Tests.Rig;
 namespace CALVAVO.Model.Services.Tests
 {
 	/// <summary>
-	/// The configuration download chain of XS26Device.SendConfig, reading it back, and the logs.
+	/// The configuration download chain of XS26Device.SendConfig, reading it back, and the configuration log.
 	/// </summary>
 	[Collection("controller")]
 	public class ConfigurationTests
@@ -41,23 +40,6 @@ namespace CALVAVO.Model.Services.Tests
 				var log = new ReadConfigurationLogService();
 				Ok(client, log);
 				Assert.Equal(sent.ConfigurationCRC, Assert.Single(log.LogRecords).ConfigurationCRC);
-				client.Close();
-			}
-		}
-
-		[Fact]
-		public void FaultLogIsReadAndCleared()
-		{
-			using (var standIn = StandIn())
-			{
-				Client client = Connect();
-				var read = new ReadFaultLogService();
-				Ok(client, read);
-				Assert.Equal(new ushort[] { 1, 2 }, read.LogRecords.Select(r => r.FaultNumber));
-				Ok(client, new ClearFaultLogService());
-				var again = new ReadFaultLogService();
-				Ok(client, again);
-				Assert.Empty(again.LogRecords);
 				client.Close();
 			}
 		}

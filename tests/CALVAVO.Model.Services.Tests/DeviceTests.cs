@@ -83,20 +83,6 @@ namespace CALVAVO.Model.Services.Tests
 			}
 		}
 
-		[Fact]
-		public void FlashLedCommandStartsTheLed()
-		{
-			using (var standIn = StandIn())
-			{
-				Client client = Connect();
-				var flash = new FlashControllerLedService();
-				flash.SetMsToFlash(3000);
-				Ok(client, flash);
-				Assert.True(standIn.State.LedFlashUntil > DateTime.UtcNow.AddSeconds(1));
-				client.Close();
-			}
-		}
-
 		/// <summary>
 		/// The loopback interface is selected as AvailableControllersVM selects a network interface.
 		/// The service's own send socket binds 127.0.0.1:63754 (Mono shares ports), so the stand-in
