@@ -292,11 +292,11 @@ namespace CALVAVO.ViewModel
             }
 
             // Modules[0] is treated as the controller. Its four flags are compared and replaced as
-            // one group through a copy of its properties.
-            if (((Property.Boolean)Model.Modules[0].Properties.HasIsd).Value != _settingsProvider.HasIsd
+            // one group through a copy of its properties; an SC10 controller has none of them.
+            if (!IsSC10 && (((Property.Boolean)Model.Modules[0].Properties.HasIsd).Value != _settingsProvider.HasIsd
                 || ((Property.Boolean)Model.Modules[0].Properties.IsExpandable).Value != _settingsProvider.IsExpandable
                 || ((Property.Boolean)Model.Modules[0].Properties.HasEthernet).Value != _settingsProvider.HasEthernet
-                || ((Property.Boolean)Model.Modules[0].Properties.HasDisplay).Value != _settingsProvider.HasDisplay)
+                || ((Property.Boolean)Model.Modules[0].Properties.HasDisplay).Value != _settingsProvider.HasDisplay))
             {
 
                 var controllerProperties = Model.Modules[0].Properties.CreateCopy();
@@ -1498,7 +1498,12 @@ namespace CALVAVO.ViewModel
             if (((Model != null && !ModelIsSaved) && showDialog == true))
             {
                 var promptSaveFirst = DialogProvider.AskSaveDontCancel();
-                if (promptSaveFirst == SaveCancelResult.CANCEL)
+                if (promptSaveFirst == SaveCancelResult.SAVE)
+                {
+                    OnSave();
+                }
+                // A save that was cancelled or failed stops the new project as Cancel does.
+                if (promptSaveFirst == SaveCancelResult.CANCEL || (promptSaveFirst == SaveCancelResult.SAVE && !ModelIsSaved))
                 {
                     // On cancel, IsSC10 is set back to match the open project (MasterId 2 or 4),
                     // because the caller may have switched the flag before asking for a new
@@ -1512,10 +1517,6 @@ namespace CALVAVO.ViewModel
                         this.IsSC10 = true;
                     }
                     return;
-                }
-                else if (promptSaveFirst == SaveCancelResult.SAVE)
-                {
-                    OnSave();
                 }
             }
 
@@ -1659,7 +1660,12 @@ namespace CALVAVO.ViewModel
                 if (prompt == SaveCancelResult.CANCEL)
                     return;
                 else if (prompt == SaveCancelResult.SAVE)
+                {
                     OnSave();
+                    // A cancelled or failed save keeps the unsaved project open.
+                    if (!ModelIsSaved)
+                        return;
+                }
             }
             FileInfo fileInfo = DialogProvider.GetOpenFile(RecentFileProvider.LastDirectory);
             if (fileInfo != null)
@@ -1680,7 +1686,12 @@ namespace CALVAVO.ViewModel
                 if (prompt == SaveCancelResult.CANCEL)
                     return;
                 else if (prompt == SaveCancelResult.SAVE)
+                {
                     OnSave();
+                    // A cancelled or failed save keeps the unsaved project open.
+                    if (!ModelIsSaved)
+                        return;
+                }
             }
             OnOpenFile(fileInfo);
         }
@@ -1701,9 +1712,12 @@ namespace CALVAVO.ViewModel
                 else if (prompt == SaveCancelResult.SAVE)
                 {
                     OnSave();
+                    if (!ModelIsSaved)
+                        return;
                 }
             }
 
+            LoadingProjectVM loadingDialog = null;
             try
             {
                 fileInfo.Refresh(); // to get correct size in case of a file deletion
@@ -1715,7 +1729,7 @@ namespace CALVAVO.ViewModel
                     return;
                 }
 
-                LoadingProjectVM loadingDialog = new LoadingProjectVM();
+                loadingDialog = new LoadingProjectVM();
                 ShowDialog(loadingDialog);
                 // Reading and parsing run off the UI thread so the loading dialog can render.
                 // Exceptions thrown inside come back through the await into the catch blocks
@@ -1724,7 +1738,6 @@ namespace CALVAVO.ViewModel
                 {
                     ReadConfigFile(fileInfo);
                 });
-                loadingDialog.Close();
             }
             catch (XmlProject.UnsupportedFeatureException)
             {
@@ -1758,6 +1771,11 @@ namespace CALVAVO.ViewModel
             {
                 var errDlg = new ExceptionDialogVM(ex, new KeyTextVM(TextKey.PROJECT_LOAD_FAILED_UNKNOWN), true, false, true);
                 DialogStack.Add(errDlg);
+            }
+            finally
+            {
+                // Closed whether the file was read or not, so no failure leaves it under the alert.
+                loadingDialog?.Close();
             }
         }
 
@@ -2215,6 +2233,9 @@ namespace CALVAVO.ViewModel
                             if (result == SaveCancelResult.SAVE)
                             {
                                 OnSave();
+                                // A cancelled or failed save keeps the program open.
+                                if (!ModelIsSaved)
+                                    return;
                             }
                             // The flag is set before shutdown is raised, so that
                             // WindowCloseCommand can then execute while the project is still

@@ -9,7 +9,8 @@ namespace CALVAVO.App
 {
 	/// <summary>
 	/// The window that hosts RootVM: its DataContext is the root, it shows the dialog stack over
-	/// the main content, and closing goes through the root's close commands.
+	/// the main content, hands its key events and activation to the root, and closing goes through
+	/// the root's close commands.
 	/// </summary>
 	public class MainWindow : Window
 	{
@@ -27,6 +28,10 @@ namespace CALVAVO.App
 			grid.Children.Add(dialogs);
 			Content = grid;
 			root.ShutDownApplication += (s, e) => Dispatcher.BeginInvoke(new Action(Close));
+			// RootVM takes the main view's key events and resets its Ctrl state on activation.
+			KeyDown += (s, e) => root.KeyEventCommand.Execute(e);
+			KeyUp += (s, e) => root.KeyEventCommand.Execute(e);
+			Activated += (s, e) => root.WindowActivatedCommand.Execute(e);
 		}
 
 		protected override void OnClosing(CancelEventArgs e)

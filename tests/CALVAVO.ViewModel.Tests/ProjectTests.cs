@@ -41,6 +41,31 @@ namespace CALVAVO.ViewModel.Tests
 		}
 
 		/// <summary>
+		/// The settings dialog that RootVM.OnNewProject opens (and its constructor saves at once):
+		/// ElementType.None over the merged project, controller and Ethernet properties; save
+		/// builds the new project from them.
+		/// </summary>
+		[Fact]
+		public void NewProjectSettingsDialogOpensAndSaves()
+		{
+			var owners = new[] { Project.DefaultProjectProperties.CreateCopy(), ModuleXS26Base.FamilyDescriptor.CreateDefaultProperties(), Project.DefaultEthernetProperties.CreateCopy() };
+			var merged = new Model.Property.Owner();
+			foreach (var p in owners.SelectMany(o => o))
+				merged.AddProperty(p);
+			Project made = null;
+			var vm = new EditPropertiesVM(NewProject(), merged, edited =>
+			{
+				foreach (var o in owners)
+					foreach (var p in o)
+						p.Owner = o;
+				made = new Project(owners[0], owners[1], owners[2], true, 2);
+			}, ElementType.None);
+			vm.SaveCommand.Execute(null);
+			Assert.Equal(2, made.MasterId);
+			Assert.Single(made.Modules);
+		}
+
+		/// <summary>
 		/// The sample projects of both controller families are listed from the embedded resources
 		/// and open as SampleProject.OnOpen reads them.
 		/// </summary>

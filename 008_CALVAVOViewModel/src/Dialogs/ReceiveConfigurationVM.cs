@@ -186,6 +186,9 @@ namespace CALVAVO.ViewModel.Dialogs
                         {
                             case SaveCancelResult.SAVE:
                                 RootVM.OnSave();
+                                // A cancelled or failed save keeps the unsaved project.
+                                if (!RootVM.ModelIsSaved)
+                                    return;
                                 break;
                             case SaveCancelResult.DONTSAVE:
                                 break;

@@ -78,7 +78,7 @@ namespace CALVAVO.ViewModel.Samples {
 
         /// <summary>
         /// When the user declines to save, the project is still opened and unsaved changes are
-        /// lost; only Cancel stops the open.
+        /// lost; only Cancel, or a save that did not happen, stops the open.
         /// </summary>
         private void OnOpen(object o) {
 
@@ -88,6 +88,9 @@ namespace CALVAVO.ViewModel.Samples {
 
                 if (args == SaveCancelResult.SAVE) {
                     RootVM.OnSave();
+                    // A cancelled or failed save keeps the unsaved project open.
+                    if (!RootVM.ModelIsSaved)
+                        return;
                 }
                 else if (args == SaveCancelResult.CANCEL) {
                     return;

@@ -49,7 +49,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             _propertyOwner = propertyOwner;
             _onSave = onSave;
             _elementType = elementType;
-            _header = TextVM.FromElementType(elementType);
+            // ElementType.None (project settings, new project) has no text; those callers set Header.
+            _header = elementType == ElementType.None ? null : TextVM.FromElementType(elementType);
 
             foreach (var row in CreateRows())
             {
