@@ -744,7 +744,7 @@ namespace ControllerStandIn
         }
 
         /// <summary>
-        /// Starts a flex block write; block ID 0xFF resets the device's flex blocks.
+        /// Starts a flex block write; block ID 0xFF resets the device's flex blocks to flex block 1 alone.
         /// </summary>
         void WFI(BinaryReader rq, BinaryWriter w)
         {
@@ -757,7 +757,7 @@ namespace ControllerStandIn
             if (State.Mode != DeviceState.MODE_CONFIGURATION)
                 code = CONFIGURATION_MODE_EXPECTED;
             else if (id == 0xFF)
-                State.FlexBlocks.Clear();
+                State.FlexBlocks = new Dictionary<byte, Paged> { [1] = DeviceState.FlexBlock1() };
             else if (id == 0 || id > Device.FlexBlocksSupported)
                 code = ILLEGAL_PARAMETER;
             else if (size == 0 || size > MAXIMUM_SIZE || pages != (size + PAGE - 1) / PAGE)

@@ -1,7 +1,7 @@
 // STAND-IN: this program stands in for the expandable safety controller (the device the desktop
 // program configures), which can't be had here. It speaks the device's binary frame protocol
-// (F4 | ADDR | CMD | LEN | DATA | CK, CK = ~16-bit sum) over plain TCP (port 63752), over TLS
-// (SslStream, second port) and over a pseudo-terminal that stands for the USB virtual COM port,
+// (F4 | ADDR | CMD | LEN | DATA | CK, CK = ~16-bit sum) over plain TCP and over TLS (SslStream)
+// on one port, 63752, and over a pseudo-terminal that stands for the USB virtual COM port,
 // and answers the UDP discovery request (port 63754). Every reply is computed from the state it
 // keeps (DeviceState): what is written is what is read back. It checks passwords against the
 // passwords it stores, like the device; it knows no factory or corporate password.
@@ -25,10 +25,8 @@ namespace ControllerStandIn
         public const byte SOH = 0xF4;
         public const byte WILDCARD_ADDRESS = 0x2A;
 
-        /// <summary>Plain TCP port (the client's TCPClientSocket always uses 63752); 0 picks a free one.</summary>
+        /// <summary>TCP port, plain and TLS (the client's TCPClientSocket always uses 63752); 0 picks a free one.</summary>
         public int Port = 63752;
-        /// <summary>TLS port; -1 disables it, 0 picks a free one.</summary>
-        public int TlsPort = 63753;
         /// <summary>Link to the pty slave, e.g. /dev/ttyUSB9; null or empty disables the serial side.</summary>
         public string SerialPath;
         /// <summary>UDP discovery port; -1 disables discovery.</summary>
@@ -63,15 +61,8 @@ namespace ControllerStandIn
             _Running = true;
             var tcp = Listen(Port);
             Port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-            Say($"TCP      {BindAddress}:{Port}");
-            if (TlsPort >= 0)
-            {
-                var tls = Listen(TlsPort);
-                TlsPort = ((IPEndPoint)tls.LocalEndpoint).Port;
-                Say($"TLS      {BindAddress}:{TlsPort}");
-                AcceptLoop(tls, true);
-            }
-            AcceptLoop(tcp, false);
+            Say($"TCP      {BindAddress}:{Port} (plain or TLS)");
+            AcceptLoop(tcp);
             if (!string.IsNullOrEmpty(SerialPath))
             {
                 StartSerial();
@@ -133,7 +124,7 @@ namespace ControllerStandIn
             return listener;
         }
 
-        void AcceptLoop(TcpListener listener, bool tls)
+        void AcceptLoop(TcpListener listener)
         {
             Background(() =>
             {
@@ -150,19 +141,21 @@ namespace ControllerStandIn
                     }
                     client.NoDelay = true;
                     OnStop(client.Close);
-                    Background(() => ServeClient(client, tls));
+                    Background(() => ServeClient(client));
                 }
             });
         }
 
-        void ServeClient(TcpClient client, bool tls)
+        void ServeClient(TcpClient client)
         {
-            string peer = client.Client.RemoteEndPoint.ToString() + (tls ? " (TLS)" : "");
+            string peer = client.Client.RemoteEndPoint.ToString();
             try
             {
                 Stream stream = client.GetStream();
-                if (tls)
+                var first = new byte[1];
+                if (client.Client.Receive(first, 0, 1, SocketFlags.Peek) == 1 && first[0] == 0x16)    // a TLS handshake record; frames start with F4
                 {
+                    peer += " (TLS)";
                     var ssl = new SslStream(stream, false);
                     ssl.AuthenticateAsServer(Certificate, false, SslProtocols.Tls12 | SslProtocols.Tls11 | SslProtocols.Tls, false);
                     stream = ssl;

@@ -8,7 +8,7 @@ namespace ControllerStandIn
 {
     public static class Program
     {
-        const string USAGE = "usage: ControllerStandIn.exe [--port N] [--tls-port N|-1] [--serial /dev/ttyUSB9] [--discovery-port N|-1]\n"
+        const string USAGE = "usage: ControllerStandIn.exe [--port N] [--serial /dev/ttyUSB9] [--discovery-port N|-1]\n"
             + "       [--bind IP] [--reply-to IP:PORT] [--cert file.pfx [--cert-password P]] [--address N] [--password PW]\n"
             + "       [--protocol N] [--model N] [--expansion N,N,...] [--quiet]";
 
@@ -24,7 +24,6 @@ namespace ControllerStandIn
                     switch (a)
                     {
                         case "--port": c.Port = int.Parse(next()); break;
-                        case "--tls-port": c.TlsPort = int.Parse(next()); break;
                         case "--serial": c.SerialPath = next(); break;
                         case "--discovery-port": c.DiscoveryPort = int.Parse(next()); break;
                         case "--bind": c.BindAddress = IPAddress.Parse(next()); break;

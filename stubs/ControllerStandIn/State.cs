@@ -1,6 +1,7 @@
 // Stand-in for the safety controller device: the state it keeps (see Controller.cs).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ControllerStandIn
 {
@@ -138,7 +139,7 @@ namespace ControllerStandIn
         public byte[] Network = DefaultNetwork();
         public string ControllerName = "SC26-StandIn";
 
-        public Dictionary<byte, Paged> FlexBlocks = new Dictionary<byte, Paged>();
+        public Dictionary<byte, Paged> FlexBlocks = new Dictionary<byte, Paged> { [1] = FlexBlock1() };
 
         // Firmware update.
         public bool ProgramMode;
@@ -160,6 +161,20 @@ namespace ControllerStandIn
                 b[i] = (byte)text[i];
             }
             return b;
+        }
+
+        /// <summary>
+        /// Flex block 1 as at start and after factory default: CRC-32 of the rest, three 32-byte
+        /// password hashes left empty (no password), reserved u32, network no-activity timeout
+        /// (30 min), zeros to its 112 bytes.
+        /// </summary>
+        public static Paged FlexBlock1()
+        {
+            var b = new byte[112];
+            BitConverter.GetBytes(30 * 60 * 1000).CopyTo(b, 4 + 3 * 32 + 4);
+            uint crc = Controller.Crc32(0, b.Skip(4).ToArray());
+            BitConverter.GetBytes(crc).CopyTo(b, 0);
+            return new Paged { Data = b, Crc = crc, PageCount = 2 };
         }
 
         static byte[] DefaultNetwork()

@@ -24,7 +24,7 @@ namespace CALVAVO.GaldeNo.Tests
 		public const string UserPassword = "1901";		// the stand-in's user 1 password
 
 		/// <summary>
-		/// The stand-in on 127.0.0.1:63752, no TLS, serial or discovery side unless set. Another test
+		/// The stand-in on 127.0.0.1:63752, no serial or discovery side unless set. Another test
 		/// run may hold the port for a while, so binding is retried.
 		/// </summary>
 		public static Controller StandIn(Action<Controller> setup = null)
@@ -32,7 +32,7 @@ namespace CALVAVO.GaldeNo.Tests
 			DateTime until = DateTime.UtcNow.AddSeconds(90);
 			while (true)
 			{
-				var controller = new Controller { TlsPort = -1, DiscoveryPort = -1 };
+				var controller = new Controller { DiscoveryPort = -1 };
 				setup?.Invoke(controller);
 				try
 				{

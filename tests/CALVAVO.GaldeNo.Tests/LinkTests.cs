@@ -43,10 +43,10 @@ namespace CALVAVO.GaldeNo.Tests
 		[Fact]
 		public void TlsClientExchangesFramesInsideTls()
 		{
-			using (var standIn = StandIn(c => c.TlsPort = 0))
+			using (var standIn = StandIn())
 			{
 				Assert.NotNull(standIn.Certificate);    // made now, not inside the client's 3.5 s handshake
-				Client client = Open(new TLSClient(), new TCPClientInstance("127.0.0.1", standIn.TlsPort, TCPStreamType.LOWER_RAW));
+				Client client = Open(new TLSClient(), new TCPClientInstance("127.0.0.1", 63752, TCPStreamType.LOWER_RAW));
 				Assert.Equal(0x01, client.DeviceAddress);
 				Assert.Equal(12u, Ok(client, new CommandPPI()).ProtocolID);
 				client.Close();

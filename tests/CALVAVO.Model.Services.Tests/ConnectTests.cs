@@ -38,9 +38,9 @@ namespace CALVAVO.Model.Services.Tests
 		[Fact]
 		public void FactoryClientsReachTheControllerOverTcpAndTls()
 		{
-			using (var standIn = StandIn(c => c.TlsPort = 0))
+			using (var standIn = StandIn())
 			{
-				foreach (var instance in new[] { new TCPClientInstance("127.0.0.1", 63752, TCPStreamType.Command), new TCPClientInstance("127.0.0.1", standIn.TlsPort, TCPStreamType.LOWER_RAW) })
+				foreach (var instance in new[] { new TCPClientInstance("127.0.0.1", 63752, TCPStreamType.Command), new TCPClientInstance("127.0.0.1", 63752, TCPStreamType.LOWER_RAW) })
 				{
 					Client client = ClientInstanceFactory.CreateClientInstance(instance);
 					Assert.IsType(instance.StreamType == TCPStreamType.LOWER_RAW ? typeof(TLSClient) : typeof(TCPClient), client);

@@ -29,7 +29,7 @@ namespace CALVAVO.Model.Services.Tests
 		public const string Password = "1901";		// the stand-in's user 1 password
 
 		/// <summary>
-		/// The stand-in on 127.0.0.1:63752 without TLS or discovery unless set. Another test run may
+		/// The stand-in on 127.0.0.1:63752 without discovery unless set. Another test run may
 		/// hold the port for a while, so binding is retried.
 		/// </summary>
 		public static Controller StandIn(Action<Controller> setup = null)
@@ -37,7 +37,7 @@ namespace CALVAVO.Model.Services.Tests
 			DateTime until = DateTime.UtcNow.AddSeconds(90);
 			while (true)
 			{
-				var controller = new Controller { TlsPort = -1, DiscoveryPort = -1 };
+				var controller = new Controller { DiscoveryPort = -1 };
 				setup?.Invoke(controller);
 				try
 				{

@@ -25,7 +25,7 @@ namespace CALVAVO.ViewModel.Tests
 	internal static class Rig
 	{
 		/// <summary>
-		/// The stand-in on 127.0.0.1:63752 without TLS or discovery. Another test run may hold the
+		/// The stand-in on 127.0.0.1:63752 without discovery. Another test run may hold the
 		/// port for a while, so binding is retried.
 		/// </summary>
 		public static Controller StandIn(Action<Controller> setup = null)
@@ -33,7 +33,7 @@ namespace CALVAVO.ViewModel.Tests
 			DateTime until = DateTime.UtcNow.AddSeconds(90);
 			while (true)
 			{
-				var controller = new Controller { TlsPort = -1, DiscoveryPort = -1 };
+				var controller = new Controller { DiscoveryPort = -1 };
 				setup?.Invoke(controller);
 				try
 				{
