@@ -40,6 +40,17 @@ namespace CALVAVO.ViewModel.Tests
 			Assert.Equal("Press", output.Properties.Name.Value);
 		}
 
+		/// <summary>An unconnected input's check-list message, as the tree shows it, names the input.</summary>
+		[Fact]
+		public void CheckListMessageNamesItsInput()
+		{
+			Project project = NewProject();
+			var descriptor = Model.SafetyInput.EmergencyStop.FamilyDescriptor;
+			var stop = project.AddNewEquipmentElement(descriptor, project.CreateDefaultElementProperties(project.Modules[0], descriptor, null), true).AsElementBase;
+			var entry = project.BuildErrors.Single(e => e.Element == stop);
+			Assert.Contains(stop.FullName, Text.TextVM.FromBuildEntry(entry).Translate(new System.Globalization.CultureInfo("en")));
+		}
+
 		/// <summary>
 		/// The sample projects of both controller families are listed from the embedded resources
 		/// and open as SampleProject.OnOpen reads them.
