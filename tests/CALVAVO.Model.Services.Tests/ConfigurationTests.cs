@@ -5,7 +5,8 @@ using static CALVAVO.Model.Services.Tests.Rig;
 namespace CALVAVO.Model.Services.Tests
 {
 	/// <summary>
-	/// The configuration download chain of XS26Device.SendConfig, reading it back, and the configuration log.
+	/// The configuration download chain of XS26Device.SendConfig (which starts with a WPF dialog and
+	/// can't run under Mono), reading it back, and the configuration log.
 	/// </summary>
 	[Collection("controller")]
 	public class ConfigurationTests
@@ -22,10 +23,11 @@ namespace CALVAVO.Model.Services.Tests
 				write.SetConfiguation(sent.ConfigurationCRC, sent.ConfigurationToByteArray(), (uint)sent.ConfigurationLength);
 				write.SetNotes(sent.NotesCRC, sent.NotesToByteArray(), (uint)sent.NotesLength);
 				var read = new ConfigReadFromControllerService();
-				var confirm = new ConfirmConfigurationService { CRCConfiguration = sent.ConfigurationCRC, CRCNotes = sent.NotesCRC };
+				Ok(client, EnterConfig(), write, new RunRuleCheckerService(), read);
+				// As SendConfig does, the confirm carries the CRCs of the configuration read back.
+				var confirm = new ConfirmConfigurationService { CRCConfiguration = read.ConfigurationCRC, CRCNotes = read.NotesCRC };
 				var readConfirmed = new ConfigReadFromControllerService();
-				var exit = new ExitConfigModeService2();
-				Ok(client, EnterConfig(), write, new RunRuleCheckerService(), read, confirm, readConfirmed, exit);
+				Ok(client, confirm, readConfirmed, new ExitConfigModeService2());
 
 				Assert.False(read.ConfigurationConfirmed);
 				BinaryProject received = BinaryProject.CreateFromService(readConfirmed, null);

@@ -32,6 +32,31 @@ namespace CALVAVO.ViewModel.Tests
 			}
 		}
 
+		/// <summary>
+		/// The network-settings write that SendNetwork and SendConfig put in their chains carries the
+		/// project's CVE/LVE. (Those chains start with a WPF dialog and can't run under Mono, so the
+		/// write is taken from XS26Device and run inside configuration mode as they run it.)
+		/// </summary>
+		[Fact]
+		public void NetworkSettingsWriteCarriesTheProjectsCveAndLve()
+		{
+			Project project = NewProject();
+			project.EthernetProperties.EthernetSettings.CveEnabled = project.EthernetProperties.EthernetSettings.LveEnabled = true;
+			using (StandIn())
+			{
+				XS26Device device = Connect();
+				var write = (SingleCommandService)typeof(XS26Device).GetMethod("NetworkSettingsToService", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(device, new object[] { project });
+				var enter = new EnterConfigurationModeService();
+				enter.RequiredPassword.Value = "1901";
+				Assert.True(XS26Device.ExecService(enter, device.GaldeNoClient).Success);
+				Assert.True(XS26Device.ExecService(write, device.GaldeNoClient).Success);
+				Assert.True(XS26Device.ExecService(new ExitConfigModeService2(), device.GaldeNoClient).Success);
+				var read = device.NetworkSettingsReadProperties().ReturnValue.EthernetSettings;
+				Assert.True(read.CveEnabled && read.LveEnabled);
+				device.Close();
+			}
+		}
+
 		[Fact]
 		public void LiveModeReportsElementStatesAndALostLink()
 		{

@@ -433,8 +433,8 @@ namespace CALVAVO.ViewModel.Communication
 					ActuationCode = s.ActuationCode.Value,
 					NetworkTimeoutEnabled = s.NetworkTimeout.Enabled,
 					QuickSetIPFlag = s.EthernetSettings.QuickSetIPFlag,
-					CveEnabled = false, // WriteNetworkSettingsService override this so we need to fake it and set later
-					LveEnabled = false, // WriteNetworkSettingsService overrite this so we need to fake it and set later
+					CveEnabled = false, // set from the project's Ethernet settings below, after the other settings
+					LveEnabled = false, // set from the project's Ethernet settings below, after the other settings
 					NetworkTimeoutMilliseconds = (ushort)5000
 				};
 			}
@@ -453,6 +453,11 @@ namespace CALVAVO.ViewModel.Communication
 			writeNetworkSettingsService.EIPSettings.SwapCharacterBytes = s.EIPPCCCSettings.SwapCharacterBytes;
 			writeNetworkSettingsService.EIPSettings.StringLengthType = s.EIPPCCCSettings.StringLengthType;
 			writeNetworkSettingsService.EIPSettings.NumericalFormat32Bit = s.EIPPCCCSettings.NumericalFormat32Bit;
+			if (writeNetworkSettingsService is WriteNetworkSettingsService2 writeNetworkSettingsService2)
+			{
+				writeNetworkSettingsService2.CveEnabled = s.EthernetSettings.CveEnabled;
+				writeNetworkSettingsService2.LveEnabled = s.EthernetSettings.LveEnabled;
+			}
 
 			return (SingleCommandService)writeNetworkSettingsService;
 		}
@@ -1268,7 +1273,13 @@ namespace CALVAVO.ViewModel.Communication
 				confirmService.StartService(BinaryProject.CreateFromService(readConfigService, null));
 			}
 			);
-			actions.Add(confirmConfigService, () => { confirmConfigService.StartService(_GaldeNoClient); });
+			actions.Add(confirmConfigService, () =>
+			{
+				// The confirm names the configuration the user confirmed: the one read back above.
+				confirmConfigService.CRCConfiguration = readConfigService.ConfigurationCRC;
+				confirmConfigService.CRCNotes = readConfigService.NotesCRC;
+				confirmConfigService.StartService(_GaldeNoClient);
+			});
 			actions.Add(readConfirmedConfigService, () => { readConfirmedConfigService.StartService(_GaldeNoClient); });
 			actions.Add(exitConfigService, () => { exitConfigService.StartService(_GaldeNoClient); });
 
