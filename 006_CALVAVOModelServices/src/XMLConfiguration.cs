@@ -429,7 +429,6 @@ namespace CALVAVO.Model.Services
             PropertyTypes.AddEntry(PropertyType.BOOLEAN_MUTE_ON_POWER_UP, "MuteOnPowerUp");
             PropertyTypes.AddEntry(PropertyType.BOOLEAN_ETHERCAT_ENABLED, "EthercatEnabled");
             PropertyTypes.AddEntry(PropertyType.BOOLEAN_PROFINET_ENABLED, "ProfinetEnabled");
-            // The text differs from the enum name. IsVoltage24 is stored as "Is24VoltageModel".
             PropertyTypes.AddEntry(PropertyType.BOOLEAN_IS24VOLTAGEMODEL, "Is24VoltageModel");
             PropertyTypes.AddEntry(PropertyType.BOOLEAN_DISABLETESTPULSE, "DisableTestPulse");
             PropertyTypes.AddEntry(PropertyType.BOOLEAN_MANUAL_UPSTROKE_SETTING, "ManualUpstrokeSetting");
@@ -450,12 +449,10 @@ namespace CALVAVO.Model.Services
             PropertyTypes.AddEntry(PropertyType.ETHERNET_SETTINGS, "EthernetSettings");
             PropertyTypes.AddEntry(PropertyType.MODBUS_SETTINGS, "ModbusSettings");
             PropertyTypes.AddEntry(PropertyType.EIP_PCCC_SETTINGS, "EIPPCCCSettings");
-            // The text differs from the enum name. DataTimeoutSetting is stored as
-            // "NetworkTimeout".
             PropertyTypes.AddEntry(PropertyType.NETWORK_TIMEOUT, "NetworkTimeout");
 
             // The empty property name maps to PropertyType.NODE_EMPTY, so an empty name in the document
-            // resolves to None rather than being unknown.
+            // resolves to NODE_EMPTY rather than being unknown.
             PropertyTypes.AddEntry(PropertyType.NODE_EMPTY, "");
 
             // Node properties use a "Kind:Name" form. Code reading these names must keep the colon
@@ -477,19 +474,13 @@ namespace CALVAVO.Model.Services
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_RESET_ENABLE, "InputNode:ResetEnable");
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_SET, "InputNode:Set");
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_THC, "InputNode:THC");
-            // Several press-control values drop "Node" from their enum names, but the text still
-            // uses the "InputNode:" prefix.
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_TOS, "InputNode:PressControlTOS");
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_BOS, "InputNode:PressControlBOS");
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_MODE, "InputNode:PressControlMode");
-            // The mode inputs are stored without the "PressControl" part, for example
-            // "InputNode:ModeRun" for InputPressControlModeRun.
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_MODE_RUN, "InputNode:ModeRun");
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_MODE_INCH_UP, "InputNode:ModeInchUp");
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_MODE_INCH_DOWN, "InputNode:ModeInchDown");
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_INPUTS, "InputNode:PressControlInputs");
-            // The enum value PressControlPIP has no "Input" prefix, but its text is still
-            // "InputNode:PressControlPIP".
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_PIP, "InputNode:PressControlPIP");
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_SQS, "InputNode:PressControlSQS");
             PropertyTypes.AddEntry(PropertyType.NODE_INPUT_PRESS_CONTROL_MUTSAFETY, "InputNode:PressControlMutSafety");

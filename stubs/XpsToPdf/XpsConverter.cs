@@ -20,7 +20,7 @@ namespace PdfSharp.Xps.XpsModel
         }
 
         /// <summary>
-        /// Width and height of each fixed page, in 1/96 inch, in part name order.
+        /// Width and height of each fixed page, in 1/96 inch, in page number order.
         /// </summary>
         internal List<Tuple<double, double>> PageSizes { get; private set; }
 
@@ -32,7 +32,8 @@ namespace PdfSharp.Xps.XpsModel
             {
                 foreach (var part in package.GetParts()
                     .Where(p => p.Uri.OriginalString.EndsWith(".fpage", StringComparison.OrdinalIgnoreCase))
-                    .OrderBy(p => p.Uri.OriginalString, StringComparer.Ordinal))
+                    .OrderBy(p => Path.GetDirectoryName(p.Uri.OriginalString), StringComparer.Ordinal)
+                    .ThenBy(p => PageNumber(p.Uri.OriginalString)))
                 {
                     using (var partStream = part.GetStream(FileMode.Open, FileAccess.Read))
                     {
@@ -42,6 +43,13 @@ namespace PdfSharp.Xps.XpsModel
                 }
             }
             return new XpsDocument(sizes);
+        }
+
+        /// <summary>The number in a page part's name, e.g. 12 for /Documents/1/Pages/12.fpage.</summary>
+        private static int PageNumber(string partName)
+        {
+            int number;
+            return int.TryParse(new string(Path.GetFileNameWithoutExtension(partName).Where(char.IsDigit).ToArray()), out number) ? number : 0;
         }
 
         private static double ReadSize(XElement page, string name)

@@ -76,6 +76,22 @@ namespace CALVAVO.ViewModel.Tests
 			Assert.Single(made.Modules);
 		}
 
+		/// <summary>An open wiring diagram page follows an input added to and deleted from its module.</summary>
+		[Fact]
+		public void WiringDiagramPageFollowsAddedAndDeletedInputs()
+		{
+			Project project = NewProject();
+			var page = new WiringDiagram.WiringDiagramVM(project).Pages[0];
+			int free = page.AvailableTerminals.Terminals.Count();
+			var descriptor = Model.SafetyInput.EmergencyStop.FamilyDescriptor;
+			var stop = project.AddNewEquipmentElement(descriptor, project.CreateDefaultElementProperties(project.Modules[0], descriptor, null), true).AsElementBase;
+			Assert.Contains(page.Inputs, i => i.Element == stop);
+			Assert.True(page.AvailableTerminals.Terminals.Count() < free);
+			Assert.True(project.DeleteEquipmentElement(stop));
+			Assert.DoesNotContain(page.Inputs, i => i.Element == stop);
+			Assert.Equal(free, page.AvailableTerminals.Terminals.Count());
+		}
+
 		/// <summary>
 		/// The sample projects of both controller families are listed from the embedded resources
 		/// and open as SampleProject.OnOpen reads them.

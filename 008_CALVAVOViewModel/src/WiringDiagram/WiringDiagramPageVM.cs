@@ -8,7 +8,8 @@ namespace CALVAVO.ViewModel.WiringDiagram
 {
     /// <summary>
     /// The wiring diagram page of one module: its inputs and safety outputs with the terminals
-    /// they use, and the terminals still free. Rebuilt when the module changes.
+    /// they use, and the terminals still free. Rebuilt when the module, its elements or its free
+    /// terminals change.
     /// </summary>
     public class WiringDiagramPageVM : ViewModelBase
     {
@@ -26,6 +27,11 @@ namespace CALVAVO.ViewModel.WiringDiagram
             _module = module;
             Refresh();
             _module.Updated += (s, e) => Refresh();
+            // Inputs and safety outputs added to or deleted from the module, and the terminals
+            // that frees or takes (the module announces those before or after the list changes).
+            _module.Inputs.CollectionChangedBulk += (s, e) => Refresh();
+            _module.SafetyOutputs.CollectionChangedBulk += (s, e) => Refresh();
+            _module.PropertyChanged += (s, e) => { if (e.PropertyName == "AvailableTerminals") Refresh(); };
         }
 
         private void Refresh()
