@@ -21,8 +21,6 @@ namespace CALVAVO.GaldeNo.Tests
 	/// </summary>
 	internal static class Link
 	{
-		public const string UserPassword = "1901";		// the stand-in's user 1 password
-
 		/// <summary>
 		/// The stand-in on 127.0.0.1:63752, no serial or discovery side unless set. Another test
 		/// run may hold the port for a while, so binding is retried.
@@ -91,13 +89,6 @@ namespace CALVAVO.GaldeNo.Tests
 		{
 			Assert.Equal(ResultCode.OK, Send(client, command));
 			return command;
-		}
-
-		public static void EnterConfigurationMode(Client client)
-		{
-			var cfg = new CommandCFG();
-			cfg.RequiredPassword.Value = UserPassword;
-			Assert.Equal(ControlModeType.CONFIGURATION_MODE, Ok(client, cfg).ControlMode);
 		}
 	}
 }

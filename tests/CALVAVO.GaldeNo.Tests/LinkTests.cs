@@ -9,50 +9,13 @@ using static CALVAVO.GaldeNo.Tests.Link;
 namespace CALVAVO.GaldeNo.Tests
 {
 	/// <summary>
-	/// Opening each transport against the controller stand-in, and the error paths of the link.
+	/// The USB transport against the controller stand-in (TCP and TLS are opened through
+	/// XS26Device in the view-model tests), and the error paths of the link.
 	/// </summary>
 	[Collection("controller")]
 	public class LinkTests
 	{
 		const string SerialLink = "/dev/ttyUSB47";
-
-		/// <summary>
-		/// Open pings the wildcard address and learns the device's own address from the reply;
-		/// then the connect sequence reads the protocol and the model.
-		/// </summary>
-		[Fact]
-		public void TcpOpenLearnsTheAddressAndReadsTheModel()
-		{
-			using (var standIn = StandIn(c => c.State.Address = 0x17))
-			{
-				Client client = OpenTcp();
-				Assert.Equal(0x17, client.DeviceAddress);
-				Assert.Equal(12u, Ok(client, new CommandPPI()).ProtocolID);
-				var mdl = Ok(client, new CommandMDL2());
-				Assert.Equal(220412u, mdl.FirmwarePartNumber);
-				Assert.Equal(0, mdl.DetectedExpansionModules);
-				ModuleInformation model = mdl.BaseModuleInformation;
-				Assert.Equal(7, model.FormatID);
-				Assert.Equal(12u, model.ProtocolID);
-				Assert.Equal("3.2.10", model.MicroAVersion.MajorVersion + "." + model.MicroAVersion.MinorVersion + "." + model.MicroAVersion.BuildCode);
-				client.Close();
-				Assert.False(client.IsOpen);
-			}
-		}
-
-		[Fact]
-		public void TlsClientExchangesFramesInsideTls()
-		{
-			using (var standIn = StandIn())
-			{
-				Assert.NotNull(standIn.Certificate);    // made now, not inside the client's 3.5 s handshake
-				Client client = Open(new TLSClient(), new TCPClientInstance("127.0.0.1", 63752, TCPStreamType.LOWER_RAW));
-				Assert.Equal(0x01, client.DeviceAddress);
-				Assert.Equal(12u, Ok(client, new CommandPPI()).ProtocolID);
-				client.Close();
-				Assert.False(client.IsOpen);
-			}
-		}
 
 		/// <summary>
 		/// Runs in a test host that preloads the stand-in's pty modem shim (see the csproj).
@@ -107,11 +70,11 @@ namespace CALVAVO.GaldeNo.Tests
 		}
 
 		/// <summary>
-		/// A non-zero success code fails the command, except a wrong password on CFG, which is
-		/// reported through the command's success code with the mode unchanged.
+		/// A non-zero success code fails the command (a wrong password on CFG, which is exempt, is
+		/// tested through the configuration-mode service).
 		/// </summary>
 		[Fact]
-		public void SuccessCodeErrorsAndAWrongConfigurationPassword()
+		public void ASuccessCodeErrorFailsTheCommand()
 		{
 			using (var standIn = StandIn())
 			{
@@ -119,16 +82,6 @@ namespace CALVAVO.GaldeNo.Tests
 				var wdc = new CommandWDC { ConfigurationSize = 64, ConfigurationPageCount = 1 };
 				Assert.Equal(ResultCode.COMMAND_RESPONSE_SUCCESS_CODE_ERROR, Send(client, wdc));
 				Assert.Equal(SuccessCodeType.ERROR_CONFIGURATION_MODE_EXPECTED, wdc.SuccessCode.Type);
-
-				var cfg = new CommandCFG();
-				cfg.RequiredPassword.Value = "0000";
-				Assert.Equal(ResultCode.OK, Send(client, cfg));
-				Assert.Equal(SuccessCodeType.ERROR_PASSWORD_INCORRECT, cfg.SuccessCode.Type);
-				Assert.Equal(ControlModeType.NORMAL, cfg.ControlMode);
-				lock (standIn.State)
-				{
-					Assert.Equal(DeviceState.MODE_NORMAL, standIn.State.Mode);
-				}
 				client.Close();
 			}
 		}

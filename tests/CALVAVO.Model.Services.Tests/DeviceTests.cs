@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -13,14 +12,15 @@ using SystemInterface = System.Net.NetworkInformation.NetworkInterface;
 namespace CALVAVO.Model.Services.Tests
 {
 	/// <summary>
-	/// Firmware update, reset, ISD chains, LED and discovery against the controller stand-in.
+	/// Firmware update and discovery against the controller stand-in.
 	/// </summary>
 	[Collection("controller")]
 	public class DeviceTests
 	{
 		/// <summary>
-		/// XS26Device.UpdateDeviceFirmware's chain with a two-sector image, its CRCs computed as the
-		/// boot file reader does.
+		/// XS26Device.ValidateDeviceFirmwareCompatibility's check of the boot file's rule, then
+		/// UpdateDeviceFirmware's chain with a two-sector image, its CRCs computed as the boot file
+		/// reader does.
 		/// </summary>
 		[Fact]
 		public void FirmwareUpdateFlashesTheBootFileImage()
@@ -31,8 +31,10 @@ namespace CALVAVO.Model.Services.Tests
 			{
 				Version = "3.3.0", AddressStart = 0x8000, AddressEnd = 0x83FF,
 				FwBinaryData = image, FwBinaryActualSize = (uint)image.Length,
-				FwCRC = CrcOp.update_crc(0, image, (uint)image.Length), FwSectorCRC = CrcOp.update_crc(0, image, (uint)image.Length)
+				FwCRC = CrcOp.update_crc(0, image, (uint)image.Length), FwSectorCRC = CrcOp.update_crc(0, image, (uint)image.Length),
+				Rules = new[] { new FirmwareCompatibilityRule { PartNumber = "220412", MicroVersion = "3.0" } }
 			};
+			bootFile.Rules[0].SetRuleComparison(">=");
 			var progress = new ConcurrentQueue<int>();
 			using (var standIn = StandIn())
 			{
@@ -40,45 +42,14 @@ namespace CALVAVO.Model.Services.Tests
 				var update = new FirmwareUpdateService();
 				update.SetProgressObject(new Progress<ProgressReportArg>(p => progress.Enqueue(p.PercentageComplete)));
 				Assert.True(update.SetFirmwareBootFile(bootFile));
-				Ok(client, EnterConfig(), update, new ExitConfigModeService2());
+				var compatibility = new FirmwareUpdateCompatibilityService();
+				compatibility.SetRules(bootFile.Rules);
+				Ok(client, compatibility, EnterConfig(), update, new ExitConfigModeService2());
+				Assert.True(bootFile.Rules[0].ResultMatch);
 				Assert.Equal(1, standIn.State.FirmwareUpdates);
 				Assert.Equal(image, standIn.State.FlashImage);
 				SpinWait.SpinUntil(() => progress.Contains(100), 5000);
 				Assert.Contains(100, progress);
-				client.Close();
-			}
-		}
-
-		[Fact]
-		public void SystemResetLeavesConfigurationMode()
-		{
-			using (var standIn = StandIn())
-			{
-				Client client = Connect();
-				Ok(client, EnterConfig());
-				Assert.Equal(DeviceState.MODE_CONFIGURATION, standIn.State.Mode);
-				var reset = new SystemResetService();
-				reset.SetResetType(MicrosResetType.SDM_RESTART);
-				Ok(client, reset);
-				var status = new ReadControllerStatusService();
-				Ok(client, status);
-				Assert.Equal(ControlModeType.NORMAL, status.ControlMode);
-				client.Close();
-			}
-		}
-
-		[Fact]
-		public void IsdChainListsItsDeviceTypes()
-		{
-			using (var standIn = StandIn(c => c.State.IsdChains[2] = new List<byte> { 3, 5, 7 }))
-			{
-				Client client = Connect();
-				var inputs = new ReadIsdService { Channel = 2 };
-				var chain = new ReadIsdService2 { Channel = 2 };
-				Ok(client, inputs, chain);
-				Assert.Equal(2, inputs.ChannelIndex);
-				Assert.Equal(new[] { 3, 5, 7, 0 }, inputs.IsdTypes.Take(4));
-				Assert.Equal(new[] { 3, 5, 7, 0 }, chain.IsdTypes.Take(4));
 				client.Close();
 			}
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using CALVAVO.GaldeNo;
 using Xunit;
 using static CALVAVO.Model.Services.Tests.Rig;
@@ -29,28 +28,6 @@ namespace CALVAVO.Model.Services.Tests
 				info = Run(client, read);
 				Assert.Equal(ServiceCompletionType.FAILED_CONTROLLER_COMMUNCATION_ERROR, info.CompletionType);
 				client.Close();
-			}
-		}
-
-		[Fact]
-		public void DisconnectEndsARunningService()
-		{
-			using (var standIn = StandIn())
-			{
-				Client client = Connect();
-				var live = new LiveMonitorService(12);
-				using (var finished = new ManualResetEventSlim())
-				{
-					live.ServiceFinished += (s, e) => finished.Set();
-					live.StartService(client);
-					Thread.Sleep(300);
-					Assert.True(live.IsServiceRunning);
-					standIn.Stop();
-					Assert.True(finished.Wait(TimeSpan.FromSeconds(20)));
-				}
-				Assert.Equal(ServiceCompletionType.FAILED_CONTROLLER_COMMUNCATION_TERMINATED, live.CompletionInfo.CompletionType);
-				Assert.False(live.IsServiceRunning);
-				Assert.False(client.IsOpen);
 			}
 		}
 

@@ -1,49 +1,18 @@
 using CALVAVO.Device;
 using CALVAVO.GaldeNo;
-using CALVAVO.Networking;
-using CALVAVO.Networking2;
 using Xunit;
 using static CALVAVO.Model.Services.Tests.Rig;
 
 namespace CALVAVO.Model.Services.Tests
 {
 	/// <summary>
-	/// Network settings, controller name, passwords and flex blocks, each written inside
-	/// configuration mode as XS26Device's chains do, then read back.
+	/// Passwords and flex blocks, each written inside configuration mode as XS26Device's chains
+	/// do, then read back (network settings and the controller name are tested through XS26Device
+	/// in the view-model tests).
 	/// </summary>
 	[Collection("controller")]
 	public class SettingsTests
 	{
-		[Fact]
-		public void NetworkSettingsAndControllerNameAreWrittenThenRead()
-		{
-			using (var standIn = StandIn())
-			{
-				Client client = Connect();
-				var write = new WriteNetworkSettingsService2 { EthernetEnabled = true, LinkOption = LinkOptionType.FULL_DUPLEX_100_MBPS, NetworkTimeoutEnabled = true, NetworkTimeoutMilliseconds = 5000 };
-				write.IPAddress.Copy(new IPv4Address(10, 0, 0, 7));
-				write.NetworkMask.Copy(new IPv4Address(255, 255, 255, 0));
-				write.GatewayAddress.Copy(new IPv4Address(10, 0, 0, 1));
-				var name = new WriteNetworkControllerNameService();
-				Assert.True(name.SetControllerName("Line 3 cell"));
-				Ok(client, EnterConfig(), write, name, new ExitConfigModeService2());
-
-				var read = new ReadNetworkSettingsService2();
-				var readName = new ReadNetworkControllerNameService();
-				Ok(client, read, readName);
-				Property.Owner ethernet = Project.DefaultEthernetProperties;
-				read.ApplyToEthernetSettings(ethernet);
-				Assert.Equal("10.0.0.7", ethernet.EthernetSettings.IPAddress.Text);
-				Assert.Equal("255.255.255.0", ethernet.EthernetSettings.SubnetMask.Text);
-				Assert.Equal("10.0.0.1", ethernet.EthernetSettings.GatewayAddress.Text);
-				Assert.Equal(LinkOptionType.FULL_DUPLEX_100_MBPS, read.LinkOption);
-				Assert.True(read.NetworkTimeoutEnabled);
-				Assert.Equal(5000, read.NetworkTimeoutMilliseconds);
-				Assert.Equal("Line 3 cell", readName.ControllerName);
-				client.Close();
-			}
-		}
-
 		[Fact]
 		public void PasswordsAreWrittenThenRead()
 		{
