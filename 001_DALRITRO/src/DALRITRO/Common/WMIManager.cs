@@ -139,11 +139,11 @@ namespace DALRITRO.Common
             // no parameter check. If no OK returned, then exception is thrown
             if (Convert.ToUInt32(outParams["ReturnValue"]) == 0)
             {
-                string[] namesList = outParams["sNames"] as string[];
+                string[] namesList = outParams["sNames"] as string[] ?? new string[0];
                 int[] typesList = outParams["Types"] as int[];
 
-                // namesList is null when the key has no values, so this line throws rather than
-                // reaching the not-found exception.
+                // sNames is null when the key has no values; it is then treated as an empty list so
+                // the not-found exception is reached.
                 for (int index = 0; index < namesList.Length; index++)
                 {
                     if (string.Compare(namesList[index], valueName, true) == 0)
