@@ -8,6 +8,8 @@ namespace DALRITRO.Common.Win32
     public sealed class SafeStructHandle<T> : SafeValueHandle<T>
         where T : struct
     {
+        private bool _hasValue;
+
         public SafeStructHandle()
         {
         }
@@ -19,10 +21,11 @@ namespace DALRITRO.Common.Win32
 
         protected override void MarshalValue(T value)
         {
-            // fDeleteOld is true, which frees any references in an old copy before overwriting. On
-            // the first write that memory came from AllocHGlobal and is uninitialized, so structs
-            // with reference fields could free garbage.
-            Marshal.StructureToPtr(value, handle, true);
+            // fDeleteOld frees any references in an old copy before overwriting. On the first write
+            // that memory came from AllocHGlobal and is uninitialized, so it is only set once a copy
+            // has been written.
+            Marshal.StructureToPtr(value, handle, _hasValue);
+            _hasValue = true;
         }
 
         protected override T UnmarshalValue()
