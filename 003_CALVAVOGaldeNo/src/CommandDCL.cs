@@ -55,9 +55,8 @@ namespace CALVAVO.GaldeNo
         {
             get
             {
-                // Reports the stored value plus one. A raw value of 255 makes Convert.ToByte throw
-                // OverflowException.
-                return Convert.ToByte(_ConfigurationUserNumber + 1);
+                // Reports the stored value plus one. A raw value of 255 (unset) wraps to 0.
+                return unchecked((byte)(_ConfigurationUserNumber + 1));
             }
         }
     }
