@@ -118,7 +118,9 @@ namespace CALVAVO.GaldeNo
         {
             // The fixed 20-byte field is padded with NULs, and they are trimmed from the end. For
             // example "dev1" followed by 16 zero bytes reads as "dev1".
-            get { return System.Text.Encoding.ASCII.GetString(_data.ProfinetDeviceName).TrimEnd('\0'); }
+            get {
+                if (_dataIsValid) return System.Text.Encoding.ASCII.GetString(_data.ProfinetDeviceName).TrimEnd('\0');
+                else return string.Empty; }
         }
 
         public UInt16 ActuationCode
