@@ -211,6 +211,7 @@ namespace CALVAVO.GaldeNo
         {
             // Note that we bind port events here in case they were unbound
             // after a prior response received or abort event.
+            UnBindPortEvents();
             BindPortEvents();
 
             if (command == null)
