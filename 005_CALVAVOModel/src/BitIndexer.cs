@@ -40,7 +40,7 @@ namespace CALVAVO.Model
 
             foreach (Module module in modules)
             {
-                InputSignalCount += module.Inputs.Count;
+                InputSignalCount += module.Inputs.Count(input => input is Element.SafetyInput || input is Element.NonSafetyInput);
             }
 
             foreach (Module module in modules)
@@ -76,9 +76,8 @@ namespace CALVAVO.Model
             {
                 foreach (Input input in module.Inputs)
                 {
-                    // Only SafetyInput and NonSafetyInput get a bit, while InputSignalCount above
-                    // counted every input, so the computed offset can sit past the outputs' actual
-                    // start.
+                    // Only SafetyInput and NonSafetyInput get a bit, matching how InputSignalCount
+                    // above is counted.
                     if (input is Element.SafetyInput || input is Element.NonSafetyInput)
                     {
                         DefineEntry(input, nextAvailableBitIndex++);
