@@ -185,7 +185,7 @@ namespace CALVAVO.Device
         // Determine whether the device has default or settings hashed factory password.
         public bool IsNetworkPasswordSettingsDefault()
         {
-            if (!HasDefaultHashPassword(_password1bytes))
+            if (HasDefaultHashPassword(_password1bytes))
             {
                 return true;
             }
