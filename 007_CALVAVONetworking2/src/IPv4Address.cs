@@ -324,6 +324,11 @@ namespace CALVAVO.Networking2
           {
               return false;
           }
+          if (subnetMask != null && ipAddress != null &&
+              (gatewayAddress.AddressInt & subnetMask.AddressInt) != (ipAddress.AddressInt & subnetMask.AddressInt))
+          {
+              return false;
+          }
           return true;
       }
 

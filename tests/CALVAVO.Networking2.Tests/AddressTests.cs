@@ -56,6 +56,7 @@ namespace CALVAVO.Networking2.Tests
 			Assert.False(IPv4Address.IsIPAddressValid(IPv4Address.Parse("192.168.0.255"), mask));
 			Assert.True(IPv4Address.IsGateAddressValid(IPv4Address.Parse("0.0.0.0"), mask, IPv4Address.Parse("192.168.0.10")));
 			Assert.False(IPv4Address.IsGateAddressValid(IPv4Address.Parse("192.168.0.255"), mask, IPv4Address.Parse("192.168.0.10")));
+			Assert.False(IPv4Address.IsGateAddressValid(IPv4Address.Parse("192.168.1.1"), mask, IPv4Address.Parse("192.168.0.10")));
 		}
 
 		[Fact]

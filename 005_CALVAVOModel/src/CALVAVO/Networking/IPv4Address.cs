@@ -193,6 +193,11 @@ namespace CALVAVO.Networking
             {
                 return false;
             }
+            if (subnetMask != null && ipAddress != null &&
+                (gatewayAddress.AsUINT & subnetMask.AsUINT) != (ipAddress.AsUINT & subnetMask.AsUINT))
+            {
+                return false;
+            }
             return true;
         }
 
