@@ -504,7 +504,7 @@ namespace CALVAVO.Model.MemoryCore
 
                 ((ChannelOutputSpecificDataExportASCII)val.DataSpecific).OverrideFixedFieldSize = ((ChannelOutputSpecificDataExportASCII)this.DataSpecific).OverrideFixedFieldSize;
             }
-            else
+            else if (this.DataSpecific != null)
             {
                 if (val.DataSpecific == null)
                 {
@@ -530,6 +530,13 @@ namespace CALVAVO.Model.MemoryCore
             if(srcEntry == null)
             {
                 return false;
+            }
+
+            // An entry with no data-specific object first takes the source's family, so the
+            // union values below are copied into it rather than lost.
+            if (this.DataSpecific == null && srcEntry.DataSpecific != null)
+            {
+                this.ChannelFamily = srcEntry.ChannelFamily;
             }
 
             // Union values are copied first, and only when both sides already hold the same
@@ -563,9 +570,8 @@ namespace CALVAVO.Model.MemoryCore
             }
 
             this.AnyFlag = srcEntry.AnyFlag;
-            // The array reference is assigned, not copied, so after this call both entries refer
-            // to the same caption bytes.
-            this.Caption = srcEntry.Caption;
+            // The caption bytes are cloned, so the two entries do not share caption storage.
+            this.Caption = (byte[])srcEntry.Caption.Clone();
             // The setter runs only when needed, because it replaces DataSpecific with a zeroed
             // object. When the families already match, the union values copied above are kept.
             // When they differ, the new union starts zeroed.
@@ -1071,7 +1077,7 @@ namespace CALVAVO.Model.MemoryCore
             }
             else
             {
-                return;
+                data = name + ": " + value + "\r\n";
             }
 
             // The indent is four spaces per level. For example, indent 2 with data "A\r\n" gives 8
