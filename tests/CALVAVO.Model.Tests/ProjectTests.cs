@@ -363,6 +363,7 @@ namespace CALVAVO.Model.Tests
 
 			// An off-delay on the path adds its delay to the response time.
 			Block delay = AddBlock(project, CALVAVO.Model.FunctionBlock.Delay.FamilyDescriptor, project.FunctionalPages[0], 8, 2);
+			Assert.Equal(DelayType.ON_DELAY, delay.Properties.OutputDelay.DelayType);    // the block's default
 			Owner delayProps = delay.Properties.CreateCopy();
 			delayProps.OutputDelay.DelayType = DelayType.OFF_DELAY;
 			delayProps.OutputDelay.DelayValue = TimeSpan.FromMilliseconds(500);

@@ -24,7 +24,7 @@ namespace CALVAVO.Model.Property.Enumerations
         /// without the limit check or rounding that DelayValue applies.
         /// </summary>
         public SafetyOutputDelay(TimeSpan lowerLimit, TimeSpan upperLimit, DelayType defaultDelayType, TimeSpan defaultDelayValue)
-            : base(PropertyType.SAFETY_OUTPUT_DELAY, Enum.GetValues(typeof(DelayType)).OfType<DelayType>(), DelayType.NONE)
+            : base(PropertyType.SAFETY_OUTPUT_DELAY, Enum.GetValues(typeof(DelayType)).OfType<DelayType>(), defaultDelayType)
         {
 
             this._LowerLimit = lowerLimit;
