@@ -224,9 +224,9 @@ namespace CALVAVO.Model.Property
         public void UpdateSettings(EthernetSettings networkSettings)
         {
             _EthernetEnabled = networkSettings._EthernetEnabled;
-            _IPAddress = networkSettings._IPAddress;
-            _SubnetMask = networkSettings._SubnetMask;
-            _GatewayAddress = networkSettings._GatewayAddress;
+            _IPAddress.Copy(networkSettings._IPAddress);
+            _SubnetMask.Copy(networkSettings._SubnetMask);
+            _GatewayAddress.Copy(networkSettings._GatewayAddress);
             _LinkOption = networkSettings._LinkOption;
             _quickSetIPFlag = networkSettings._quickSetIPFlag;
             _CveEnabled = networkSettings._CveEnabled;
@@ -320,7 +320,7 @@ namespace CALVAVO.Model.Property
 
                 _CveEnabled = bytes[16] == 0x01;
                 _LveEnabled = bytes[17] == 0x01;
-                _ddEnabled = bytes[18] == 0x00;
+                _ddEnabled = bytes[18] == 0x01;
             }
             catch (Exception e)
             {
