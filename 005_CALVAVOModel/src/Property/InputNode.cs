@@ -113,20 +113,21 @@ namespace CALVAVO.Model.Property
             {
                 return false;
             }
-            // Slots are compared by position in the full source list over the first
-            // EnabledSourcesCount entries, and only by Node reference. Polarity and mutability are
-            // not compared here.
-            for (int i = 0; i < this.EnabledSourcesCount; i++)
+            // Slots are compared by position among the enabled sources, and only by Node
+            // reference. Polarity and mutability are not compared here.
+            var mine = this.EnabledSources;
+            var theirs = otherInput.EnabledSources;
+            for (int i = 0; i < mine.Count; i++)
             {
-                if (_Sources[i] == null && otherInput._Sources[i] != null)
+                if (mine[i] == null && theirs[i] != null)
                 {
                     return false;
                 }
-                else if (_Sources[i] != null && otherInput._Sources[i] == null)
+                else if (mine[i] != null && theirs[i] == null)
                 {
                     return false;
                 }
-                else if (_Sources[i] != null && otherInput._Sources[i] != null && _Sources[i].Node != otherInput._Sources[i].Node)
+                else if (mine[i] != null && theirs[i] != null && mine[i].Node != theirs[i].Node)
                 {
                     return false;
                 }
