@@ -34,7 +34,7 @@ namespace CALVAVO.Model.Property
 
         public override Base CreateCopy()
         {
-            return new ValueRange() { LowerValue = LowerValue, UpperValue = UpperValue};
+            return new ValueRange(Type, LowerValue, UpperValue);
         }
     }
 }
