@@ -78,6 +78,11 @@ namespace CALVAVO.Model.Rules
                 return RulingType.INVALID_LINK_TO_SAFETY_OUTPUT_NOT_CONNECTED;
             }
 
+            if (linkFromSafetyOutput.Properties.InputNodePrimary.ConnectedSources.Count == 0)
+            {
+                return RulingType.INVALID_LINK_FROM_SAFETY_OUTPUT_NOT_CONNECTED;
+            }
+
             // Must share same source
             if (linkFromSafetyOutput.Properties.InputNodePrimary.ConnectedSources[0].Node != linkToSafetyOutput.Properties.InputNodePrimary.ConnectedSources[0].Node)
             {
