@@ -188,7 +188,9 @@ namespace CALVAVO.Services
             IPInterfaceProperties props = other.GetIPProperties();
             // Only the first gateway and the first IPv4 unicast address are kept. IPv6 entries are
             // skipped, and the value is null when there are none.
-            ni.Gateway = props.GatewayAddresses.Select(ip => new IPv4Address(ip.Address)).FirstOrDefault();
+            ni.Gateway = props.GatewayAddresses
+                .Where(ip => ip.Address.AddressFamily == AddressFamily.InterNetwork)
+                .Select(ip => new IPv4Address(ip.Address)).FirstOrDefault();
             ni.IPAddress = props.UnicastAddresses
                 .Where(info => info != null)
                 .Where(info => info.Address != null)
