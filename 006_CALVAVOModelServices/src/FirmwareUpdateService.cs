@@ -116,6 +116,8 @@ namespace CALVAVO.Model.Services
             }
 
             // Reset Progres State
+            _State = StateType.STARTING_FIRMWARE_UPDATE;
+            _CrcCallNum = 0;
             SetProgress();
 
             ResultCode resultCode = base.StartService(clientInstance);
@@ -206,8 +208,7 @@ namespace CALVAVO.Model.Services
                 }
 
             }
-            // Errors selecting page data are swallowed, so the command is still sent with whatever
-            // parameters it last held.
+            // Errors selecting page data stop the service before any command is sent.
             try
             {
                 // Compute the index into the binary data array to select data for this page
@@ -218,6 +219,9 @@ namespace CALVAVO.Model.Services
             }
             catch (Exception)
             {
+                StopService(ServiceCompletionType.FAILED_SERVICE_INTERNAL_STATE, ResultCode.InternalStateError, null);
+                FireEvent_ServiceFinished();
+                return ResultCode.InternalStateError;
             }
 
             // The state is set after the page is chosen because the branch above depends on the
