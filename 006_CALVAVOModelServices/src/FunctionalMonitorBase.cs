@@ -572,6 +572,12 @@ namespace CALVAVO.Model.Services
                 {
                     _LogStartDateTime = DateTime.Now;
                     _LogTimingDataActive = true;
+
+                    if (_LockoutStatesTimeStamps.Count <= 0)
+                    {
+                        _LockoutStatesTimeStamps.Add(controllerElapsedMsec);
+                        _LockoutStatesLog.Add(controlMode == ControlModeType.SYSTEM_LOCKOUT);
+                    }
                 }
 
                 _LogEndDateTime = DateTime.Now;
@@ -602,8 +608,8 @@ namespace CALVAVO.Model.Services
             {
                 if (_LogTimingDataActive)
                 {
-                    // The first mode change after logging starts is always recorded, as lockout or
-                    // not, so the lockout trace has a starting level even if it is not a lockout
+                    // While the lockout log is empty, a mode change is always recorded, as lockout
+                    // or not, so the lockout trace has a starting level even if it is not a lockout
                     // edge.
                     if (_LockoutStatesTimeStamps.Count <= 0)
                     {
@@ -2292,8 +2298,8 @@ namespace CALVAVO.Model.Services
         {
             string initialState = "L";
 
-            // The lockout log must hold at least one entry. It is only filled on control mode
-            // changes while logging, so a recording without any mode change has none.
+            // The lockout log must hold at least one entry. It is seeded with the control mode
+            // when logging starts and then filled on control mode changes while logging.
             if (_LockoutStatesLog[0])
             {
                 initialState = "H";
@@ -2525,6 +2531,7 @@ namespace CALVAVO.Model.Services
                         _BitArrayDataLog.Clear();
                         _StatusOutputsDataLog.Clear();
                     }
+                    _LogTimingDataActive = false;
                     _LogTimingData = value;
                 }
             }

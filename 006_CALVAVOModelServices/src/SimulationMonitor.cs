@@ -41,6 +41,12 @@ namespace CALVAVO.Model.Services
 				{
 					_LogStartDateTime = System.DateTime.Now;
 					_LogTimingDataActive = true;
+
+					if (_LockoutStatesTimeStamps.Count <= 0)
+					{
+						_LockoutStatesTimeStamps.Add(controllerElapsedMsec);
+						_LockoutStatesLog.Add(controlMode == ControlModeType.SYSTEM_LOCKOUT);
+					}
 				}
 
 				_LogEndDateTime = System.DateTime.Now;
