@@ -33,12 +33,12 @@ namespace CALVAVO.Model.Services
         /// </summary>
         public void LatchNewState()
         {
-            // A fault in either source wins and the pending state is shown, so an override of
-            // FAULT with a non-fault pending state displays the pending state.
+            // A fault in either source wins, so an override of FAULT shows FAULT whatever the
+            // pending state is.
             if (_PendingState == TrackerStateType.FAULT
                 || _OverrideState == TrackerStateType.FAULT)
             {
-                InputState = _PendingState;
+                InputState = TrackerStateType.FAULT;
             }
             else
             {
