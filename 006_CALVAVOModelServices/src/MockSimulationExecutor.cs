@@ -43,9 +43,13 @@ namespace CALVAVO.Model.Services {
 		public uint Step() {
 			bool anyLogicChanged = false;
 			// The loop repeats until a full pass changes no bit, so outputs settle through chains
-			// of blocks in any order. Feedback that flips on each pass never settles.
+			// of blocks in any order. Feedback that flips on each pass never settles, so the passes
+			// are limited to one more than the number of evaluated elements.
+			int maxPasses = _project.FunctionBlocks.Count() + _project.SafetyOutputs.Count() + 1;
+			int passes = 0;
 			do {
 				anyLogicChanged	= false;
+				passes++;
 
 				// Process Logic blocks in order
 				foreach(Element.LogicBlock logicBlock in _project.FunctionBlocks.OfType<Element.LogicBlock>()) {
@@ -107,7 +111,7 @@ namespace CALVAVO.Model.Services {
 
 
 
-			} while(anyLogicChanged);
+			} while(anyLogicChanged && passes < maxPasses);
 
 			// This is the scan time passed to Start; no real time passes in this simulator.
 			return _scanTimeMsec;

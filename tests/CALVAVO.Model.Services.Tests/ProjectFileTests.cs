@@ -80,6 +80,15 @@ namespace CALVAVO.Model.Services.Tests
 			simulation.StepTimeUntil(simulation.ElapsedTime + System.TimeSpan.FromMilliseconds(simulation.StepInterval()));
 			Assert.False(simulation.GetElementLiveBitState(output));
 			Assert.NotEqual(OperatingStateType.ON, shown);
+
+			// A NOT fed back through an OR flips on every pass and never settles; a step still ends.
+			Block or = AddBlock(project, LogicBlock.OR.FamilyDescriptor, 4, 2);
+			Block not = AddBlock(project, LogicBlock.NOT.FamilyDescriptor, 4, 4);
+			Connect(project, not.Properties.OutputNodes[0], or, 0);
+			Connect(project, or.Properties.OutputNodes[0], not, 0);
+			var looping = new SimulationService(project);
+			looping.InitializeSimulation();
+			Assert.True(System.Threading.Tasks.Task.Run(() => looping.StepTimeUntil(System.TimeSpan.FromMilliseconds(looping.StepInterval()))).Wait(5000));
 		}
 	}
 }

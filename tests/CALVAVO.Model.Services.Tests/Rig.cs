@@ -105,13 +105,19 @@ namespace CALVAVO.Model.Services.Tests
 			Project project = NewProject();
 			stop = AddInput(project, SafetyInput.EmergencyStop.FamilyDescriptor);
 			gate = AddInput(project, SafetyInput.GateSwitch.FamilyDescriptor);
-			Owner props = project.CreateDefaultBlockProperties(LogicBlock.AND.FamilyDescriptor, new GridPlacement(project.FunctionalPages[0], 0, 2));
-			Block and = project.AddNewFunctionalBlock(LogicBlock.AND.FamilyDescriptor, props);
-			props.Parent = and;
+			Block and = AddBlock(project, LogicBlock.AND.FamilyDescriptor, 0, 2);
 			Connect(project, stop.Properties.OutputNodes[0], and, 0);
 			Connect(project, gate.Properties.OutputNodes[0], and, 1);
 			Connect(project, and.Properties.OutputNodes[0], project.SafetyOutputs[0], 0);
 			return project;
+		}
+
+		public static Block AddBlock(Project project, BlockElementDescriptor descriptor, int row, int column)
+		{
+			Owner props = project.CreateDefaultBlockProperties(descriptor, new GridPlacement(project.FunctionalPages[0], row, column));
+			Block block = project.AddNewFunctionalBlock(descriptor, props);
+			props.Parent = block;
+			return block;
 		}
 
 		static Base AddInput(Project project, PhysicalElementDescriptor descriptor)
@@ -121,7 +127,7 @@ namespace CALVAVO.Model.Services.Tests
 		}
 
 		// As the diagram's drag and drop does: edit a copy of the target's properties.
-		static void Connect(Project project, OutputNode from, Base to, int slot)
+		public static void Connect(Project project, OutputNode from, Base to, int slot)
 		{
 			Owner copy = to.Properties.CreateCopy();
 			copy.OfType<InputNode>().First(n => n.Type == PropertyType.NODE_INPUT_PRIMARY).AddSourceNode(from, slot);
