@@ -22,10 +22,10 @@ namespace CALVAVO.Model.Services
         #endregion
         #region public methods
         /// <summary>
-        /// Leaves the sentinel unset, so reading Type on a record built this way needs BinaryImage
-        /// to be assigned first.
+        /// Sets the "XCCR" sentinel, so reading Type on a record built this way returns the given type.
         /// </summary>
         public XCC_records(RecordType_t type, int size, uint crc){
+            _sentinal = Encoding.ASCII.GetBytes(XCCR);
             _recordType = type;
             _recordSize = size;
             _recordCRC = crc;
