@@ -988,7 +988,7 @@ namespace CALVAVO.Model.Services {
 							type = ReadAttributeAsText("Type");
 							ISDSensor newSensor = new ISDSensor(name, type);
 							sensors.Add(newSensor);
-							if (i + 1 < iCount && !_XMLParser.ReadToSubElement(ELEMENT_ID_ISD_SENSOR)) {
+							if (i + 1 < iCount && !_XMLParser.ReadToNextSibling(ELEMENT_ID_ISD_SENSOR)) {
 								ThrowReadException(ErrorCodeType.ISD_SENSOR_ID_NOT_FOUND);
 							}
 						}
