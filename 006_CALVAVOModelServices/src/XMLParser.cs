@@ -163,8 +163,7 @@ namespace CALVAVO.Model.Services {
 				return false;
 
 			// Move to next node
-			_XMLReader.Read();
-			return true;
+			return _XMLReader.Read();
 		}
 
 		/// <summary>
