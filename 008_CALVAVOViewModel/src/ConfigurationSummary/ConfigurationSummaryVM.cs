@@ -106,9 +106,10 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                 (p, e) => e
             );
 
-            // Author, project name, file and notes are only filled in by project_PropertyChanged,
-            // so they stay null until the project raises its first property change.
+            // Author, project name, file and notes are filled in by project_PropertyChanged; the
+            // direct call afterwards sets their initial values.
             _project.PropertyChangedWeakSubscribe(this, (t, s, e) => t.project_PropertyChanged(s, e));
+            project_PropertyChanged(null, null);
 
             _project.FunctionBlocks.CollectionChangedBulkWeakSubscribe(this, (t, s, e) => t.Blocks_PropertyChanged(s, e));
             // Indexes 0 to 2 are hard-coded; a project with fewer than three tracking groups
