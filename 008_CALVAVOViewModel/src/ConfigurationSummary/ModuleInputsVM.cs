@@ -72,6 +72,10 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
             this.SummaryItems.Dispose();
             this.SummaryItems = null;
           }
+          if (this._module != null)
+          {
+            this._module.PropertyChanged -= _module_PropertyChanged;
+          }
           _module = value;
           if (_module != null)
           {
