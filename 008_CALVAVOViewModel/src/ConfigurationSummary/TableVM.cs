@@ -107,12 +107,13 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
 
 
     /// <summary>
-    /// Rows and Columns are not recalculated here, so they keep their old values until the next
-    /// cell is assigned.
+    /// Rows and Columns are recalculated here, so both drop to zero.
     /// </summary>
     public void Clear()
     {
       _elements.Clear();
+      this.RowsCalc();
+      this.ColumnsCalc();
 
       this.RaisePropertyChanged(() => this.Elements);
     }
@@ -172,8 +173,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
     }
 
     /// <summary>
-    /// Appends at row index Rows, so after Clear this writes past the stale size and leaves earlier
-    /// rows empty.
+    /// Appends at row index Rows, one past the highest occupied row.
     /// </summary>
     public void AddNameValue(ViewModelBase name, ViewModelBase value)
     {
