@@ -84,12 +84,13 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                         break;
                 }
                 // The table is not cleared; rows at and below the heading are blanked first so
-                // that stale entries vanish when the group shrinks. Only columns 0 and 1 are
-                // blanked, and the new entries rewrite column 2.
+                // that stale entries vanish when the group shrinks. Columns 0, 1 and 2 are
+                // blanked, and the new entries rewrite them.
                 for (int rows = index; rows < this._table.Rows; ++rows)
                 {
                     this._table[rows, 0] = (TextVM)null;
                     this._table[rows, 1] = (TextVM)null;
+                    this._table[rows, 2] = (TextVM)null;
                 }
                 // The "None" row takes the first slot after the heading; index is not advanced
                 // because no entries follow.
