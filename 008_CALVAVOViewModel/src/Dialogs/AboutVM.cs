@@ -17,8 +17,8 @@ namespace CALVAVO.ViewModel.Dialogs
             this.Version = System.Reflection.Assembly.GetEntryAssembly()?.GetName().Version.ToString();
             var devInfoAtts = System.Reflection.Assembly.GetEntryAssembly()?.GetCustomAttributes(typeof(System.Reflection.AssemblyDescriptionAttribute), false) as System.Reflection.AssemblyDescriptionAttribute[];
             // The description attribute supplies the release label; an entry assembly without that
-            // attribute leaves the array empty and indexing it throws.
-            ReleaseLabel = devInfoAtts is not null ? devInfoAtts[0].Description.ToString() : null;
+            // attribute leaves the array empty and the label null.
+            ReleaseLabel = devInfoAtts is not null && devInfoAtts.Length > 0 ? devInfoAtts[0].Description.ToString() : null;
         }
 
         public string Version { get; private set; }
