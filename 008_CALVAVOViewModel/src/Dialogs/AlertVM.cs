@@ -83,10 +83,10 @@ namespace CALVAVO.ViewModel.Dialogs
         }
 
         /// <summary>
-        /// Closing the window with the system close or Escape runs OK, not Cancel, so that path
-        /// sets Continue to true.
+        /// Closing the window with the system close or Escape runs Cancel when the alert offers it,
+        /// otherwise OK.
         /// </summary>
-        public override ICommand CancelCloseCommand { get { return OkCommand; } }
+        public override ICommand CancelCloseCommand { get { return (_cancelCommand != null && Commands.Contains(_cancelCommand)) ? (ICommand)_cancelCommand : OkCommand; } }
 
         #endregion
 
