@@ -132,9 +132,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             }
             set
             {
-                // This line indexes the list without the bounds check the getter makes, so an
-                // index past the end throws here.
-                if (value != _parent.Property.TerminalsValue[_terminalIndex])
+                // This line reads through the getter, so an index past the end reads as null.
+                if (value != CurrentValue)
                 {
                     // Values that are not in the current choice list are dropped without notice.
                     if( this.PossibleValues.Contains(value)==false)
