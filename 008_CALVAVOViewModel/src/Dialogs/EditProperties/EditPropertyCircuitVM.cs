@@ -115,8 +115,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             // Null slots are ignored. Any terminal that appears on two pins makes the counts
             // differ. For example, terminals A, A, B give 2 distinct against 3 non-null, which
             // reports a redefined terminal.
-            var nonNullTerminals = Terminals.Select(t => t.CurrentValue).Where(t => t != null).Distinct().Count();
-            var nonNullTerminalVMs = Terminals.Where(t => t.CurrentValue != null).Count();
+            var nonNullTerminals = (Terminals ?? Enumerable.Empty<EditPropertyCircuitTerminalVM>()).Select(t => t.CurrentValue).Where(t => t != null).Distinct().Count();
+            var nonNullTerminalVMs = (Terminals ?? Enumerable.Empty<EditPropertyCircuitTerminalVM>()).Where(t => t.CurrentValue != null).Count();
             
             // verify that if we need duplicate terminals for a circuit, that we at least have it set up correctly
             if(nonNullTerminals != nonNullTerminalVMs)
@@ -136,7 +136,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
             // rebuilt.
             if (this.ElementType == ElementType.SAFETY_INPUT_ISD_DEVICE)
             {
-                this._terminalIsd = new EditPropertyCircuitTerminalIsdVM(this, _moduleProperty.Value, CurrentCircuitDefinition());
+                this.TerminalIsd = new EditPropertyCircuitTerminalIsdVM(this, _moduleProperty.Value, CurrentCircuitDefinition());
                 return;
             }
             
