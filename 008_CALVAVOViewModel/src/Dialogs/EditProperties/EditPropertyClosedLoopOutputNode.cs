@@ -87,7 +87,16 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 
                 return Node.SelectedAVM;
             }
-            set { Node.SelectedAVM = value;  }
+            set {
+                if (value != null && value.Equals((string)Translations.Current[CurrentCulture][TextKey.not_used]))
+                {
+                    Node.SelectedAVM = "Not Used";
+                }
+                else
+                {
+                    Node.SelectedAVM = value;
+                }
+            }
         }
         
         public event PropertyChangedEventHandler PropertyChanged;
