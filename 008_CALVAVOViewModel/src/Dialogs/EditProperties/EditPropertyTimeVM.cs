@@ -40,8 +40,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 
       // Fields are shown by scale, e.g. an upper limit of 90 s shows minutes and seconds but not
       // hours.
-      HoursShow = (property.UpperLimit.TotalHours > 1.0);
-      MinutesShow = (property.UpperLimit.TotalMinutes > 1.0);
+      HoursShow = (property.UpperLimit.TotalHours >= 1.0);
+      MinutesShow = (property.UpperLimit.TotalMinutes >= 1.0);
       SecondsShow = (property.UpperLimit.TotalSeconds >= 1.0);
       MillisecondsShow = (property.LowerLimit.TotalSeconds < 1.0);
 
