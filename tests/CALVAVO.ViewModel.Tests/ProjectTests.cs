@@ -40,6 +40,28 @@ namespace CALVAVO.ViewModel.Tests
 			Assert.Equal("Press", output.Properties.Name.Value);
 		}
 
+		/// <summary>
+		/// A bus monitor's thresholds, edited in its properties dialog, move into the limits of the
+		/// supply model it is switched to. (Its circuit row needs a module with analog inputs, so
+		/// only the two voltage properties are opened.)
+		/// </summary>
+		[Fact]
+		public void VoltageThresholdsFollowTheSupplyModel()
+		{
+			var descriptor = Model.SafetyInput.BusMonitor.FamilyDescriptor;
+			var defaults = descriptor.CreateDefaultProperties();
+			var props = new Model.Property.Owner();
+			props.AddProperty(defaults.VoltageRange.CreateCopy());
+			props.AddProperty(defaults.Is24VoltageModel.CreateCopy());
+			var vm = new EditPropertiesVM(NewProject(), props, edited => { }, descriptor.ElementType);
+			var range = vm.Rows.OfType<EditPropertyVoltageRangeVM>().Single();
+			range.LowerValue = 2.0m;
+			range.UpperValue = 5.0m;
+			range.Is24VoltageMode = true;
+			Assert.Equal(7.0m, range.LowerValue);
+			Assert.Equal(14.0m, range.UpperValue);
+		}
+
 		/// <summary>An unconnected input's check-list message, as the tree shows it, names the input.</summary>
 		[Fact]
 		public void CheckListMessageNamesItsInput()

@@ -102,11 +102,12 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                         UpperLimit = _UpperLimit24V;
                         LowerLimit = _LowerLimit24V;
                         // LowerValue is set before UpperValue. Each setter checks against the
-                        // other, still-old value, so a default can be silently rejected. For
-                        // example, with an old upper value of 5, a new lower value of 7 fails the
-                        // one-increment gap and is dropped.
+                        // other, still-old value, so a default can be rejected on the first pass.
+                        // For example, with an old upper value of 5, a new lower value of 7 fails
+                        // the one-increment gap, so LowerValue is set again after UpperValue.
                         LowerValue = 7.0m;
                         UpperValue = 14.0m;
+                        LowerValue = 7.0m;
                     }
                     else
                     {
@@ -114,6 +115,7 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
                         LowerLimit = _LowerLimit48V;
                         LowerValue = 11.0m;
                         UpperValue = 12.0m;
+                        LowerValue = 11.0m;
                     }
                     RaisePropertyChanged("Is24VoltageMode");
                 }
