@@ -114,6 +114,8 @@ namespace CALVAVO.ViewModel.Dialogs
       if(e.PercentageComplete >= 0)
         ProgressValue = (int)e.PercentageComplete;
       ProgressTextValue = GetProgressString(e);
+      if (progressDlg == null)
+        progressDlg = new GeneralProgressDialogVM();
       if (progressDlg != null)
         progressDlg.SetProgress(ProgressTextValue, (int)e.PercentageComplete);
       if(!_progressDlgShowing)
@@ -289,7 +291,7 @@ namespace CALVAVO.ViewModel.Dialogs
       AllowFirmwareUpdate = true;
       SelectedFirmwareFileReady = true;
       FirmwareStatusText = TextVM.FromTextKey(TextKey.OVERWRITE_CURRENT_FIRMWARE_QUESTION);
-      CheckFirmwareCompatibility();
+      ViewModelBase.BeginInvoke(() => CheckFirmwareCompatibility());
     }
 
     #region Decryption Code
@@ -419,6 +421,12 @@ namespace CALVAVO.ViewModel.Dialogs
       RootVM root = RootVM;
       root.DeviceVM.Device.ReadSystemStatus();
       ServiceResult<ReadConfigCRCService> crcRsult = root.DeviceVM.Device.ReadConfigInfo();
+      if (!crcRsult.Success)
+      {
+        CommFailureVM crcDlg = new CommFailureVM(crcRsult);
+        MessengerInstance.Send<ShowDialogMessage>(new ShowDialogMessage(crcDlg));
+        return;
+      }
       bool unconfirmedDetected = false;
       if (!crcRsult.ReturnValue.Confirmed)
       {
