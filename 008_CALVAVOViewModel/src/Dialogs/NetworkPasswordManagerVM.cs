@@ -102,8 +102,7 @@ namespace CALVAVO.ViewModel.Dialogs
     }
 
     /// <summary>
-    /// async void: exceptions here, including the length-check throw, are not returned to the
-    /// constructor that started this method.
+    /// async void: exceptions here are not returned to the constructor that started this method.
     /// </summary>
     private async void GetSettingsFromServices()
     {
@@ -142,7 +141,7 @@ namespace CALVAVO.ViewModel.Dialogs
         }
         ReadFlexBlockService returnValue = readBlock.ReturnValue;
         // A false result means the block length was rejected; the dialog closes and the method
-        // throws instead of using a partial block.
+        // returns instead of using a partial block.
         if (this._fBlock1.SetBlock1Buffer(returnValue.FlexBlock, returnValue.FlexBlockSize))
         {
           this._fBlock1.ParseBuffer();
@@ -156,7 +155,7 @@ namespace CALVAVO.ViewModel.Dialogs
         {
           this.ShowDialog((DialogBase) new CommFailureVM((ServiceResult) readBlock));
           this.Close();
-          throw new Exception("Error: Invalid FlexBlock1 Length Detected.");
+          return;
         }
       }
       else
