@@ -199,6 +199,20 @@ namespace CALVAVO.ViewModel.Tests
 			}
 		}
 
+		/// <summary>
+		/// A network password edited into one that another user holds is refused, and the one
+		/// accepted before it is not kept for OK to write.
+		/// </summary>
+		[Fact]
+		public void NetworkPasswordTakenByAnotherUserIsNotKept()
+		{
+			var flexBlock = new Device.FlexBlock1 { PswdBytesUser2 = Device.FlexBlock1.CalculateHashHex("Second2#"), PswdBytesUser3 = Device.FlexBlock1.CalculateHashHex("Third3#x") };
+			var vm = new Dialogs.NetworkPasswordSetVM(1, flexBlock);
+			Assert.Equal(Dialogs.InputPasswordFaultCode.Success, vm.ValidatePassword("First1#a"));
+			Assert.Equal(Dialogs.InputPasswordFaultCode.DuplicatedPasswordDetected, vm.ValidatePassword("Second2#"));
+			Assert.Equal("", vm.UserPassword);
+		}
+
 		[Fact]
 		public void SerialNumberForPasswordRecoveryIsRead()
 		{

@@ -83,15 +83,18 @@ namespace CALVAVO.ViewModel.Dialogs
 
     /// <summary>
     /// Checks run in order, and only the first failure is returned. The duplicate check comes
-    /// before the empty check, and on that failure the previously stored password is kept. Every
-    /// other failure clears the stored password, so OK cannot accept an old value.
+    /// before the empty check. Every failure clears the stored password, so OK cannot accept an
+    /// old value.
     /// </summary>
     public InputPasswordFaultCode ValidatePassword(string password)
     {
       if (this._flexBlock1 == null)
         throw new Exception("FlexBlock = null, during password validation.");
       if (!this._flexBlock1.CheckDuplicatePassword(password, this._UserNumber))
+      {
+        this._UserPassword = "";
         return InputPasswordFaultCode.DuplicatedPasswordDetected;
+      }
       if (password.Length == 0)
       {
         this._UserPassword = "";
