@@ -257,8 +257,8 @@ namespace CALVAVO.ViewModel.Dialogs
         }
 
         /// <summary>
-        /// Saving needs three distinct passwords of exactly four characters each. The length check
-        /// throws if any password is still null.
+        /// Saving needs three distinct passwords of exactly four characters each. A password that
+        /// is still null fails the check.
         /// </summary>
         public bool CanSave()
         {
@@ -267,9 +267,9 @@ namespace CALVAVO.ViewModel.Dialogs
             if (User2Password == User3Password) return false;
 
             //MK-629
-            if (User1Password.Length != 4) return false;
-            if (User2Password.Length != 4) return false;
-            if (User3Password.Length != 4) return false;
+            if (User1Password == null || User1Password.Length != 4) return false;
+            if (User2Password == null || User2Password.Length != 4) return false;
+            if (User3Password == null || User3Password.Length != 4) return false;
 
             return true;
         }
@@ -289,12 +289,15 @@ namespace CALVAVO.ViewModel.Dialogs
         }
 
         /// <summary>
-        /// When not in XM mode this only shows a message, and the transfer still runs afterwards.
+        /// When not in XM mode this only shows a message, and no transfer runs.
         /// </summary>
         public void OnSendToXM()
         {
             if (!XmMode)
+            {
                 MessageBox.Show(GetTranslatedString(TextKey.XM_ERROR_NOXM));
+                return;
+            }
 
             Continue = true;
             TransferToXM();

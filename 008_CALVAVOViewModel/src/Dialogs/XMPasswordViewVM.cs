@@ -221,16 +221,16 @@ namespace CALVAVO.ViewModel.Dialogs
 
         /// <summary>
         /// All three passwords must differ from each other and be exactly four characters long. A
-        /// null password throws here.
+        /// null password fails the check.
         /// </summary>
         public bool CanSave()
         {
             if (this.User1Password == this.User2Password) return false;
             if (this.User1Password == this.User3Password) return false;
             if (this.User2Password == this.User3Password) return false;
-            if (this.User1Password.Length != 4) return false;
-            if (this.User2Password.Length != 4) return false;
-            if (this.User3Password.Length != 4) return false;
+            if (this.User1Password == null || this.User1Password.Length != 4) return false;
+            if (this.User2Password == null || this.User2Password.Length != 4) return false;
+            if (this.User3Password == null || this.User3Password.Length != 4) return false;
 
             return true;
         }
