@@ -68,7 +68,7 @@ namespace CALVAVO.ViewModel.Dialogs
     {
       get
       {
-        return OkCommand;
+        return CancelCommand;
       }
     }
     #endregion
