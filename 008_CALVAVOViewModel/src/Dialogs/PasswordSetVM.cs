@@ -50,8 +50,9 @@ namespace CALVAVO.ViewModel.Dialogs
         private void OnCancel()
         {
             Close();
-            // Assumes a device is connected. Device is dereferenced here without a null check.
-            RootVM.DeviceVM.Device.IsUser1 = false;
+            // Clears the User1 flag when a device is connected.
+            if (RootVM.DeviceVM.Device != null)
+                RootVM.DeviceVM.Device.IsUser1 = false;
             var vm = new ResetControllerInfoVM();
             ShowDialog(vm);
         }
