@@ -1430,12 +1430,13 @@ namespace CALVAVO.ViewModel.Dialogs
             int top = 0;
             int wid = (int)sz.Width;
             int hgt = (int)page_hgt;
+            bool done = false;
 
-            for (int row = 0; row < rowCount; row++)
+            for (int row = 0; row < rowCount && !done; row++)
             {
                 for (int col = 0; col < colCount; col++)
                 {
-                    CroppedBitmap bmp = new CroppedBitmap(rtb, new Int32Rect(0, top, wid, hgt));
+                    CroppedBitmap bmp = new CroppedBitmap(rtb, new Int32Rect(0, top, wid, Math.Min(hgt, rtb.PixelHeight - top)));
                     Image img = new Image();
                     img.Width = wid;
                     img.Height = hgt;
@@ -1446,10 +1447,13 @@ namespace CALVAVO.ViewModel.Dialogs
                     SetColumn(img, col);
                     grid.Children.Add(img);
 
-                    // Tiling stops at the last tile that reaches the bottom of the image. This
-                    // break leaves only the inner loop, so later rows are still visited.
-                    if (top + hgt >= sz.Height)
+                    // Tiling stops at the last tile that reaches the bottom of the image. The
+                    // flag also ends the outer loop, so later rows are not visited.
+                    if (top + hgt >= rtb.PixelHeight)
+                    {
+                        done = true;
                         break;
+                    }
                     top += hgt;
                 }
             }
