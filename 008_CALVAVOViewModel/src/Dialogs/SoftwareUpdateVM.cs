@@ -103,7 +103,7 @@ namespace CALVAVO.ViewModel.Dialogs
         /// </summary>
         public bool ShowUpdateDialog()
         {
-            if (UpdateRequired)
+            if (UpdateRequired && ProductUpdateInfo != null)
             {
                 // With no stored index, 0 is compared against the latest index.
                 int updateIndex = _settingsProvider.LastSoftwareUpdateIndexViewed == null ? 0 : Convert.ToInt32(_settingsProvider.LastSoftwareUpdateIndexViewed);
@@ -175,7 +175,8 @@ namespace CALVAVO.ViewModel.Dialogs
             // Ticking the box suppresses startup display. The current latest index is stored
             // either way, so only a newer update shows again.
             _settingsProvider.ShowSoftwareUpdateOnStartup = isChecked ? false : true;
-            _settingsProvider.LastSoftwareUpdateIndexViewed = Convert.ToString(ProductUpdateInfo.LatestUpdateInfo.Index);
+            if (ProductUpdateInfo != null)
+                _settingsProvider.LastSoftwareUpdateIndexViewed = Convert.ToString(ProductUpdateInfo.LatestUpdateInfo.Index);
             Close();
         }
 
