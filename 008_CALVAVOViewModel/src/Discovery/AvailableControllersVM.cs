@@ -214,7 +214,7 @@ namespace CALVAVO.ViewModel.Discovery
                         {
                             check.ErrorIP = true;
                             cont.ErrorIP = true;
-                            return;
+                            break;
                         }
                     }
                 }
@@ -848,7 +848,10 @@ namespace CALVAVO.ViewModel.Discovery
             // sending; a null MAC here would throw.
             if (SelectedController.IsManual)
             {
-                RootVM.DeviceVM.Device.FlashControllerLed();
+                if (RootVM.DeviceVM.Device != null)
+                {
+                    RootVM.DeviceVM.Device.FlashControllerLed();
+                }
             }
             else
             {
