@@ -109,10 +109,13 @@ namespace CALVAVO.ViewModel.FirmwareDownload
                     // Execute action
                     do
                     {
-                        // Every child node is treated as an element; a comment or text node
-                        // between rules makes the cast yield null and the attribute read throw.
-                        FirmwareCompatibilityRule rule = ParseFirmwareRuleFromXNode(nextNode);
-                        firmwareCompatibilityRules.Add(rule);
+                        // Only element nodes are read as rules; a comment or text node
+                        // between rules is skipped.
+                        if (nextNode is XElement)
+                        {
+                            FirmwareCompatibilityRule rule = ParseFirmwareRuleFromXNode(nextNode);
+                            firmwareCompatibilityRules.Add(rule);
+                        }
 
                         // Update to next node. 
                         nextNode = nextNode.NextNode;
