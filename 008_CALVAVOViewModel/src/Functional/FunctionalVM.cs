@@ -66,8 +66,7 @@ namespace CALVAVO.ViewModel.Functional
                     page => new FunctionalPageVM(project, page),
                     (page, existing) => existing);
 
-            // With no pages this is null; the navigation commands index Pages directly and assume
-            // at least one page.
+            // With no pages this is null; first and last navigation then select nothing.
             SelectedPage = Pages.FirstOrDefault();
 
             _pages.CollectionChangedBulkWeakSubscribe(this, (t, s, e) => t.pages_CollectionChangedBulk(s, e));
@@ -153,7 +152,7 @@ namespace CALVAVO.ViewModel.Functional
             {
                 if (_pageFirstCommand == null)
                 {
-                    _pageFirstCommand = new CALVAVO.ViewModel.Command.StandardCommand(() => { this.SelectedPage = this.Pages[0]; });
+                    _pageFirstCommand = new CALVAVO.ViewModel.Command.StandardCommand(() => { this.SelectedPage = this.Pages.FirstOrDefault(); });
                 }
 
                 return _pageFirstCommand;
@@ -166,7 +165,7 @@ namespace CALVAVO.ViewModel.Functional
             {
                 if (_pageLastCommand == null)
                 {
-                    _pageLastCommand = new CALVAVO.ViewModel.Command.StandardCommand(() => { this.SelectedPage = this.Pages[this.Pages.Count - 1]; });
+                    _pageLastCommand = new CALVAVO.ViewModel.Command.StandardCommand(() => { this.SelectedPage = this.Pages.LastOrDefault(); });
                 }
 
                 return _pageLastCommand;
@@ -213,7 +212,7 @@ namespace CALVAVO.ViewModel.Functional
         /// <summary>
         /// The selection moves off the page before it is deleted, preferring the previous page, so
         /// the selection never refers to a page that no longer exists. On the only page neither
-        /// move is possible and the selection stays on it.
+        /// move is possible and the selection is cleared.
         /// </summary>
         public void OnPageDelete()
         {
@@ -227,6 +226,10 @@ namespace CALVAVO.ViewModel.Functional
             {
                 this.PageForwardCommand.Execute(null);
             }
+            else
+            {
+                this.SelectedPage = null;
+            }
             _project.DeleteFunctionalPage(page);
         }
 
@@ -235,7 +238,7 @@ namespace CALVAVO.ViewModel.Functional
         /// </summary>
         public bool CanPageDelete()
         {
-            return SelectedPage.Page.Entries.Count == 0;
+            return SelectedPage != null && SelectedPage.Page.Entries.Count == 0;
         }
 
         public CALVAVO.ViewModel.Command.StandardCommand PageBackCommand
