@@ -414,8 +414,8 @@ public class LayoutMap : ViewModelBase, ILayoutMap
                 _surface = value;
                 if (value != null)
                 {
-                    // This path always builds plain LayoutInfo, even for Polyline elements.
-                    _info.AddRange(_elements.Select(e => new LayoutInfo(e, value)));
+                    // Polyline elements get LayoutInfoPolyline, as on the add path.
+                    _info.AddRange(_elements.Select(e => e is Polyline pl ? new LayoutInfoPolyline(pl, value) : new LayoutInfo(e, value)));
                     _surface.LayoutUpdated += Surface_LayoutUpdated;
                     Surface_LayoutUpdated(_surface, null);
                 }
