@@ -45,7 +45,8 @@ namespace CALVAVO.ViewModel.Functional.Routing
 			    Dictionary<OutputNode, int> orderings = _channelAssignmentsForRows[row];
 			    
            
-				if (x.LineHeight is InputNode && y.LineHeight is InputNode)
+				if (x.LineHeight is InputNode && y.LineHeight is InputNode
+					&& ((InputNode)x.LineHeight).Owner == ((InputNode)y.LineHeight).Owner)
 				{
 					// order left to right by node position
 					InputNode innx = (InputNode)x.LineHeight;
