@@ -73,9 +73,10 @@ namespace CALVAVO.ViewModel.Functional
 
             IsRelay = SafetyOutput is RelaySafetyOutput;
 
-            // The two-channel output circuit types set IsSingleChannel, and Relay2Channel and
-            // Relay3Channel set IsThreeChannelRelay. Each branch assigns only one of the two
-            // flags.
+            // Both flags are cleared first; the two-channel output circuit types then set
+            // IsSingleChannel, and Relay2Channel and Relay3Channel set IsThreeChannelRelay.
+            IsSingleChannel = false;
+            IsThreeChannelRelay = false;
             switch (SafetyOutput.Properties.Circuit.CircuitValue.Type)
             {
                 case CircuitType.SOLID_STATE_OUTPUT_1A:
