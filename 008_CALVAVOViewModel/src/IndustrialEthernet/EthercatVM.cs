@@ -680,7 +680,7 @@ static Tuple<string, string, string, string>[] RCD =
                     // 37, for example, lands at [5,1] with a high bit of 5 in byte 0. Any index of
                     // 64 or more would fall outside the 2-column tables.
                     SlotStrsOnOff[bitIndex % 32, bitIndex / 32] = ReplaceSpecial(input.FullName);
-                    HighBitOnOff[(bitIndex % 32) >> 3, bitIndex / 32] = bitIndex % 8;
+                    HighBitOnOff[(bitIndex % 32) >> 3, bitIndex / 32] = Math.Max(HighBitOnOff[(bitIndex % 32) >> 3, bitIndex / 32], bitIndex % 8);
                 }
                 else if (input.Type == ElementType.VIRTUAL_NON_SAFETY_INPUT_MANUAL_RESET ||
                     input.Type == ElementType.VIRTUAL_NON_SAFETY_INPUT_MANUAL_RESET)
