@@ -361,8 +361,11 @@ static Tuple<string, string, string, string>[] RCD =
         {
             _DeviceInfoEnabled = deviceInfoEnabled;
             _ChannelEnabled = channelsEnabled;
-            // The save dialog result is used directly. Cancelling is not handled here.
-            string fn = RootVM.DialogProvider.GetSaveFile(null, "EthercatGVL", "XML File (*.xml)|*.xml|All files (*.*)|*.*)").FullName;
+            // Cancelling the save dialog gives a null file and writes nothing.
+            var file = RootVM.DialogProvider.GetSaveFile(null, "EthercatGVL", "XML File (*.xml)|*.xml|All files (*.*)|*.*)");
+            if (file == null)
+                return;
+            string fn = file.FullName;
             XmlWriterSettings set = new XmlWriterSettings();
             set.Indent = true; set.CloseOutput = true;
             Init();

@@ -358,7 +358,7 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
 
         /// <summary>
         /// Runs the export for the selected protocol and then closes the dialog. An exception from
-        /// any export is caught and dropped, so the dialog closes either way. Cancelling the save
+        /// any export is caught, an alert is shown and the dialog stays open. Cancelling the save
         /// dialog gives a null file and writes nothing.
         /// </summary>
         public void OnExportData()
@@ -388,13 +388,13 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
                     }
 
                 }
-
+                Close();
             }
             catch (Exception)
             {
-
+                // The dialog stays open so the export can be retried.
+                ShowDialog(new AlertVM(TextVM.FromTextKey(TextKey.CANT_SAVE_FILE)));
             }
-            Close();
         }
 
 
@@ -485,17 +485,19 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
 
 
         /// <summary>
-        /// Writes a single XML tag table, using single-quote attribute quoting. Any exception is
-        /// swallowed, so the file may be left partly written.
+        /// Writes a single XML tag table, using single-quote attribute quoting. On an exception the
+        /// partly written file is removed and the exception is passed on.
         /// </summary>
         private void ExportProfinetData(FileInfo file)
         {
             string filePath = file.FullName;
+            bool created = false;
             try
             {
 
                 using (XmlTextWriter writer = new XmlTextWriter(filePath, null))
                 {
+                    created = true;
                     writer.Formatting = Formatting.Indented;
                     writer.QuoteChar = '\'';
 
@@ -551,6 +553,9 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
             }
             catch (Exception)
             {
+                if (created)
+                    File.Delete(filePath);
+                throw;
             }
         }
 
