@@ -246,7 +246,7 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
                     {
                         var updatedProperties = _project.ProjectProperties.CreateCopy();
                         updatedProperties.ProfinetEnabled.Value = (value == _Profinet);
-                        updatedProperties.EthercatEnabled.Value = (value == _Ethercat);
+                        if (updatedProperties.EthercatEnabled != null) updatedProperties.EthercatEnabled.Value = (value == _Ethercat);
                         _project.UpdateProjectProperties(updatedProperties);
                     }
                     if (value == _Ethercat && oldValue != _Ethercat)
