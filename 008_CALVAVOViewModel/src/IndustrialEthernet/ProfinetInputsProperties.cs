@@ -270,11 +270,11 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
 
                             string name = string.Format("{0} {1}", controllerName, slotC.Label.Translate(culture));
 
-                            // Reset bits sit 64 bytes past the input base. With base 100 and reset
-                            // bit 9 this gives "%Q165.1".
+                            // Reset bits sit 8 bytes (64 bits) past the input base. With base 100 and reset
+                            // bit 9 this gives "%Q109.1".
                             string addrC = string.Format("{0}{1}.{2}",
                                                             ADDRESS_PREFIX_STRING,
-                                                            effectiveOutputByteAddr + 64 + bitIndex / 8,
+                                                            effectiveOutputByteAddr + 8 + bitIndex / 8,
                                                             bitIndex % 8);
                             
                             this.WriteXMLElement(w, addrC, name);
