@@ -168,7 +168,7 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
                     add += 4;
                     // The returned address is the first byte after the twelve bit blocks (init +
                     // 48). The series-status words are placed there.
-                    address_store = WriteIsdBoolAsXml(w, add, controllerName, CH1, CH2);
+                    address_store = WriteIsdBoolAsXml(w, add, controllerName, CH1, CH2, i * 2);
                     WriteUDSintAsXml(w, address_store, CH1, "Series Status", UDINT_DATATYPE, UDINT_PREFIX);
                     address_store += 4;
                     WriteUDSintAsXml(w, address_store, CH2, "Series Status", UDINT_DATATYPE, UDINT_PREFIX);
@@ -378,10 +378,10 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
         /// <summary>
         /// Writes six flag kinds, and for each one the first channel's block comes before the
         /// second channel's. Each block is 32 bits in 4 bytes. Device names come from
-        /// ISDInputsArr[0] and [1], and each of those may hold at most 32 entries or the name array
-        /// overflows. Positions with no input keep the DeviceN default.
+        /// ISDInputsArr[chain] and the one after it, and each of those may hold at most 32 entries or
+        /// the name array overflows. Positions with no input keep the DeviceN default.
         /// </summary>
-        private int WriteIsdBoolAsXml(XmlWriter w, int init_address, string controllerName, string channel1, string channel2)
+        private int WriteIsdBoolAsXml(XmlWriter w, int init_address, string controllerName, string channel1, string channel2, int chain)
         {  
             //consistant ammount of block writing
             int add = init_address;
@@ -390,13 +390,13 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
             //default names
             PopulateDeviceNames(device_names1);
             PopulateDeviceNames(device_names2);
-            for (int j = 0; j < _project.ISDInputsArr[0].Count; j++)
+            for (int j = 0; j < _project.ISDInputsArr[chain].Count; j++)
             {
-                device_names1[j] = _project.ISDInputsArr[0].ElementAt(j).NodeName;
+                device_names1[j] = _project.ISDInputsArr[chain].ElementAt(j).NodeName;
             }
-            for (int j = 0; j < _project.ISDInputsArr[1].Count; j++)
+            for (int j = 0; j < _project.ISDInputsArr[chain + 1].Count; j++)
             {
-                device_names2[j] = _project.ISDInputsArr[1].ElementAt(j).NodeName;
+                device_names2[j] = _project.ISDInputsArr[chain + 1].ElementAt(j).NodeName;
             }
 
             WriteIsdBoolIndividualAsXml(w, add, channel1, device_names1, 32, TextKey.ISD_ChainH12Channel_DevicePresent);
