@@ -38,7 +38,7 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
             set
             {
                 // The fault getters depend on ShowFaultData, so bindings have to be told that they
-                // changed. Only the Modbus fault members are raised here.
+                // changed. The Modbus, EtherNet/IP and PCCC fault members are raised here.
                 if (Set(() => ShowFaultData, ref _ShowFaultData, value))
                 {
                     RaisePropertyChanged(() => Modbus_FaultDiscrete);
@@ -47,6 +47,17 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
                     RaisePropertyChanged(() => Modbus_Fault3x4xFID2);
                     RaisePropertyChanged(() => Modbus_FaultIndex);
                     RaisePropertyChanged(() => Modbus_FaultIndexFID2);
+                    RaisePropertyChanged(() => EIPAss_FaultFlag);
+                    RaisePropertyChanged(() => EIPAss_FaultIndex);
+                    RaisePropertyChanged(() => EIPAss_FaultFlagFID2);
+                    RaisePropertyChanged(() => EIPExp_FaultFlag);
+                    RaisePropertyChanged(() => EIPExp_FaultIndex);
+                    RaisePropertyChanged(() => EIPExp_FaultFlagFID2);
+                    RaisePropertyChanged(() => EIPExp_FaultIndexFID2);
+                    RaisePropertyChanged(() => PCCC_FaultFlag);
+                    RaisePropertyChanged(() => PCCC_FaultIndex);
+                    RaisePropertyChanged(() => PCCC_FaultFlagFID2);
+                    RaisePropertyChanged(() => PCCC_FaultIndexFID2);
                 }
             }
         }
