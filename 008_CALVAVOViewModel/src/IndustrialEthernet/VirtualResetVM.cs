@@ -62,6 +62,7 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
 					RaisePropertyChanged(() => EIPExp_Ctrl);
                     RaisePropertyChanged(() => EIPExp_Feedback);
                     RaisePropertyChanged(() => PCCC_Ctrl);
+                    RaisePropertyChanged(() => PCCC_Feedback);
                 }
 			}
 		}
