@@ -143,9 +143,9 @@ namespace CALVAVO.ViewModel.Info
                 properties.Add(new KVPInfo(new KeyTextVM(TextKey.VirtualStatusOutputTrackedObject), new StringTextVM(TrackedObject)));
             }
 
-            // Assigns the backing field directly, so no PropertyChanged is raised for Properties
+            // Assigns through the setter, so PropertyChanged is raised for Properties
             // here.
-            _properties = properties;
+            Properties = properties;
 
             if (this._deleteCommand != null)
                 this._deleteCommand.RaiseCanExecuteChanged();
