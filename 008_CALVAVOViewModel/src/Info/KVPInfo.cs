@@ -69,7 +69,7 @@ namespace CALVAVO.ViewModel.Info
         // through direct FromProperty calls.
         if((p is Master) || (p is References)) { continue; }
 
-        foreach(KVPInfo info in FromProperty(p))
+        foreach(KVPInfo info in FromProperty(p, location))
         {
           yield return info;
         }
