@@ -216,10 +216,10 @@ namespace CALVAVO.ViewModel.LL
                                 {
                                     case 1:
                                     case 2:
-                                        _row_hgts[i] = ROW40;
+                                        _row_hgts[i] = (_row_hgts[i] < ROW40) ? ROW40 : _row_hgts[i];
                                         break;
                                     case 3:
-                                        // For 3 to 5 inputs the row keeps the taller of its
+                                        // For 1 to 5 inputs the row keeps the taller of its
                                         // current height and the gate's. More than five inputs
                                         // leave the height unchanged.
                                         _row_hgts[i] = (_row_hgts[i] < ROW60) ? ROW60 : _row_hgts[i];
@@ -233,16 +233,19 @@ namespace CALVAVO.ViewModel.LL
                                 }
                             }
 
-                            // Each row adds to the overall height once, at its first VDF cell,
-                            // using its height at that point plus the text band. For example, an
-                            // 80 row adds 95. Rows without a VDF cell add nothing.
+                            // Each row with a VDF cell adds to the overall height once, after all
+                            // its cells are examined, using its final height plus the text band.
+                            // For example, an 80 row adds 95. Rows without a VDF cell add nothing.
                             if (!NeedsHeight)
                             {
                                 NeedsHeight = true;
-                                _overallHeight += _row_hgts[i] + TEXT_HGT;
                             }
                         }
                     }
+                }
+                if (NeedsHeight)
+                {
+                    _overallHeight += _row_hgts[i] + TEXT_HGT;
                 }
             }
             // The field is written directly, not through the GridHeight setter, so the change is
