@@ -66,8 +66,7 @@ namespace CALVAVO.ViewModel.Simulator {
 
 
 
-            // Attached last because every Cleanup removes it; a reset does not attach it again, so
-            // IsVisible stops following tab changes after a reset.
+            // Attached last because every Cleanup removes it; a reset attaches it again.
             RootVM.PropertyChanged += RootVM_PropertyChanged;
         }
 
@@ -154,6 +153,11 @@ namespace CALVAVO.ViewModel.Simulator {
                 // rejected.
                 if (value <= 0) {
                     throw new ArgumentOutOfRangeException();
+                }
+
+                if (IsPlaying) {
+                    _playStartRealTime = DateTime.Now;
+                    _playStartSimTime = SimulationTime;
                 }
 
                 Set(() => PlayRate, ref _playRate, value);
@@ -366,6 +370,7 @@ namespace CALVAVO.ViewModel.Simulator {
             Cleanup();
             _playTimer.Interval = new TimeSpan(0, 0, 0, 0, 0);
             InitialSimulationService();
+            RootVM.PropertyChanged += RootVM_PropertyChanged;
             MessengerInstance.Register<SelectItemMessage>(this, (message) => OnSelection(message));
 
             // clear lockout log
