@@ -131,9 +131,9 @@ namespace CALVAVO.ViewModel.Tree
                 if (device != null && device.NetworkProperties != null)
                 {
                     // Comparison happens when the project has no display, or when the project's
-                    // and controller's quick-set IP flags differ. Note that with a display this
-                    // reads the project's EthernetSettings without the null check used above.
-                    if (!_project.HasDisplay || _project.EthernetProperties.EthernetSettings.QuickSetIPFlag != device.NetworkProperties.EthernetSettings.QuickSetIPFlag)
+                    // and controller's quick-set IP flags differ. Missing project EthernetSettings
+                    // count as quick-set IP turned off, as above.
+                    if (!_project.HasDisplay || (_project.EthernetProperties.EthernetSettings?.QuickSetIPFlag ?? false) != device.NetworkProperties.EthernetSettings.QuickSetIPFlag)
                     {
                         ushort deviceACCode = device.NetworkProperties.ActuationCode.Value;
                         // A controller code of 0 counts as missing, and takes priority over a
