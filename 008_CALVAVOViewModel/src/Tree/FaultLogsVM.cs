@@ -27,12 +27,12 @@ namespace CALVAVO.ViewModel.Tree
         public List<FaultLogRecord> LockoutLogRecords
         {
             get { return _lockoutLogRecords; }
-            set { Set(() => LockoutLogRecords, ref _lockoutLogRecords, value); }
+            set { if (Set(() => LockoutLogRecords, ref _lockoutLogRecords, value)) RaisePropertyChanged(() => HasLogs); }
         }
 
         /// <summary>
-        /// HasLogs raises no change notice of its own when LockoutLogRecords is replaced, so
-        /// bindings to it are not refreshed by that replacement.
+        /// HasLogs is notified as changed whenever LockoutLogRecords is replaced, so
+        /// bindings to it are refreshed by that replacement.
         /// </summary>
         public bool HasLogs
         {
