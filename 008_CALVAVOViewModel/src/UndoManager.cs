@@ -178,7 +178,7 @@ namespace CALVAVO.ViewModel
             _redoStack.Add(removedEntry);
             _undoStack.Remove(removedEntry);
 
-            if (_rootVM.Functional.Pages.Count > pageIndex)
+            if (pageIndex >= 0 && _rootVM.Functional.Pages.Count > pageIndex)
                 _rootVM.Functional.SelectPageCommand.Execute(_rootVM.Functional.Pages[pageIndex]);
 
             AllowUIToUpdate();
@@ -218,7 +218,7 @@ namespace CALVAVO.ViewModel
             var removedEntry = _undoStack[_undoStack.Count - 1];
             _undoStack.Remove(removedEntry);
 
-            if (_rootVM.Functional.Pages.Count > pageIndex)
+            if (pageIndex >= 0 && _rootVM.Functional.Pages.Count > pageIndex)
                 _rootVM.Functional.SelectPageCommand.Execute(_rootVM.Functional.Pages[pageIndex]);
 
             AllowUIToUpdate();
@@ -259,7 +259,7 @@ namespace CALVAVO.ViewModel
             _undoStack.Add(targetEntry);
             RestoreProjectPair(targetEntry);
 
-            if (_rootVM.Functional.Pages.Count > pageIndex)
+            if (pageIndex >= 0 && _rootVM.Functional.Pages.Count > pageIndex)
                 _rootVM.Functional.SelectPageCommand.Execute(_rootVM.Functional.Pages[pageIndex]);
 
             AllowUIToUpdate();
