@@ -114,6 +114,19 @@ namespace CALVAVO.ViewModel.Tests
 			Assert.Equal(free, page.AvailableTerminals.Terminals.Count());
 		}
 
+		/// <summary>Back on the wiring diagram after the module it shows is deleted stays put.</summary>
+		[Fact]
+		public void WiringDiagramBackAfterItsModuleIsDeleted()
+		{
+			Project project = NewProject();
+			Module inputs = project.AddNewEquipmentModule(ModuleXS16si.FamilyDescriptor, ModuleXS16si.FamilyDescriptor.CreateDefaultProperties());
+			var vm = new WiringDiagram.WiringDiagramVM(project);
+			vm.CurrentPage = vm.Pages.Last();
+			Assert.True(project.DeleteEquipmentModule(inputs));
+			Assert.False(vm.PageBackCommand.CanExecute(null));
+			vm.PageBack();
+		}
+
 		/// <summary>
 		/// The sample projects of both controller families are listed from the embedded resources
 		/// and open as SampleProject.OnOpen reads them.

@@ -161,15 +161,14 @@ namespace CALVAVO.ViewModel.WiringDiagram
 
         public void PageBack()
         {
-            // With no current page IndexOf is -1, so CanPageBack is true and the index becomes -2,
-            // which throws.
+            // With no current page IndexOf is -1, so CanPageBack is false and nothing moves.
             if (CanPageBack())
                 this.CurrentPage = this.Pages[this.Pages.IndexOf(this.CurrentPage) - 1];
         }
 
         public bool CanPageBack()
         {
-            return this.Pages.IndexOf(this.CurrentPage) != 0;
+            return this.Pages.IndexOf(this.CurrentPage) > 0;
         }
 
         public CALVAVO.ViewModel.Command.StandardCommand<WiringDiagramPageVM> _selectPageCommand;
