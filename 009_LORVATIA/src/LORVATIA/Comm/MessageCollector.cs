@@ -462,7 +462,12 @@ namespace LORVATIA.Comm
 
 			port.ReadTimeout = PACKET_TIMEOUT_PERIOD;
 			// Reads two ASCII hex digits, e.g. "3f" parses to 63.
-			if (2 <= port.Read(data, 0, 2))
+			int count = port.Read(data, 0, 2);
+			if (count == 1)
+			{
+				count += port.Read(data, 1, 1);
+			}
+			if (2 <= count)
 			{
 				return byte.Parse(new System.Text.ASCIIEncoding().GetString(data), System.Globalization.NumberStyles.HexNumber);
 			}
