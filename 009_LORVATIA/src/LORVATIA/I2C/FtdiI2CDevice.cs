@@ -133,14 +133,16 @@ namespace LORVATIA.I2C
             returnCode = I2C_InitDevice(this.ftcHandle, 59);
             if (returnCode != FTC_STATUS.FTC_SUCCESS)
             {
+               I2C_Close(this.ftcHandle);
                throw GetException(returnCode);
             }
 
-            // The mode is set after InitDevice. An open handle that fails here is not closed, and
-            // isOpen stays false, so Close will not release it.
+            // The mode is set after InitDevice. An open handle that fails here is closed before
+            // the exception is thrown, and isOpen stays false.
             returnCode = I2C_SetMode(this.ftcHandle, CommsMode.FAST_MODE);
             if (returnCode != FTC_STATUS.FTC_SUCCESS)
             {
+               I2C_Close(this.ftcHandle);
                throw GetException(returnCode);
             }
 
