@@ -130,7 +130,7 @@ namespace CALVAVO.GaldeNo
 
         public int NetworkTimeoutMilliseconds
         {
-            get { return (int)_data.NW_TimeoutTimeVal; }
+            get { return _data.NW_TimeoutTimeVal; }
         }
 
         public bool NetworkTimeoutEnabled

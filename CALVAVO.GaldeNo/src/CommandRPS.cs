@@ -37,7 +37,7 @@ namespace CALVAVO.GaldeNo
 		public override void CreateCommand(byte txAddress)
 		{
 			// serialize the properties to the txData array
-			BinaryWriter writer = new BinaryWriter(new MemoryStream(this._TXData, 0, (int)TX_DATA_SIZE));
+			BinaryWriter writer = new BinaryWriter(new MemoryStream(this._TXData, 0, TX_DATA_SIZE));
 
 			// Password bytes go first, then the flag byte, matching TX_DATA_SIZE.
 			writer.Write(this._RequiredPassword.PasswordBytes, 0, Convert.ToInt32(Password.PASSWORD_SIZE_BYTES));

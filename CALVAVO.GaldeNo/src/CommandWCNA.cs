@@ -49,7 +49,7 @@ namespace CALVAVO.GaldeNo
 		public override void CreateCommand(byte txAddress)
 		{
 			// serialize the Controller name to the txData array
-			BinaryWriter TXFrame = new BinaryWriter(new MemoryStream(this._TXData, 0, (int)TX_DATA_SIZE));
+			BinaryWriter TXFrame = new BinaryWriter(new MemoryStream(this._TXData, 0, TX_DATA_SIZE));
 			// ASCII turns each non-ASCII character into one '?', so the byte count equals the
 			// string length.
 			byte[] bytes = Encoding.ASCII.GetBytes(this._ControllerName);
@@ -65,7 +65,7 @@ namespace CALVAVO.GaldeNo
 				throw new ArgumentException("CommandWCNA: Hash padding failed");
 
 			TXFrame.Write(paddingValue);
-			SetTXFrame(txAddress, _TXData, (ushort)TX_DATA_SIZE);
+			SetTXFrame(txAddress, _TXData, TX_DATA_SIZE);
 		}
 
 		public override String ErrorDetails()

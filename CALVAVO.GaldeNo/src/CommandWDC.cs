@@ -39,7 +39,7 @@ namespace CALVAVO.GaldeNo
 
 		public override void CreateCommand(byte txAddress)
 		{
-			BinaryWriter TXFrame = new BinaryWriter(new MemoryStream(this._TXData, 0, (int)TX_PAYLOAD_SIZE));
+			BinaryWriter TXFrame = new BinaryWriter(new MemoryStream(this._TXData, 0, TX_PAYLOAD_SIZE));
 
 			// Write order sets the wire layout and must stay CRC, size, page count, format ID.
 			TXFrame.Write(this._CRC);

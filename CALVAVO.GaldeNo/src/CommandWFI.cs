@@ -56,7 +56,7 @@ namespace CALVAVO.GaldeNo
 
 		public override void CreateCommand(byte txAddress)
 		{
-			BinaryWriter TXFrame = new BinaryWriter(new MemoryStream(this._TXData, 0, (int)TX_DATA_SIZE));
+			BinaryWriter TXFrame = new BinaryWriter(new MemoryStream(this._TXData, 0, TX_DATA_SIZE));
 			// Field order and types of FlexBlockInfo set the 12-byte layout.
 			TXFrame.Write(_blockInfo.BlockId);
 			TXFrame.Write(_blockInfo.BlockItemId);

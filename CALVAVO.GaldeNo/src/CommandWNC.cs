@@ -32,7 +32,7 @@ namespace CALVAVO.GaldeNo
 
 		public override void CreateCommand(byte txAddress)
 		{
-			BinaryWriter TXFrame = new BinaryWriter(new MemoryStream(this._TXData, 0, (int)TX_PAYLOAD_SIZE));
+			BinaryWriter TXFrame = new BinaryWriter(new MemoryStream(this._TXData, 0, TX_PAYLOAD_SIZE));
 
 			// Write order fixes the wire layout of the 10-byte payload.
 			TXFrame.Write(this._CRC);

@@ -68,8 +68,8 @@ namespace CALVAVO.GaldeNo
 
         #endregion Receive timer
 
-        public static readonly uint MAXIMUM_TX_BUFFER_SIZE = (uint)1000;
-        public static readonly uint MAXIMUM_RX_BUFFER_SIZE = (uint)1000;
+        public static readonly uint MAXIMUM_TX_BUFFER_SIZE = 1000;
+        public static readonly uint MAXIMUM_RX_BUFFER_SIZE = 1000;
 
         /// <summary>
         /// Buffers are allocated once at their maximum sizes, and Reset clears their full length.
