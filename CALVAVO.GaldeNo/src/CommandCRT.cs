@@ -49,18 +49,18 @@ namespace CALVAVO.GaldeNo
 		/// </summary>
 		protected override ResultCode ProcessResponsePayload(BinaryReader rxByteReader)
 		{
-			byte se = 0;
+			byte echoedBitIndex = 0;
 
-			se = rxByteReader.ReadByte();
+			echoedBitIndex = rxByteReader.ReadByte();
 
-            if (se != _TXData[0])
+            if (echoedBitIndex != _TXData[0])
 			{
 				return ResultCode.COMMAND_RESPONSE_CRT_BIT_INDEX_INPUT_MISMATCH;
 			}
 
-			se = rxByteReader.ReadByte();
+			echoedBitIndex = rxByteReader.ReadByte();
 
-			if (se != _TXData[1])
+			if (echoedBitIndex != _TXData[1])
 			{
 				return ResultCode.COMMAND_RESPONSE_CRT_BIT_INDEX_OUTPUT_MISMATCH;
 			}

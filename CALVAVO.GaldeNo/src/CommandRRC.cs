@@ -32,13 +32,13 @@ namespace CALVAVO.GaldeNo
 		}
 		public override string ErrorDetails()
 		{
-			StringBuilder str = new StringBuilder();
-			str.AppendLine("Region ID :" + _RegionID.ToString());
-			str.AppendLine("Field ID :" + _FieldID.ToString());
-			str.AppendLine("Error ID :" + _ErrorID.ToString());
-			str.AppendLine("Instance Index :" + _InstanceIndex.ToString());
-			str.AppendLine("Offset Location :" + _OffsetLocation.ToString());
-			return str.ToString();
+			StringBuilder details = new StringBuilder();
+			details.AppendLine("Region ID :" + _RegionID.ToString());
+			details.AppendLine("Field ID :" + _FieldID.ToString());
+			details.AppendLine("Error ID :" + _ErrorID.ToString());
+			details.AppendLine("Instance Index :" + _InstanceIndex.ToString());
+			details.AppendLine("Offset Location :" + _OffsetLocation.ToString());
+			return details.ToString();
 
 		}
 

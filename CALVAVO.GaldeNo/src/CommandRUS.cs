@@ -44,13 +44,13 @@ namespace CALVAVO.GaldeNo
 		public uint GetSerialNumberValue()
 		{
 			//change byte to serial
-			string str = Encoding.UTF8.GetString(_serialNumberBytes).TrimEnd('\0');
+			string serialNumberText = Encoding.UTF8.GetString(_serialNumberBytes).TrimEnd('\0');
 
-			uint num = 0;
-			// A non-numeric serial leaves num at 0, so 0 means unreadable as well as a zero
+			uint serialNumber = 0;
+			// A non-numeric serial leaves serialNumber at 0, so 0 means unreadable as well as a zero
 			// serial.
-			uint.TryParse(str, out num);
-			return num;
+			uint.TryParse(serialNumberText, out serialNumber);
+			return serialNumber;
 		}
 
 		public byte[] GetSerialNumberBytes()

@@ -40,13 +40,13 @@ namespace CALVAVO.GaldeNo
 		protected override ResultCode ProcessResponsePayload(BinaryReader rxByteReader)
 		{
 			// Reply layout: mode byte, 4-byte seconds, 4-byte configuration time.
-			byte _byte = rxByteReader.ReadByte();
+			byte modeByte = rxByteReader.ReadByte();
 			_SecondsSinceBoot = rxByteReader.ReadUInt32();
 			_LastConfigurationTime = rxByteReader.ReadUInt32();
 
 			// The device numbering differs from the enum order, so each value is mapped by hand;
 			// an unlisted byte becomes UNKNOWN.
-			switch (_byte)
+			switch (modeByte)
 			{
 				case 0x0:
 					_OperatingMode = OperatingModeType.INITIALIZING;
