@@ -40,16 +40,16 @@ namespace CALVAVO.GaldeNo
 
             // LinkOption gives the duplex and speed codes for the selected option.
             var linkOption = new LinkOption(_LinkOption);
-            ushort linkOptionValue = linkOption.ControlDuplex;
-            ushort backupLinkOption = linkOption.ControlSpeed;
+            ushort controlDuplex = linkOption.ControlDuplex;
+            ushort controlSpeed = linkOption.ControlSpeed;
 
 			// Write Network Value Settings
             txDataWriter.Write(_IPAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
 			txDataWriter.Write(_NetworkMask.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
 			txDataWriter.Write(_GatewayAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
             // Both link codes are ushort, so each takes two little-endian bytes, not one.
-            txDataWriter.Write(linkOptionValue);
-            txDataWriter.Write(backupLinkOption);
+            txDataWriter.Write(controlDuplex);
+            txDataWriter.Write(controlSpeed);
             txDataWriter.Write(Convert.ToByte(_EthernetEnabled ? 0x01 : 0x00));
             txDataWriter.Write(Convert.ToByte(_DHCPEnabled ? 0x01 : 0x00));
 

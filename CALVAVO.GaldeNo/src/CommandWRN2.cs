@@ -47,15 +47,15 @@ namespace CALVAVO.GaldeNo
 
             // LinkOption gives the duplex and speed codes for the selected option.
             var linkOption = new LinkOption(_LinkOption);
-            ushort linkOptionValue = linkOption.ControlDuplex;
-            ushort backupLinkOption = linkOption.ControlSpeed;
+            ushort controlDuplex = linkOption.ControlDuplex;
+            ushort controlSpeed = linkOption.ControlSpeed;
 
 			// Write Network Value Settings
             txDataWriter.Write(_IPAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
 			txDataWriter.Write(_NetworkMask.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
 			txDataWriter.Write(_GatewayAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
-            txDataWriter.Write(linkOptionValue);
-            txDataWriter.Write(backupLinkOption);
+            txDataWriter.Write(controlDuplex);
+            txDataWriter.Write(controlSpeed);
             // Actuation code, a zero ushort, then the timeout: three little-endian ushorts, six
             // bytes in all.
             txDataWriter.Write(ActuationCode);
