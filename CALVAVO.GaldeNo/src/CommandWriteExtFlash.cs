@@ -52,8 +52,7 @@ namespace CALVAVO.GaldeNo
             // here leaves that partial data in _TXData but sends nothing.
             if (_bufferIndex < 0)
             {
-                ApplicationException ex = new ApplicationException("_bufferIndex not set");
-                throw ex;
+                throw new ApplicationException("_bufferIndex not set");
             }
             // Copies exactly 512 bytes starting at _bufferIndex, so the firmware array must hold
             // at least _bufferIndex + 512 bytes, otherwise BinaryWriter throws.
