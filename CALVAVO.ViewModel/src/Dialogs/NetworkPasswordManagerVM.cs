@@ -39,7 +39,7 @@ namespace CALVAVO.ViewModel.Dialogs
       }
       set
       {
-        this.Set((System.Linq.Expressions.Expression<System.Func<bool>>) (() => this.IsDataLoading), ref this._isDataLoading, value);
+        this.Set(() => this.IsDataLoading, ref this._isDataLoading, value);
       }
     }
 
@@ -67,7 +67,7 @@ namespace CALVAVO.ViewModel.Dialogs
         // The handler enforces the permission rules after every property change, and the direct
         // call applies them once to the starting values.
         this.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.this_PropertyChanged);
-        this.this_PropertyChanged((object) this, new System.ComponentModel.PropertyChangedEventArgs(""));
+        this.this_PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(""));
       }
     }
 
@@ -89,7 +89,7 @@ namespace CALVAVO.ViewModel.Dialogs
       this.User3ChangeNetwork = this._binaryProject.User3.AllowChangeNetworkSettings;
       this.User3ViewConfig = this._binaryProject.User3.AllowViewConfiguration;
       this.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.this_PropertyChanged);
-      this.this_PropertyChanged((object) this, new System.ComponentModel.PropertyChangedEventArgs(""));
+      this.this_PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(""));
       // The rule call above runs before _fBlock1 is assigned, so it sees only the permission
       // values and not the password bytes.
       this._fBlock1 = this._binaryProject.flexBlock1;
@@ -98,7 +98,7 @@ namespace CALVAVO.ViewModel.Dialogs
       this.User3HasPassword = FlexBlock1.HasPassword(this._fBlock1.PswdBytesUser3);
       this.IsDataLoading = false;
       this.Dirty = false;
-      this._fBlockInfo = (FlexBlockInfo) null;
+      this._fBlockInfo = null;
     }
 
     /// <summary>
@@ -107,7 +107,7 @@ namespace CALVAVO.ViewModel.Dialogs
     private async void GetSettingsFromServices()
     {
       this.IsDataLoading = true;
-      ServiceResult<ReadPasswordSettingsService> passwordSettingsResult = await Task.Run<ServiceResult<ReadPasswordSettingsService>>((Func<ServiceResult<ReadPasswordSettingsService>>) (() => this._device.PasswordsRead()));
+      ServiceResult<ReadPasswordSettingsService> passwordSettingsResult = await Task.Run<ServiceResult<ReadPasswordSettingsService>>(() => this._device.PasswordsRead());
       if (passwordSettingsResult.Success)
       {
         ReadPasswordSettingsService returnValue = passwordSettingsResult.ReturnValue;
@@ -127,8 +127,8 @@ namespace CALVAVO.ViewModel.Dialogs
         this.User3ChangeNetwork = returnValue.User3.AllowChangeNetworkSettings;
       }
       else
-        this.ShowDialog((DialogBase) new CommFailureVM((ServiceResult) passwordSettingsResult));
-      ServiceResult<ReadFlexBlockService> readBlock = await Task.Run<ServiceResult<ReadFlexBlockService>>((Func<ServiceResult<ReadFlexBlockService>>) (() => this._device.FlexBlocksRead()));
+        this.ShowDialog(new CommFailureVM(passwordSettingsResult));
+      ServiceResult<ReadFlexBlockService> readBlock = await Task.Run<ServiceResult<ReadFlexBlockService>>(() => this._device.FlexBlocksRead());
       if (readBlock.Success)
       {
         // A Cid above the supported maximum only shows a warning, and loading continues with that
@@ -153,14 +153,14 @@ namespace CALVAVO.ViewModel.Dialogs
         }
         else
         {
-          this.ShowDialog((DialogBase) new CommFailureVM((ServiceResult) readBlock));
+          this.ShowDialog(new CommFailureVM(readBlock));
           this.Close();
           return;
         }
       }
       else
       {
-        this.ShowDialog((DialogBase) new CommFailureVM((ServiceResult) readBlock));
+        this.ShowDialog(new CommFailureVM(readBlock));
         this.Close();
       }
       // Dirty is cleared only after both reads, because loading the values above raises change
@@ -204,7 +204,7 @@ namespace CALVAVO.ViewModel.Dialogs
     {
       get
       {
-        return (ICommand) this.CancelCommand;
+        return this.CancelCommand;
       }
     }
 
@@ -235,7 +235,7 @@ namespace CALVAVO.ViewModel.Dialogs
         if (!this._needInfo)
           return;
         ResetControllerInfoVM resetControllerInfoVm = new ResetControllerInfoVM();
-        this.ShowDialog((DialogBase) resetControllerInfoVm);
+        this.ShowDialog(resetControllerInfoVm);
         this._needInfo = false;
         this.RootVM.DeviceVM.NeedSetPassword = false;
       }
@@ -248,9 +248,9 @@ namespace CALVAVO.ViewModel.Dialogs
         if (this._helpCommand == null)
         {
           if (this.RootVM.IsSC10)
-            this._helpCommand = new StandardCommand((Action) (() => this.RootVM.ShowHelp(new HelpTopic?(HelpTopic.SC10_2_PASSWORD_MANAGER))));
+            this._helpCommand = new StandardCommand(() => this.RootVM.ShowHelp(HelpTopic.SC10_2_PASSWORD_MANAGER));
           else
-            this._helpCommand = new StandardCommand((Action) (() => this.RootVM.ShowHelp(new HelpTopic?(HelpTopic.XS_SC26_PASSWORD_MANAGER))));
+            this._helpCommand = new StandardCommand(() => this.RootVM.ShowHelp(HelpTopic.XS_SC26_PASSWORD_MANAGER));
         }
         return this._helpCommand;
       }
@@ -291,13 +291,13 @@ namespace CALVAVO.ViewModel.Dialogs
       WriteFlexBlockService fBlkService = new WriteFlexBlockService();
       // The block is prepared before its BlockData is copied into the write service.
       this.FixFlexBlockDataForWrite();
-      fBlkService.SetFlexBlock(this._fBlockInfo, this._fBlock1.BlockData, (uint) FlexBlock1.FLEX_BLOCK_1_SIZE);
+      fBlkService.SetFlexBlock(this._fBlockInfo, this._fBlock1.BlockData, FlexBlock1.FLEX_BLOCK_1_SIZE);
       Communication.CommProgress<object> commProgress = this._device.NetworkPasswordsWrite2(pswdService, fBlkService, this.User1Password);
       CommProgressVM progressDialog = new CommProgressVM(commProgress, false);
       progressDialog.HeaderText = Text.TextVM.FromTextKey(TextKey.PasswordSettings);
       progressDialog.AllowResetAfterClose = true;
-      this.ShowDialog((DialogBase) progressDialog);
-      commProgress.Completed += (EventHandler<CommProgressCompletedEventArgs<object>>) ((s, e) =>
+      this.ShowDialog(progressDialog);
+      commProgress.Completed += (s, e) =>
       {
         // A failed password-settings step returns early, so this handler shows no failure dialog
         // for it.
@@ -312,10 +312,10 @@ namespace CALVAVO.ViewModel.Dialogs
             progressDialog.MessageAreaText = Text.TextVM.FromTextKey(TextKey.WritePasswordSettings);
             this._currentProgressDialog = progressDialog;
             StandardCommand standardCommand = new StandardCommand(new Action(this.OnSaveBinary));
-            standardCommand.Label = (ITextVM) new Text.KeyTextVM(TextKey.Save);
+            standardCommand.Label = new Text.KeyTextVM(TextKey.Save);
             ICommand command = progressDialog.Commands[0];
             progressDialog.Commands.Remove(command);
-            progressDialog.Commands.Add((ICommand) standardCommand);
+            progressDialog.Commands.Add(standardCommand);
             progressDialog.Commands.Add(command);
             this._needInfo = false;
             this.RootVM.DeviceVM.NeedSetPassword = false;
@@ -346,10 +346,10 @@ namespace CALVAVO.ViewModel.Dialogs
         }
         else
         {
-          CommFailureVM commFailureVm = new CommFailureVM((CommProgressCompletedEventArgs) e);
-          this.ShowDialog((DialogBase) commFailureVm);
+          CommFailureVM commFailureVm = new CommFailureVM(e);
+          this.ShowDialog(commFailureVm);
         }
-      });
+      };
     }
 
     /// <summary>
@@ -378,7 +378,7 @@ namespace CALVAVO.ViewModel.Dialogs
       }
       set
       {
-        this.Set((System.Linq.Expressions.Expression<System.Func<bool>>) (() => this.ViewConfigForUserEnabled), ref this._viewConfigForUserEnabled, value);
+        this.Set(() => this.ViewConfigForUserEnabled, ref this._viewConfigForUserEnabled, value);
       }
     }
 
@@ -390,7 +390,7 @@ namespace CALVAVO.ViewModel.Dialogs
       }
       set
       {
-        this.Set((System.Linq.Expressions.Expression<System.Func<bool>>) (() => this.ChangeNetworkForUserEnabled), ref this._changeNetworkForUserEnabled, value);
+        this.Set(() => this.ChangeNetworkForUserEnabled, ref this._changeNetworkForUserEnabled, value);
       }
     }
 
@@ -402,7 +402,7 @@ namespace CALVAVO.ViewModel.Dialogs
       }
       set
       {
-        this.Set((System.Linq.Expressions.Expression<System.Func<bool>>) (() => this.IsCalvavo), ref this._isCalvavo, value);
+        this.Set(() => this.IsCalvavo, ref this._isCalvavo, value);
       }
     }
 
@@ -428,8 +428,8 @@ namespace CALVAVO.ViewModel.Dialogs
       if (this.XmMode)
       {
         PasswordManagerVM passwordManagerVm = new PasswordManagerVM(this._binaryProject, this._fBlock1, this._fBlockInfo);
-        passwordManagerVm.CopyPasswordManagerSettings((PasswordManagerBase) this);
-        this.ShowDialog((DialogBase) passwordManagerVm);
+        passwordManagerVm.CopyPasswordManagerSettings(this);
+        this.ShowDialog(passwordManagerVm);
         this.Close();
       }
       else
@@ -437,7 +437,7 @@ namespace CALVAVO.ViewModel.Dialogs
         if (this.Dirty && MessageBox.Show(ViewModelBase.GetTranslatedString(TextKey.DontSaveTheChanges, null), ViewModelBase.GetTranslatedString(TextKey.ChangeManagementCaption, this.RootVM.CurrentLanguage), MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel)
           return;
         PasswordManagerVM passwordManagerVm = new PasswordManagerVM(this._device, this._enteredPassword, this._needInfo);
-        this.ShowDialog((DialogBase) passwordManagerVm);
+        this.ShowDialog(passwordManagerVm);
         this.Close();
       }
     }
@@ -468,7 +468,7 @@ namespace CALVAVO.ViewModel.Dialogs
         this.PasswordSetVM.UserNumber = userNum;
         this.PasswordSetVM.ResetStates();
       }
-      this.ShowDialog((DialogBase) this.PasswordSetVM);
+      this.ShowDialog(this.PasswordSetVM);
     }
 
     /// <summary>
