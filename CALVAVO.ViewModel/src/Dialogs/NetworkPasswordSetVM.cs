@@ -41,7 +41,7 @@ namespace CALVAVO.ViewModel.Dialogs
     {
       set
       {
-        this.Set((System.Linq.Expressions.Expression<System.Func<int>>) (() => this.UserNumber), ref this._UserNumber, value);
+        this.Set(() => this.UserNumber, ref this._UserNumber, value);
       }
       get
       {
@@ -57,7 +57,7 @@ namespace CALVAVO.ViewModel.Dialogs
       }
       set
       {
-        this.Set((System.Linq.Expressions.Expression<Func<bool>>) (() => this.ShowPasswordFault), ref this._ShowPasswordFault, value);
+        this.Set(() => this.ShowPasswordFault, ref this._ShowPasswordFault, value);
       }
     }
 
@@ -77,7 +77,7 @@ namespace CALVAVO.ViewModel.Dialogs
       }
       set
       {
-        this.Set((System.Linq.Expressions.Expression<Func<InputPasswordFaultCode>>) (() => this.PasswordState), ref this._passwordState, value);
+        this.Set(() => this.PasswordState, ref this._passwordState, value);
       }
     }
 
@@ -171,7 +171,7 @@ namespace CALVAVO.ViewModel.Dialogs
     {
       get
       {
-        return (ICommand) this.CancelCommand;
+        return this.CancelCommand;
       }
     }
 
