@@ -54,7 +54,7 @@ namespace CALVAVO.ViewModel.Dialogs
       this._needInfo = needInfo;
       if (this._device == null)
       {
-        int num = (int) MessageBox.Show((string) ViewModelBase.GetTranslatedString(TextKey.PasswordNeeded, null));
+        MessageBox.Show(ViewModelBase.GetTranslatedString(TextKey.PasswordNeeded, null));
       }
       else
       {
@@ -137,7 +137,7 @@ namespace CALVAVO.ViewModel.Dialogs
         {
           string messageBoxText = ViewModelBase.GetTranslatedString(TextKey.PasswordMaximumLimitation, null);
           string caption = ViewModelBase.GetTranslatedString(TextKey.IgnoreTheLimitationConfirm, null);
-          int num = (int) MessageBox.Show(messageBoxText, caption);
+          MessageBox.Show(messageBoxText, caption);
         }
         ReadFlexBlockService returnValue = readBlock.ReturnValue;
         // A false result means the block length was rejected; the dialog closes and the method

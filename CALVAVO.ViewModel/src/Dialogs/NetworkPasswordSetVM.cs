@@ -194,13 +194,13 @@ namespace CALVAVO.ViewModel.Dialogs
     {
       if (this._UserPassword == "")
       {
-        int num1 = (int) MessageBox.Show((string) ViewModelBase.GetTranslatedString(TextKey.NewPasswordBlank, this.RootVM.CurrentLanguage));
+        MessageBox.Show(ViewModelBase.GetTranslatedString(TextKey.NewPasswordBlank, this.RootVM.CurrentLanguage));
       }
       else
       {
         if (!this.PasswordConfirmed)
         {
-          int num2 = (int) MessageBox.Show((string) ViewModelBase.GetTranslatedString(TextKey.PasswordConfirm, this.RootVM.CurrentLanguage));
+          MessageBox.Show(ViewModelBase.GetTranslatedString(TextKey.PasswordConfirm, this.RootVM.CurrentLanguage));
         }
         else
         {
