@@ -105,14 +105,14 @@ namespace CALVAVO.ViewModel.Dialogs
         this._UserPassword = "";
         return InputPasswordFaultCode.LengthTooShort;
       }
-      // num1 counts lowercase and uppercase ASCII separately, stopping at the first of each, so 2
-      // means both are present. Example: "Abcdefg1!" gives 2.
-      int num1 = 0;
+      // letterCaseCount counts lowercase and uppercase ASCII separately, stopping at the first of
+      // each, so 2 means both are present. Example: "Abcdefg1!" gives 2.
+      int letterCaseCount = 0;
       foreach (char ch in password)
       {
         if ((int) ch >= 97 && (int) ch <= 122)
         {
-          ++num1;
+          ++letterCaseCount;
           break;
         }
       }
@@ -120,34 +120,34 @@ namespace CALVAVO.ViewModel.Dialogs
       {
         if ((int) ch >= 65 && (int) ch <= 90)
         {
-          ++num1;
+          ++letterCaseCount;
           break;
         }
       }
-      if (num1 != 2)
+      if (letterCaseCount != 2)
       {
         this._UserPassword = "";
         return InputPasswordFaultCode.MustHaveUpperAndLowerCase;
       }
       // Needs at least one ASCII digit 0-9; non-ASCII letters and digits do not count.
-      int num2 = 0;
+      int digitCount = 0;
       foreach (char ch in password)
       {
         if ((int) ch >= 48 && (int) ch <= 57)
         {
-          ++num2;
+          ++digitCount;
           break;
         }
       }
-      if (num2 == 0)
+      if (digitCount == 0)
       {
         this._UserPassword = "";
         return InputPasswordFaultCode.MustHaveNumber;
       }
       // A space, apostrophe and parentheses are not in this list, so they do not meet the
       // special-character rule.
-      char[] chArray = new char[]{ '`', '~', '!', '@', '#', '$', '%', '^', '&', '*', '-', '+', '=', '"', ';', ':', '?', '[', ']', '{', '}', '|', '_', '/', '\\', ',', '.', '<', '>' };
-      if (password.IndexOfAny(chArray) == -1)
+      char[] specialChars = new char[]{ '`', '~', '!', '@', '#', '$', '%', '^', '&', '*', '-', '+', '=', '"', ';', ':', '?', '[', ']', '{', '}', '|', '_', '/', '\\', ',', '.', '<', '>' };
+      if (password.IndexOfAny(specialChars) == -1)
       {
         this._UserPassword = "";
         return InputPasswordFaultCode.MustHaveSpecialChar;
