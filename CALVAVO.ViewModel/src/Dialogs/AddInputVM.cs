@@ -90,7 +90,7 @@ namespace CALVAVO.ViewModel.Dialogs
         /// </summary>
         private void OnClose()
         {
-            //MK-457 : needs to revert back in the case when go back from input properties dialog
+            // needs to revert back in the case when go back from input properties dialog
             if (RootVM.IsSC10 && !_isFromOnSelect && _project._previousInputsName.Count > 0)
             {
                 for (int i = 0; i < _project._previousInputsName.Count; i++)
