@@ -266,9 +266,9 @@ namespace CALVAVO.ViewModel.Dialogs
             if (User1Password == User3Password) return false;
             if (User2Password == User3Password) return false;
 
-            if (User1Password == null || User1Password.Length != 4) return false;
-            if (User2Password == null || User2Password.Length != 4) return false;
-            if (User3Password == null || User3Password.Length != 4) return false;
+            if (User1Password == null || User1Password.Length != Password.PASSWORD_SIZE_BYTES) return false;
+            if (User2Password == null || User2Password.Length != Password.PASSWORD_SIZE_BYTES) return false;
+            if (User3Password == null || User3Password.Length != Password.PASSWORD_SIZE_BYTES) return false;
 
             return true;
         }

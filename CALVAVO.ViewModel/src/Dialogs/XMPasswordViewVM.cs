@@ -228,9 +228,9 @@ namespace CALVAVO.ViewModel.Dialogs
             if (this.User1Password == this.User2Password) return false;
             if (this.User1Password == this.User3Password) return false;
             if (this.User2Password == this.User3Password) return false;
-            if (this.User1Password == null || this.User1Password.Length != 4) return false;
-            if (this.User2Password == null || this.User2Password.Length != 4) return false;
-            if (this.User3Password == null || this.User3Password.Length != 4) return false;
+            if (this.User1Password == null || this.User1Password.Length != Password.PASSWORD_SIZE_BYTES) return false;
+            if (this.User2Password == null || this.User2Password.Length != Password.PASSWORD_SIZE_BYTES) return false;
+            if (this.User3Password == null || this.User3Password.Length != Password.PASSWORD_SIZE_BYTES) return false;
 
             return true;
         }
