@@ -100,8 +100,8 @@ namespace CALVAVO.ViewModel.Dialogs
                 {
                     // Both buffers are shown with the expected receive size as length, so the TX
                     // line is cut or padded to that size rather than its own.
-                    text.AppendLine("TX : " + _completionInfo.Command.TXBuffer.ToDisplayString((int) _completionInfo.Command.RXDataSize));
-                    text.AppendLine("RX : " + _completionInfo.Command.RXBuffer.ToDisplayString((int) _completionInfo.Command.RXDataSize));
+                    text.AppendLine("TX : " + _completionInfo.Command.TXBuffer.ToDisplayString(_completionInfo.Command.RXDataSize));
+                    text.AppendLine("RX : " + _completionInfo.Command.RXBuffer.ToDisplayString(_completionInfo.Command.RXDataSize));
                     // Without a command the details are an empty string.
                     text.AppendLine(_completionInfo.Command.ErrorDetails());
                 }
