@@ -52,8 +52,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 			// count against the limit of 3.
 			if (_property is InputNodeResetEnable && _property.Owner.InputNodeLatchReset != null)
 			{
-				var ob1 = _property.Owner.InputNodeLatchReset as INotifyPropertyChanged;
-				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(ob1,
+				var latchResetNode = _property.Owner.InputNodeLatchReset as INotifyPropertyChanged;
+				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(latchResetNode,
 					this,
 					(t, s, e) =>
 					{
@@ -61,8 +61,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 					});
 				if (_property.Owner.InputNodeEDM != null)
 				{
-					var ob2 = _property.Owner.InputNodeEDM as INotifyPropertyChanged;
-					CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(ob2,
+					var edmNode = _property.Owner.InputNodeEDM as INotifyPropertyChanged;
+					CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(edmNode,
 						this,
 						(t, s, e) =>
 						{
@@ -77,8 +77,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 			// re-evaluates when either changes.
 			if (_property is InputNodeEDM && _property.Owner.InputNodeAVM != null)
 			{
-				var ob3 = _property.Owner.InputNodeAVM as INotifyPropertyChanged;
-				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(ob3,
+				var avmNode = _property.Owner.InputNodeAVM as INotifyPropertyChanged;
+				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(avmNode,
 					this,
 					(t, s, e) =>
 					{
@@ -86,8 +86,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 					});
 				if (_property.Owner.InputNodeResetEnable != null)
 				{
-					var ob4 = _property.Owner.InputNodeResetEnable as INotifyPropertyChanged;
-					CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(ob4,
+					var resetEnableNode = _property.Owner.InputNodeResetEnable as INotifyPropertyChanged;
+					CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(resetEnableNode,
 						this,
 						(t, s, e) =>
 						{
@@ -104,8 +104,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				// later are not watched.
 				foreach (var source in _property.Owner.InputNodeTHC.Sources)
 				{
-					var ob5 = source as INotifyPropertyChanged;
-					CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(ob5,
+					var sourceNode = source as INotifyPropertyChanged;
+					CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(sourceNode,
 						this,
 						(t, s, e) =>
 						{
@@ -120,8 +120,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				_property.Type == PropertyType.NODE_INPUT_MUTE_PAIR_1 &&
 				_property.Owner.InputNodeMutePair1 != null)
 			{
-				var ob5 = _property.Owner.InputNodeMutePair1 as INotifyPropertyChanged;
-				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(ob5,
+				var mutePair1Node = _property.Owner.InputNodeMutePair1 as INotifyPropertyChanged;
+				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(mutePair1Node,
 					this,
 					(t, s, e) =>
 					{
@@ -135,8 +135,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				_property.Type == PropertyType.NODE_INPUT_PRESS_CONTROL_MUTSAFETY &&
 				_property.Owner.InputNodePressControlSQS != null)
 			{
-				var ob5 = _property.Owner.InputNodePressControlSQS as INotifyPropertyChanged;
-				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(ob5,
+				var sqsNode = _property.Owner.InputNodePressControlSQS as INotifyPropertyChanged;
+				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(sqsNode,
 					this,
 					(t, s, e) =>
 					{
@@ -149,8 +149,8 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
 				_property.Type == PropertyType.NODE_INPUT_PRESS_CONTROL_MUTE_SENSOR &&
 				_property.Owner.InputNodePressControlSQS != null)
 			{
-				var ob5 = _property.Owner.InputNodePressControlSQS as INotifyPropertyChanged;
-				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(ob5,
+				var sqsNode = _property.Owner.InputNodePressControlSQS as INotifyPropertyChanged;
+				CALVAVO.Common.WeakEvents.Extensions.PropertyChangedWeakSubscribe(sqsNode,
 					this,
 					(t, s, e) =>
 					{
