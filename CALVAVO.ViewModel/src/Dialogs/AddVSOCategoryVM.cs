@@ -107,12 +107,12 @@ namespace CALVAVO.ViewModel.Dialogs
 						// only when the editor accepts.
 						_parent.RequestCloseCommand.Execute(null);
 
-						ShowDialogMessage message2 = new ShowDialogMessage(new EditPropertiesVM(_parent.Project, properties, p =>
+						ShowDialogMessage message = new ShowDialogMessage(new EditPropertiesVM(_parent.Project, properties, p =>
 						{
 							VirtualStatusOutput vso = _parent.Project.AddNewVirtualStatusOutput(d, p);
 							MessengerInstance.Send(new SelectItemMessage(vso));
 						}, d.ElementType));
-						MessengerInstance.Send(message2);
+						MessengerInstance.Send(message);
 					}, d => DescriptorsAllowed.Contains(d));
 				}
 				return _decscriptorSelectedCommand;

@@ -671,9 +671,9 @@ namespace CALVAVO.ViewModel.Dialogs
                         });
                     });
 
-                    ResetFactoryDefaultSuccessVM dlg01 = new ResetFactoryDefaultSuccessVM();
-                    dlg01.AllowResetAfterClose = true;
-                    ShowDialog(dlg01);
+                    ResetFactoryDefaultSuccessVM successDlg = new ResetFactoryDefaultSuccessVM();
+                    successDlg.AllowResetAfterClose = true;
+                    ShowDialog(successDlg);
 
                     if (RootVM.DeviceVM.IsEthernetConnection())
                     {
