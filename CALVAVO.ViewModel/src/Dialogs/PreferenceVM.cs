@@ -62,7 +62,7 @@ namespace CALVAVO.ViewModel.Dialogs
 			_CurrentLang = Languages.FirstOrDefault(l => l.Name == _settingsProvider.Language);
 			// Without Ethernet the stored protocol is ignored and the zero-valued NONE is used. An
 			// unparsable stored string becomes Modbus.
-			_CurrentProtocol = (ProtocolType)(_HasEthernet ? GetProtocolType(_settingsProvider.Protocol) : ProtocolType.NONE);
+			_CurrentProtocol = _HasEthernet ? GetProtocolType(_settingsProvider.Protocol) : ProtocolType.NONE;
 		    // SC10 has no EtherCAT, so a stored EtherCAT value left from an CALVAVO session is
 		    // replaced by Modbus.
 		    if (RootVM.IsSC10 && _CurrentProtocol == ProtocolType.ETHERCAT)
