@@ -86,7 +86,7 @@ namespace CALVAVO.ViewModel.Dialogs
         /// Closing the window with the system close or Escape runs Cancel when the alert offers it,
         /// otherwise OK.
         /// </summary>
-        public override ICommand CancelCloseCommand { get { return (_cancelCommand != null && Commands.Contains(_cancelCommand)) ? (ICommand)_cancelCommand : OkCommand; } }
+        public override ICommand CancelCloseCommand { get { return (_cancelCommand != null && Commands.Contains(_cancelCommand)) ? _cancelCommand : OkCommand; } }
 
         #endregion
 
