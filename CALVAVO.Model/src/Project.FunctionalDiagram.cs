@@ -50,7 +50,7 @@ namespace CALVAVO.Model
                                 names.Add(outputNode.Owner.Name.Value);
 
                                 // Set connected Safety Output Index Value
-                                Element.Base iBlock2 = (Element.Base)outputNode.Owner.Parent;
+                                Element.Base iBlock2 = outputNode.Owner.Parent;
                                 // The bit index is stored against the output's name. The press
                                 // control can then look up the feedback bit by name.
                                 int index = BitIndexes.GetBitIndexViaElement(iBlock2);
@@ -133,9 +133,7 @@ namespace CALVAVO.Model
                     // The whole foot pedal thing is optional, so handle the case when it's missing...
                     if (inputsFunctionBlock != null)
                     {
-                        // The cast assumes the Press Inputs block always exposes this node as the
-                        // foot-pedal type. Any other type throws InvalidCastException.
-                        var pcInputNode = (Property.InputNodePressControlFootPedal)inputsFunctionBlock.Properties.InputNodePressControlFootPedal;
+                        var pcInputNode = inputsFunctionBlock.Properties.InputNodePressControlFootPedal;
 
                         // is the foot pedal visible? It might not be! If not visible there's nothing to fix...
                         if (pcInputNode.Visibility != NodeVisibility.Visible)

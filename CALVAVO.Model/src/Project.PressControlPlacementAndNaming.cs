@@ -36,7 +36,7 @@ namespace CALVAVO.Model
         /// <param name="pressControlFBName"></param>
         public CALVAVO.Model.Element.Block ConnectPressControlInputsFunctionBlock(TextString pressControlFBName)
         {
-            var SelectedBlock = (CALVAVO.Model.Element.Block)null;
+            CALVAVO.Model.Element.Block SelectedBlock = null;
             var PressControlFB = _FunctionBlocks.FirstOrDefault(f => { return f.Properties.Name.Value == pressControlFBName.Value; });
             if (PressControlFB != null)
             {
@@ -53,7 +53,7 @@ namespace CALVAVO.Model
                     Property.Owner Properties = PressFB.Properties.CreateCopy();
                     // Connect Non Safety Input to press control FB
                     InputNode PropertyInputNode = Properties.OfType<InputNode>().First(p => { return p.Type == PropertyType.NODE_INPUT_PRESS_CONTROL_INPUTS; });
-                    SelectedBlock = (CALVAVO.Model.Element.Block)PressFB.PressInputsFunctionBlock;
+                    SelectedBlock = PressFB.PressInputsFunctionBlock;
                     // The source is the first output node of the inputs block. This relies on that
                     // block having at least one output node.
                     OutputNode SourceNode = SelectedBlock.Properties.OutputNodes[0];
@@ -281,7 +281,7 @@ namespace CALVAVO.Model
             pressControlFB.PressInputsConnected = ChildFunctionBlockConnectionState.Connecting;
             // The parent link is set on both descriptor variants, because the two classes are
             // handled as separate types.
-            pressControlFB.PressInputsFunctionBlock = (Element.Block)PressInputsFB;
+            pressControlFB.PressInputsFunctionBlock = PressInputsFB;
             if (PressInputsFB is PressControlInputs)
             {
                 var pressControlInputsFB = PressInputsFB as PressControlInputs;
@@ -610,7 +610,7 @@ namespace CALVAVO.Model
                         fitsInModule = VirtualInputBitIndex.AvailableValues(this).Any();
                         break;
                 }
-                Results.AddResult((VirtualNonSafetyInputDescriptor)descriptor, fitsInModule);
+                Results.AddResult(descriptor, fitsInModule);
             }
             return Results;
         }
@@ -845,7 +845,7 @@ namespace CALVAVO.Model
             // A safety output's circuit cannot be changed, so only its current circuit is offered.
             if (Element is SafetyOutput)
             {
-                Results.AddResult((CircuitDefinition)Element.Properties.Circuit.CircuitValue, true);
+                Results.AddResult(Element.Properties.Circuit.CircuitValue, true);
                 return Results;
             }
             foreach (var Circuit in Properties.Circuit.AllowableCircuits)
