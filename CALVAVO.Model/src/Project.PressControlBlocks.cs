@@ -117,7 +117,7 @@ namespace CALVAVO.Model
             // that assignment.
             if (IsPropertyChanging(actualProperties, revisedProperties, PropertyType.SAFETY_OUTPUT_DELAY))
             {
-                //MR-1710 When switching from a Timed Output Delay to an Instant Output Delay on a Safety Output, remove any Status Output Delay In Progress Status Outputs and Virtual Status Outputs connected to the Safety Output.
+                //When switching from a Timed Output Delay to an Instant Output Delay on a Safety Output, remove any Status Output Delay In Progress Status Outputs and Virtual Status Outputs connected to the Safety Output.
                 if (actualProperties.OutputDelay.DelayType != DelayType.NONE && revisedProperties.OutputDelay.DelayType == DelayType.NONE)
                 {
                     // This selects only "output delay in progress" status outputs whose selector
@@ -167,7 +167,7 @@ namespace CALVAVO.Model
                     }
                 }
 
-                //MR-1712 For Timed Output Delay or Instant Output Delay Safety Outputs: If you are linked to another Safety Output's delay change this to "None"
+                //For Timed Output Delay or Instant Output Delay Safety Outputs: If you are linked to another Safety Output's delay change this to "None"
                 if (actualProperties.OutputDelay.DelayType == DelayType.NONE && revisedProperties.OutputDelay.DelayType != DelayType.NONE)
                 {
                     if (actualProperties.LinkToSafetyOutputSelector != null && actualProperties.LinkToSafetyOutputSelector.Value != null)
@@ -176,7 +176,7 @@ namespace CALVAVO.Model
                     }
                 }
 
-                //MR-2462 If a Safety Output changes from having an Instant Delay to a Timed Delay it is disconnected from the THC and Coincident Input blocks.
+                //If a Safety Output changes from having an Instant Delay to a Timed Delay it is disconnected from the THC and Coincident Input blocks.
                 if (actualProperties.OutputDelay.DelayType != DelayType.OFF_DELAY && revisedProperties.OutputDelay.DelayType == DelayType.OFF_DELAY)
                 {
                     // Only the first connected source of the primary input is checked. When the
@@ -426,7 +426,7 @@ namespace CALVAVO.Model
             }
             if (IsPropertyChanging(actualProperties, revisedProperties, PropertyType.BOOLEAN_IS_SINGLE_SIGNAL_INITIATION))
             {
-                // MR-3225: If Single Signal Initiation goes from checked to not checked then the Cycle Initiation is disconnected from the Bypass function block.
+                // If Single Signal Initiation goes from checked to not checked then the Cycle Initiation is disconnected from the Bypass function block.
                 if (!revisedProperties.IsSingleSignalInitiation.Value && actualProperties.InputNodeTHC.ConnectedSources.Count > 0)
                 {
                     Element.Base blockOnBypass = actualProperties.InputNodeTHC.ConnectedSources[0].Node.Owner.Parent;
