@@ -121,7 +121,7 @@ namespace CALVAVO.Model
       }
 
       // Indices are 1-based, 1 to 8, matching NUM_OF_CHANNELS.
-      if (oldChannel.Index < 1 || oldChannel.Index > 8 || newChannel.Index < 1 || newChannel.Index > 8)
+      if (oldChannel.Index < 1 || oldChannel.Index > NUM_OF_CHANNELS || newChannel.Index < 1 || newChannel.Index > NUM_OF_CHANNELS)
       {
         throw new ArgumentOutOfRangeException("Channel Index is out of range.");
       }
@@ -361,14 +361,14 @@ namespace CALVAVO.Model
     {
       get
       {
-        var isChannelUsed = new bool[8];
+        var isChannelUsed = new bool[NUM_OF_CHANNELS];
         var isdInputs = _Inputs.Where(i => i.Type == ElementType.SAFETY_INPUT_ISD_DEVICE);
         foreach (var input in isdInputs)
         {
           // GetIndex falls back to channel 0 for any unknown pin, so such inputs mark channel 0 as
           // used. The range check below never rejects its result.
           var index = GetIndex(input);
-          if (index >= 0 && index < 8)
+          if (index >= 0 && index < NUM_OF_CHANNELS)
             isChannelUsed[index] = true;
         }
         return isChannelUsed;
@@ -403,7 +403,7 @@ namespace CALVAVO.Model
     /// </summary>
     public void UpdateChain(int index, int[] types)
     {
-      if (index < 0 || index >= 8) // arrays only have 8 elements
+      if (index < 0 || index >= NUM_OF_CHANNELS) // arrays only have 8 elements
       {
         return;
       }
@@ -559,7 +559,7 @@ namespace CALVAVO.Model
         // The same list instance is cleared and refilled on every get. A reference kept by a
         // caller changes on the next read.
         _ISDInputs.Clear();
-        for (var i = 0; i < 8; i++)
+        for (var i = 0; i < NUM_OF_CHANNELS; i++)
         {
           _ISDInputs.AddRange(_ISDInputsArr[i]);
         }
@@ -573,7 +573,7 @@ namespace CALVAVO.Model
     /// </summary>
     public void ClearISDInputs()
     {
-      for (var i = 0; i < 8; i++)
+      for (var i = 0; i < NUM_OF_CHANNELS; i++)
       {
         if (_ISDInputsArr[i].Count > 0)
         {
