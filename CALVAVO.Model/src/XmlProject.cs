@@ -88,7 +88,7 @@ namespace CALVAVO.Model
 				_stream = xmlConfigurationWriter.WriteToStream(project);
 
                 //check if we have blown out our buffer. The file size shouldn't even come close to this.
-			    if (_stream.Length > 1000000)
+			    if (_stream.Length > Constants.MAXIMUM_XML_BUFFER_SIZE)
 			    {
 			        // Thrown inside the try so it reaches callers wrapped as an
 			        // XmlProjectWritingException, like any failure of the writer.
