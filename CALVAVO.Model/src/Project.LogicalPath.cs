@@ -100,7 +100,7 @@ namespace CALVAVO.Model
                     }
                     if(InputElementType == ElementType.SAFETY_INPUT_SAFETY_MAT)
                     {
-                        responseTimeMicroSeconds += 3000;
+                        responseTimeMicroSeconds += Constants.RESPONSE_TIME_SAFETY_MAT_DELAY_USEC;
                     }
                     if(OutputElementType == ElementType.SAFETY_OUTPUT_RELAY)
                     {
@@ -111,7 +111,7 @@ namespace CALVAVO.Model
                         }
                         else
                         {
-                            responseTimeMicroSeconds += 5000;
+                            responseTimeMicroSeconds += Constants.RESPONSE_TIME_MECHANICAL_RELAY_DELAY_USEC;
                         }
                     }
                     return responseTimeMicroSeconds;
