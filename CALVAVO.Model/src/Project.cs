@@ -380,13 +380,13 @@ namespace CALVAVO.Model
     /// </summary>
     public List<int> UpdateAutoconfig()
     {
-      var index = new List<int>();
+      var channelIndices = new List<int>();
       foreach (var input in _Inputs)
       {
         if (input.Category == CategoryType.SAFETY_INPUT && input.Type == ElementType.SAFETY_INPUT_ISD_DEVICE)
         {
           var indexISDNode = GetIndex(input);
-          index.Add(indexISDNode);
+          channelIndices.Add(indexISDNode);
           // ISDDeviceNames is indexed from 0 here, while UpdateIsdDeviceNames takes a 1-based
           // index.
           ISDDeviceNames[indexISDNode] = input.Properties.Name.Value;
@@ -395,7 +395,7 @@ namespace CALVAVO.Model
           _PowerupAck = input.Properties.ISDChannel.PowerupAckRequired;
         }
       }
-      return index;
+      return channelIndices;
     }
 
     /// <summary>
@@ -428,11 +428,11 @@ namespace CALVAVO.Model
     /// <summary>
     /// Gets the Isd channel index that the first terminal of the input corresponds to
     /// </summary>
-    private static int GetIndex(Element.Input myin)
+    private static int GetIndex(Element.Input input)
     {
       // Only the first terminal decides the channel. Pins are paired two per channel, for example
       // IN5 or IN6 gives channel 2.
-      var terminalPinID = myin.Properties.Circuit.TerminalsValue.ElementAt(0).PinID;
+      var terminalPinID = input.Properties.Circuit.TerminalsValue.ElementAt(0).PinID;
       switch (terminalPinID)
       {
         case "IN1":
@@ -622,14 +622,14 @@ namespace CALVAVO.Model
     {
       // Copying the handler into a local avoids a race if it is unsubscribed between the check and
       // the invoke.
-      var temp = IsdChanged;
-      temp?.Invoke(this, new IsdChangedEventArgs(index));
+      var handler = IsdChanged;
+      handler?.Invoke(this, new IsdChangedEventArgs(index));
     }
 
     private void RegnerateSafetyOutputResponseTimes()
     {
       List<ResponseTimeSet> tempResponseTimeSets = new List<ResponseTimeSet>();
-      int tempFreq = 0;
+      int scanTimeMicroseconds = 0;
       foreach (var module in _Modules)
       {
         foreach (var safetyOutput in module.SafetyOutputs)
@@ -664,14 +664,14 @@ namespace CALVAVO.Model
 
             Predicate<LogicalPath> fnPathExempt = path => { return path.InputSources.Any(src => fnSourceExempt(src)); };
 
-            // Despite the name, this holds every path from the contributor to the output. Whether
-            // a path is exempt is decided below, per path.
-            List<LogicalPath> allExemptPaths = LogicalPath.FindPaths(contributor, safetyOutput).ToList();
-            if (allExemptPaths.Count > 0)
+            // This holds every path from the contributor to the output. Whether a path is exempt
+            // is decided below, per path.
+            List<LogicalPath> allPaths = LogicalPath.FindPaths(contributor, safetyOutput).ToList();
+            if (allPaths.Count > 0)
             {
               // One exempt path is enough to report a zero time for this contributor, even if
               // other paths carry off-delays.
-              if (allExemptPaths.Any(path => fnPathExempt(path)))
+              if (allPaths.Any(path => fnPathExempt(path)))
               {
                 // A logical path was found, and at least 1 of the 
                 // paths is exempt from response time calculations.
@@ -688,7 +688,7 @@ namespace CALVAVO.Model
               // calculation. For example, three paths with (1 block, 500 ms) and one with (0, 0)
               // need only two calculators.
               List<ResponseTimeCalculator> responseTimes =
-                allExemptPaths.GroupBy(p => new { p.OffDelayBlockCount, p.OffDelayTotalAmount })
+                allPaths.GroupBy(p => new { p.OffDelayBlockCount, p.OffDelayTotalAmount })
                   .ToList().Select(odi =>
                       ResponseTimeCalculator.Create(this, safetyOutput, contributor, odi.Key.OffDelayBlockCount, odi.Key.OffDelayTotalAmount))
                     .ToList();
@@ -698,7 +698,7 @@ namespace CALVAVO.Model
 
               // Each contributor with a calculated time overwrites this, so the scan time comes
               // from the last one processed and not from a maximum.
-              tempFreq = (int)responseTimes.First().ST;
+              scanTimeMicroseconds = (int)responseTimes.First().ST;
 
               responseTimeSet.AddResponseTime(contributor, responseTimeMinimum, responseTimeMaximum, false);
               continue;
@@ -717,7 +717,7 @@ namespace CALVAVO.Model
       _SafetyOutputResponseTimeSets.AddRange(tempResponseTimeSets);
       // The division is integer division on an int, so the result is truncated before Convert
       // runs. For example, 2999 becomes 2. If no contributor had a calculated time, this stays 0.
-      ScanTimeMsec = Convert.ToInt32(tempFreq / 1000);
+      ScanTimeMsec = Convert.ToInt32(scanTimeMicroseconds / 1000);
     }
 
     /// <summary>
