@@ -42,19 +42,19 @@ namespace CALVAVO.Model
             if (owner.Properties.OutputNodes == null)
             { throw new Exception("page reference with not output node was found"); }
 
-            int placementIndex;
-            int referenceIndex;
+            int row;
+            int column;
 
-            // placementIndex and referenceIndex identify the entry on targetPage. They are used to
+            // row and column identify the entry on targetPage. They are used to
             // build the GridPlacement that is later removed from the owner's list.
-            if (!targetPage.HasReferenceEntry(outputNode, out placementIndex, out referenceIndex))
+            if (!targetPage.HasReferenceEntry(outputNode, out row, out column))
             { throw new Exception("Attempt to remove reference that is not on the specified page"); }
 
             // All deletions share one change handle, so the connection removals and the reference
             // removal are treated as a single change.
             using (ChangeManager.CreateChangeHandle())
             {
-                GridPlacement placement = new GridPlacement(targetPage, placementIndex, referenceIndex);
+                GridPlacement placement = new GridPlacement(targetPage, row, column);
 
                 //find functional connections with input nodes for this removal so they can be deleted first
                 foreach (var n in outputNode.Destinations)
@@ -349,11 +349,11 @@ namespace CALVAVO.Model
                                 // index 1 and the last index distinct.
                                 if (orderedTerminalOptions.Count > 2 && hasAnyTwoINterminal)
                                 {
-                                    var firstTerminal = orderedTerminalOptions[1];
+                                    var secondTerminal = orderedTerminalOptions[1];
                                     var lastTerminal = orderedTerminalOptions[orderedTerminalOptions.Count - 1];
 
                                     orderedTerminalOptions[1] = lastTerminal;
-                                    orderedTerminalOptions[orderedTerminalOptions.Count - 1] = firstTerminal;
+                                    orderedTerminalOptions[orderedTerminalOptions.Count - 1] = secondTerminal;
                                 }
                             }
                         }
@@ -396,9 +396,9 @@ namespace CALVAVO.Model
                     var selectedOptions = availableTerminalOptions.ToList();
 
                     bool isSharingPinValid = selectedCircuit.CircuitPins.Any(p => p.Shareable);
-                    bool allHaveTylpe = availableTerminalOptions.All(t => t.Value.Type == TerminalType.CONVERTIBLE_ONLY);
+                    bool allConvertibleOnly = availableTerminalOptions.All(t => t.Value.Type == TerminalType.CONVERTIBLE_ONLY);
 
-                    if(isSharingPinValid && allHaveTylpe)
+                    if(isSharingPinValid && allConvertibleOnly)
                     {
                         selectedOptions = availableTerminalOptions.OrderByDescending(r => r.Value.TotalUsers).ToList();
                     }
