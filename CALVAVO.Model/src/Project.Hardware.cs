@@ -177,8 +177,8 @@ namespace CALVAVO.Model
             {
                 // Only numbered virtual outputs are considered. Any number of 64 or more needs
                 // level 2. If every number is null, Max over an empty sequence throws.
-                var o = VirtualStatusOutputs.Select((vso) => vso.Properties.VirtualStatusOutputNumber).Where(vsop => vsop != null).Select(vsop => vsop.Value).Max();
-                if (o >= 64) requiredfeatureid = Math.Max(requiredfeatureid, 2);
+                var highestNumber = VirtualStatusOutputs.Select((vso) => vso.Properties.VirtualStatusOutputNumber).Where(vsop => vsop != null).Select(vsop => vsop.Value).Max();
+                if (highestNumber >= 64) requiredfeatureid = Math.Max(requiredfeatureid, 2);
             }
             if (StatusOutputs.Any(so => so.Type == ElementType.STATUS_OUTPUT_TRACK_FUNCTION_BLOCK))
                 requiredfeatureid = Math.Max(requiredfeatureid, 2);
@@ -258,9 +258,9 @@ namespace CALVAVO.Model
                 {
                     foreach (var input in block.Properties.InputNodes)
                     {
-                        foreach (var sources in input.ConnectedSources)
+                        foreach (var source in input.ConnectedSources)
                         {
-                            if (sources.Node.Owner.Parent is CALVAVO.Model.FunctionBlock.MutingTHC)
+                            if (source.Node.Owner.Parent is CALVAVO.Model.FunctionBlock.MutingTHC)
                             {
                                 if (_masterId == 2) return 4;
                                 return 2;
@@ -400,9 +400,9 @@ namespace CALVAVO.Model
             safetyOutput.ParentModule.UpdateIsFull();
         }
         
-        private void UpdateIsds(bool previous_a, bool current_a, ISDDevice exclude, bool previous_p, bool current_p)
+        private void UpdateIsds(bool previousAutoconfig, bool currentAutoconfig, ISDDevice exclude, bool previousPowerupAck, bool currentPowerupAck)
         {
-            if (previous_a == current_a && previous_p == current_p)
+            if (previousAutoconfig == currentAutoconfig && previousPowerupAck == currentPowerupAck)
                 return;
 
             // The excluded device is the one whose change triggered this call. The remaining ISD
@@ -412,25 +412,25 @@ namespace CALVAVO.Model
             List<ISDDevice> isds = _Inputs.OfType<ISDDevice>().Where((el) => el.Properties.ISDChannel.Index != exclude.Properties.ISDChannel.Index).ToList();
             if (isds != null)
             {
-                foreach (ISDDevice trans in isds)
+                foreach (ISDDevice isdDevice in isds)
                 {
-                    if (trans.Properties.ISDChannel.Autoconfig != current_a || trans.Properties.ISDChannel.PowerupAckRequired != current_p)
+                    if (isdDevice.Properties.ISDChannel.Autoconfig != currentAutoconfig || isdDevice.Properties.ISDChannel.PowerupAckRequired != currentPowerupAck)
                     {
-                        Owner preprops = trans.Properties.CreateCopy();
+                        Owner revisedProperties = isdDevice.Properties.CreateCopy();
                         // An autoconfig change rewrites the whole channel, with one placeholder
                         // sensor when autoconfig was previously on. Otherwise only the power-up
                         // acknowledgement changes.
-                        if (trans.Properties.ISDChannel.Autoconfig != current_a)
+                        if (isdDevice.Properties.ISDChannel.Autoconfig != currentAutoconfig)
                         {
                             List<ISDSensor> sensors = new List<ISDSensor>();
-                            if (previous_a) sensors.Add(new Property.ISDSensor());
-                            preprops.ISDChannel.SetValue(sensors, current_a, current_a, current_p);
+                            if (previousAutoconfig) sensors.Add(new Property.ISDSensor());
+                            revisedProperties.ISDChannel.SetValue(sensors, currentAutoconfig, currentAutoconfig, currentPowerupAck);
                         }
                         else
                         {
-                            preprops.ISDChannel.PowerupAckRequired = current_p;
+                            revisedProperties.ISDChannel.PowerupAckRequired = currentPowerupAck;
                         }
-                        HandleGenericPropertyChanges(trans.Properties, preprops);
+                        HandleGenericPropertyChanges(isdDevice.Properties, revisedProperties);
                     }
                 }
             }
@@ -453,10 +453,10 @@ namespace CALVAVO.Model
                         {
                             foreach (Page page in FunctionalPages)
                             {
-                                int nearestAbove;
-                                int nearestBelow;
-                                if (page.HasReferenceEntry(output, out nearestAbove, out nearestBelow))
-                                    page.RemoveReferenceEntry(output, new GridPlacement(page, nearestAbove, nearestBelow));
+                                int row;
+                                int column;
+                                if (page.HasReferenceEntry(output, out row, out column))
+                                    page.RemoveReferenceEntry(output, new GridPlacement(page, row, column));
                             }
                         }
                         // Properties are reset and an update event is fired only on the transition
