@@ -445,22 +445,22 @@ namespace CALVAVO.Model
 
                 // Dependents are gathered first and deleted after each loop, so the collection
                 // being iterated is not changed inside the loop.
-                foreach (VirtualStatusOutput info in _VirtualStatusOutputs)
+                foreach (VirtualStatusOutput virtualStatusOutput in _VirtualStatusOutputs)
                 {
-                    if ((info.Properties.InputSelector != null && info.Properties.InputSelector.Value == targetElement) && !virtualStatusOutputsToDelete.Contains(info))
+                    if ((virtualStatusOutput.Properties.InputSelector != null && virtualStatusOutput.Properties.InputSelector.Value == targetElement) && !virtualStatusOutputsToDelete.Contains(virtualStatusOutput))
                     {
-                        virtualStatusOutputsToDelete.Add(info);
+                        virtualStatusOutputsToDelete.Add(virtualStatusOutput);
                     }
 
-                    if ((info.Properties.ManualResetInputSelector != null && info.Properties.ManualResetInputSelector.Value == targetElement) && !virtualStatusOutputsToDelete.Contains(info))
+                    if ((virtualStatusOutput.Properties.ManualResetInputSelector != null && virtualStatusOutput.Properties.ManualResetInputSelector.Value == targetElement) && !virtualStatusOutputsToDelete.Contains(virtualStatusOutput))
                     {
-                        virtualStatusOutputsToDelete.Add(info);
+                        virtualStatusOutputsToDelete.Add(virtualStatusOutput);
                     }
                 }
 
-                foreach (VirtualStatusOutput info in virtualStatusOutputsToDelete)
+                foreach (VirtualStatusOutput virtualStatusOutput in virtualStatusOutputsToDelete)
                 {
-                    DeleteVirtualStatusOutput(info);
+                    DeleteVirtualStatusOutput(virtualStatusOutput);
                 }
 
                 foreach (StatusOutput statusOutput in _StatusOutputs)
@@ -586,7 +586,7 @@ namespace CALVAVO.Model
                     {
                         // there must be one Input type IO terminal for the conevrtible only need
                         Owner newProperties = input.Properties.CreateCopy();
-                        List<Terminal> invertsibleTerms = _Modules[0].AvailableTerminals.Where(t => t.Type == TerminalType.INPUT && !t.TerminalFull).ToList();
+                        List<Terminal> freeInputTerminals = _Modules[0].AvailableTerminals.Where(t => t.Type == TerminalType.INPUT && !t.TerminalFull).ToList();
                         int index = 0;
                         // Every convertible-only, non-sharing terminal is replaced in order, which
                         // for a safety mat can differ from the count above.
@@ -594,7 +594,7 @@ namespace CALVAVO.Model
                         {
                             if (input.Properties.Circuit.TerminalsValue[i].Type == TerminalType.CONVERTIBLE_ONLY && !input.Properties.Circuit.TerminalsValue[i].IsSharing)
                             {
-                                newProperties.Circuit.TerminalsValue[i] = invertsibleTerms[index++];
+                                newProperties.Circuit.TerminalsValue[i] = freeInputTerminals[index++];
                             }
                         }
                         UpdateElementProperties(input, newProperties);
@@ -631,8 +631,8 @@ namespace CALVAVO.Model
             // only when there are enough free ones for every such terminal.
             if (largestShareCount > 0 && largestShareCountIndex > 0)
             {
-                List<Terminal> halfSafetyOutputs = _Modules[0].AvailableTerminals.Where(t => t.Type == TerminalType.CONVERTIBLE_ONLY && !t.HasUsers).ToList();
-                if (halfSafetyOutputs.Count >= largestShareCount)
+                List<Terminal> freeConvertibleTerminals = _Modules[0].AvailableTerminals.Where(t => t.Type == TerminalType.CONVERTIBLE_ONLY && !t.HasUsers).ToList();
+                if (freeConvertibleTerminals.Count >= largestShareCount)
                 {
                     Owner newProperties = userTwoInputsList[largestShareCountIndex].Properties.CreateCopy();
                     int j = 0;
@@ -641,13 +641,13 @@ namespace CALVAVO.Model
                         // The check runs before each reassignment and allows j to equal the list
                         // length, so the indexer throws only when a sharing terminal is left after
                         // the free list is used up.
-                        if (j > halfSafetyOutputs.Count)
+                        if (j > freeConvertibleTerminals.Count)
                         {
                             throw new Exception("Project has no more free I/Os");
                         }
                         if (newProperties.Circuit.TerminalsValue[i].IsSharing && newProperties.Circuit.TerminalsValue[i].TotalUsers == 2)
                         {
-                            newProperties.Circuit.TerminalsValue[i] = halfSafetyOutputs[j++];
+                            newProperties.Circuit.TerminalsValue[i] = freeConvertibleTerminals[j++];
                         }
                     }
                     UpdateElementProperties(userTwoInputsList[largestShareCountIndex], newProperties);
