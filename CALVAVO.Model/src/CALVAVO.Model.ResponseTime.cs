@@ -98,8 +98,8 @@ namespace CALVAVO.Model
 		/// </summary>
 		public void AddResponseTime(Base inputElement, TimeSpan min, TimeSpan max, bool exempt )
 		{
-			var safetyTime = new ResponseTime( inputElement, min, max, exempt );
-			_ResponseTimes.Add( safetyTime );
+			var responseTime = new ResponseTime( inputElement, min, max, exempt );
+			_ResponseTimes.Add( responseTime );
 		}
 
 		public SafetyOutput SafetyOutput

@@ -546,15 +546,15 @@ namespace CALVAVO.Model {
             // 0 means anywhere on page (far left)
             if (targetPage.GetNextAvailableRow(0, 1, out openRow)) {
                 // Add a reference to the managers main grid
-                GridPlacement ownProperties = new GridPlacement() {
+                GridPlacement referencePlacement = new GridPlacement() {
                     Page = targetPage,
                     Row = openRow,
                     Column = 0,
                 };
                 // The page entry and the owner's ReferenceLocations both get the same placement
                 // object, so the two stay in step.
-                targetPage.AddReferenceEntry(outputNode, ownProperties);
-                outputNode.Owner.ReferenceLocations.Value.Add(ownProperties);
+                targetPage.AddReferenceEntry(outputNode, referencePlacement);
+                outputNode.Owner.ReferenceLocations.Value.Add(referencePlacement);
             } else {
                 throw new Exception("No room for reference on page!");
             }
