@@ -432,12 +432,12 @@ namespace CALVAVO.Model
                     Element.Base blockOnBypass = actualProperties.InputNodeTHC.ConnectedSources[0].Node.Owner.Parent;
                     if ((blockOnBypass is Bypass) && blockOnBypass.Properties.InputNodePrimary.ConnectedSources.Count > 0 && blockOnBypass.Properties.InputNodePrimary.ConnectedSources[0].Node.Owner.Parent is CycleInitiation)
                     {
-                        Connection destSrcTHCToSafetyOutput = LookupExistingConnection(blockOnBypass.Properties.InputNodePrimary.ConnectedSources[0].Node, blockOnBypass.Properties.InputNodePrimary);
-                        if (destSrcTHCToSafetyOutput == null)
+                        Connection cycleInitiationConnection = LookupExistingConnection(blockOnBypass.Properties.InputNodePrimary.ConnectedSources[0].Node, blockOnBypass.Properties.InputNodePrimary);
+                        if (cycleInitiationConnection == null)
                         {
                             throw new Exception("Expected connection not found when disconnecting THC block from Safety Output when off delay configured.");
                         }
-                        DeleteFunctionalConnection(destSrcTHCToSafetyOutput);
+                        DeleteFunctionalConnection(cycleInitiationConnection);
                     }
                 }
                 actualProperties.IsSingleSignalInitiation.Value = revisedProperties.IsSingleSignalInitiation.Value;
@@ -549,10 +549,10 @@ namespace CALVAVO.Model
         /// </summary>
         public void DeleteSQSConnectionIfSingleChannel(Owner actualProperties)
         {
-            var THCSource = actualProperties.InputNodePressControlSQS.ConnectedSources;
-            if (THCSource.Count > 0)
+            var sqsSources = actualProperties.InputNodePressControlSQS.ConnectedSources;
+            if (sqsSources.Count > 0)
             {
-                foreach (var source in THCSource)
+                foreach (var source in sqsSources)
                 {
                     var blockOnCC = source.Node.Owner.Parent;
                     if (source.Node.Owner.Circuit.CircuitValue.IsSingleChannel)
@@ -569,7 +569,7 @@ namespace CALVAVO.Model
         /// </summary>
         public bool AddModeFunctionBlock(Element.Base functionBlock)
         {
-            bool function = true;
+            bool spotFound = true;
             if (functionBlock != null)
             {
                 // If the block is not a PressControl, the "as" cast yields null and the next line
@@ -585,8 +585,8 @@ namespace CALVAVO.Model
                     // The order we'll try to search in
                     int[] functionalBlockRowArray = { 0, 4, 8, 12 };
 
-                    function = SearchForFunctionBlockSpot(ref parentFB, ref page, ref functionBlockRow, ref functionBlockColumn, functionalBlockRowArray, true);
-                    if (function)
+                    spotFound = SearchForFunctionBlockSpot(ref parentFB, ref page, ref functionBlockRow, ref functionBlockColumn, functionalBlockRowArray, true);
+                    if (spotFound)
                     {
                         // If we found a spot then the row and column are set, so just set the page
                         GridPlacement modeLocation = new GridPlacement();
@@ -612,7 +612,7 @@ namespace CALVAVO.Model
                     }
                 }
             }
-            return function;
+            return spotFound;
         }
         /// <summary>
         /// Searches the parent's current row first, then each preset row other than the parent's
@@ -625,9 +625,9 @@ namespace CALVAVO.Model
 
             // This copy is not used in this method.
             Owner modeParentCopy = pressControlFB.Properties.CreateCopy();
-            bool function = SearchARowForEmptyFBSpace(location.Page, ref functionBlockRow, location, ref pressControlFB, ref functionBlockColumn, modePlacement);
+            bool spotFound = SearchARowForEmptyFBSpace(location.Page, ref functionBlockRow, location, ref pressControlFB, ref functionBlockColumn, modePlacement);
 
-            if (!function)
+            if (!spotFound)
             {
                 // Since we couldn't find a spot on the row we're on try some preset rows
                 foreach (int row in functionalBlockRowArray)
@@ -638,17 +638,17 @@ namespace CALVAVO.Model
                         // Set the selector row to the next one in the array
                         functionBlockRow = row;
                         // Try a row
-                        function = SearchARowForEmptyFBSpace(location.Page, ref functionBlockRow, location, ref pressControlFB, ref functionBlockColumn, modePlacement);
+                        spotFound = SearchARowForEmptyFBSpace(location.Page, ref functionBlockRow, location, ref pressControlFB, ref functionBlockColumn, modePlacement);
                         // If we found a spot then we're done. Since we're going to one of the preset well formed rows
                         // we don't have to look at whether the row was or wasn't intentionally placed
-                        if (function)
+                        if (spotFound)
                         {
                             break;
                         }
                     }
                 }
             }
-            return function;
+            return spotFound;
         }
 
         /// <summary>
@@ -658,7 +658,7 @@ namespace CALVAVO.Model
         /// </summary>
         public Mode ConnectModeFunctionBlock(TextString pressControlFBName)
         {
-            Mode function = null;
+            Mode modeBlock = null;
 
             // Get the Press Control Function Block by the name passed in. Since we're searching by name and we can't rename a 
             // block if the mode block is connecting then we're sure the function performed by RenameFunctionBlockProperty
@@ -676,10 +676,10 @@ namespace CALVAVO.Model
                     // For the child block we start out with a copy so we don't have to find it again
                     InputNode modeParentModeInput = modeParentCopy.OfType<InputNode>().First(p => p.Type == PropertyType.NODE_INPUT_PRESS_CONTROL_MODE);
 
-                    function = pressControlFB.ModeFunctionBlock;
+                    modeBlock = pressControlFB.ModeFunctionBlock;
 
                     // Get the output node of the mode block and make the connection
-                    OutputNode modeBlockOutput = function.Properties.OutputNodes[0];
+                    OutputNode modeBlockOutput = modeBlock.Properties.OutputNodes[0];
                     modeParentModeInput.AddSourceNode(modeBlockOutput, null);
 
                     // lets update all our connections and positions
@@ -688,7 +688,7 @@ namespace CALVAVO.Model
                     pressControlFB.ModeConnected = ChildFunctionBlockConnectionState.Connected;
                 }
             }
-            return function;
+            return modeBlock;
         }
 
         /// <summary>
@@ -698,7 +698,7 @@ namespace CALVAVO.Model
         /// </summary>
         public bool AddPressControlInputsFunctionBlock(Element.Base functionBlock)
         {
-            bool function = true;
+            bool spotFound = true;
             if (functionBlock != null)
             {
                 PressControl parentFB = functionBlock as PressControl;
@@ -706,11 +706,11 @@ namespace CALVAVO.Model
                 if (parentFB.PressInputsFunctionBlock == null && parentFB.PressInputsConnected == ChildFunctionBlockConnectionState.Not_Connected)
                 {
                     // Get the location of press control FB
-                    GridPlacement pressInputFBLocation = parentFB.Location;
-                    var page = pressInputFBLocation.Page;
+                    GridPlacement pressControlLocation = parentFB.Location;
+                    var page = pressControlLocation.Page;
 
                     // Lets search the row where the press control function block is located first
-                    int pressInputsFBRow = pressInputFBLocation.Row;
+                    int pressInputsFBRow = pressControlLocation.Row;
                     int pressInputsFBColumn = 0;
                     // The order we'll try to search in
                     var tempRowList = new List<int>() { 0, 4, 8, 12 };
@@ -735,24 +735,24 @@ namespace CALVAVO.Model
                     }
                     int[] functionalBlockRowArray = tempRowList.ToArray();
 
-                    function = SearchForFunctionBlockSpot(ref parentFB, ref page, ref pressInputsFBRow, ref pressInputsFBColumn, functionalBlockRowArray, false);
+                    spotFound = SearchForFunctionBlockSpot(ref parentFB, ref page, ref pressInputsFBRow, ref pressInputsFBColumn, functionalBlockRowArray, false);
 
                     // As a last resort, the parent's own row is searched starting from the
                     // parent's column.
-                    if (!function)
+                    if (!spotFound)
                     {
-                        pressInputsFBRow = pressInputFBLocation.Row;
-                        pressInputsFBColumn = pressInputFBLocation.Column;
-                        function = SearchARowForEmptyFBSpace(pressInputFBLocation.Page, ref pressInputsFBRow, pressInputFBLocation, ref parentFB, ref pressInputsFBColumn, false);
+                        pressInputsFBRow = pressControlLocation.Row;
+                        pressInputsFBColumn = pressControlLocation.Column;
+                        spotFound = SearchARowForEmptyFBSpace(pressControlLocation.Page, ref pressInputsFBRow, pressControlLocation, ref parentFB, ref pressInputsFBColumn, false);
                     }
 
-                    if (function)
+                    if (spotFound)
                     {
                         // If we found a spot then the row and column are set, so just set the page
-                        GridPlacement modeLocation = new GridPlacement();
-                        modeLocation.Page = page;
-                        modeLocation.Row = pressInputsFBRow;
-                        modeLocation.Column = pressInputsFBColumn;
+                        GridPlacement inputsLocation = new GridPlacement();
+                        inputsLocation.Page = page;
+                        inputsLocation.Row = pressInputsFBRow;
+                        inputsLocation.Column = pressInputsFBColumn;
 
                         // Determine whether to use PressControlInputs or PressControlInputsWithSQS
                         BlockElementDescriptor defaultDescriptor = PressControlInputsWithSQS.FamilyDescriptor;
@@ -764,7 +764,7 @@ namespace CALVAVO.Model
                         }
 
                         // Create the Pess Control Inputs and add it 
-                        Owner pressControlInputsBlockProperties = CreateDefaultBlockProperties(defaultDescriptor, modeLocation);
+                        Owner pressControlInputsBlockProperties = CreateDefaultBlockProperties(defaultDescriptor, inputsLocation);
                         Block pressControlInputsBlock = AddNewFunctionalBlock(defaultDescriptor, pressControlInputsBlockProperties);
 
                         // Here PressInputsFunctionBlock is assigned right after the Connecting
@@ -784,7 +784,7 @@ namespace CALVAVO.Model
                     }
                 }
             }
-            return function;
+            return spotFound;
         }
     }
 }
