@@ -236,13 +236,13 @@ namespace CALVAVO.Model
         /// <param name="pressControlFB"></param>
         private void CreateModeFunctionBlock(ref PressControl pressControlFB)
         {
-            var Location = pressControlFB.Location;
+            var pressControlLocation = pressControlFB.Location;
             var location = new GridPlacement();
-            location.Page = Location.Page;
-            location.Row = Location.Row;
+            location.Page = pressControlLocation.Page;
+            location.Row = pressControlLocation.Row;
             // The mode block goes one column to the left in the same row. At the default (4, 2)
             // that is (4, 1).
-            location.Column = Location.Column - 1;
+            location.Column = pressControlLocation.Column - 1;
             var properties = CreateDefaultBlockProperties(Mode.FamilyDescriptor, location);
             var ModeFB = AddNewFunctionalBlock(Mode.FamilyDescriptor, properties);
             // The state is set to Connecting here. The inputs are wired later by
@@ -261,13 +261,13 @@ namespace CALVAVO.Model
         /// <param name="pressControlFB"></param>
         private void CreatePressInputsFunctionBlock(ref PressControl pressControlFB)
         {
-            var Location = pressControlFB.Location;
+            var pressControlLocation = pressControlFB.Location;
             var location = new GridPlacement();
-            location.Page = Location.Page;
+            location.Page = pressControlLocation.Page;
             // The inputs block goes one row up and one column to the left. At the default (4, 2)
             // that is (3, 1).
-            location.Row = Location.Row - 1;
-            location.Column = Location.Column - 1;
+            location.Row = pressControlLocation.Row - 1;
+            location.Column = pressControlLocation.Column - 1;
             BlockElementDescriptor pressControlInputsDescriptor = PressControlInputsWithSQS.FamilyDescriptor;
             // The SQS variant is the default. The plain variant is used only when the base module
             // explicitly reports that it is not expandable; a null IsExpandable keeps the SQS
@@ -380,7 +380,7 @@ namespace CALVAVO.Model
             else if (targetElement.Type == ElementType.SAFETY_INPUT_ISD_DEVICE)
             {
                 // Handle multiple ISDs setting auto config and/or powerup ack on both ISDs vice just one
-                int IsISDDeviceSelected = 0;
+                int isdChanges = 0;
                 var OldISDChannel = targetElement.Properties.ISDChannel;
                 var NewISDChannel = newProperties.ISDChannel;
                 ISDDevice targetISDDevice = targetElement as ISDDevice;
@@ -391,7 +391,7 @@ namespace CALVAVO.Model
                     if (targetISDDevice != null)
                     {
                         UpdateIsds(OldISDChannel.Autoconfig, NewISDChannel.Autoconfig, targetISDDevice, OldISDChannel.PowerupAckRequired, NewISDChannel.PowerupAckRequired);
-                        IsISDDeviceSelected = 1;
+                        isdChanges = 1;
                     }
                 }
                 // The project-wide ISD settings mirror the last values applied. Each field that
@@ -399,20 +399,20 @@ namespace CALVAVO.Model
                 if (_AutoConfig != NewISDChannel.Autoconfig)
                 {
                     _AutoConfig = NewISDChannel.Autoconfig;
-                    IsISDDeviceSelected = 1;
+                    isdChanges = 1;
                 }
                 if (_ReversedOrder != NewISDChannel.ReversedOrder)
                 {
                     _ReversedOrder = NewISDChannel.ReversedOrder;
-                    IsISDDeviceSelected = 1;
+                    isdChanges = 1;
                 }
                 if (_PowerupAck != NewISDChannel.PowerupAckRequired)
                 {
                     _PowerupAck = NewISDChannel.PowerupAckRequired;
-                    IsISDDeviceSelected = 1;
+                    isdChanges = 1;
                 }
                 // At most one change is added, however many ISD fields differed.
-                handledChanges += IsISDDeviceSelected;
+                handledChanges += isdChanges;
             } // else if ISD parameter possibly changed
             return handledChanges;
         }
@@ -826,7 +826,7 @@ namespace CALVAVO.Model
             var Results = new ResultSet<CircuitDefinition>();
             Property.Owner Properties = null;
             Terminals.Owner Terminals = null;
-            User Terminal = null;
+            User terminalUser = null;
             if (ParentModule == null)
             {
                 return Results;
@@ -840,7 +840,7 @@ namespace CALVAVO.Model
             {
                 return Results;
             }
-            Terminal = (Element as IUser).TerminalUser;
+            terminalUser = (Element as IUser).TerminalUser;
             Properties = Element.Properties;
             // A safety output's circuit cannot be changed, so only its current circuit is offered.
             if (Element is SafetyOutput)
@@ -853,7 +853,7 @@ namespace CALVAVO.Model
                 var Valid = false;
                 // A circuit is offered only when its terminals fit for this element and the
                 // circuit rules allow it.
-                if ((Terminals.WillCircuitFit(Circuit, Terminal) == true) && (Rules.Circuits.Case_NNNN_CanCircuitDefinitionBeUsed(Element, Circuit) == RulingType.VALID))
+                if ((Terminals.WillCircuitFit(Circuit, terminalUser) == true) && (Rules.Circuits.Case_NNNN_CanCircuitDefinitionBeUsed(Element, Circuit) == RulingType.VALID))
                 {
                     Valid = true;
                 }
