@@ -43,20 +43,20 @@ namespace CALVAVO.Model
                                 var pce = primarySource.Node.Owner.Parent;
                                 // The record passed to SetAVMInfo here has a single name and its
                                 // bit index, taken from the output just wired into the AVM input.
-                                Property.ClosedLoopOutputs pro = pce.Properties.ClosedLoopOutputs;
+                                Property.ClosedLoopOutputs closedLoopOutputs = pce.Properties.ClosedLoopOutputs;
                                 List<string> names = new List<string>();
 
                                 // Set connected Safety Output Name
                                 names.Add(outputNode.Owner.Name.Value);
 
                                 // Set connected Safety Output Index Value
-                                Element.Base iBlock2 = outputNode.Owner.Parent;
+                                Element.Base sourceElement = outputNode.Owner.Parent;
                                 // The bit index is stored against the output's name. The press
                                 // control can then look up the feedback bit by name.
-                                int index = BitIndexes.GetBitIndexViaElement(iBlock2);
+                                int index = BitIndexes.GetBitIndexViaElement(sourceElement);
                                 Dictionary<string, int> indexes = new Dictionary<string, int>();
                                 indexes[outputNode.Owner.Name.Value] = index;
-                                pro.SetAVMInfo(primarySource.Node.Type, names, indexes);
+                                closedLoopOutputs.SetAVMInfo(primarySource.Node.Type, names, indexes);
                             }
                         }
                     }
@@ -77,7 +77,7 @@ namespace CALVAVO.Model
                     var AVMSources = inputNode.Owner.InputNodeAVM.ConnectedSources;
                     if (AVMSources.Count > 0)
                     {
-                        var pro = outputNode.Owner.Parent.Properties.ClosedLoopOutputs;
+                        var closedLoopOutputs = outputNode.Owner.Parent.Properties.ClosedLoopOutputs;
                         List<string> names = new List<string>();
                         Dictionary<string, int> indexes = new Dictionary<string, int>();
 
@@ -97,7 +97,7 @@ namespace CALVAVO.Model
                         // The press control output's node type is passed as the key. It tells
                         // SetAVMInfo which of the press control's outputs this feedback belongs
                         // to.
-                        pro.SetAVMInfo(outputNode.Type, names, indexes);
+                        closedLoopOutputs.SetAVMInfo(outputNode.Type, names, indexes);
                     }
                 }
             }
@@ -338,13 +338,13 @@ namespace CALVAVO.Model
                             {
                                 //we found a valid closed loop configuration...
                                 var pce = primarySource.Node.Owner.Parent;
-                                Property.ClosedLoopOutputs pro = pce.Properties.ClosedLoopOutputs;
+                                Property.ClosedLoopOutputs closedLoopOutputs = pce.Properties.ClosedLoopOutputs;
                                 List<string> names = new List<string>();
 
                                 names.Add(outputNode.Owner.Name.Value);
                                 // Only names are passed. Indexes recorded at connect time are
                                 // keyed by name, so the name is enough to identify the entry.
-                                pro.RemoveAVMInfoAfterDisconnect(primarySource.Node.Type, names);
+                                closedLoopOutputs.RemoveAVMInfoAfterDisconnect(primarySource.Node.Type, names);
                             }
                         }
                     }
@@ -363,7 +363,7 @@ namespace CALVAVO.Model
                         var AVMSources = inputNode.Owner.InputNodeAVM.ConnectedSources;
                         if (AVMSources.Count > 0)
                         {
-                            var pro = outputNode.Owner.Parent.Properties.ClosedLoopOutputs;
+                            var closedLoopOutputs = outputNode.Owner.Parent.Properties.ClosedLoopOutputs;
                             List<string> names = new List<string>();
 
                             foreach (var source in AVMSources)
@@ -371,7 +371,7 @@ namespace CALVAVO.Model
                                 names.Add(source.Node.Owner.Name.Value);
                             }
 
-                            pro.RemoveAVMInfoAfterDisconnect(outputNode.Type, names);
+                            closedLoopOutputs.RemoveAVMInfoAfterDisconnect(outputNode.Type, names);
                         }
                     }
                 }
