@@ -273,7 +273,7 @@ namespace CALVAVO.Model
                 actualProperties.InputClass.Value = revisedProperties.InputClass.Value;
                 propertiesCount++;
             }
-            // INPUT_CLASS is checked twice, at 246 and 256. If it changes, propertiesCount goes up
+            // INPUT_CLASS is checked twice, above and below. If it changes, propertiesCount goes up
             // by two for that one setting.
             if (IsPropertyChanging(actualProperties, revisedProperties, PropertyType.SELECTION_FUNCTION_BLOCK))
             {
@@ -381,7 +381,7 @@ namespace CALVAVO.Model
                 actualProperties.InputSelector.Value = revisedProperties.InputSelector.Value;
                 propertiesCount++;
             }
-            // SAFETY_OUTPUT is applied again here, and MUTING_MODE again at 371. A change to
+            // SAFETY_OUTPUT is applied again here, and MUTING_MODE again below. A change to
             // either adds two to the returned count.
             if (IsPropertyChanging(actualProperties, revisedProperties, PropertyType.SELECTION_SAFETY_OUTPUT))
             {

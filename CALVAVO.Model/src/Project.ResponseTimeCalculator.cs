@@ -15,7 +15,7 @@ namespace CALVAVO.Model
         {
             #region Constants
             /// <summary>
-            /// All timing constants are in milliseconds and feed the formula properties below.
+            /// All timing constants are in microseconds and feed the formula properties below.
             /// </summary>
             public const double SIST = 666;
             public const double SOST = 720;
@@ -42,8 +42,8 @@ namespace CALVAVO.Model
             /// </summary>
             public readonly int FB, OB, IM, OM, DFB;
             /// <summary>
-            /// Create passes these as TotalMilliseconds * 1000, so they are a thousand times the
-            /// millisecond value, unlike the millisecond constants.
+            /// Create passes these as TotalMilliseconds * 1000, so they are in microseconds, like the
+            /// constants.
             /// </summary>
             public readonly double Debounce, OFFDelay;
             /// <summary>
