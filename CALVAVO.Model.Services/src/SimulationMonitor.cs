@@ -21,11 +21,11 @@ namespace CALVAVO.Model.Services
 		public override void UpdateMonitor(ulong controllerElapsedMsec, ControlModeType controlMode, BitArrayData newBitArrayData, BitArray newStatusOutputsData)
 		{
 			CALVAVO.Model.Element.Base source = null;
-			bool bitState2 = false;
-			bool bitState3 = false;
-			bool bitState4 = false;
-			bool bitState5 = false;
-			bool bitState6 = false;
+			bool controlBitState = false;
+			bool liveBitState = false;
+			bool alternate1BitState = false;
+			bool alternate2BitState = false;
+			bool alternate3BitState = false;
 			int removeIndex_LockoutStates = 0;
 			if (newBitArrayData == null)
 			{
@@ -109,12 +109,12 @@ namespace CALVAVO.Model.Services
 			{
 				if (safetyOutputTracker.IsEnabled)
 				{
-					bitState2 = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_CONTROL, safetyOutputTracker.BitIndex);
-					bitState3 = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_LIVE, safetyOutputTracker.BitIndex);
-					bitState4 = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_ALTERNATE1, safetyOutputTracker.BitIndex);
-					bitState5 = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_ALTERNATE2, safetyOutputTracker.BitIndex);
-					bitState6 = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_ALTERNATE3, safetyOutputTracker.BitIndex);
-					bool bitState = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_ALTERNATE0, safetyOutputTracker.BitIndex);
+					controlBitState = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_CONTROL, safetyOutputTracker.BitIndex);
+					liveBitState = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_LIVE, safetyOutputTracker.BitIndex);
+					alternate1BitState = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_ALTERNATE1, safetyOutputTracker.BitIndex);
+					alternate2BitState = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_ALTERNATE2, safetyOutputTracker.BitIndex);
+					alternate3BitState = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_ALTERNATE3, safetyOutputTracker.BitIndex);
+					bool alternate0BitState = newBitArrayData.GetBitState(BitArrayData.BIT_ARRAY_ID_ALTERNATE0, safetyOutputTracker.BitIndex);
 					// Override states are rebuilt from scratch on every cycle. Input latches are
 					// cleared before new overrides are set and are latched again only after the
 					// contributor walk below.
@@ -122,7 +122,7 @@ namespace CALVAVO.Model.Services
 					// The ALTERNATE0 bit means the output is faulted, and it takes priority over
 					// every other bit. When a fault-reset input is wired, its first source is
 					// marked ready so the display points at the way out of the fault.
-					if (bitState)
+					if (alternate0BitState)
 					{
 						safetyOutputTracker.OutputState = TrackerStateType.FAULT;
 						if (safetyOutputTracker.SafetyOutput.Properties.InputNodeFaultReset.ConnectedSourcesCount > 0)
@@ -138,15 +138,15 @@ namespace CALVAVO.Model.Services
 						// and live on means an on-delay is running. These checks must come before
 						// the plain control-bit test, or a pending delay would show as simply on
 						// or off.
-						if (bitState2 && !bitState3 && bitState4)
+						if (controlBitState && !liveBitState && alternate1BitState)
 						{
 							safetyOutputTracker.OutputState = TrackerStateType.SAFETY_OUTPUT_OFF_DELAY_PENDING;
 						}
-						else if (!bitState2 && bitState3 && bitState4)
+						else if (!controlBitState && liveBitState && alternate1BitState)
 						{
 							safetyOutputTracker.OutputState = TrackerStateType.SAFETY_OUTPUT_ON_DELAY_PENDING;
 						}
-						else if (bitState2)
+						else if (controlBitState)
 						{
 							safetyOutputTracker.OutputState = TrackerStateType.SAFETY_OUTPUT_ON;
 						}
@@ -156,7 +156,7 @@ namespace CALVAVO.Model.Services
 							// The output is off while its live bit is on, so the first latch-reset
 							// source is shown as ready. A reset-enable source is shown as ready
 							// too, but only when it is a physical element.
-							if (bitState3 && (safetyOutputTracker.SafetyOutput.Properties.InputNodeLatchReset.ConnectedSources.Count > 0))
+							if (liveBitState && (safetyOutputTracker.SafetyOutput.Properties.InputNodeLatchReset.ConnectedSources.Count > 0))
 							{
 								source = safetyOutputTracker.SafetyOutput.Properties.InputNodeLatchReset.ConnectedSources[0].Node.Owner.Parent;
 								safetyOutputTracker.SetInputOverrideState(source, TrackerStateType.INPUT_READY);
@@ -175,9 +175,9 @@ namespace CALVAVO.Model.Services
 					// contributing to this output gets a tracker state.
 					foreach (InputNode inputNode in safetyOutputTracker.SafetyOutput.Properties.InputNodes)
 					{
-						foreach (InputNode.Source source2 in inputNode.ConnectedSources)
+						foreach (InputNode.Source connectedSource in inputNode.ConnectedSources)
 						{
-							RecurseSafetyOutputContributors(newBitArrayData, safetyOutputTracker, source2.Node.Owner.Parent);
+							RecurseSafetyOutputContributors(newBitArrayData, safetyOutputTracker, connectedSource.Node.Owner.Parent);
 						}
 					}
 					safetyOutputTracker.LatchAllInputStates();
@@ -247,35 +247,35 @@ namespace CALVAVO.Model.Services
 			{
 				if (_BitArrayTimeStamps.Count <= 0)
 				{
-					BitArrayData item = new BitArrayData();
-					BitArray item2 = new BitArray(_CachedStatusOutputsData.ArrayLength);
-					item.Copy(newBitArrayData);
-					item2.Copy(newStatusOutputsData);
+					BitArrayData bitArrayDataCopy = new BitArrayData();
+					BitArray statusOutputsDataCopy = new BitArray(_CachedStatusOutputsData.ArrayLength);
+					bitArrayDataCopy.Copy(newBitArrayData);
+					statusOutputsDataCopy.Copy(newStatusOutputsData);
 					_BitArrayTimeStamps.Add(_ControllerElapsedMsec);
-					_BitArrayDataLog.Add(item);
-					_StatusOutputsDataLog.Add(item2);
+					_BitArrayDataLog.Add(bitArrayDataCopy);
+					_StatusOutputsDataLog.Add(statusOutputsDataCopy);
 				}
 				else
 				{
 					if (!_CachedBitArrayData.DoesMatch(newBitArrayData) || !_CachedStatusOutputsData.DoesMatch(newStatusOutputsData))
 					{
-						BitArrayData item3 = new BitArrayData();
-						BitArray item4 = new BitArray(_CachedStatusOutputsData.ArrayLength);
-						item3.Copy(newBitArrayData);
-						item4.Copy(newStatusOutputsData);
+						BitArrayData bitArrayDataCopy = new BitArrayData();
+						BitArray statusOutputsDataCopy = new BitArray(_CachedStatusOutputsData.ArrayLength);
+						bitArrayDataCopy.Copy(newBitArrayData);
+						statusOutputsDataCopy.Copy(newStatusOutputsData);
 						_BitArrayTimeStamps.Add(_ControllerElapsedMsec);
-						_BitArrayDataLog.Add(item3);
-						_StatusOutputsDataLog.Add(item4);
+						_BitArrayDataLog.Add(bitArrayDataCopy);
+						_StatusOutputsDataLog.Add(statusOutputsDataCopy);
 					}
 				}
 				// Same capping rule as the lockout log. All three parallel lists are trimmed
 				// together so their indices stay aligned.
-				int num = System.Convert.ToInt32(_BitArrayTimeStamps.Count - MAXIMUM_LOG_ENTRIES);
-				if (num > 0)
+				int removeCount = System.Convert.ToInt32(_BitArrayTimeStamps.Count - MAXIMUM_LOG_ENTRIES);
+				if (removeCount > 0)
 				{
-					_BitArrayTimeStamps.RemoveRange(0, num);
-					_BitArrayDataLog.RemoveRange(0, num);
-					_StatusOutputsDataLog.RemoveRange(0, num);
+					_BitArrayTimeStamps.RemoveRange(0, removeCount);
+					_BitArrayDataLog.RemoveRange(0, removeCount);
+					_StatusOutputsDataLog.RemoveRange(0, removeCount);
 				}
 			}
 			// These caches are the baseline for the next cycle's transition computations and match
@@ -288,26 +288,26 @@ namespace CALVAVO.Model.Services
 		{
 			foreach (ConnectionPoint connectionPoint in _ConnectionPoints)
 			{
-				BitTransitionType bitTransitionType = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_CONTROL, connectionPoint.BitIndex);
-				BitTransitionType bitTransitionType2 = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_LIVE, connectionPoint.BitIndex);
-				BitTransitionType bitTransitionType3 = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_ALTERNATE0, connectionPoint.BitIndex);
-				BitTransitionType bitTransitionType4 = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_ALTERNATE1, connectionPoint.BitIndex);
-				BitTransitionType bitTransitionType5 = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_ALTERNATE2, connectionPoint.BitIndex);
-				BitTransitionType bitTransitionType6 = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_ALTERNATE3, connectionPoint.BitIndex);
+				BitTransitionType controlBitTransitionType = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_CONTROL, connectionPoint.BitIndex);
+				BitTransitionType liveBitTransitionType = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_LIVE, connectionPoint.BitIndex);
+				BitTransitionType alternate0BitTransitionType = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_ALTERNATE0, connectionPoint.BitIndex);
+				BitTransitionType alternate1BitTransitionType = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_ALTERNATE1, connectionPoint.BitIndex);
+				BitTransitionType alternate2BitTransitionType = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_ALTERNATE2, connectionPoint.BitIndex);
+				BitTransitionType alternate3BitTransitionType = _CachedBitArrayData.ComputeNewBitState(newBitArrayData, BitArrayData.BIT_ARRAY_ID_ALTERNATE3, connectionPoint.BitIndex);
 				// For elements that implement IManualReset, the ALTERNATE2 bit is forced off in
 				// the caller's data and treated as unchanged. Because the modified data is copied
 				// into the cache at the end of UpdateMonitor, this bit never produces a transition
 				// for these elements.
-				if ((connectionPoint.Element is IManualReset) && (bitTransitionType5 != BitTransitionType.BIT_SAME_OFF))
+				if ((connectionPoint.Element is IManualReset) && (alternate2BitTransitionType != BitTransitionType.BIT_SAME_OFF))
 				{
 					newBitArrayData.SetBitState(BitArrayData.BIT_ARRAY_ID_ALTERNATE2, connectionPoint.BitIndex, false);
-					bitTransitionType5 = BitTransitionType.BIT_SAME_OFF;
+					alternate2BitTransitionType = BitTransitionType.BIT_SAME_OFF;
 				}
-				bool flag = false;
+				bool terminalInjected = false;
 				// Element and connection events are raised only when at least one of the six bits
 				// changed. The latch cleanup, the safety output terminal handling and the timer
 				// update below still run on every cycle.
-				if (BitChangedState(bitTransitionType) || BitChangedState(bitTransitionType2) || BitChangedState(bitTransitionType3) || BitChangedState(bitTransitionType4) || BitChangedState(bitTransitionType5) || BitChangedState(bitTransitionType6))
+				if (BitChangedState(controlBitTransitionType) || BitChangedState(liveBitTransitionType) || BitChangedState(alternate0BitTransitionType) || BitChangedState(alternate1BitTransitionType) || BitChangedState(alternate2BitTransitionType) || BitChangedState(alternate3BitTransitionType))
 				{
 					OperatingStateType operatingState = OperatingStateType.OFF;
 					if (connectionPoint.Element is Block)
@@ -317,14 +317,14 @@ namespace CALVAVO.Model.Services
 							// For PressControl, a set ALTERNATE0 bit overrides ON with FAULT. A
 							// lockout log record is raised only on the cycle in which that bit
 							// turns on.
-							if (BitIsOnOrTurnedOn(bitTransitionType) || BitIsOnOrTurnedOn(bitTransitionType4) || BitIsOnOrTurnedOn(bitTransitionType5) || BitIsOnOrTurnedOn(bitTransitionType6))
+							if (BitIsOnOrTurnedOn(controlBitTransitionType) || BitIsOnOrTurnedOn(alternate1BitTransitionType) || BitIsOnOrTurnedOn(alternate2BitTransitionType) || BitIsOnOrTurnedOn(alternate3BitTransitionType))
 							{
 								operatingState = OperatingStateType.ON;
 							}
-							if (BitIsOnOrTurnedOn(bitTransitionType3))
+							if (BitIsOnOrTurnedOn(alternate0BitTransitionType))
 							{
 								operatingState = OperatingStateType.FAULT;
-								if (bitTransitionType3 == BitTransitionType.BIT_CHANGED_ON)
+								if (alternate0BitTransitionType == BitTransitionType.BIT_CHANGED_ON)
 								{
 									FireEvent_StateChangedLockoutLogRecords(new System.Collections.Generic.List<FaultLogRecord>
 									{
@@ -333,7 +333,7 @@ namespace CALVAVO.Model.Services
 								}
 							}
 						}
-						else if (BitIsOnOrTurnedOn(bitTransitionType))
+						else if (BitIsOnOrTurnedOn(controlBitTransitionType))
 						{
 							operatingState = OperatingStateType.ON;
 						}
@@ -342,20 +342,20 @@ namespace CALVAVO.Model.Services
 					{
 						// When ALTERNATE0 turns off, an empty lockout record list is raised, which
 						// marks the end of the fault.
-						if (bitTransitionType3 == BitTransitionType.BIT_CHANGED_OFF)
+						if (alternate0BitTransitionType == BitTransitionType.BIT_CHANGED_OFF)
 						{
 							FireEvent_StateChangedLockoutLogRecords(new System.Collections.Generic.List<FaultLogRecord>());
 						}
-						if (BitIsOnOrTurnedOn(bitTransitionType3))
+						if (BitIsOnOrTurnedOn(alternate0BitTransitionType))
 						{
 							operatingState = OperatingStateType.FAULT;
 							// When a safety output enters a fault, its terminal is driven inactive
 							// and a fault record is raised with the module's slot number. The slot
 							// number is cast to byte, so values above 255 wrap around.
-							if ((connectionPoint.Element is SafetyOutput) && (bitTransitionType3 == BitTransitionType.BIT_CHANGED_ON))
+							if ((connectionPoint.Element is SafetyOutput) && (alternate0BitTransitionType == BitTransitionType.BIT_CHANGED_ON))
 							{
 								InjectSafetyOutputTerminalStateChange(connectionPoint.Element as SafetyOutput, TrackerStateType.INPUT_INACTIVE);
-								flag = true;
+								terminalInjected = true;
 								int slotNumber = connectionPoint.Element.Properties.Module.Value.SlotNumber;
 								FireEvent_StateChangedLockoutLogRecords(new System.Collections.Generic.List<FaultLogRecord>
 								{
@@ -363,13 +363,13 @@ namespace CALVAVO.Model.Services
 								});
 							}
 						}
-						else if (BitIsOnOrTurnedOn(bitTransitionType))
+						else if (BitIsOnOrTurnedOn(controlBitTransitionType))
 						{
 							// A MutingSensorPair is ON only when both the control bit and the
 							// ALTERNATE1 bit are on.
 							if (connectionPoint.Element is MutingSensorPair)
 							{
-								if (BitIsOnOrTurnedOn(bitTransitionType4))
+								if (BitIsOnOrTurnedOn(alternate1BitTransitionType))
 								{
 									operatingState = OperatingStateType.ON;
 								}
@@ -377,18 +377,18 @@ namespace CALVAVO.Model.Services
 							else
 							{
 								operatingState = OperatingStateType.ON;
-								if ((connectionPoint.Element is SafetyOutput) && (bitTransitionType == BitTransitionType.BIT_CHANGED_ON))
+								if ((connectionPoint.Element is SafetyOutput) && (controlBitTransitionType == BitTransitionType.BIT_CHANGED_ON))
 								{
 									InjectSafetyOutputTerminalStateChange(connectionPoint.Element as SafetyOutput, TrackerStateType.INPUT_ACTIVE);
-									flag = true;
+									terminalInjected = true;
 								}
 							}
 						}
-						else if (BitIsOnOrTurnedOn(bitTransitionType4))
+						else if (BitIsOnOrTurnedOn(alternate1BitTransitionType))
 						{
 							if (connectionPoint.Element is MutingSensorPair)
 							{
-								if (BitIsOnOrTurnedOn(bitTransitionType))
+								if (BitIsOnOrTurnedOn(controlBitTransitionType))
 								{
 									operatingState = OperatingStateType.ON;
 								}
@@ -396,51 +396,51 @@ namespace CALVAVO.Model.Services
 							else if (connectionPoint.Element is SafetyOutput)
 							{
 								operatingState = OperatingStateType.ON;
-								if (bitTransitionType4 == BitTransitionType.BIT_CHANGED_ON)
+								if (alternate1BitTransitionType == BitTransitionType.BIT_CHANGED_ON)
 								{
 									InjectSafetyOutputTerminalStateChange(connectionPoint.Element as SafetyOutput, TrackerStateType.INPUT_ACTIVE);
-									flag = true;
+									terminalInjected = true;
 								}
 							}
 						}
-						else if (BitIsOnOrTurnedOn(bitTransitionType5))
+						else if (BitIsOnOrTurnedOn(alternate2BitTransitionType))
 						{
 							if (connectionPoint.Element is SafetyOutput)
 							{
 								operatingState = OperatingStateType.ON;
-								if (bitTransitionType5 == BitTransitionType.BIT_CHANGED_ON)
+								if (alternate2BitTransitionType == BitTransitionType.BIT_CHANGED_ON)
 								{
 									InjectSafetyOutputTerminalStateChange(connectionPoint.Element as SafetyOutput, TrackerStateType.INPUT_ACTIVE);
-									flag = true;
+									terminalInjected = true;
 								}
 							}
 						}
-						else if (BitIsOnOrTurnedOn(bitTransitionType6) && (connectionPoint.Element is SafetyOutput))
+						else if (BitIsOnOrTurnedOn(alternate3BitTransitionType) && (connectionPoint.Element is SafetyOutput))
 						{
 							operatingState = OperatingStateType.ON;
-							if (bitTransitionType6 == BitTransitionType.BIT_CHANGED_ON)
+							if (alternate3BitTransitionType == BitTransitionType.BIT_CHANGED_ON)
 							{
 								InjectSafetyOutputTerminalStateChange(connectionPoint.Element as SafetyOutput, TrackerStateType.INPUT_ACTIVE);
-								flag = true;
+								terminalInjected = true;
 							}
 						}
 					}
 					// Live mode overrides any state chosen above, including FAULT. It is computed
 					// from the element type and the bit combination.
-					if (ElementIsInLiveMode(connectionPoint.Element, bitTransitionType, bitTransitionType2, bitTransitionType3, bitTransitionType4, bitTransitionType5, bitTransitionType6))
+					if (ElementIsInLiveMode(connectionPoint.Element, controlBitTransitionType, liveBitTransitionType, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType))
 					{
 						operatingState = OperatingStateType.LIVE;
 					}
 					// An Input whose control bit is off but whose live bit is on is shown as
 					// starting up rather than off.
-					if ((operatingState == OperatingStateType.OFF) && (connectionPoint.Element is Input) && BitIsOnOrTurnedOn(bitTransitionType2) && BitIsOffOrTurnedOff(bitTransitionType))
+					if ((operatingState == OperatingStateType.OFF) && (connectionPoint.Element is Input) && BitIsOnOrTurnedOn(liveBitTransitionType) && BitIsOffOrTurnedOff(controlBitTransitionType))
 					{
 						operatingState = OperatingStateType.STARTUP;
 					}
-					FireEvent_StateChangedElement(connectionPoint.Element, operatingState, BitIsOnOrTurnedOn(bitTransitionType), BitIsOnOrTurnedOn(bitTransitionType2), BitIsOnOrTurnedOn(bitTransitionType3), BitIsOnOrTurnedOn(bitTransitionType4), BitIsOnOrTurnedOn(bitTransitionType5), BitIsOnOrTurnedOn(bitTransitionType6));
+					FireEvent_StateChangedElement(connectionPoint.Element, operatingState, BitIsOnOrTurnedOn(controlBitTransitionType), BitIsOnOrTurnedOn(liveBitTransitionType), BitIsOnOrTurnedOn(alternate0BitTransitionType), BitIsOnOrTurnedOn(alternate1BitTransitionType), BitIsOnOrTurnedOn(alternate2BitTransitionType), BitIsOnOrTurnedOn(alternate3BitTransitionType));
 					if (connectionPoint.ConnectionsFromControlBit.Count > 0)
 					{
-						if (bitTransitionType == BitTransitionType.BIT_CHANGED_ON)
+						if (controlBitTransitionType == BitTransitionType.BIT_CHANGED_ON)
 						{
 							FireEvent_StateChangedConnections(connectionPoint.ConnectionsFromControlBit, OperatingStateType.ON);
 							// The connection point is latched when the control bit turns on. A
@@ -448,7 +448,7 @@ namespace CALVAVO.Model.Services
 							// off.
 							connectionPoint.Latch();
 						}
-						else if (bitTransitionType == BitTransitionType.BIT_CHANGED_OFF)
+						else if (controlBitTransitionType == BitTransitionType.BIT_CHANGED_OFF)
 						{
 							FireEvent_StateChangedConnections(connectionPoint.ConnectionsFromControlBit, OperatingStateType.OFF);
 						}
@@ -467,33 +467,33 @@ namespace CALVAVO.Model.Services
 					}
 					if (connectionPoint.ConnectionsFromAlternate1Bit.Count > 0)
 					{
-						if (bitTransitionType4 == BitTransitionType.BIT_CHANGED_ON)
+						if (alternate1BitTransitionType == BitTransitionType.BIT_CHANGED_ON)
 						{
 							FireEvent_StateChangedConnections(connectionPoint.ConnectionsFromAlternate1Bit, OperatingStateType.ON);
 						}
-						else if (bitTransitionType4 == BitTransitionType.BIT_CHANGED_OFF)
+						else if (alternate1BitTransitionType == BitTransitionType.BIT_CHANGED_OFF)
 						{
 							FireEvent_StateChangedConnections(connectionPoint.ConnectionsFromAlternate1Bit, OperatingStateType.OFF);
 						}
 					}
 					if (connectionPoint.ConnectionsFromAlternate2Bit.Count > 0)
 					{
-						if (bitTransitionType5 == BitTransitionType.BIT_CHANGED_ON)
+						if (alternate2BitTransitionType == BitTransitionType.BIT_CHANGED_ON)
 						{
 							FireEvent_StateChangedConnections(connectionPoint.ConnectionsFromAlternate2Bit, OperatingStateType.ON);
 						}
-						else if (bitTransitionType5 == BitTransitionType.BIT_CHANGED_OFF)
+						else if (alternate2BitTransitionType == BitTransitionType.BIT_CHANGED_OFF)
 						{
 							FireEvent_StateChangedConnections(connectionPoint.ConnectionsFromAlternate2Bit, OperatingStateType.OFF);
 						}
 					}
 					if (connectionPoint.ConnectionsFromAlternate3Bit.Count > 0)
 					{
-						if (bitTransitionType6 == BitTransitionType.BIT_CHANGED_ON)
+						if (alternate3BitTransitionType == BitTransitionType.BIT_CHANGED_ON)
 						{
 							FireEvent_StateChangedConnections(connectionPoint.ConnectionsFromAlternate3Bit, OperatingStateType.ON);
 						}
-						else if (bitTransitionType6 == BitTransitionType.BIT_CHANGED_OFF)
+						else if (alternate3BitTransitionType == BitTransitionType.BIT_CHANGED_OFF)
 						{
 							FireEvent_StateChangedConnections(connectionPoint.ConnectionsFromAlternate3Bit, OperatingStateType.OFF);
 						}
@@ -501,7 +501,7 @@ namespace CALVAVO.Model.Services
 				}
 				// A latch that has finished while the control bit stays off is cleared here, on
 				// any cycle, even when no bit changed.
-				if ((bitTransitionType == BitTransitionType.BIT_SAME_OFF) && (connectionPoint.LatchState == ConnectionPoint.LatchStateType.FINISHED))
+				if ((controlBitTransitionType == BitTransitionType.BIT_SAME_OFF) && (connectionPoint.LatchState == ConnectionPoint.LatchStateType.FINISHED))
 				{
 					connectionPoint.ResetLatch();
 					FireEvent_StateChangedConnections(connectionPoint.ConnectionsFromControlBit, OperatingStateType.OFF);
@@ -509,28 +509,28 @@ namespace CALVAVO.Model.Services
 				// This drives the safety output terminal only if no injection happened earlier in
 				// this cycle, so the terminal gets at most one injection per cycle. On the forced
 				// initial pass, every safety output is driven to its current control state.
-				if ((connectionPoint.Element is SafetyOutput) && !flag)
+				if ((connectionPoint.Element is SafetyOutput) && !terminalInjected)
 				{
 					if (_ForceInitialSafetyOutputTerminalsUpdate)
 					{
-						if (BitIsOnOrTurnedOn(bitTransitionType))
+						if (BitIsOnOrTurnedOn(controlBitTransitionType))
 						{
 							InjectSafetyOutputTerminalStateChange(connectionPoint.Element as SafetyOutput, TrackerStateType.INPUT_ACTIVE);
-							flag = true;
+							terminalInjected = true;
 						}
 						else
 						{
 							InjectSafetyOutputTerminalStateChange(connectionPoint.Element as SafetyOutput, TrackerStateType.INPUT_INACTIVE);
-							flag = true;
+							terminalInjected = true;
 						}
 					}
-					else if (bitTransitionType == BitTransitionType.BIT_CHANGED_OFF)
+					else if (controlBitTransitionType == BitTransitionType.BIT_CHANGED_OFF)
 					{
 						InjectSafetyOutputTerminalStateChange(connectionPoint.Element as SafetyOutput, TrackerStateType.INPUT_INACTIVE);
-						flag = true;
+						terminalInjected = true;
 					}
 				}
-				UpdateTimerProgress(connectionPoint.Element, bitTransitionType, bitTransitionType2, bitTransitionType3, bitTransitionType4, bitTransitionType5, bitTransitionType6);
+				UpdateTimerProgress(connectionPoint.Element, controlBitTransitionType, liveBitTransitionType, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
 			}
 		}
 
@@ -540,11 +540,11 @@ namespace CALVAVO.Model.Services
 			{
 				// The element's position in FunctionBlocksOrder is used as the timer index. A
 				// MutingTHC always reports its timer, whether or not it is in live mode.
-				int? num = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
-				if (num != null)
+				int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+				if (functionBlockIndex != null)
 				{
 					ElementTimerType functionalBlockTimerType = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
-					uint fBTimerValue = SimulationInterop.GetFBTimerValue((uint)num.Value, functionalBlockTimerType);
+					uint fBTimerValue = SimulationInterop.GetFBTimerValue((uint)functionBlockIndex.Value, functionalBlockTimerType);
 					FireEvent_StateChangedTimer(element, (int)fBTimerValue, functionalBlockTimerType);
 					return;
 				}
@@ -553,36 +553,36 @@ namespace CALVAVO.Model.Services
 			{
 				if ((element is SolidStateSafetyOutput) || (element is RelaySafetyOutput))
 				{
-					int? num2 = new int?(_Project.SafetyOutputs.IndexOf((SafetyOutput)element));
-					if (num2 != null)
+					int? safetyOutputIndex = new int?(_Project.SafetyOutputs.IndexOf((SafetyOutput)element));
+					if (safetyOutputIndex != null)
 					{
-						uint outputDelayTimerValue = SimulationInterop.GetOutputDelayTimerValue((uint)num2.Value);
+						uint outputDelayTimerValue = SimulationInterop.GetOutputDelayTimerValue((uint)safetyOutputIndex.Value);
 						FireEvent_StateChangedTimer(element, (int)outputDelayTimerValue, ElementTimerType.DEFAULT_TIMER);
 						return;
 					}
 				}
 				else if (element is Delay)
 				{
-					int? num3 = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
-					if (num3 != null)
+					int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+					if (functionBlockIndex != null)
 					{
-						uint fBTimerValue2 = SimulationInterop.GetFBTimerValue((uint)num3.Value, ElementTimerType.DEFAULT_TIMER);
-						FireEvent_StateChangedTimer(element, (int)fBTimerValue2, ElementTimerType.DEFAULT_TIMER);
+						uint fBTimerValue = SimulationInterop.GetFBTimerValue((uint)functionBlockIndex.Value, ElementTimerType.DEFAULT_TIMER);
+						FireEvent_StateChangedTimer(element, (int)fBTimerValue, ElementTimerType.DEFAULT_TIMER);
 						return;
 					}
 				}
 				else if (element is OneShot)
 				{
-					int? num4 = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
-					if (num4 != null)
+					int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+					if (functionBlockIndex != null)
 					{
-						ElementTimerType functionalBlockTimerType2 = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
-						uint fBTimerValue3 = SimulationInterop.GetFBTimerValue((uint)num4.Value, functionalBlockTimerType2);
+						ElementTimerType functionalBlockTimerType = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
+						uint fBTimerValue = SimulationInterop.GetFBTimerValue((uint)functionBlockIndex.Value, functionalBlockTimerType);
 						// A OneShot reports its timer only when the value is nonzero. Otherwise
 						// control falls through and no timer event is raised.
-						if (fBTimerValue3 > 0U)
+						if (fBTimerValue > 0U)
 						{
-							FireEvent_StateChangedTimer(element, (int)fBTimerValue3, functionalBlockTimerType2);
+							FireEvent_StateChangedTimer(element, (int)fBTimerValue, functionalBlockTimerType);
 							return;
 						}
 					}
@@ -591,26 +591,26 @@ namespace CALVAVO.Model.Services
 				{
 					// Any other live-mode element is cast to FunctionBlock here. A live element
 					// that is not a function block would fail this cast.
-					int? num5 = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
-					if (num5 != null)
+					int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+					if (functionBlockIndex != null)
 					{
-						ElementTimerType functionalBlockTimerType3 = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
-						uint fBTimerValue4 = SimulationInterop.GetFBTimerValue((uint)num5.Value, functionalBlockTimerType3);
-						FireEvent_StateChangedTimer(element, (int)fBTimerValue4, functionalBlockTimerType3);
+						ElementTimerType functionalBlockTimerType = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
+						uint fBTimerValue = SimulationInterop.GetFBTimerValue((uint)functionBlockIndex.Value, functionalBlockTimerType);
+						FireEvent_StateChangedTimer(element, (int)fBTimerValue, functionalBlockTimerType);
 						return;
 					}
 				}
 			}
 			else if (element is EnablingDevice)
 			{
-				int? num6 = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
-				if (num6 != null)
+				int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+				if (functionBlockIndex != null)
 				{
-					ElementTimerType functionalBlockTimerType4 = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
-					uint fBTimerValue5 = SimulationInterop.GetFBTimerValue((uint)num6.Value, functionalBlockTimerType4);
-					if (fBTimerValue5 > 0U)
+					ElementTimerType functionalBlockTimerType = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
+					uint fBTimerValue = SimulationInterop.GetFBTimerValue((uint)functionBlockIndex.Value, functionalBlockTimerType);
+					if (fBTimerValue > 0U)
 					{
-						FireEvent_StateChangedTimer(element, (int)fBTimerValue5, functionalBlockTimerType4);
+						FireEvent_StateChangedTimer(element, (int)fBTimerValue, functionalBlockTimerType);
 					}
 				}
 			}
