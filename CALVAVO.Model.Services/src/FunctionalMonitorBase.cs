@@ -542,7 +542,7 @@ namespace CALVAVO.Model.Services
             BitTransitionType controlBitTransitionType;
             BitTransitionType liveBitTransitionType;
             BitTransitionType fault;
-            BitTransitionType pressControl;
+            BitTransitionType alternate3BitTransitionType;
             BitTransitionType alternate1BitTransitionType;
             BitTransitionType alternate2BitTransitionType;
             OperatingStateType newState;
@@ -701,7 +701,7 @@ namespace CALVAVO.Model.Services
                 #endregion
 
                 #region Compute the alternate3 bit conversion state - on and off events
-                pressControl = 
+                alternate3BitTransitionType = 
                     _CachedBitArrayData.ComputeNewBitState(
                         newBitArrayData,
                         BitArrayData.BIT_ARRAY_ID_ALTERNATE3, 
@@ -730,7 +730,7 @@ namespace CALVAVO.Model.Services
                     BitChangedState(fault) || 
                     BitChangedState(alternate1BitTransitionType) || 
                     BitChangedState(alternate2BitTransitionType) || 
-                    BitChangedState(pressControl))
+                    BitChangedState(alternate3BitTransitionType))
                 {
                     // OFF is the default. The branches below may raise it to ON or FAULT, and the
                     // LIVE and STARTUP checks can override it after that.
@@ -749,7 +749,7 @@ namespace CALVAVO.Model.Services
                             if (BitIsOnOrTurnedOn(controlBitTransitionType) || 
                                 BitIsOnOrTurnedOn(alternate1BitTransitionType) ||
                                 BitIsOnOrTurnedOn(alternate2BitTransitionType) ||
-                                BitIsOnOrTurnedOn(pressControl))
+                                BitIsOnOrTurnedOn(alternate3BitTransitionType))
                             {
                                 newState = OperatingStateType.ON;
                             }
@@ -867,7 +867,7 @@ namespace CALVAVO.Model.Services
                                 #endregion
                             }
                         }
-                        else if (BitIsOnOrTurnedOn(pressControl))
+                        else if (BitIsOnOrTurnedOn(alternate3BitTransitionType))
                         {
                             if (connectionPoint.Element is SafetyOutput)
                             {
@@ -875,7 +875,7 @@ namespace CALVAVO.Model.Services
                                 newState = OperatingStateType.ON;
 
                                 //temp hack - inject terminal events as module doesn't support the Isolated Safety Output type for e-stops
-                                if (pressControl == BitTransitionType.BIT_CHANGED_ON)
+                                if (alternate3BitTransitionType == BitTransitionType.BIT_CHANGED_ON)
                                 {
                                     InjectSafetyOutputTerminalStateChange(
                                         connectionPoint.Element as SafetyOutput,
@@ -897,7 +897,7 @@ namespace CALVAVO.Model.Services
                         fault, 
                         alternate1BitTransitionType,
                         alternate2BitTransitionType,
-                        pressControl))
+                        alternate3BitTransitionType))
                     {
                         newState = OperatingStateType.LIVE;
                     }
@@ -925,7 +925,7 @@ namespace CALVAVO.Model.Services
                         BitIsOnOrTurnedOn(fault),
                         BitIsOnOrTurnedOn(alternate1BitTransitionType),
                         BitIsOnOrTurnedOn(alternate2BitTransitionType),
-                        BitIsOnOrTurnedOn(pressControl));
+                        BitIsOnOrTurnedOn(alternate3BitTransitionType));
                     
 
                     #region Effect connection edge events
@@ -998,13 +998,13 @@ namespace CALVAVO.Model.Services
 
                     if (connectionPoint.ConnectionsFromAlternate3Bit.Count > 0)
                     {
-                        if (pressControl == BitTransitionType.BIT_CHANGED_ON)
+                        if (alternate3BitTransitionType == BitTransitionType.BIT_CHANGED_ON)
                         {
                             FireEvent_StateChangedConnections(
                                 connectionPoint.ConnectionsFromAlternate3Bit, 
                                 OperatingStateType.ON);
                         }
-                        else if (pressControl == BitTransitionType.BIT_CHANGED_OFF)
+                        else if (alternate3BitTransitionType == BitTransitionType.BIT_CHANGED_OFF)
                         {
                             FireEvent_StateChangedConnections(
                                 connectionPoint.ConnectionsFromAlternate3Bit, 
