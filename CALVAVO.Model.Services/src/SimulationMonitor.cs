@@ -540,7 +540,7 @@ namespace CALVAVO.Model.Services
 			{
 				// The element's position in FunctionBlocksOrder is used as the timer index. A
 				// MutingTHC always reports its timer, whether or not it is in live mode.
-				int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+				int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((CALVAVO.Model.Element.FunctionBlock)element));
 				if (functionBlockIndex != null)
 				{
 					ElementTimerType functionalBlockTimerType = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
@@ -563,7 +563,7 @@ namespace CALVAVO.Model.Services
 				}
 				else if (element is Delay)
 				{
-					int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+					int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((CALVAVO.Model.Element.FunctionBlock)element));
 					if (functionBlockIndex != null)
 					{
 						uint fBTimerValue = SimulationInterop.GetFBTimerValue((uint)functionBlockIndex.Value, ElementTimerType.DEFAULT_TIMER);
@@ -573,7 +573,7 @@ namespace CALVAVO.Model.Services
 				}
 				else if (element is OneShot)
 				{
-					int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+					int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((CALVAVO.Model.Element.FunctionBlock)element));
 					if (functionBlockIndex != null)
 					{
 						ElementTimerType functionalBlockTimerType = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
@@ -591,7 +591,7 @@ namespace CALVAVO.Model.Services
 				{
 					// Any other live-mode element is cast to FunctionBlock here. A live element
 					// that is not a function block would fail this cast.
-					int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+					int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((CALVAVO.Model.Element.FunctionBlock)element));
 					if (functionBlockIndex != null)
 					{
 						ElementTimerType functionalBlockTimerType = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
@@ -603,7 +603,7 @@ namespace CALVAVO.Model.Services
 			}
 			else if (element is EnablingDevice)
 			{
-				int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((Block)(CALVAVO.Model.Element.FunctionBlock)element));
+				int? functionBlockIndex = new int?(_Project.FunctionBlocksOrder.IndexOf((CALVAVO.Model.Element.FunctionBlock)element));
 				if (functionBlockIndex != null)
 				{
 					ElementTimerType functionalBlockTimerType = GetFunctionalBlockTimerType(element, alternate0BitTransitionType, alternate1BitTransitionType, alternate2BitTransitionType, alternate3BitTransitionType);
