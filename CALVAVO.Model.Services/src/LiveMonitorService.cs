@@ -898,10 +898,10 @@ namespace CALVAVO.Model.Services
         private int index;
         private int cmd;
 
-        public LiveChain(int i, int c)
+        public LiveChain(int index, int cmd)
         {
-            this.index = i;
-            this.cmd = c;
+            this.index = index;
+            this.cmd = cmd;
         }
 
         public int Index
