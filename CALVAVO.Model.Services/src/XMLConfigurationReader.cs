@@ -1293,30 +1293,30 @@ namespace CALVAVO.Model.Services {
 					break;
 
 				case PropertyType.ENUMERATION_BYPASS_OVERRIDE_MODE:
-					((Property.ChoiceList<BypassOverrideModeType>)newProperties.BypassOverrideMode).Value = this.ReadAttributeAsBypassOverrideModeType("Value");
+					newProperties.BypassOverrideMode.Value = this.ReadAttributeAsBypassOverrideModeType("Value");
 					break;
 				case PropertyType.ENUMERATION_MUTING_MODE:
-					((Property.ChoiceList<MutingModeType>)newProperties.MutingMode).Value = this.ReadAttributeAsMutingModeType("Value");
+					newProperties.MutingMode.Value = this.ReadAttributeAsMutingModeType("Value");
 					break;
 				case PropertyType.ENUMERATION_OUTPUT_CONTROL:
-					((Property.ChoiceList<OutputControlType>)newProperties.OutputControl).Value = this.ReadAttributeAsOutputControlType("Value");
+					newProperties.OutputControl.Value = this.ReadAttributeAsOutputControlType("Value");
 					break;
 				case PropertyType.ENUMERATION_POWER_UP_MODE:
-					((Property.ChoiceList<PowerUpType>)newProperties.PowerUpMode).Value = this.ReadAttributeAsPowerUpType("Value");
+					newProperties.PowerUpMode.Value = this.ReadAttributeAsPowerUpType("Value");
 					break;
 				case PropertyType.ENUMERATION_SIMULTANEITY:
-					((Property.ChoiceList<SimultaneityType>)newProperties.Simultaneity).Value = this.ReadAttributeAsSimulteneityType("Value");
+					newProperties.Simultaneity.Value = this.ReadAttributeAsSimulteneityType("Value");
 					break;
 				case PropertyType.ENUMERATION_SIGNAL_CONVENTION:
-					((Property.ChoiceList<SignalConventionType>)newProperties.SignalConvention).Value = this.ReadAttributeAsSignalConventionType("Value");
+					newProperties.SignalConvention.Value = this.ReadAttributeAsSignalConventionType("Value");
 					break;
 
 				case PropertyType.ENUMERATION_FLASHING_RATE:
-					((Property.ChoiceList<FlashingRateType>)newProperties.FlashingRate).Value = this.ReadAttributeAsFlashingRateType("Value");
+					newProperties.FlashingRate.Value = this.ReadAttributeAsFlashingRateType("Value");
 					break;
 
 				case PropertyType.ENUMERATION_INPUT_CLASS:
-					(newProperties.InputClass as Property.ChoiceList<InputClassType>).Value = this.ReadAttributeAsInputClassType("Value");
+					newProperties.InputClass.Value = this.ReadAttributeAsInputClassType("Value");
 					break;
 
 				case PropertyType.ETHERNET_SETTINGS:
@@ -1525,7 +1525,7 @@ namespace CALVAVO.Model.Services {
 					// A THC node that has a static source must stay expanded. A file that asks for
 					// Collapsed in that case is silently expanded instead of rejected.
 					if (xmlNodeType == PropertyType.NODE_INPUT_THC && inputNode.Visibility == NodeVisibility.Collapsed) {
-						foreach (InputNode.Source src in (newProperties.InputNodeTHC as InputNode).Sources) {
+						foreach (InputNode.Source src in newProperties.InputNodeTHC.Sources) {
 							if (src.Mutability == NodeMutability.Static) {
 								//THC node cannot be collapsed if it contains static source id
 								inputNode.Visibility = NodeVisibility.Visible;
@@ -1546,7 +1546,7 @@ namespace CALVAVO.Model.Services {
 			inputNode.EnabledSourcesCount = length;
 
 			Nullable<TimeSpan> sourceTimeLimit = null;
-			if ((inputNode as Property.Base).Type == PropertyType.NODE_INPUT_AVM && !String.IsNullOrEmpty(_XMLParser.GetAttributeValue("MonitoringTimeLimit"))) {
+			if (inputNode.Type == PropertyType.NODE_INPUT_AVM && !String.IsNullOrEmpty(_XMLParser.GetAttributeValue("MonitoringTimeLimit"))) {
 				sourceTimeLimit = ReadAttributeAsTimeSpan("MonitoringTimeLimit", InputNodeAVM.AVMSource._MonitoringTimeLimitLower,
 						InputNodeAVM.AVMSource._MonitoringTimeLimitUpper);
 			}
@@ -1853,7 +1853,7 @@ namespace CALVAVO.Model.Services {
 				IPhysicalElement element = _Project.AddNewEquipmentElement(elementDescriptor, properties, false);
 				// The bit index recorded here is what later selections and wiring use to find this
 				// element.
-				_Project.BitIndexes.DefineEntry((element as IBase).AsElementBase, xmlBitIndex);
+				_Project.BitIndexes.DefineEntry(element.AsElementBase, xmlBitIndex);
 
 				if (i + 1 < inputCount && !_XMLParser.ReadToFollowing(ELEMENT_ID_ENTRY)) {
 					ThrowReadException(ErrorCodeType.READ_TO_FOLLOWING_ELEMENT_FAILED);
