@@ -1105,7 +1105,7 @@ namespace CALVAVO.Model.Services
                     // The flag is only reassigned when a bus monitor input is reached. Every later
                     // input in this loop is then written with the last bus monitor's value, and
                     // every input before the first bus monitor is written with false.
-                    hasParentIs24VoltageModel = (input.Properties.Is24VoltageModel as Property.Boolean).Value;
+                    hasParentIs24VoltageModel = input.Properties.Is24VoltageModel.Value;
                 }
 
                 foreach (var input_property in input.Properties)
