@@ -373,9 +373,9 @@ namespace CALVAVO.Model.Services
                 case PropertyType.TIME_LIMIT_DEBOUNCE_OPEN_CLOSED:
                 case PropertyType.TIME_LIMIT_MAXIMUM_ENABLING:
                     {
-                        var property2 = property as Property.TimeLimit;
+                        var value = property as Property.TimeLimit;
 
-                        WriteAttributeAsTimeSpan("Value", property2.Value);
+                        WriteAttributeAsTimeSpan("Value", value.Value);
                     }
                     break;
 
@@ -750,23 +750,23 @@ namespace CALVAVO.Model.Services
                 case PropertyType.NODE_INPUT_PRESS_CONTROL_PRESSURE:
                 case PropertyType.NODE_INPUT_PRESS_CONTROL_MUTE_SENSOR:
                     {
-                        var property2 = property as Property.InputNode;
+                        var inputNode = property as Property.InputNode;
 
-                        WriteAttributeAsInt32("Count", property2.ConnectedSourcesCount);
+                        WriteAttributeAsInt32("Count", inputNode.ConnectedSourcesCount);
 
-                        WriteAttributeAsInt32("EnabledSources", property2.EnabledSourcesCount);
+                        WriteAttributeAsInt32("EnabledSources", inputNode.EnabledSourcesCount);
 
                         // Visibility is only written for collapsible nodes, and Polarity and
                         // Mutability only for nodes that support them. Readers must treat missing
                         // attributes as "not applicable".
-                        if (property2.IsCollapsible)
+                        if (inputNode.IsCollapsible)
                         {
-                            WriteAttributeAsText("Visibility", XMLConfiguration.NodeVisibilityTypes.ToText(property2.Visibility));
+                            WriteAttributeAsText("Visibility", XMLConfiguration.NodeVisibilityTypes.ToText(inputNode.Visibility));
                         }
 
                         int sourceIndex = 0;
 
-                        foreach (var source in property2.EnabledSources)
+                        foreach (var source in inputNode.EnabledSources)
                         {
                             if (source.IsConnected)
                             {
@@ -793,12 +793,12 @@ namespace CALVAVO.Model.Services
                                 // only holds connected sources.
                                 WriteAttributeAsInt32("SourceIndex", sourceIndex);
 
-                                if (property2.IsInvertible)
+                                if (inputNode.IsInvertible)
                                 {
                                     WriteAttributeAsText("Polarity", XMLConfiguration.NodePolarityTypes.ToText(source.Polarity));
                                 }
 
-                                if (property2.IsMutable)
+                                if (inputNode.IsMutable)
                                 {
                                     WriteAttributeAsText("Mutability", XMLConfiguration.NodeMutabilityTypes.ToText(source.Mutability));
                                 }
@@ -827,12 +827,12 @@ namespace CALVAVO.Model.Services
 
                                 WriteAttributeAsInt32("SourceIndex", sourceIndex);
 
-                                if (property2.IsInvertible)
+                                if (inputNode.IsInvertible)
                                 {
                                     WriteAttributeAsText("Polarity", XMLConfiguration.NodePolarityTypes.ToText(source.Polarity));
                                 }
 
-                                if (property2.IsMutable)
+                                if (inputNode.IsMutable)
                                 {
                                     WriteAttributeAsText("Mutability", XMLConfiguration.NodeMutabilityTypes.ToText(source.Mutability));
                                 }
@@ -857,45 +857,45 @@ namespace CALVAVO.Model.Services
                 case PropertyType.NODE_OUTPUT_HIGH:
                 case PropertyType.NODE_OUTPUT_LOW:
                     {
-                        var property2 = property as Property.OutputNode;
+                        var outputNode = property as Property.OutputNode;
 
-                        WriteAttributeAsInt32("Count", property2.Destinations.Count);
+                        WriteAttributeAsInt32("Count", outputNode.Destinations.Count);
 
-                        if (property2.IsCollapsible)
+                        if (outputNode.IsCollapsible)
                         {
-                            WriteAttributeAsText("Visibility", XMLConfiguration.NodeVisibilityTypes.ToText(property2.Visibility));
+                            WriteAttributeAsText("Visibility", XMLConfiguration.NodeVisibilityTypes.ToText(outputNode.Visibility));
                         }
 
-                        if (property2.IsInvertible)
+                        if (outputNode.IsInvertible)
                         {
-                            WriteAttributeAsText("Polarity", XMLConfiguration.NodePolarityTypes.ToText(property2.Polarity));
+                            WriteAttributeAsText("Polarity", XMLConfiguration.NodePolarityTypes.ToText(outputNode.Polarity));
                         }
                     }
                     break;
 
                 case PropertyType.LOCATION_MASTER:
                     {
-                        var property2 = property as Property.Locations.Master;
+                        var value = property as Property.Locations.Master;
 
                         int pageIndex = 0;
 
                         // IndexOf returns -1 when the master's page is not in FunctionalPages, and
                         // -1 is then written as the page number.
-                        pageIndex = _Project.FunctionalPages.IndexOf(property2.Value.Page);
+                        pageIndex = _Project.FunctionalPages.IndexOf(value.Value.Page);
 
                         WriteAttributeAsInt32("Page", pageIndex);
 
-                        WriteAttributeAsInt32("Row", property2.Value.Row);
+                        WriteAttributeAsInt32("Row", value.Value.Row);
 
-                        WriteAttributeAsInt32("Column", property2.Value.Column);
+                        WriteAttributeAsInt32("Column", value.Value.Column);
                     }
                     break;
 
                 case PropertyType.BOOLEAN_MUTE_ON_POWER_UP:
                     {
-                        var property2 = property as Property.Boolean;
+                        var value = property as Property.Boolean;
 
-                        WriteAttributeAsBoolean("Value", property2.Value);
+                        WriteAttributeAsBoolean("Value", value.Value);
                     }
                     break;
 
