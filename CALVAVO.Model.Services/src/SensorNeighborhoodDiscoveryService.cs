@@ -278,7 +278,7 @@ namespace CALVAVO.Model.Services
 
     private void StartReceiving()
     {
-      using (new ScopeSentinel(((ServiceChannels)Scope.SensorNeighborhoodService).Start))
+      using (new ScopeSentinel(Scope.SensorNeighborhoodService.Start))
       {
         EndPoint multicastEndPointSend = _BroadcastEndPointSend;         // IF sending UDP packet.
 
@@ -295,7 +295,7 @@ namespace CALVAVO.Model.Services
           _ReceiveSocket.BeginReceiveFrom(_ReceiveBuffer, 0, RECEIVE_BUFFER_MAX_LENGTH, SocketFlags.None, ref multicastEndPointSend, OnReceiveDiscoveryData, _ReceiveSocket);
 
           _ChannelStatus?.SetConnected();
-          ((ServiceChannels)Scope.SensorNeighborhoodService).Running.State = true;
+          Scope.SensorNeighborhoodService.Running.State = true;
         }
         catch(Exception ex)
         {
@@ -306,7 +306,7 @@ namespace CALVAVO.Model.Services
 
     private void StopReceiving()
     {
-      using(new ScopeSentinel(((ServiceChannels)Scope.SensorNeighborhoodService).Stop))
+      using(new ScopeSentinel(Scope.SensorNeighborhoodService.Stop))
       {
         if(_ReceiveSocket != null)
         {
@@ -316,7 +316,7 @@ namespace CALVAVO.Model.Services
           if(_ChannelStatus != null)
           {
             _ChannelStatus.SetDisconnected(ChannelStateType.DISCONNECTED);
-            ((ServiceChannels)Scope.SensorNeighborhoodService).Running.State = false;
+            Scope.SensorNeighborhoodService.Running.State = false;
           }
         }
       }
