@@ -68,7 +68,7 @@ namespace CALVAVO.Model.Services
         }
 
         private StateType _State;
-        private int _numCsqCalled;
+        private int _numXcmCalled;
 
         /// <summary>
         /// TCheck for completion.
@@ -117,7 +117,7 @@ namespace CALVAVO.Model.Services
                         //
                         // Reset the counter used to limit max retries
                         //
-                        _numCsqCalled = 0;
+                        _numXcmCalled = 0;
                         // still not done...
                         StartCheckingForCompletion();
                     }
@@ -148,10 +148,10 @@ namespace CALVAVO.Model.Services
                     {
                         // Place a check here just to make sure we aren't stuck waiting for the exit to complete. If controller 
                         // stops responding we want to be able to break out and return an error instead.
-                        _numCsqCalled++;
+                        _numXcmCalled++;
                         // The counter goes up before the check, so up to MAX_NUM_XCM_CALL re-sends
                         // happen before the internal timeout.
-                        if (_numCsqCalled <= MAX_NUM_XCM_CALL)
+                        if (_numXcmCalled <= MAX_NUM_XCM_CALL)
                         {
                             // Blocks the thread that delivers the completion for 250 ms between
                             // polls.
