@@ -102,7 +102,7 @@ namespace CALVAVO.Model.Services
             ethernetProperties.EthernetSettings.EthernetEnabled = service.EthernetEnabled;
             ethernetProperties.ActuationCode.Value = service.ActuationCode;
             ethernetProperties.NetworkTimeout.Enabled = service.NetworkTimeoutEnabled;
-            ((Model.Property.TimeLimit)ethernetProperties.NetworkTimeout).Value = System.TimeSpan.FromMilliseconds(service.NetworkTimeoutMilliseconds);
+            ethernetProperties.NetworkTimeout.Value = System.TimeSpan.FromMilliseconds(service.NetworkTimeoutMilliseconds);
             ethernetProperties.EthernetSettings.QuickSetIPFlag = service.QuickSetIPFlag;
             ethernetProperties.EthernetSettings.CveEnabled = service.CveEnabled;
             ethernetProperties.EthernetSettings.LveEnabled = service.LveEnabled;
