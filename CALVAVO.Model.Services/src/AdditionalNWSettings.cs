@@ -44,7 +44,7 @@ namespace CALVAVO.Model.Services {
         #endregion
         #region public accessors
         public int size {
-            get { return 8; }
+            get { return SIZE; }
         }
         public uint crc {
             get {
