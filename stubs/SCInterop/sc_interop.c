@@ -1,7 +1,7 @@
 /*
  * Stand-in for the native converter SC.Interop.dll, which can't be had here. The project calls it
  * through CALVAVO.Model.Services.XS26InteropLibrary (P/Invoke); under Mono it loads this library,
- * built as libSC.Interop.so beside the assemblies by 006's build.
+ * built as libSC.Interop.so beside the assemblies by CALVAVO.Model.Services' build.
  *
  * The real library compiles a project's XML into the controller's binary configuration and notes,
  * and back. This stand-in does not know that format: it deflates the XML (zlib) and splits the

@@ -15,7 +15,7 @@ namespace CALVAVO.GaldeNo.Tests
 	}
 
 	/// <summary>
-	/// Starts the controller stand-in and drives a client the way 006's ControllerService does:
+	/// Starts the controller stand-in and drives a client the way CALVAVO.Model.Services' ControllerService does:
 	/// SendCommand returns at once, and the reply comes through CommandCompleted, CommandTimedOut or
 	/// ConnectionAborted.
 	/// </summary>

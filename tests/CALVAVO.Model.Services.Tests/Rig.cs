@@ -20,7 +20,7 @@ namespace CALVAVO.Model.Services.Tests
 	}
 
 	/// <summary>
-	/// Runs services on an opened client against the controller stand-in the way 008's XS26Device
+	/// Runs services on an opened client against the controller stand-in the way CALVAVO.ViewModel's XS26Device
 	/// does: a client from ClientInstanceFactory, one service at a time, each started when the
 	/// one before it has raised ServiceFinished, a failed one ending the chain.
 	/// </summary>
@@ -134,7 +134,7 @@ namespace CALVAVO.Model.Services.Tests
 			project.UpdateElementProperties(to, copy);
 		}
 
-		/// <summary>A new project as 008's RootVM.OnNewProject builds it.</summary>
+		/// <summary>A new project as CALVAVO.ViewModel's RootVM.OnNewProject builds it.</summary>
 		public static Project NewProject()
 		{
 			return new Project(Project.DefaultProjectProperties.CreateCopy(), ModuleXS26Base.FamilyDescriptor.CreateDefaultProperties(), Project.DefaultEthernetProperties.CreateCopy(), true, 2);
