@@ -556,7 +556,7 @@ namespace com.bridara.common
 
             // Reads native byte order, matching putShort. Data written by putShortBigEndian reads
             // back byte-swapped on a little-endian host.
-            short v = (short)System.BitConverter.ToInt16(mBuffer, mPosition);
+            short v = System.BitConverter.ToInt16(mBuffer, mPosition);
 
             mPosition += 2;
 
@@ -570,7 +570,7 @@ namespace com.bridara.common
         {
             if (mLimit < mMark + index + 2) throw new IndexOutOfRangeException();
 
-            short v = (short)System.BitConverter.ToInt16(mBuffer, mMark + index);
+            short v = System.BitConverter.ToInt16(mBuffer, mMark + index);
 
             return v;
         }
@@ -582,7 +582,7 @@ namespace com.bridara.common
         {
             if (mLimit < mPosition + 2) throw new IndexOutOfRangeException();
 
-            ushort v = (ushort)System.BitConverter.ToUInt16(mBuffer, mPosition);
+            ushort v = System.BitConverter.ToUInt16(mBuffer, mPosition);
 
             mPosition += 2;
 
@@ -596,7 +596,7 @@ namespace com.bridara.common
         {
             if (mLimit < mMark + index + 2) throw new IndexOutOfRangeException();
 
-            ushort v = (ushort)System.BitConverter.ToUInt16(mBuffer, mMark + index);
+            ushort v = System.BitConverter.ToUInt16(mBuffer, mMark + index);
 
             return v;
         }
@@ -608,7 +608,7 @@ namespace com.bridara.common
         {
             if (mLimit < mPosition + 4) throw new IndexOutOfRangeException();
 
-            int v = (int)System.BitConverter.ToInt32(mBuffer, mPosition);
+            int v = System.BitConverter.ToInt32(mBuffer, mPosition);
 
             mPosition += 4;
 
@@ -631,7 +631,7 @@ namespace com.bridara.common
                              mBuffer[mPosition + 0]
                          };
 
-            int v = (int)System.BitConverter.ToInt32(_p_, 0);
+            int v = System.BitConverter.ToInt32(_p_, 0);
 
             mPosition += 4;
 
@@ -645,7 +645,7 @@ namespace com.bridara.common
         {
             if (mLimit < mMark + index + 4) throw new IndexOutOfRangeException();
 
-            int v = (int)System.BitConverter.ToInt32(mBuffer, mMark + index);
+            int v = System.BitConverter.ToInt32(mBuffer, mMark + index);
 
             return v;
         }
@@ -657,7 +657,7 @@ namespace com.bridara.common
         {
             if (mLimit < mPosition + 4) throw new IndexOutOfRangeException();
 
-            uint v = (uint)System.BitConverter.ToUInt32(mBuffer, mPosition);
+            uint v = System.BitConverter.ToUInt32(mBuffer, mPosition);
 
             mPosition += 4;
 
@@ -671,7 +671,7 @@ namespace com.bridara.common
         {
             if (mLimit < mMark + index + 4) throw new IndexOutOfRangeException();
 
-            uint v = (uint)System.BitConverter.ToUInt32(mBuffer, mMark + index);
+            uint v = System.BitConverter.ToUInt32(mBuffer, mMark + index);
 
             return v;
         }
@@ -683,7 +683,7 @@ namespace com.bridara.common
         {
             if (mLimit < mPosition + 8) throw new IndexOutOfRangeException();
 
-            long v = (long)System.BitConverter.ToInt64(mBuffer, mPosition);
+            long v = System.BitConverter.ToInt64(mBuffer, mPosition);
 
             mPosition += 8;
 
@@ -697,7 +697,7 @@ namespace com.bridara.common
         {
             if (mLimit < mPosition + 4) throw new IndexOutOfRangeException();
 
-            float v = (float)(System.BitConverter.ToSingle(mBuffer, mPosition));
+            float v = System.BitConverter.ToSingle(mBuffer, mPosition);
 
             mPosition += 4;
 
@@ -711,7 +711,7 @@ namespace com.bridara.common
         {
             if (mLimit < mMark + index + 4) throw new IndexOutOfRangeException();
 
-            float v = (float)(System.BitConverter.ToSingle(mBuffer, mMark + index));
+            float v = System.BitConverter.ToSingle(mBuffer, mMark + index);
 
             return v;
         }
@@ -723,7 +723,7 @@ namespace com.bridara.common
         {
             if (mLimit < mPosition + 8) throw new IndexOutOfRangeException();
 
-            double v = (double)System.BitConverter.ToDouble(mBuffer, mPosition);
+            double v = System.BitConverter.ToDouble(mBuffer, mPosition);
 
             mPosition += 8;
 
