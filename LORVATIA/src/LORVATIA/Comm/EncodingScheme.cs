@@ -64,7 +64,7 @@ namespace LORVATIA.Comm
 
                 // The "x2" format pads to two digits, so a byte below 0x10 still takes two
                 // characters, for example 0x05 becomes "05".
-                rt.Append(((byte)bytes[i]).ToString("x2"));
+                rt.Append(bytes[i].ToString("x2"));
             }
 
             return rt.ToString();
@@ -82,7 +82,7 @@ namespace LORVATIA.Comm
             StringBuilder rt = new StringBuilder();
             for (int i = 0; i < bytes.Length; i++)
             {
-                rt.Append(((byte)bytes[i]).ToString("x2"));
+                rt.Append(bytes[i].ToString("x2"));
             }
 
             return rt.ToString();

@@ -1207,7 +1207,7 @@ namespace LORVATIA.Comm
 				default:
 					// Codes with no specific exception, such as the EEPROM errors, keep both their
 					// name and their numeric value.
-					return new StatusCodeException(((FT_STATUS)ftStatus).ToString(), (int)ftStatus);
+					return new StatusCodeException(ftStatus.ToString(), (int)ftStatus);
 			}
 		}
 
