@@ -33,7 +33,7 @@ namespace CALVAVO.Language
 		/// </summary>
 		public static implicit operator string(TranslantionItem ti)
 		{
-			return (ti == null) ? (null as string) : ti.Text;
+			return (ti == null) ? null : ti.Text;
 		}
 	}
 

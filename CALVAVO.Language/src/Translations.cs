@@ -77,7 +77,7 @@ namespace CALVAVO.Language
 					}
 				}
 				// Unsupported cultures return null, unlike the item indexer on Translation.
-				return null as Translation;
+				return null;
 			}
 		}
 
