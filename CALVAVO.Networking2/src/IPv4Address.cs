@@ -127,13 +127,13 @@ namespace CALVAVO.Networking2
                throw new ArgumentNullException("value");
 
             string[] octets = value.Split('.');  // guaranteed non-null by test above
-            if (octets.Length != 4)
+            if (octets.Length != ADDRESS_SIZE_BYTES)
                throw new Exception("Expecting standard numerical ip address string");
 
             // Each byte is written as soon as its octet passes, so a failure on a later octet
             // leaves the earlier ones already changed. An empty octet, as in "1..2.3", throws
             // FormatException from Convert.ToInt32.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < ADDRESS_SIZE_BYTES; i++)
             {
                int b = Convert.ToInt32(octets[i]); // may throw if value is not convertable
                if ((b < 00) || (b > 255))
@@ -384,14 +384,14 @@ namespace CALVAVO.Networking2
          }
 
          string[] octets = value.Split('.');  // guaranteed non-null by test above
-         if (octets.Length != 4)
+         if (octets.Length != ADDRESS_SIZE_BYTES)
          {
             return false;
          }
 
          // Octets are gathered locally, so no instance is built until all four are valid.
-         byte[] octet = new byte[4];
-         for (int i = 0; i < 4; i++)
+         byte[] octet = new byte[ADDRESS_SIZE_BYTES];
+         for (int i = 0; i < ADDRESS_SIZE_BYTES; i++)
          {
             int b;
             if (!Int32.TryParse(octets[i], out b))
