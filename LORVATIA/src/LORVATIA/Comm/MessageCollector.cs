@@ -433,19 +433,19 @@ namespace LORVATIA.Comm
 						else
 						{
 							// Send error code 0x02
-							port.Write(string.Format("{0}{1:x2}", NACK_CHAR, 0x02));
+							port.Write(string.Format("{0}{1:x2}", NACK_CHAR, (int)NackErrors.IncorrectChecksum));
 						}
 					}
 					catch (FormatException)
 					{
 						// Send error code 0x03
-						port.Write(string.Format("{0}{1:x2}", NACK_CHAR, 0x03));
+						port.Write(string.Format("{0}{1:x2}", NACK_CHAR, (int)NackErrors.IllegalChecksum));
 					}
 				}
 				catch (System.TimeoutException)
 				{
 					// Send error code 0x01
-					port.Write(string.Format("{0}{1:x2}", NACK_CHAR, 0x01));
+					port.Write(string.Format("{0}{1:x2}", NACK_CHAR, (int)NackErrors.PacketTimeout));
 				}
 
 			}
