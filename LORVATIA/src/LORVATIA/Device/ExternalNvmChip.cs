@@ -64,7 +64,7 @@ namespace LORVATIA.Device
         {
             // The table of contents is written first, so that a later CheckIfFormatted sees the
             // external NVM personality even if the configuration control write after it fails.
-            WriteToc(new NvmToc(Personality.PERSONALITY_EXTERNAL_NVM, 0, 0, 0x60));
+            WriteToc(new NvmToc(Personality.PERSONALITY_EXTERNAL_NVM, 0, 0, DEFAULT_CONFIGURATION_CONTROL_ADDRESS));
             // After the table of contents, the configuration control block is given its initial
             // values.
             WriteConfigurationControl(new ConfigurationControl(1, 1, 0xF0, 0, 0, 0, 0));
