@@ -101,10 +101,10 @@ namespace CALVAVO.Language
 			IEnumerable<TextKey> ieTextKeys = from TextKey tk in Enum.GetValues(typeof(TextKey)) where !this._dicCompiled.ContainsKey(tk) select tk;
 			// Keys defined in the enum but absent from the compiled resource; they are only
 			// logged, and lookups fall back per EntryType.
-			HashSet<TextKey> hs = new HashSet<TextKey>(ieTextKeys);
+			HashSet<TextKey> missingKeys = new HashSet<TextKey>(ieTextKeys);
 			if (_log.IsWarnEnabled)
 			{
-				foreach(TextKey tk in hs)
+				foreach(TextKey tk in missingKeys)
 				{
 					_log.WarnFormat("No {0} translation for {1}", culture.IetfLanguageTag, tk.ToString());
 				}
@@ -114,17 +114,17 @@ namespace CALVAVO.Language
 			{
 				try
 				{
-					XmlDocument doc2 = new XmlDocument();
+					XmlDocument overridesDoc = new XmlDocument();
 					using (Stream s = this.OverridesFile.OpenRead())
 					{
-						doc2.Load(s);
+						overridesDoc.Load(s);
 					}
-					XmlNode node = doc2.SelectSingleNode("translations/compiledHash");
+					XmlNode node = overridesDoc.SelectSingleNode("translations/compiledHash");
 					// A file without the hash, or with one from different shipped texts, leaves
 					// the overrides empty, so they are discarded on the next save.
 					if (node != null && node.InnerText == this._compiledHash)
 					{
-						this._dicOverrides = XmlToTranslations(doc2);
+						this._dicOverrides = XmlToTranslations(overridesDoc);
 					}
 				}
 				catch (Exception)
@@ -186,8 +186,8 @@ namespace CALVAVO.Language
 		/// </summary>
 		public void AddOverride(TextKey textKey, string text)
 		{
-			TranslantionItem pre = this[textKey, EntryType.Original];
-			int hash = pre.EnglishHash;
+			TranslantionItem original = this[textKey, EntryType.Original];
+			int hash = original.EnglishHash;
 			if (string.IsNullOrWhiteSpace(text))
 			{
 				if (this._dicOverrides.ContainsKey(textKey))
@@ -327,12 +327,12 @@ namespace CALVAVO.Language
 			{
 				XmlNode newNode	= doc.CreateElement("text");
 				newNode.InnerText	= kvp.Value.Text;
-				XmlAttribute a	= doc.CreateAttribute("id");
-				a.Value	= Enum.GetName(typeof(TextKey), kvp.Key);
-				newNode.Attributes.Append(a);
-				XmlAttribute a2	= doc.CreateAttribute("enHash");
-				a2.Value	= kvp.Value.EnglishHash.ToString();
-				newNode.Attributes.Append(a2);
+				XmlAttribute idAttribute	= doc.CreateAttribute("id");
+				idAttribute.Value	= Enum.GetName(typeof(TextKey), kvp.Key);
+				newNode.Attributes.Append(idAttribute);
+				XmlAttribute hashAttribute	= doc.CreateAttribute("enHash");
+				hashAttribute.Value	= kvp.Value.EnglishHash.ToString();
+				newNode.Attributes.Append(hashAttribute);
 				node.AppendChild(newNode);
 			}
 
