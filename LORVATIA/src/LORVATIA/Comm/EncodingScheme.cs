@@ -53,21 +53,21 @@ namespace LORVATIA.Comm
         {
             // Example: { 0x0A, 0xFF } encodes as "0a ff", which is two lowercase hex digits per
             // byte separated by single spaces; an empty array gives an empty string.
-            StringBuilder rt = new StringBuilder();
+            StringBuilder result = new StringBuilder();
             for (int i = 0; i < bytes.Length; i++)
             {
                 if (i > 0)
                 {
                     // Put a separator between bytes;
-                    rt.Append(" ");
+                    result.Append(" ");
                 }
 
                 // The "x2" format pads to two digits, so a byte below 0x10 still takes two
                 // characters, for example 0x05 becomes "05".
-                rt.Append(bytes[i].ToString("x2"));
+                result.Append(bytes[i].ToString("x2"));
             }
 
-            return rt.ToString();
+            return result.ToString();
         }
 
         /// <summary>
@@ -79,13 +79,13 @@ namespace LORVATIA.Comm
         {
             // Same hex form as GetString(byte[]) but without spaces, for example { 0x0A, 0xFF }
             // becomes "0aff", so each byte always takes exactly two characters.
-            StringBuilder rt = new StringBuilder();
+            StringBuilder result = new StringBuilder();
             for (int i = 0; i < bytes.Length; i++)
             {
-                rt.Append(bytes[i].ToString("x2"));
+                result.Append(bytes[i].ToString("x2"));
             }
 
-            return rt.ToString();
+            return result.ToString();
         }
 
         /// <summary>
@@ -97,16 +97,16 @@ namespace LORVATIA.Comm
         {
             // The array holds one byte for each capture, in capture order; an empty collection
             // gives an empty array.
-            byte[] rt = new byte[data.Count];
+            byte[] result = new byte[data.Count];
             int i = 0;
             foreach (Capture character in data)
             {
                 // Each capture must be a hex value that fits in a byte, or byte.Parse throws
                 // FormatException or OverflowException.
-                rt[i++] = byte.Parse(character.ToString(), NumberStyles.HexNumber);
+                result[i++] = byte.Parse(character.ToString(), NumberStyles.HexNumber);
             }
 
-            return rt;
+            return result;
         }
 
         /// <summary>
