@@ -17,7 +17,6 @@ namespace CALVAVO.Model.Rules
                 throw new System.ArgumentNullException("safetyOutput");
             }
 
-            // NFY-102
             if (!project.IsElementPartiallyConnected(safetyOutput))
             {
                 return RulingType.INVALID_SAFETY_OUTPUT_NOT_CONNECTED;
@@ -74,7 +73,7 @@ namespace CALVAVO.Model.Rules
             switch (statusOutputType)
             {
                 case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT:
-                case ElementType.STATUS_OUTPUT_TRACK_INPUT:    // NFY-276
+                case ElementType.STATUS_OUTPUT_TRACK_INPUT:
                 case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP1:
                 case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP2:
                 case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP3:
