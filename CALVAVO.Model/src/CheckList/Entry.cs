@@ -93,7 +93,7 @@ namespace CALVAVO.Model.CheckList
 		{
 			Entry other = obj as Entry;
 			// Uses operator ==, which handles a null other before reading any field.
-			if ((Entry) other == null)
+			if (other == null)
 			{
 				return false;
 			}
