@@ -280,7 +280,7 @@ namespace CALVAVO.Model.Property
                 {
                     bw.Write(_IPAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
                     bw.Write(_SubnetMask.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
-                    bw.Write(_GatewayAddress.AddressBytes, 0, 4);
+                    bw.Write(_GatewayAddress.AddressBytes, 0, Convert.ToInt32(IPv4Address.ADDRESS_SIZE_BYTES));
                     bw.Write((byte)(_EthernetEnabled == true ? 0x01 : 0x00));
                     bw.Write((new LinkOption(_LinkOption).SerializeToByteArray()), 0, 2);
                     bw.Write((byte)(_quickSetIPFlag == true ? 0x01 : 0x00));
