@@ -655,7 +655,7 @@ namespace CALVAVO.Model.MemoryCore
             // The type bytes are set before the size check. A string whose UTF-8 form is too long
             // still returns with the type changed to UTF8 (0x0002) but the old count and payload
             // left in place.
-            Caption[1] = (byte)(2);
+            Caption[1] = (byte)CAPTION_PAYLOAD_TYPE_UTF8;
 
             // GetBytes does not emit the byte-order mark even when the encoding is created with
             // one, so the payload holds only the encoded text.
