@@ -300,7 +300,7 @@ namespace CALVAVO.Model.Functional
 					// multi row elements outside the first column must start on a multiple of 4
 					if ((columnIndex > 0)
 						&& (itemRowHeight > 1)
-						&& (row % 4 != 0))
+						&& (row % Constants.FUNCTIONAL_DIAGRAM_ROWS_PER_BLOCK != 0))
 					{
 						add = false;
 					}
