@@ -83,14 +83,14 @@ namespace CALVAVO.Model.Property.Enumerations
                     // Round to the nearest whole increment, and an exact half rounds down. With 1
                     // ms = 10000 ticks, 12.6 ms gives 12 remainder 6000 > 5000, so 13 ms; 12.5 ms
                     // stays 12 ms.
-                    Int64 ticks = value.Ticks / ((ITimeLimit) this).Increment.Ticks;
+                    Int64 steps = value.Ticks / ((ITimeLimit) this).Increment.Ticks;
 
                     if ((value.Ticks % ((ITimeLimit)this).Increment.Ticks) > (((ITimeLimit)this).Increment.Ticks / 2))
                     {
-                        ticks++;
+                        steps++;
                     }
 
-                    this._DelayValue = new TimeSpan(ticks * ((ITimeLimit)this).Increment.Ticks);
+                    this._DelayValue = new TimeSpan(steps * ((ITimeLimit)this).Increment.Ticks);
                     
                     FirePropertyChanged("DelayValue");
                     // Raising Value as well lets the handler in the constructor raise DelayType
