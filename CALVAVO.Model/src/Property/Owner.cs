@@ -324,10 +324,10 @@ namespace CALVAVO.Model.Property
 
             // Source keys are unique, so AddProperty cannot hit a duplicate here provided each
             // copy reports the same Type as its original.
-            foreach (Base OriginalInput in _Properties.Values)
+            foreach (Base OriginalProperty in _Properties.Values)
             {
-                Base NewInput = OriginalInput.CreateCopy();
-                Result.AddProperty(NewInput);
+                Base NewProperty = OriginalProperty.CreateCopy();
+                Result.AddProperty(NewProperty);
             }
 
             return Result;
