@@ -468,57 +468,57 @@ namespace CALVAVO.Model.MemoryCore
         {
             // The parameterless constructor leaves DataSpecific null. Because of that, the
             // branches below always create a fresh data-specific object for the copy.
-            ChannelEntry val = new ChannelEntry();
+            ChannelEntry copy = new ChannelEntry();
 
-            val._AnyFlag = this._AnyFlag;
+            copy._AnyFlag = this._AnyFlag;
             // _ChannelFamily is assigned directly, not through the setter, so no data-specific
             // object is created here. The copy's type is chosen below from the runtime type of
             // this.DataSpecific.
-            val._ChannelFamily = this._ChannelFamily;
-            val._EntryScope = this._EntryScope;
-            val._FilterInspectionSlotNumber = this._FilterInspectionSlotNumber;
-            val._FilterToolName = String.Copy(this._FilterToolName);
-            val._FilterToolType = this._FilterToolType;
-            val._Fixed = this._Fixed;
-            val._ObjectArrayIndex = this._ObjectArrayIndex;
-            val._ObjectID = this._ObjectID;
-            val._ObjectSubFieldType = this._ObjectSubFieldType;
-            val._Reserved = this._Reserved;
-            val._SectionIndex = this._SectionIndex;
-            val._Size = this._Size;
-            val._ValueMeaning = this._ValueMeaning;
-            val._Version = this._Version;
+            copy._ChannelFamily = this._ChannelFamily;
+            copy._EntryScope = this._EntryScope;
+            copy._FilterInspectionSlotNumber = this._FilterInspectionSlotNumber;
+            copy._FilterToolName = String.Copy(this._FilterToolName);
+            copy._FilterToolType = this._FilterToolType;
+            copy._Fixed = this._Fixed;
+            copy._ObjectArrayIndex = this._ObjectArrayIndex;
+            copy._ObjectID = this._ObjectID;
+            copy._ObjectSubFieldType = this._ObjectSubFieldType;
+            copy._Reserved = this._Reserved;
+            copy._SectionIndex = this._SectionIndex;
+            copy._Size = this._Size;
+            copy._ValueMeaning = this._ValueMeaning;
+            copy._Version = this._Version;
             // The caption bytes are copied into the copy's own 80-byte array, so the two entries
             // do not share caption storage.
-            this.Caption.CopyTo(val.Caption, 0);
+            this.Caption.CopyTo(copy.Caption, 0);
 
             // Any DataSpecific that is not the ASCII export type falls to the industrial Ethernet
             // branch and is cast to that type. _IEStorageDataType has no public accessor and is
             // not carried over, so the copy keeps 0 there.
             if (this.DataSpecific is ChannelOutputSpecificDataExportASCII)
             {
-                if (val.DataSpecific == null)
+                if (copy.DataSpecific == null)
                 {
-                    val.DataSpecific = new ChannelOutputSpecificDataExportASCII();
+                    copy.DataSpecific = new ChannelOutputSpecificDataExportASCII();
                 }
 
-                ((ChannelOutputSpecificDataExportASCII)val.DataSpecific).OverrideFixedFieldSize = ((ChannelOutputSpecificDataExportASCII)this.DataSpecific).OverrideFixedFieldSize;
+                ((ChannelOutputSpecificDataExportASCII)copy.DataSpecific).OverrideFixedFieldSize = ((ChannelOutputSpecificDataExportASCII)this.DataSpecific).OverrideFixedFieldSize;
             }
             else if (this.DataSpecific != null)
             {
-                if (val.DataSpecific == null)
+                if (copy.DataSpecific == null)
                 {
-                    val.DataSpecific = new ChannelOutputSpecificIndustrialEthernet();
+                    copy.DataSpecific = new ChannelOutputSpecificIndustrialEthernet();
                 }
 
-                ((ChannelOutputSpecificIndustrialEthernet)val.DataSpecific).IEEntryType = ((ChannelOutputSpecificIndustrialEthernet)this.DataSpecific).IEEntryType;
-                ((ChannelOutputSpecificIndustrialEthernet)val.DataSpecific).IEStorageOffset = ((ChannelOutputSpecificIndustrialEthernet)this.DataSpecific).IEStorageOffset;
-                ((ChannelOutputSpecificIndustrialEthernet)val.DataSpecific).IEStorageCount = ((ChannelOutputSpecificIndustrialEthernet)this.DataSpecific).IEStorageCount;
-                ((ChannelOutputSpecificIndustrialEthernet)val.DataSpecific).IEBitPackIndex = ((ChannelOutputSpecificIndustrialEthernet)this.DataSpecific).IEBitPackIndex;
-                ((ChannelOutputSpecificIndustrialEthernet) val.DataSpecific).IECoilRegisterId = ((ChannelOutputSpecificIndustrialEthernet) this.DataSpecific).IECoilRegisterId;
+                ((ChannelOutputSpecificIndustrialEthernet)copy.DataSpecific).IEEntryType = ((ChannelOutputSpecificIndustrialEthernet)this.DataSpecific).IEEntryType;
+                ((ChannelOutputSpecificIndustrialEthernet)copy.DataSpecific).IEStorageOffset = ((ChannelOutputSpecificIndustrialEthernet)this.DataSpecific).IEStorageOffset;
+                ((ChannelOutputSpecificIndustrialEthernet)copy.DataSpecific).IEStorageCount = ((ChannelOutputSpecificIndustrialEthernet)this.DataSpecific).IEStorageCount;
+                ((ChannelOutputSpecificIndustrialEthernet)copy.DataSpecific).IEBitPackIndex = ((ChannelOutputSpecificIndustrialEthernet)this.DataSpecific).IEBitPackIndex;
+                ((ChannelOutputSpecificIndustrialEthernet) copy.DataSpecific).IECoilRegisterId = ((ChannelOutputSpecificIndustrialEthernet) this.DataSpecific).IECoilRegisterId;
             }
 
-            return val;
+            return copy;
         }
 
         /// <summary>The copy from.</summary>
@@ -811,7 +811,7 @@ namespace CALVAVO.Model.MemoryCore
         /// <returns>The channel entry.</returns>
         public static ChannelEntry DataExportDummyEntry()
         {
-            ChannelEntry val = new ChannelEntry()
+            ChannelEntry entry = new ChannelEntry()
             {
                 Version = CURRENT_VERSION,
                 Size = CURRENT_SIZEOF,
@@ -833,11 +833,11 @@ namespace CALVAVO.Model.MemoryCore
 
             data.OverrideFixedFieldSize = 0;
             
-            val.DataSpecific = data;
-            val.AnyFlag = 0;
-            val.Reserved = 0;
+            entry.DataSpecific = data;
+            entry.AnyFlag = 0;
+            entry.Reserved = 0;
 
-            return val;
+            return entry;
         }
 
         #endregion METHODS
