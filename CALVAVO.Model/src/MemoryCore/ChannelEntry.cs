@@ -259,14 +259,14 @@ namespace CALVAVO.Model.MemoryCore
         /// <summary>
         /// Initializes a new instance of the <see cref="ChannelEntry"/> class. 
         /// </summary>
-        /// <param name="CfamilyId">
-        /// The c family id.
+        /// <param name="channelFamily">
+        /// The channel family.
         /// </param>
-        public ChannelEntry(ChannelFamily CfamilyId)
+        public ChannelEntry(ChannelFamily channelFamily)
         {
             // The ChannelFamily setter also creates the matching DataSpecific object. A family
             // other than the two handled ones throws.
-            this.ChannelFamily = CfamilyId;
+            this.ChannelFamily = channelFamily;
             DefaultCaption();
         }
 
