@@ -76,9 +76,9 @@ namespace CALVAVO.Model.ScopeServer
         private static void WriteName(BinaryWriter writer, string name)
         {
             byte[] field = new byte[NAME_SIZE];
-            byte[] text = Encoding.ASCII.GetBytes(name ?? string.Empty);
+            byte[] nameBytes = Encoding.ASCII.GetBytes(name ?? string.Empty);
             // The last byte stays zero as a terminator.
-            Array.Copy(text, field, Math.Min(text.Length, NAME_SIZE - 1));
+            Array.Copy(nameBytes, field, Math.Min(nameBytes.Length, NAME_SIZE - 1));
             writer.Write(field);
         }
     }
