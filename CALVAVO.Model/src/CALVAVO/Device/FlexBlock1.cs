@@ -320,8 +320,8 @@ namespace CALVAVO.Device
         {
             get
             {
-                var array3 = Get_DataBlockForCRC();
-                return CrcOp.Whole_crc(array3);
+                var crcData = Get_DataBlockForCRC();
+                return CrcOp.Whole_crc(crcData);
             }
         }
 
