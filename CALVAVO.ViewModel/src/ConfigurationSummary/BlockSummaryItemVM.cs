@@ -29,7 +29,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                 throw new ArgumentNullException(nameof(block));
             this._block = block;
             this._isConfirmDialog = isConfirmDialog;
-            this._elementType = ((CALVAVO.Model.Element.Base)block).Type;
+            this._elementType = block.Type;
             this.Refresh();
         }
 
@@ -44,9 +44,9 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
         /// </summary>
         private void Refresh()
         {
-            List<KVPInfo> list = KVPInfo.FromProperties((IEnumerable<CALVAVO.Model.Property.Base>)((CALVAVO.Model.Element.Base)this._block).Properties, KVPInfo.KVPLocation.Summary).ToList<KVPInfo>();
+            List<KVPInfo> list = KVPInfo.FromProperties(this._block.Properties, KVPInfo.KVPLocation.Summary).ToList<KVPInfo>();
             this._table.Clear();
-            this._table.AddKVP(this.ColonKVP(new KVPInfo((TextVM)new KeyTextVM(CALVAVO.Language.TextKey.SummaryBaseElement), CALVAVO.ViewModel.Text.TextVM.FromElementType(((CALVAVO.Model.Element.Base)this._block).Type), (TextVM)null)), new FontWeight?(FontWeights.Bold));
+            this._table.AddKVP(this.ColonKVP(new KVPInfo(new KeyTextVM(CALVAVO.Language.TextKey.SummaryBaseElement), CALVAVO.ViewModel.Text.TextVM.FromElementType(this._block.Type), null)), new FontWeight?(FontWeights.Bold));
             foreach (KVPInfo kvpInfo in list)
                 this._table.AddKVP(this.ColonKVP(kvpInfo));
             // Disposing the scopes ends the old subscriptions; without this, elements no longer
@@ -58,7 +58,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
             // subscription per link, so one update can run Refresh several times.
             foreach (CALVAVO.Model.Element.Base element in this.DependentElements())
             {
-                Scope scope = CALVAVO.Model.Element.Base.UpdatedEventInfo.WeakSubscribe(element, this, (t, s, e) => t.block_Updated(s, (EventArgs)e));
+                Scope scope = CALVAVO.Model.Element.Base.UpdatedEventInfo.WeakSubscribe(element, this, (t, s, e) => t.block_Updated(s, e));
                 this._refreshScopes.Add(scope);
             }
         }
@@ -69,8 +69,8 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
         /// </summary>
         private IEnumerable<CALVAVO.Model.Element.Base> DependentElements()
         {
-            yield return (CALVAVO.Model.Element.Base)this._block;
-            foreach (InputNode inputNode in ((CALVAVO.Model.Element.Base)this._block).Properties.InputNodes)
+            yield return this._block;
+            foreach (InputNode inputNode in this._block.Properties.InputNodes)
             {
                 foreach (InputNode.Source source in inputNode.ConnectedSources)
                 {
@@ -79,7 +79,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                         yield return node.Owner.Parent;
                 }
             }
-            foreach (OutputNode outputNode in ((CALVAVO.Model.Element.Base)this._block).Properties.OutputNodes)
+            foreach (OutputNode outputNode in this._block.Properties.OutputNodes)
             {
                 foreach (InputNode destination in outputNode.Destinations)
                 {

@@ -17,7 +17,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
     public ConfigurationInfoVM(RootVM rootVM)
     {
       this._rootVM = rootVM;
-      this._rootVM.PropertyChangedWeakSubscribe(this, (t, s, e) => t.RootVM_PropertyChanged(s, (PropertyChangedEventArgs) e));
+      this._rootVM.PropertyChangedWeakSubscribe(this, (t, s, e) => t.RootVM_PropertyChanged(s, e));
       this.Refresh();
     }
 
@@ -33,28 +33,28 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
     private void Refresh()
     {
       this._table.Clear();
-      this._table[0, 0] = (TextVM) new FormatTextVM((TextVM) new KeyTextVM(CALVAVO.Language.TextKey.SummaryConfigurationName), new TextVM[0]);
-      this._table[0, 1] = (TextVM) new FormatTextVM((TextVM) new StringTextVM("{0}"), new TextVM[1]
+      this._table[0, 0] = new FormatTextVM(new KeyTextVM(CALVAVO.Language.TextKey.SummaryConfigurationName), new TextVM[0]);
+      this._table[0, 1] = new FormatTextVM(new StringTextVM("{0}"), new TextVM[1]
       {
-        (TextVM) new StringTextVM(this._rootVM.Model.ConfigurationName)
+        new StringTextVM(this._rootVM.Model.ConfigurationName)
       });
-      this._table[1, 0] = (TextVM) new FormatTextVM((TextVM) new KeyTextVM(CALVAVO.Language.TextKey.SummaryProjectName), new TextVM[0]);
-      this._table[1, 1] = (TextVM) new FormatTextVM((TextVM) new StringTextVM("{0}"), new TextVM[1]
+      this._table[1, 0] = new FormatTextVM(new KeyTextVM(CALVAVO.Language.TextKey.SummaryProjectName), new TextVM[0]);
+      this._table[1, 1] = new FormatTextVM(new StringTextVM("{0}"), new TextVM[1]
       {
-        (TextVM) new StringTextVM(this._rootVM.Model.ProjectName)
+        new StringTextVM(this._rootVM.Model.ProjectName)
       });
-      this._table[2, 0] = (TextVM) new FormatTextVM((TextVM) new KeyTextVM(CALVAVO.Language.TextKey.SummaryAuthor), new TextVM[0]);
-      this._table[2, 1] = (TextVM) new FormatTextVM((TextVM) new StringTextVM("{0}"), new TextVM[1]
+      this._table[2, 0] = new FormatTextVM(new KeyTextVM(CALVAVO.Language.TextKey.SummaryAuthor), new TextVM[0]);
+      this._table[2, 1] = new FormatTextVM(new StringTextVM("{0}"), new TextVM[1]
       {
-        (TextVM) new StringTextVM(this._rootVM.Model.Author)
+        new StringTextVM(this._rootVM.Model.Author)
       });
-      this._table[3, 0] = (TextVM) new StringTextVM("CRC");
+      this._table[3, 0] = new StringTextVM("CRC");
       // The CRC appears only when a confirmation exists and is confirmed, and otherwise shows "not
       // confirmed". It is written as uppercase hex with an "h" suffix, for example 48879 becomes
       // "BEEFh".
-      this._table[3, 1] = this._rootVM.ModelConfirmed == null || !this._rootVM.ModelConfirmed.IsConfirmed ? (TextVM) new FormatTextVM((TextVM) new KeyTextVM(CALVAVO.Language.TextKey.NotConfirmed), new TextVM[0]) : (TextVM) new FormatTextVM((TextVM) new StringTextVM("{0}"), new TextVM[1]
+      this._table[3, 1] = this._rootVM.ModelConfirmed == null || !this._rootVM.ModelConfirmed.IsConfirmed ? new FormatTextVM(new KeyTextVM(CALVAVO.Language.TextKey.NotConfirmed), new TextVM[0]) : new FormatTextVM(new StringTextVM("{0}"), new TextVM[1]
       {
-        (TextVM) new StringTextVM(string.Format("{0:X}h", (object) this._rootVM.ModelConfirmed.ConfigurationCRC))
+        new StringTextVM(string.Format("{0:X}h", this._rootVM.ModelConfirmed.ConfigurationCRC))
       });
     }
 

@@ -80,7 +80,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
           if (_module != null)
           {
             // The filter keeps every input; the copy gives the transform its own collection.
-            IBulkObservableCollection<Input> input = (IBulkObservableCollection<Input>)((IBulkObservableCollection<Input>)_module.Inputs).CreateFilteredCopy(i => true);
+            IBulkObservableCollection<Input> input = _module.Inputs.CreateFilteredCopy(i => true);
             this.SummaryItems = input.CreateTransform<Input, InputItemVM>(
                         (i) => new InputItemVM(i, this._isConfirmationDialog), (p, e) => e);
             // Keeps HasItems in step with later additions and removals, not only the initial

@@ -51,7 +51,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
             if (element is CALVAVO.Model.Element.StatusOutput)
             {
                 this._status_element = element;
-                CALVAVO.Model.Element.Base.UpdatedEventInfo.WeakSubscribe(this._status_element, this, (t, s, e) => t.element_Updated(s, (EventArgs)e));
+                CALVAVO.Model.Element.Base.UpdatedEventInfo.WeakSubscribe(this._status_element, this, (t, s, e) => t.element_Updated(s, e));
                 this.Refresh();
             }
             else
@@ -61,8 +61,8 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                 if (element is CALVAVO.Model.Element.Block)
                     return;
                 this._element = element;
-                CALVAVO.Model.Element.Base.UpdatedEventInfo.WeakSubscribe(this._element, this, (t, s, e) => t.element_Updated(s, (EventArgs)e));
-                ((INotifyPropertyChanged)element).PropertyChangedWeakSubscribe(this, (t, s, e) => t.element_Updated(s, (EventArgs)e));
+                CALVAVO.Model.Element.Base.UpdatedEventInfo.WeakSubscribe(this._element, this, (t, s, e) => t.element_Updated(s, e));
+                element.PropertyChangedWeakSubscribe(this, (t, s, e) => t.element_Updated(s, e));
                 this.Refresh();
             }
         }
@@ -133,13 +133,13 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
             if (this._element != null)
             {
                 // OutputNodePrimary properties are left out of the element rows.
-                List<KVPInfo> list = KVPInfo.FromProperties((IEnumerable<CALVAVO.Model.Property.Base>)((IEnumerable<CALVAVO.Model.Property.Base>)this._element.Properties).Where<CALVAVO.Model.Property.Base>((Func<CALVAVO.Model.Property.Base, bool>)(p => !(p is OutputNodePrimary))), KVPInfo.KVPLocation.Summary).ToList<KVPInfo>();
+                List<KVPInfo> list = KVPInfo.FromProperties(this._element.Properties.Where<CALVAVO.Model.Property.Base>(p => !(p is OutputNodePrimary)), KVPInfo.KVPLocation.Summary).ToList<KVPInfo>();
                 KeyTextVM name = new KeyTextVM(CALVAVO.Language.TextKey.SummaryBaseElement);
                 TextVM elementType = CALVAVO.ViewModel.Text.TextVM.FromElementType(this._element.Type);
                 // Clear comes before the header so a repeated refresh does not pile up duplicate
                 // rows.
                 this._table.Clear();
-                this._table.AddKVP(ColonKVP(new KVPInfo((TextVM)name, elementType, (TextVM)null)), new FontWeight?(FontWeights.Bold));
+                this._table.AddKVP(ColonKVP(new KVPInfo(name, elementType, null)), new FontWeight?(FontWeights.Bold));
                 foreach (KVPInfo kvpInfo in list)
                     this._table.AddKVP(ColonKVP(kvpInfo));
                 if (this._element is CALVAVO.Model.Element.SafetyInput)
@@ -155,7 +155,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
             KeyTextVM name1 = new KeyTextVM(CALVAVO.Language.TextKey.SummaryBaseElement);
             TextVM elementType1 = CALVAVO.ViewModel.Text.TextVM.FromElementType(this._status_element.Type);
             this._table.Clear();
-            this._table.AddKVP(ColonKVP(new KVPInfo((TextVM)name1, elementType1, (TextVM)null)), new FontWeight?(FontWeights.Bold));
+            this._table.AddKVP(ColonKVP(new KVPInfo(name1, elementType1, null)), new FontWeight?(FontWeights.Bold));
             foreach (KVPInfo kvpInfo in list1)
                 this._table.AddKVP(ColonKVP(kvpInfo));
         }

@@ -30,7 +30,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                 throw new ArgumentNullException(nameof(project));
             this._project = project;
             this._input_group = input_group;
-            this._input_group.Entries.CollectionChangedBulkWeakSubscribe(this, (t, s, e) => t.tracking_Updated(s, (EventArgs)e));
+            this._input_group.Entries.CollectionChangedBulkWeakSubscribe(this, (t, s, e) => t.tracking_Updated(s, e));
             this.Refresh();
         }
 
@@ -52,7 +52,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                     case InputTrackingGroupType.INPUT_GROUP_1:
                         if (this._project.InputTrackingGroups[0].Entries.Count > 0 || this._project.InputTrackingGroups[1].Entries.Count > 0 || this._project.InputTrackingGroups[2].Entries.Count > 0)
                         {
-                            TextVM textVm = (TextVM)new StyledTextVM((TextVM)new KeyTextVM(CALVAVO.Language.TextKey.SummaryInputTrackingAfter))
+                            TextVM textVm = new StyledTextVM(new KeyTextVM(CALVAVO.Language.TextKey.SummaryInputTrackingAfter))
                             {
                                 FontWeight = new FontWeight?(FontWeights.Bold)
                             };
@@ -63,7 +63,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                     case InputTrackingGroupType.INPUT_GROUP_2:
                         if (this._project.InputTrackingGroups[0].Entries.Count > 0 || this._project.InputTrackingGroups[1].Entries.Count > 0 || this._project.InputTrackingGroups[2].Entries.Count > 0)
                         {
-                            TextVM textVm = (TextVM)new StyledTextVM((TextVM)new KeyTextVM(CALVAVO.Language.TextKey.SummaryInputTrackingWithBefore))
+                            TextVM textVm = new StyledTextVM(new KeyTextVM(CALVAVO.Language.TextKey.SummaryInputTrackingWithBefore))
                             {
                                 FontWeight = new FontWeight?(FontWeights.Bold)
                             };
@@ -74,7 +74,7 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                     case InputTrackingGroupType.INPUT_GROUP_3:
                         if (this._project.InputTrackingGroups[0].Entries.Count > 0 || this._project.InputTrackingGroups[1].Entries.Count > 0 || this._project.InputTrackingGroups[2].Entries.Count > 0)
                         {
-                            TextVM textVm = (TextVM)new StyledTextVM((TextVM)new KeyTextVM(CALVAVO.Language.TextKey.SummaryInputTrackingWithoutBefore))
+                            TextVM textVm = new StyledTextVM(new KeyTextVM(CALVAVO.Language.TextKey.SummaryInputTrackingWithoutBefore))
                             {
                                 FontWeight = new FontWeight?(FontWeights.Bold)
                             };
@@ -88,24 +88,24 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
                 // blanked, and the new entries rewrite them.
                 for (int rows = index; rows < this._table.Rows; ++rows)
                 {
-                    this._table[rows, 0] = (TextVM)null;
-                    this._table[rows, 1] = (TextVM)null;
-                    this._table[rows, 2] = (TextVM)null;
+                    this._table[rows, 0] = null;
+                    this._table[rows, 1] = null;
+                    this._table[rows, 2] = null;
                 }
                 // The "None" row takes the first slot after the heading; index is not advanced
                 // because no entries follow.
                 if (this._input_group.Entries.Count == 0)
                 {
-                    this._table[index, 0] = (TextVM)new KeyTextVM(CALVAVO.Language.TextKey.None);
-                    this._table[index, 1] = (TextVM)null;
+                    this._table[index, 0] = new KeyTextVM(CALVAVO.Language.TextKey.None);
+                    this._table[index, 1] = null;
                 }
                 foreach (GroupEntry entry in this._input_group.Entries)
                 {
                     // Each entry advances index by one. For example, with a heading and two
                     // entries, rows 1 and 2 hold the pairs.
-                    this._table[index, 0] = (TextVM)new StringTextVM(entry.StatusOutput.FullName);
-                    this._table[index, 1] = (TextVM)new StringTextVM("<->");
-                    this._table[index++, 2] = (TextVM)new StringTextVM(entry.TrackedInput.FullName);
+                    this._table[index, 0] = new StringTextVM(entry.StatusOutput.FullName);
+                    this._table[index, 1] = new StringTextVM("<->");
+                    this._table[index++, 2] = new StringTextVM(entry.TrackedInput.FullName);
                 }
             }
         }
