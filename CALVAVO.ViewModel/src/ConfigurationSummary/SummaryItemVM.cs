@@ -151,12 +151,12 @@ namespace CALVAVO.ViewModel.ConfigurationSummary
             if (this._status_element == null)
                 return;
             // Status outputs list all their properties, with no OutputNodePrimary filter.
-            List<KVPInfo> list1 = KVPInfo.FromProperties(this._status_element.Properties, KVPInfo.KVPLocation.Summary).ToList<KVPInfo>();
-            KeyTextVM name1 = new KeyTextVM(CALVAVO.Language.TextKey.SummaryBaseElement);
-            TextVM elementType1 = CALVAVO.ViewModel.Text.TextVM.FromElementType(this._status_element.Type);
+            List<KVPInfo> statusList = KVPInfo.FromProperties(this._status_element.Properties, KVPInfo.KVPLocation.Summary).ToList<KVPInfo>();
+            KeyTextVM statusName = new KeyTextVM(CALVAVO.Language.TextKey.SummaryBaseElement);
+            TextVM statusElementType = CALVAVO.ViewModel.Text.TextVM.FromElementType(this._status_element.Type);
             this._table.Clear();
-            this._table.AddKVP(ColonKVP(new KVPInfo(name1, elementType1, null)), new FontWeight?(FontWeights.Bold));
-            foreach (KVPInfo kvpInfo in list1)
+            this._table.AddKVP(ColonKVP(new KVPInfo(statusName, statusElementType, null)), new FontWeight?(FontWeights.Bold));
+            foreach (KVPInfo kvpInfo in statusList)
                 this._table.AddKVP(ColonKVP(kvpInfo));
         }
 
