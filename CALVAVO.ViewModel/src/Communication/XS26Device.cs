@@ -52,7 +52,7 @@ namespace CALVAVO.ViewModel.Communication
 			{
 				if (galdeNoClient is USBClient)
 				{
-					Invoke((System.Action)(() => {retval = OpenClientQueryConnectedDevice(galdeNoClient, instance, messengerInstance, progress);}));
+					Invoke(() => {retval = OpenClientQueryConnectedDevice(galdeNoClient, instance, messengerInstance, progress);});
 				}
 				else
 				{
@@ -83,11 +83,11 @@ namespace CALVAVO.ViewModel.Communication
 			ServiceResult<uint> readProtocolServiceResult = ExecuteServiceResult<uint, ReadProtocolIDService>(protocolIDService, s => s.ProtocolID, galdeNoClient);
 			if (!readProtocolServiceResult.Success)
 			{
-				Invoke((System.Action)(() =>
+				Invoke(() =>
 				{
 					var v = new CommFailureVM(readProtocolServiceResult);
 					v.Show();
-				}));
+				});
 				return null;
 			}
 			uint connectedDeviceProtocolId = readProtocolServiceResult.ReturnValue;
@@ -99,11 +99,11 @@ namespace CALVAVO.ViewModel.Communication
 
 			if (!modelServiceResult.Success)
 			{
-				Invoke((System.Action)(() =>
+				Invoke(() =>
 				{
 					var v = new CommFailureVM(modelServiceResult);
 					v.Show();
-				}));
+				});
 				return null;
 			}
 
@@ -113,11 +113,11 @@ namespace CALVAVO.ViewModel.Communication
 			if ((masterId < XMLConfiguration.CONFIGURATION_MASTER_ID_MINIMUM) ||
 				(masterId > XMLConfiguration.CONFIGURATION_MASTER_ID_MAXIMUM))
 			{
-				Invoke((System.Action)(() =>
+				Invoke(() =>
 				{
 					var v = new AlertVM(new Text.FormatTextVM(new Text.KeyTextVM(TextKey.KeyValue179_Controller_Master_Integer_between_between_and), new Text.StringTextVM(XMLConfiguration.CONFIGURATION_MASTER_ID_MINIMUM.ToString()), new Text.StringTextVM(XMLConfiguration.CONFIGURATION_MASTER_ID_MAXIMUM.ToString()), new Text.StringTextVM(masterId.ToString())));
 					v.Show();
-				}));
+				});
 				return null;
 			}
 
@@ -125,11 +125,11 @@ namespace CALVAVO.ViewModel.Communication
 			if ((formatId < XMLConfiguration.CONFIGURATION_FORMAT_ID_MINIMUM) ||
 				(formatId > XMLConfiguration.CONFIGURATION_FORMAT_ID_MAXIMUM))
 			{
-				Invoke((System.Action)(() =>
+				Invoke(() =>
 				{
 					var v = new AlertVM(new Text.FormatTextVM(new Text.KeyTextVM(TextKey.KeyValue180_Controller_Format_Integer_between_between_and), new Text.StringTextVM(XMLConfiguration.CONFIGURATION_FORMAT_ID_MINIMUM.ToString()), new Text.StringTextVM(XMLConfiguration.CONFIGURATION_FORMAT_ID_MAXIMUM.ToString()), new Text.StringTextVM(formatId.ToString())));
 					v.Show();
-				}));
+				});
 				return null;
 			}
 
@@ -142,9 +142,9 @@ namespace CALVAVO.ViewModel.Communication
 			{
 				Task.Factory.StartNew(()=> {
 					Thread.Sleep(2000);
-					Invoke((System.Action)(()=> {
+					Invoke(()=> {
 						retval.NetworkSettingsReadProperties();
-					}));
+					});
 				});
 			}
 
@@ -1434,7 +1434,7 @@ namespace CALVAVO.ViewModel.Communication
 				IsServiceRunning = true;
 				ContinueConfigVM dialogVM = new ContinueConfigVM();
 				dialogVM.RequestClose += new EventHandler(dialogVM_RequestClose);
-				Invoke((System.Action)(() => { _messenger.Send(new ShowDialogMessage(dialogVM)); }));
+				Invoke(() => { _messenger.Send(new ShowDialogMessage(dialogVM)); });
 			}
 
 			private void dialogVM_RequestClose(object sender, EventArgs e)
@@ -1478,7 +1478,7 @@ namespace CALVAVO.ViewModel.Communication
 				IsServiceRunning = true;
 				ConfirmVM dialogVM = _getConfirmDialog(projectFromController);
 				dialogVM.RequestClose += new EventHandler(dialogVM_RequestClose);
-				Invoke((System.Action)(() => { _messenger.Send(new ShowDialogMessage(dialogVM)); }));
+				Invoke(() => { _messenger.Send(new ShowDialogMessage(dialogVM)); });
 			}
 
 			private void dialogVM_RequestClose(object sender, EventArgs e)
