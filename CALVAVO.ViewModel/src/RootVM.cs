@@ -293,23 +293,23 @@ namespace CALVAVO.ViewModel
 
             // Modules[0] is treated as the controller. Its four flags are compared and replaced as
             // one group through a copy of its properties; an SC10 controller has none of them.
-            if (!IsSC10 && (((Property.Boolean)Model.Modules[0].Properties.HasIsd).Value != _settingsProvider.HasIsd
-                || ((Property.Boolean)Model.Modules[0].Properties.IsExpandable).Value != _settingsProvider.IsExpandable
-                || ((Property.Boolean)Model.Modules[0].Properties.HasEthernet).Value != _settingsProvider.HasEthernet
-                || ((Property.Boolean)Model.Modules[0].Properties.HasDisplay).Value != _settingsProvider.HasDisplay))
+            if (!IsSC10 && (Model.Modules[0].Properties.HasIsd.Value != _settingsProvider.HasIsd
+                || Model.Modules[0].Properties.IsExpandable.Value != _settingsProvider.IsExpandable
+                || Model.Modules[0].Properties.HasEthernet.Value != _settingsProvider.HasEthernet
+                || Model.Modules[0].Properties.HasDisplay.Value != _settingsProvider.HasDisplay))
             {
 
                 var controllerProperties = Model.Modules[0].Properties.CreateCopy();
-                ((Property.Boolean)controllerProperties.HasIsd).Value = _settingsProvider.HasIsd;
-                ((Property.Boolean)controllerProperties.IsExpandable).Value = _settingsProvider.IsExpandable;
-                ((Property.Boolean)controllerProperties.HasEthernet).Value = _settingsProvider.HasEthernet;
-                ((Property.Boolean)controllerProperties.HasDisplay).Value = _settingsProvider.HasDisplay;
+                controllerProperties.HasIsd.Value = _settingsProvider.HasIsd;
+                controllerProperties.IsExpandable.Value = _settingsProvider.IsExpandable;
+                controllerProperties.HasEthernet.Value = _settingsProvider.HasEthernet;
+                controllerProperties.HasDisplay.Value = _settingsProvider.HasDisplay;
                 Model.UpdateModuleProperties(Model.Modules[0], controllerProperties);
 
             }
 
             bool etherCatEnabled = _settingsProvider.Protocol == "ETHERCAT";
-            if (Model.ProjectProperties.EthercatEnabled != null && ((Property.Boolean)Model.ProjectProperties.EthercatEnabled).Value != etherCatEnabled)
+            if (Model.ProjectProperties.EthercatEnabled != null && Model.ProjectProperties.EthercatEnabled.Value != etherCatEnabled)
             {
                 Model.UpdateEtherCat(etherCatEnabled);
             }
@@ -1533,12 +1533,12 @@ namespace CALVAVO.ViewModel
 
             Property.Owner projectProperties = Project.DefaultProjectProperties.CreateCopy();
             if (projectProperties.ProfinetEnabled != null  && _settingsProvider.Protocol == "PROFINET")
-                ((Property.Boolean)projectProperties.ProfinetEnabled).Value = true;
+                projectProperties.ProfinetEnabled.Value = true;
 
             // EtherCAT is enabled by default only for a non-SC10 controller that has Ethernet, is
             // expandable, and has the protocol setting "ETHERCAT".
             if (!IsSC10  && _settingsProvider.HasEthernet && _settingsProvider.IsExpandable  && projectProperties.EthercatEnabled != null && _settingsProvider.Protocol == "ETHERCAT")
-                ((Property.Boolean)projectProperties.EthercatEnabled).Value = true;
+                projectProperties.EthercatEnabled.Value = true;
 
             // Pull the information about the module properties to build up the default module that will be used to seed
             // default information when we create a new project.
@@ -1550,10 +1550,10 @@ namespace CALVAVO.ViewModel
             else
             {
                 controllerProperties = ModuleXS26Base.FamilyDescriptor.CreateDefaultProperties();
-                ((Property.Boolean)controllerProperties.HasDisplay).Value = _settingsProvider.HasDisplay;
-                ((Property.Boolean)controllerProperties.HasEthernet).Value = _settingsProvider.HasEthernet;
-                ((Property.Boolean)controllerProperties.IsExpandable).Value = _settingsProvider.IsExpandable;
-                ((Property.Boolean)controllerProperties.HasIsd).Value = _settingsProvider.HasIsd;
+                controllerProperties.HasDisplay.Value = _settingsProvider.HasDisplay;
+                controllerProperties.HasEthernet.Value = _settingsProvider.HasEthernet;
+                controllerProperties.IsExpandable.Value = _settingsProvider.IsExpandable;
+                controllerProperties.HasIsd.Value = _settingsProvider.HasIsd;
                 // With the analog input feature on, the Evm family defaults replace the properties
                 // set just above, so the four settings flags do not carry over.
                 if (this.RootVM.AnalogInputFeature)
@@ -1609,7 +1609,7 @@ namespace CALVAVO.ViewModel
                 var project = new Project(projectProperties, controllerProperties, ethernetProperties, true, this.IsSC10 ? 4 : 2);
                 // The EtherCAT module is added only if the edited value ended up true, under the
                 // same controller conditions used for the default.
-                if (!IsSC10 && _settingsProvider.HasEthernet && _settingsProvider.IsExpandable && projectProperties.EthercatEnabled != null && ((Property.Boolean)projectProperties.EthercatEnabled).Value)
+                if (!IsSC10 && _settingsProvider.HasEthernet && _settingsProvider.IsExpandable && projectProperties.EthercatEnabled != null && projectProperties.EthercatEnabled.Value)
                 {
                     project.AddNewEquipmentModule(ModuleEthercat.FamilyDescriptor, ModuleEthercat.FamilyDescriptor.CreateDefaultProperties());
                 }
@@ -2166,7 +2166,7 @@ namespace CALVAVO.ViewModel
             // This reads the HasEthernet flag of the controller module at Modules[0].
             return Model != null 
                 && !(Model is WiringDiagramProject) 
-                && ((Property.Boolean)Model.Modules[0].Properties.HasEthernet).Value;
+                && Model.Modules[0].Properties.HasEthernet.Value;
         }
 
         #region Commands
