@@ -43,7 +43,7 @@ namespace CALVAVO.ViewModel.Functional
         {
             // This direct cast throws if the page entry holds another element type.
             // SafetyOutputVM's as-cast yields null instead.
-            get { return (VirtualNonSafetyInput)(object)_pageEntry.Element; }
+            get { return (VirtualNonSafetyInput)_pageEntry.Element; }
         }
 
         protected override void Element_Updated(object sender, EventArgs e)
