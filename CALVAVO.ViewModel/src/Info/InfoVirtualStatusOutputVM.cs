@@ -101,7 +101,7 @@ namespace CALVAVO.ViewModel.Info
                 TextVM.FromElementType(ElementType)));
 
             // Each output type reads its tracked object from a different selector property. The
-            // cast assumes that selector's Value is set and of that type.
+            // selector's Value must be set.
             switch (ElementType)
             {
                 case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP1:
@@ -109,26 +109,26 @@ namespace CALVAVO.ViewModel.Info
                 case ElementType.STATUS_OUTPUT_TRACK_INPUT_GROUP3:
                 case ElementType.STATUS_OUTPUT_TRACK_INPUT_FAULT:
                 case ElementType.STATUS_OUTPUT_TRACK_INPUT:
-                    TrackedObject = ((Base)_model.Properties.InputSelector.Value).FullName;
+                    TrackedObject = _model.Properties.InputSelector.Value.FullName;
                     IsTracking = true;
                     break;
 
                 case ElementType.STATUS_OUTPUT_TRACK_OUTPUT:
                 case ElementType.STATUS_OUTPUT_TRACK_OUTPUT_FAULT:
-                    TrackedObject = ((Base)_model.Properties.SafetyOutputSelector.Value).FullName;
+                    TrackedObject = _model.Properties.SafetyOutputSelector.Value.FullName;
                     IsTracking = true;
                     break;
 
                 case ElementType.STATUS_OUTPUT_WAITING_FOR_MANUAL_RESET:
-                    TrackedObject = ((Model.Element.IBase)_model.Properties.ManualResetInputSelector.Value).FullName;
+                    TrackedObject = _model.Properties.ManualResetInputSelector.Value.FullName;
                     IsTracking = false;
                     break;
                 case ElementType.STATUS_OUTPUT_TRACK_FUNCTION_BLOCK:
-                    TrackedObject = ((Base)_model.Properties.FunctionBlockSelector.Value).FullName;
+                    TrackedObject = _model.Properties.FunctionBlockSelector.Value.FullName;
                     IsTracking = false;
                     break;
                 case ElementType.STATUS_OUTPUT_TRACK_PRESS_FUNCTION_BLOCK:
-                    TrackedObject = ((Base)_model.Properties.FunctionBlockSelector.Value).FullName;
+                    TrackedObject = _model.Properties.FunctionBlockSelector.Value.FullName;
                     IsTracking = false;
                     break;
                 default:
