@@ -43,7 +43,7 @@ namespace CALVAVO.ViewModel.Functional
             _pageEntry = pageEntry;
             // Entries that hold an output node instead of an element use that node's owner's
             // parent. DragComplete resolves the element the same way, so both must agree.
-            _element = _pageEntry.Element ?? ((Model.Property.Base)_pageEntry.OutputNode).Owner.Parent;
+            _element = _pageEntry.Element ?? _pageEntry.OutputNode.Owner.Parent;
             // Both the update event and property changes lead to Element_Updated, so any model
             // change re-reads the grid position.
             Model.Element.Base.UpdatedEventInfo.WeakSubscribe(_element, this, (t, s, e) => t.Element_Updated(s, e));
@@ -231,7 +231,7 @@ namespace CALVAVO.ViewModel.Functional
             if (vm == null)
                 return; // No drop
 
-            Model.Element.Base elem = _pageEntry.Element ?? ((Model.Property.Base)_pageEntry.OutputNode).Owner.Parent;
+            Model.Element.Base elem = _pageEntry.Element ?? _pageEntry.OutputNode.Owner.Parent;
 
             // The change is made on a copy of the properties and then handed to
             // UpdateElementProperties. The element's own properties are never edited in place.

@@ -49,27 +49,27 @@ namespace CALVAVO.ViewModel.Functional
             // and SEC labels. Any other node kind throws, so a new node type must be added here.
             if (OutputNode2 is OutputNodePrimary)
             {
-                Name = ((OutputNode)OutputNode2).Owner.Parent.FullName;
-                if (((OutputNode)OutputNode2).Owner.Parent is PressControl)
+                Name = OutputNode2.Owner.Parent.FullName;
+                if (OutputNode2.Owner.Parent is PressControl)
                 {
-                    Name = ((OutputNode)OutputNode2).Owner.Parent.FullName + ":U";
+                    Name = OutputNode2.Owner.Parent.FullName + ":U";
                 }
             } 
             else if (OutputNode2 is OutputNodeSecondary)
             {
-                Name = ((OutputNode)OutputNode2).Owner.Parent.FullName + ":SEC";
-                if (((OutputNode)OutputNode2).Owner.Parent is PressControl)
+                Name = OutputNode2.Owner.Parent.FullName + ":SEC";
+                if (OutputNode2.Owner.Parent is PressControl)
                 {
-                    Name = ((OutputNode)OutputNode2).Owner.Parent.FullName + ":D";
+                    Name = OutputNode2.Owner.Parent.FullName + ":D";
                 }
             } 
             else if (OutputNode2 is OutputNodeHigh)
             {
-                Name = ((OutputNode)OutputNode2).Owner.Parent.FullName + ":H";
+                Name = OutputNode2.Owner.Parent.FullName + ":H";
             } 
             else if (OutputNode2 is OutputNodeLow)
             {
-                Name = ((OutputNode)OutputNode2).Owner.Parent.FullName + ":L";
+                Name = OutputNode2.Owner.Parent.FullName + ":L";
             }  
             else 
             {
@@ -116,9 +116,9 @@ namespace CALVAVO.ViewModel.Functional
         /// <summary>
         /// Falls back to the node's owning element when the page entry holds only an output node.
         /// </summary>
-        public ElementType ElementType =>(_pageEntry.Element??((OutputNode)_pageEntry.OutputNode).Owner.Parent).Type;
+        public ElementType ElementType =>(_pageEntry.Element??_pageEntry.OutputNode.Owner.Parent).Type;
 
-        public global::CALVAVO.Model.Element.Base Element => _pageEntry.Element ?? ((OutputNode)_pageEntry.OutputNode).Owner.Parent;
+        public global::CALVAVO.Model.Element.Base Element => _pageEntry.Element ?? _pageEntry.OutputNode.Owner.Parent;
 
         public ICommand EditCommand
         {

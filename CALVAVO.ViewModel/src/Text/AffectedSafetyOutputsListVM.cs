@@ -41,7 +41,7 @@ namespace CALVAVO.ViewModel.Text
         {
             // Distinct plus sorting by FullName gives a stable order, so the SequenceEqual check
             // below compares like with like.
-            SafetyOutput[] outputsControlled = ((OutputNode)_safetyInput.Properties.OutputNodePrimary).SafetyOutputsContolled()
+            SafetyOutput[] outputsControlled = _safetyInput.Properties.OutputNodePrimary.SafetyOutputsContolled()
                 .Distinct()
                 .OrderBy(so => so.FullName)
                 .ToArray();

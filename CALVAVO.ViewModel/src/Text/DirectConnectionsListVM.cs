@@ -43,7 +43,7 @@ namespace CALVAVO.ViewModel.Text
             _childHandlers.Clear();
 
             // We have to add for all our destinations.
-            var children = ((OutputNode)_element.Properties.OutputNodePrimary).Destinations.Select(o => o.Owner.Parent).ToArray();
+            var children = _element.Properties.OutputNodePrimary.Destinations.Select(o => o.Owner.Parent).ToArray();
 
             foreach (Base child in children)
             {
@@ -65,7 +65,7 @@ namespace CALVAVO.ViewModel.Text
         {
             // Names are kept in destination order, and duplicates stay. With no destinations the
             // text is empty.
-            var names = ((OutputNode)_element.Properties.OutputNodePrimary).Destinations.Select(o => o.Owner.Parent.FullName).ToArray();
+            var names = _element.Properties.OutputNodePrimary.Destinations.Select(o => o.Owner.Parent.FullName).ToArray();
 
             string conc = string.Join(", ", names);
 
