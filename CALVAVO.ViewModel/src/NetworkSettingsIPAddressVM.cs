@@ -113,17 +113,17 @@ namespace CALVAVO.ViewModel
         {
             if (sVal != "")
             {
-                string str = new string(sVal.ToCharArray().Where(c => char.IsDigit(c)).ToArray());
+                string digits = new string(sVal.ToCharArray().Where(c => char.IsDigit(c)).ToArray());
 
-                if (str.Length == 0)
+                if (digits.Length == 0)
                 {
-                    str = "0";
+                    digits = "0";
                 }
 
                 int input;
                 // A run of digits too long for an int fails to parse and is treated as the
                 // maximum, 255.
-                if (!int.TryParse(str, out input))
+                if (!int.TryParse(digits, out input))
                 {
                     input = 255;
                 }

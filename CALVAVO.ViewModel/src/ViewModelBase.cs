@@ -113,14 +113,14 @@ using log4net;
         public static string GetTranslatedString(TextKey key, CultureInfo culture = null)
         {
             KeyTextVM keyTextVM = new KeyTextVM(key);
-            string str;
+            string translated;
             if (culture == null) {
                 // Without a culture, English is used, not the current UI culture.
-                str = keyTextVM.Translate(new CultureInfo("en"));
+                translated = keyTextVM.Translate(new CultureInfo("en"));
             } else {
-                str = keyTextVM.Translate(culture);
+                translated = keyTextVM.Translate(culture);
             }
-            return str;
+            return translated;
         }
     }
 }

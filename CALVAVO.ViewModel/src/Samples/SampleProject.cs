@@ -35,13 +35,13 @@ namespace CALVAVO.ViewModel.Samples {
         public string Name {
             get {
                 string name = NameParts.Last().Replace("-", " ");
-                int num = 0;
+                int index = 0;
                 if(ParentFolder.Name.Contains("SC10") || ParentFolder.Name.Contains("SCR_P")) {
-                    num = ParentFolder.ChildrenSc10.OfType<SampleProject>().ToList().IndexOf(this);
+                    index = ParentFolder.ChildrenSc10.OfType<SampleProject>().ToList().IndexOf(this);
                 }
                 else
-                    num = ParentFolder.Children.OfType<SampleProject>().ToList().IndexOf(this);
-                return string.Format("{0}. {1}", num + 1, name);
+                    index = ParentFolder.Children.OfType<SampleProject>().ToList().IndexOf(this);
+                return string.Format("{0}. {1}", index + 1, name);
             }
         }
 
