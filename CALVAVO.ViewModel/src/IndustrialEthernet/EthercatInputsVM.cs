@@ -99,7 +99,7 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
             VirtualNonSafetyInput[] newResets = new VirtualNonSafetyInput[16];
             foreach (var input in _project.VirtualNonSafetyInputs)
             {
-                var scope = Base.UpdatedEventInfo.WeakSubscribe((Base)input, this, (t, s, e) => t.Refresh(s, e));
+                var scope = Base.UpdatedEventInfo.WeakSubscribe(input, this, (t, s, e) => t.Refresh(s, e));
                 _updateScopes.Add(scope);
                 // A bit index outside 0–63, or a reset index outside 0–15, throws. When two inputs
                 // claim the same bit, the later one in the collection wins.
