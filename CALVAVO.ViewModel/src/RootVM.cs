@@ -2792,13 +2792,13 @@ namespace CALVAVO.ViewModel
             ShowDialog(_availableControllersVM);
         }
 
-        private bool _allowFirmwareUpdate = false;
+        private bool _allowToolBarEthernetOnlyOptions = false;
         public bool AllowToolBarEthernetOnlyOptions
         {
-            get { return _allowFirmwareUpdate; }
+            get { return _allowToolBarEthernetOnlyOptions; }
             set
             {
-                Set(() => AllowToolBarEthernetOnlyOptions, ref _allowFirmwareUpdate, value);
+                Set(() => AllowToolBarEthernetOnlyOptions, ref _allowToolBarEthernetOnlyOptions, value);
             }
         }
 
