@@ -102,9 +102,9 @@ namespace CALVAVO.ViewModel.Functional
             // The first small-button loop passes the loop index as the row with column 0, so
             // column 0 gets one single-row slot per diagram row; the loop bound is the row count
             // for that reason.
-            for (int column = 0; column < CALVAVO.Model.Constants.FUNCTIONAL_DIAGRAM_ROWS; column++)
+            for (int row = 0; row < CALVAVO.Model.Constants.FUNCTIONAL_DIAGRAM_ROWS; row++)
             {
-                _smallButtons.Add(new FunctionalLocationButtonVM(this, column, 0, false));
+                _smallButtons.Add(new FunctionalLocationButtonVM(this, row, 0, false));
             }
 
             // The first and last columns get no large slots. Each large slot spans
