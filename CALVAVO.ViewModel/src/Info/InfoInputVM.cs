@@ -134,7 +134,7 @@ namespace CALVAVO.ViewModel.Info
             }
             else if (_model is VirtualNonSafetyInput)
             {
-                _project.DeleteEquipmentElement(_model as Model.Element.Base);
+                _project.DeleteEquipmentElement(_model);
             }
             MessengerInstance.Send(new Messages.UnselectItemMessage(_model));
         }

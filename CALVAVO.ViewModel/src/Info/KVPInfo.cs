@@ -249,7 +249,7 @@ namespace CALVAVO.ViewModel.Info
         // 2 is labelled with "3". These pairs are emitted for every location.
         foreach(InputNodeAVM.AVMSource source in prop.ConnectedSources.OfType<InputNodeAVM.AVMSource>())
         {
-          yield return new KVPInfo() { Name = new FormatTextVM(new KeyTextVM(TextKey.PROPERTY_ANTIVALENT_EDIT_GRP_CONN_SOURCE), new TextVM[] { new StringTextVM((prop.ConnectedSources.IndexOf((InputNode.Source)source) + 1).ToString()) }), Value = new TimeSpanTextVM(source.MonitoringTimeLimit) };
+          yield return new KVPInfo() { Name = new FormatTextVM(new KeyTextVM(TextKey.PROPERTY_ANTIVALENT_EDIT_GRP_CONN_SOURCE), new TextVM[] { new StringTextVM((prop.ConnectedSources.IndexOf(source) + 1).ToString()) }), Value = new TimeSpanTextVM(source.MonitoringTimeLimit) };
         }
 
         // Everything below this point, the source list and its inverted and mutable subsets,
@@ -485,16 +485,16 @@ namespace CALVAVO.ViewModel.Info
         // The muting time appears only when mute pair 1 exists with Visibility Unused. IsInfinite
         // takes precedence over the stored time span.
         if(property.Owner.InputNodeMutePair1 != null && property.Owner.InputNodeMutePair1.Visibility == NodeVisibility.Collapsed)
-          yield return new KVPInfo() { Name = TextVM.FromPropertyType(property.Type), Value = prop.IsInfinite ? (TextVM)TextVM.FromTextKey(TextKey.PROPERTY_MUTING_INFINITE) : new TimeSpanTextVM(prop.Value) };
+          yield return new KVPInfo() { Name = TextVM.FromPropertyType(property.Type), Value = prop.IsInfinite ? TextVM.FromTextKey(TextKey.PROPERTY_MUTING_INFINITE) : new TimeSpanTextVM(prop.Value) };
       }
       else if(property is MutingEndDelay)
       {
         MutingEndDelay prop = (MutingEndDelay)property;
 
-        // The owner's MutingMode is cast directly. A value of another type throws
-        // InvalidCastException and a null throws NullReferenceException, both at enumeration time.
+        // The owner's MutingMode is read directly. A missing one, or one of another type, is null
+        // and throws NullReferenceException at enumeration time.
         // The end delay is shown only for sequential muting.
-        if(((MutingMode)property.Owner.MutingMode).Value == MutingModeType.TWO_PAIR_DIRECTIONAL)
+        if(property.Owner.MutingMode.Value == MutingModeType.TWO_PAIR_DIRECTIONAL)
           yield return new KVPInfo() { Name = TextVM.FromPropertyType(property.Type), Value = new TimeSpanTextVM(prop.Value) };
       }
       else if(property is InchDutyCycle)
