@@ -558,11 +558,11 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
             }
         }
 
-        private string GetDescription(string s1, TextKey textKey, string s3 = "")
+        private string GetDescription(string name, TextKey textKey, string suffix = "")
         {
             // The third part is always joined with a space, so a missing suffix leaves a trailing
             // space in the text.
-            string line = string.Format("{0} {1} {2}", s1, TextVM.Create(textKey).Translate(RootVM.CurrentLanguage), s3);
+            string line = string.Format("{0} {1} {2}", name, TextVM.Create(textKey).Translate(RootVM.CurrentLanguage), suffix);
             return line;
         }
 
@@ -840,40 +840,40 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
             // Missing device names fall back to "ISD1" and "ISD2". Both chains are written side by
             // side: each kind of entry gets a pair of words for chain 1 and then a pair for chain
             // 2.
-            string s1 = _project.ISDDeviceNames == null ? "ISD1" : _project.ISDDeviceNames[0];
-            string s2 = _project.ISDDeviceNames == null ? "ISD2" : _project.ISDDeviceNames[1];
+            string chain1 = _project.ISDDeviceNames == null ? "ISD1" : _project.ISDDeviceNames[0];
+            string chain2 = _project.ISDDeviceNames == null ? "ISD2" : _project.ISDDeviceNames[1];
 
-            WriteDeviceCount(writer, index, s1, TextKey.STATUS_DATA_RESERVE);
+            WriteDeviceCount(writer, index, chain1, TextKey.STATUS_DATA_RESERVE);
             index += 2;
-            WriteDeviceCount(writer, index, s2, TextKey.STATUS_DATA_RESERVE);
+            WriteDeviceCount(writer, index, chain2, TextKey.STATUS_DATA_RESERVE);
             index += 2;
-            WriteStatus(writer, index, s1, TextKey.STATUS_DATA_LOCAL_COMMUNICATION_STATUS);
+            WriteStatus(writer, index, chain1, TextKey.STATUS_DATA_LOCAL_COMMUNICATION_STATUS);
             index += 2;
-            WriteStatus(writer, index, s2, TextKey.STATUS_DATA_LOCAL_COMMUNICATION_STATUS);
+            WriteStatus(writer, index, chain2, TextKey.STATUS_DATA_LOCAL_COMMUNICATION_STATUS);
             index += 2;
-            WriteStatus(writer, index, s1, TextKey.STATUS_DATA_OPERATING);
+            WriteStatus(writer, index, chain1, TextKey.STATUS_DATA_OPERATING);
             index += 2;
-            WriteStatus(writer, index, s2, TextKey.STATUS_DATA_OPERATING);
+            WriteStatus(writer, index, chain2, TextKey.STATUS_DATA_OPERATING);
             index += 2;
-            WriteStatus(writer, index, s1, TextKey.STATUS_DATA_RESET_REQ);
+            WriteStatus(writer, index, chain1, TextKey.STATUS_DATA_RESET_REQ);
             index += 2;
-            WriteStatus(writer, index, s2, TextKey.STATUS_DATA_RESET_REQ);
+            WriteStatus(writer, index, chain2, TextKey.STATUS_DATA_RESET_REQ);
             index += 2;
-            WriteStatus(writer, index, s1, TextKey.STATUS_DATA_SAFE_STATE);
+            WriteStatus(writer, index, chain1, TextKey.STATUS_DATA_SAFE_STATE);
             index += 2;
-            WriteStatus(writer, index, s2, TextKey.STATUS_DATA_SAFE_STATE);
+            WriteStatus(writer, index, chain2, TextKey.STATUS_DATA_SAFE_STATE);
             index += 2;
-            WriteStatus(writer, index, s1, TextKey.STATUS_DATA_FIELD_DEVICE_STATUS);
+            WriteStatus(writer, index, chain1, TextKey.STATUS_DATA_FIELD_DEVICE_STATUS);
             index += 2;
-            WriteStatus(writer, index, s2, TextKey.STATUS_DATA_FIELD_DEVICE_STATUS);
+            WriteStatus(writer, index, chain2, TextKey.STATUS_DATA_FIELD_DEVICE_STATUS);
             index += 2;
-            WriteStatus(writer, index, s1, TextKey.STATUS_DATA_LOCAL_COMMUNICATION_PRESENT);
+            WriteStatus(writer, index, chain1, TextKey.STATUS_DATA_LOCAL_COMMUNICATION_PRESENT);
             index += 2;
-            WriteStatus(writer, index, s2, TextKey.STATUS_DATA_LOCAL_COMMUNICATION_PRESENT);
+            WriteStatus(writer, index, chain2, TextKey.STATUS_DATA_LOCAL_COMMUNICATION_PRESENT);
             index += 2;
-            WriteDeviceCount(writer, index, s1, TextKey.STATUS_DATA_ACKNOWLEDGE);
+            WriteDeviceCount(writer, index, chain1, TextKey.STATUS_DATA_ACKNOWLEDGE);
             index += 2;
-            WriteDeviceCount(writer, index, s2, TextKey.STATUS_DATA_ACKNOWLEDGE);
+            WriteDeviceCount(writer, index, chain2, TextKey.STATUS_DATA_ACKNOWLEDGE);
         }
 
         private void WriteISDAcknowledge(XmlWriter writer, int index)
@@ -1046,25 +1046,25 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
 
         private string GetVrcd(int index, VirtualInputsVM InputsVM, string symbol)
         {
-            string s1 = "";
+            string name = "";
 
             foreach (var vra in InputsVM.Resets)
             {
                 if (vra.BitIndex == index)
                 {
-                    s1 = vra.Element.FullName + " " + symbol;
+                    name = vra.Element.FullName + " " + symbol;
                     break;
                 }
             }
 
-            // When the suffix is empty, s2 stays empty; otherwise it becomes a single space.
+            // When the suffix is empty, separator stays empty; otherwise it becomes a single space.
             // Example: "RCD 3 Feedback" with a suffix, or "RCD 3" without one.
-            string s2 = symbol == string.Empty ? symbol : " ";
+            string separator = symbol == string.Empty ? symbol : " ";
 
             // The fallback name is used only when no reset has this bit index. When several resets
             // share a bit, the first match wins.
-            s1 = (s1 == string.Empty ? "RCD " + (index + 1).ToString() + s2 + symbol : s1);
-            return s1;
+            name = (name == string.Empty ? "RCD " + (index + 1).ToString() + separator + symbol : name);
+            return name;
         }
 
         private void WriteOperand(XmlWriter writer, int index, string symbol)
@@ -1133,12 +1133,12 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
 
             // The data type name carries the byte size. The array is declared in INTs, so an odd
             // size loses its last byte. Example: 68 bytes gives 34 INT elements.
-            string s1 = "AB:ETHERNET_MODULE_INT_" + size.ToString() + "Bytes:" + symbol + ":0";
+            string dataType = "AB:ETHERNET_MODULE_INT_" + size.ToString() + "Bytes:" + symbol + ":0";
 
             writer.WriteStartElement("Data");
             writer.WriteAttributeString("Format", "Decorated");
             writer.WriteStartElement("Structure");
-            writer.WriteAttributeString("DataType", s1);
+            writer.WriteAttributeString("DataType", dataType);
             writer.WriteStartElement("ArrayMember");
             writer.WriteAttributeString("Name", "Data");
             writer.WriteAttributeString("DataType", "INT");
@@ -1257,19 +1257,19 @@ namespace CALVAVO.ViewModel.IndustrialEthernet
 
         private string GetVirtual(int index, VirtualInputsVM inputsVM)
         {
-            string s1 = "";
+            string name = "";
             foreach (var o in inputsVM.Inputs)
             {
                 if (o.BitIndex == index)
                 {
-                    s1 = o.Element.FullName;
+                    name = o.Element.FullName;
                     break;
                 }
             }
             // The fallback name is used only when no input has this bit index, and it is 1-based.
             // Example: index 0 gives "Virtual Input1 On/Off".
-            s1 = (s1 == string.Empty ? "Virtual Input" + (index + 1).ToString() + " On/Off" : s1);
-            return s1;
+            name = (name == string.Empty ? "Virtual Input" + (index + 1).ToString() + " On/Off" : name);
+            return name;
         }
 
         private static readonly ILog _log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
