@@ -820,8 +820,8 @@ namespace CALVAVO.ViewModel
         /// </summary>
         private void ReInitChildViewModels()
         {
-            System.Diagnostics.Stopwatch stopwatch1 = new System.Diagnostics.Stopwatch();
-            stopwatch1.Start();
+            System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
+            stopwatch.Start();
             ModuleLayoutThumbnailVM moduleLayoutThumbnail = null;
             EquipmentVM equipment = null;
             TreeViewSummaryVM treeViewSummary = null;
@@ -875,8 +875,8 @@ namespace CALVAVO.ViewModel
                 isdMy2Vm = new IsdPage2VM(_project);
             }
 
-            stopwatch1.Stop();
-            _log.InfoFormat("create VMs:{0} ms", stopwatch1.ElapsedMilliseconds);
+            stopwatch.Stop();
+            _log.InfoFormat("create VMs:{0} ms", stopwatch.ElapsedMilliseconds);
 
              ViewModelBase[] oldVms = {ModuleLayoutThumbnail, Equipment, TreeViewSummary, BuildIssues , Functional, SelectedItems
                                         , WiringDiagram, ConfigSummary, LL, IE, ISD, Isd, IsdMyPage2Vm };
