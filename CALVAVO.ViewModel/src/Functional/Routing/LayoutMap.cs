@@ -200,18 +200,18 @@ public class LayoutMap : ViewModelBase, ILayoutMap
             {
                 _inputNodeLayouts.Add(inputNode.FunctionalConnection, new());
             }
-            var d1 = _inputNodeLayouts[inputNode.FunctionalConnection];
+            var pointLayouts = _inputNodeLayouts[inputNode.FunctionalConnection];
             // Entries without an output-node start point are not stored.
-            if (inputNode.AttachingStartPoint is OutputNode o1)
+            if (inputNode.AttachingStartPoint is OutputNode startNode)
             {
-                if (!d1.ContainsKey(o1))
+                if (!pointLayouts.ContainsKey(startNode))
                 {
-                    d1.Add(o1, rect);
+                    pointLayouts.Add(startNode, rect);
                     return true;
                 }
-                else if (d1[o1] != rect)
+                else if (pointLayouts[startNode] != rect)
                 {
-                    d1[o1] = rect;
+                    pointLayouts[startNode] = rect;
                     return true;
                 }
                 return false;
@@ -252,10 +252,10 @@ public class LayoutMap : ViewModelBase, ILayoutMap
         {
             return default;
         }
-        var d2 = _inputNodeLayouts[inputNode];
-        if (d2.ContainsKey(outputNode))
+        var pointLayouts = _inputNodeLayouts[inputNode];
+        if (pointLayouts.ContainsKey(outputNode))
         {
-            return d2[outputNode];
+            return pointLayouts[outputNode];
         }
         return default;
     }
