@@ -496,14 +496,6 @@ namespace CALVAVO.Model
                     }
                 }
 
-                // The enabled-source count is copied before sources are compared. The loops below
-                // then index both nodes within the revised count.
-                if (actualDestination.EnabledSourcesCount != revisedDestination.EnabledSourcesCount)
-                {
-                    actualDestination.EnabledSourcesCount = revisedDestination.EnabledSourcesCount;
-                    ++result;
-                }
-
                 // This walks the slots from the revised count up to the actual count and unwires
                 // any that are still connected.
                 for (int index = revisedDestination.EnabledSourcesCount; index < actualDestination.EnabledSourcesCount; ++index)
@@ -518,6 +510,15 @@ namespace CALVAVO.Model
                         actualDestination.RemoveSource(index);
                         ++result;
                     }
+                }
+
+                // The enabled-source count is copied once the surplus slots are unwired, because
+                // connected slots stay enabled. The loop below then indexes both nodes within the
+                // revised count.
+                if (actualDestination.EnabledSourcesCount != revisedDestination.EnabledSourcesCount)
+                {
+                    actualDestination.EnabledSourcesCount = revisedDestination.EnabledSourcesCount;
+                    ++result;
                 }
 
                 // A slot-by-slot comparison decides what to do. If both are connected to different

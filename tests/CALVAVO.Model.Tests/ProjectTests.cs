@@ -215,6 +215,43 @@ namespace CALVAVO.Model.Tests
 			Assert.Empty(project.FunctionBlocks);
 		}
 
+		/// <summary>Starting a new project clears the closed-loop feedback that the old one's press controls selected.</summary>
+		[Fact]
+		public void ClearingFunctionBlockValuesResetsPressControlFeedback()
+		{
+			Project project = NewProject();
+			var press = AddBlock(project, CALVAVO.Model.FunctionBlock.PressControl.FamilyDescriptor, project.AddNewFunctionalPage(), 4, 2);
+			ClosedLoopOutputNode up = press.Properties.ClosedLoopOutputs.Value[0];
+			up.AVMList.Add("AVM1");
+			up.SelectedAVM = "AVM1";
+			project.ClearFunctionBlockValues();
+			Assert.Equal(ClosedLoopOutputNode.NOT_USED, press.Properties.ClosedLoopOutputs.Value[0].SelectedAVM);
+		}
+
+		/// <summary>An input narrowed in its wiring unwires the slot it drops and keeps only the slots asked for.</summary>
+		[Fact]
+		public void NarrowedInputDropsItsSurplusSlot()
+		{
+			Project project = NewProject();
+			Block and = AddBlock(project, CALVAVO.Model.LogicBlock.AND.FamilyDescriptor, project.FunctionalPages[0], 0, 2);
+			Owner wider = and.Properties.CreateCopy();
+			wider.InputNodePrimary.EnabledSourcesCount = 3;
+			project.UpdateElementProperties(and, wider);
+			Base[] stops = Enumerable.Range(0, 3).Select(i => AddInput(project, CALVAVO.Model.SafetyInput.EmergencyStop.FamilyDescriptor)).ToArray();
+			for (int i = 0; i < 3; i++)
+			{
+				Connect(project, stops[i].Properties.OutputNodes[0], and, PropertyType.NODE_INPUT_PRIMARY, i);
+			}
+
+			Owner narrower = and.Properties.CreateCopy();
+			narrower.InputNodePrimary.RemoveSourceNode(stops[2].Properties.OutputNodes[0]);
+			narrower.InputNodePrimary.EnabledSourcesCount = 2;
+			project.UpdateElementProperties(and, narrower);
+			Assert.Equal(2, project.FunctionalConnections.Count);
+			Assert.Equal(2, and.Properties.InputNodePrimary.EnabledSourcesCount);
+			Assert.True(and.Properties.InputNodePrimary.MeetsMinimumConnectionRequirements());
+		}
+
 		[Fact]
 		public void PagesReferencesAndConnections()
 		{

@@ -43,9 +43,9 @@ namespace CALVAVO.Model.FunctionBlock
 
 		public void ClearPropertyValues()
 		{
-			// Searches the shared family property set, not this instance's, so clearing affects
-			// the template every new PressControl starts from.
-			var closedLoopProperty = (from property in _FamilyProperties
+			// Searches this instance's properties, so the family template new blocks start from
+			// stays as it is.
+			var closedLoopProperty = (from property in Properties
 									  where (property.Type == Model.PropertyType.CLOSED_LOOP_OUTPUTS)
 									  select property).FirstOrDefault() as Model.Property.ClosedLoopOutputs;
 
