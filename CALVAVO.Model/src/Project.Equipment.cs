@@ -588,11 +588,11 @@ namespace CALVAVO.Model
                         Owner newProperties = input.Properties.CreateCopy();
                         List<Terminal> freeInputTerminals = _Modules[0].AvailableTerminals.Where(t => t.Type == TerminalType.INPUT && !t.TerminalFull).ToList();
                         int index = 0;
-                        // Every convertible-only, non-sharing terminal is replaced in order, which
-                        // for a safety mat can differ from the count above.
+                        // The terminals counted above are replaced in order: for a safety mat the
+                        // convertible-only ones at positions 1 and 3, otherwise every non-sharing one.
                         for (int i = 0; i < input.Properties.Circuit.TerminalsValue.Count; i++)
                         {
-                            if (input.Properties.Circuit.TerminalsValue[i].Type == TerminalType.CONVERTIBLE_ONLY && !input.Properties.Circuit.TerminalsValue[i].IsSharing)
+                            if (input.Properties.Circuit.TerminalsValue[i].Type == TerminalType.CONVERTIBLE_ONLY && (input.Type == ElementType.SAFETY_INPUT_SAFETY_MAT ? (i == 1 || i == 3) : !input.Properties.Circuit.TerminalsValue[i].IsSharing))
                             {
                                 newProperties.Circuit.TerminalsValue[i] = freeInputTerminals[index++];
                             }
