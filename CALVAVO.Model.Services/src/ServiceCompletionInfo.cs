@@ -38,9 +38,10 @@ namespace CALVAVO.Model.Services
         {
             get
             {
-                // INVALID, RUNNING and FINISHED count as non-errors; every other completion type
-                // counts as a failure.
+                // INVALID, IDLE, RUNNING and FINISHED count as non-errors; every other completion
+                // type counts as a failure.
                 if (CompletionType == ServiceCompletionType.INVALID ||
+                    CompletionType == ServiceCompletionType.IDLE ||
                     CompletionType == ServiceCompletionType.RUNNING ||
                     CompletionType == ServiceCompletionType.FINISHED)
                 {
@@ -60,9 +61,10 @@ namespace CALVAVO.Model.Services
         {
             get
             {
-                // True for FINISHED and for every failure type; false only while INVALID or
+                // True for FINISHED and for every failure type; false only while INVALID, IDLE or
                 // RUNNING.
                 if (CompletionType == ServiceCompletionType.INVALID ||
+                    CompletionType == ServiceCompletionType.IDLE ||
                     CompletionType == ServiceCompletionType.RUNNING)
                 {
                     return false;

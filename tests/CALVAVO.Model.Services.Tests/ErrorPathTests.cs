@@ -39,6 +39,7 @@ namespace CALVAVO.Model.Services.Tests
 			{
 				Client client = Connect();
 				var check = new RunRuleCheckerService();
+				Assert.False(check.CompletionInfo.IsError || check.CompletionInfo.IsCompleted);
 				ServiceCompletionInfo info = Run(client, EnterConfig(), check);
 				Assert.Equal(ServiceCompletionType.FAILED_RULE_CHECK_VIOLATION, info.CompletionType);
 				Assert.True(check.RuleViolationDetected);
