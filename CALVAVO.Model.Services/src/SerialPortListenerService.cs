@@ -21,6 +21,7 @@ namespace CALVAVO.Model.Services
         private EventArrivedEventHandler _DeletionEventHandler  = null;
 
         private BulkObservableCollection<SerialPortInstance> _Instances = new BulkObservableCollection<SerialPortInstance>();
+        private readonly object _InstancesLock = new object();
 
         #endregion Private Fields
 
@@ -67,9 +68,12 @@ namespace CALVAVO.Model.Services
                 }
             }
             // Clear then AddRange replaces the contents in two steps; observers can briefly see an
-            // empty list.
-            _Instances.Clear();
-            _Instances.AddRange(newDevices);
+            // empty list. Rescans from the two watchers' threads take turns.
+            lock (_InstancesLock)
+            {
+                _Instances.Clear();
+                _Instances.AddRange(newDevices);
+            }
         }
 
         private void CreationEventReceived(object sender, EventArrivedEventArgs e)
@@ -107,7 +111,10 @@ namespace CALVAVO.Model.Services
                 _CreationEventWatcher.Stop();
                 _DeletionEventWatcher.Stop();
                 // The list is emptied on stop because it is no longer kept current.
-                _Instances.Clear();
+                lock (_InstancesLock)
+                {
+                    _Instances.Clear();
+                }
 
                 IsServiceRunning = false;
             }
