@@ -36,8 +36,8 @@ namespace CALVAVO.Model.Services
 
         private FlexBlockInfo _fBlockInfo;
         /// <summary>
-        /// The retry count is never reset on a new start or after a successful info reply; it only
-        /// returns to zero once a page completes.
+        /// The retry count returns to zero on a new start, after a successful info reply and once a
+        /// page completes.
         /// </summary>
         private int NumRetry;
 
@@ -167,6 +167,7 @@ namespace CALVAVO.Model.Services
                     // retried, anything else fails.
                     if (_RFICommand.IsRequestCompleted() == 1)
                     {
+                        NumRetry = 0;
                         _fBlockInfo = _RFICommand.GetFlexBlockInfo();
                         StartReadingFlexBlockPages();
                     }
