@@ -62,6 +62,43 @@ namespace CALVAVO.ViewModel.Tests
 			Assert.Equal(14.0m, range.UpperValue);
 		}
 
+		/// <summary>
+		/// A safety output's off-delay link row, opened over properties without an output delay,
+		/// lets the dialog save and close.
+		/// </summary>
+		[Fact]
+		public void OffDelayLinkWithoutADelaySaves()
+		{
+			var descriptor = Model.SolidStateSafetyOutput._FamilyDescriptor;
+			var props = new Model.Property.Owner();
+			props.AddProperty(descriptor.CreateDefaultProperties().LinkToSafetyOutputSelector.CreateCopy());
+			bool saved = false;
+			var vm = new EditPropertiesVM(NewProject(), props, edited => saved = true, descriptor.ElementType);
+			Assert.Single(vm.Rows.OfType<EditPropertySafetyOutputWithOffDelay>());
+			vm.SaveCommand.Execute(null);
+			Assert.True(saved);
+		}
+
+		/// <summary>
+		/// The summary tree's Groups node lists the input-tracking groups that hold entries, both
+		/// when the tree is built and when a group gains one while it is shown.
+		/// </summary>
+		[Fact]
+		public void SummaryTreeListsInputTrackingGroups()
+		{
+			Project project = NewProject();
+			var tree = new Tree.TreeViewSummaryVM(project);
+			Assert.DoesNotContain(tree.RootNodes, n => n is Tree.InputGroupSummaryVM);
+			var stopDescriptor = Model.SafetyInput.EmergencyStop.FamilyDescriptor;
+			var stop = project.AddNewEquipmentElement(stopDescriptor, project.CreateDefaultElementProperties(project.Modules[0], stopDescriptor, null), true).AsElementBase;
+			var trackDescriptor = Model.StatusOutputs.TrackInputGroup1.FamilyDescriptor;
+			var track = project.CreateDefaultElementProperties(project.Modules[0], trackDescriptor, null);
+			track.InputSelector.Value = (Model.Element.Input)stop;
+			project.AddNewEquipmentElement(trackDescriptor, track, true);
+			Assert.Single(Assert.Single(Assert.Single(tree.RootNodes.OfType<Tree.InputGroupSummaryVM>()).Children).Children);
+			Assert.Single(Assert.Single(new Tree.TreeViewSummaryVM(project).RootNodes.OfType<Tree.InputGroupSummaryVM>()).Children);
+		}
+
 		/// <summary>An unconnected input's check-list message, as the tree shows it, names the input.</summary>
 		[Fact]
 		public void CheckListMessageNamesItsInput()

@@ -73,9 +73,13 @@ namespace CALVAVO.ViewModel.Tree
         public InputGroupSummaryVM(Project project)
         {
             _project = project;
+            foreach (Group group in project.InputTrackingGroups)
+            {
+                _children.Add(new InputGroupVM(group.Entries, TextVM.FromInputTrackingGroup(group.Type), project));
+            }
             // A group shows only while it has a non-null, non-empty child list; an empty group
             // disappears from the tree.
-            _visibleChildren = _children.CreateFilteredCopy(c => c.Children != null && c.Children.Count > 0);
+            _visibleChildren = _children.CreateFilteredCopyOnPropertyChanged(c => c.Children != null && c.Children.Count > 0);
             _visibleChildren.CollectionChangedBulk += visibleChildren_CollectionChangedBulk;
         }
 

@@ -32,7 +32,7 @@ namespace CALVAVO.ViewModel.Tree
             _rootNodes.Add(new BuildEntriesNode(_project));
             // The visible roots are a filtered copy, so nodes excluded here still exist in
             // _rootNodes.
-            _visibleNodes = _rootNodes.CreateFilteredCopy(n => IncludeNodeInRoot(n));
+            _visibleNodes = _rootNodes.CreateFilteredCopyOnPropertyChanged(n => IncludeNodeInRoot(n));
         }
 
         /// <summary>

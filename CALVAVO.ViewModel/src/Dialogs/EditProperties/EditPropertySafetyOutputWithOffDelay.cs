@@ -33,11 +33,11 @@ namespace CALVAVO.ViewModel.Dialogs.EditProperties
         }
 
         /// <summary>
-        /// On closing, any link is cleared unless the delay is an off-delay.
+        /// On closing, any link is cleared unless the owner has a delay and it is an off-delay.
         /// </summary>
         private void parent_RequestCloseStart(object sender, EditPropertiesVM.ClosingEventArgs e)
         {
-            if (_property.Owner.OutputDelay.DelayType != DelayType.OFF_DELAY)
+            if (_property.Owner.OutputDelay == null || _property.Owner.OutputDelay.DelayType != DelayType.OFF_DELAY)
                 SelectedValue = _noneText;
         }
 
