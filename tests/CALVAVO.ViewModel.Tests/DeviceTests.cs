@@ -77,6 +77,21 @@ namespace CALVAVO.ViewModel.Tests
 			}
 		}
 
+		/// <summary>The send dialog's summary shows the CRC of the configuration it sends and the controller's MAC address.</summary>
+		[Fact]
+		public void SendSummaryShowsTheConfigurationCrcAndMac()
+		{
+			using (StandIn())
+			{
+				XS26Device device = Connect();
+				Project project = NewProject();
+				var vm = new Dialogs.SendConfigurationVM(project, device);
+				Assert.Equal(string.Format("{0:X}h", BinaryProject.CreateFromProject(project).ConfigurationCRC), vm.ConfigurationCRC);
+				Assert.Equal(device.ReadMacAddress().ReturnValue.ToString(), vm.MacID);
+				device.Close();
+			}
+		}
+
 		static T Next<T>(BlockingCollection<T> events, Func<T, bool> match)
 		{
 			DateTime until = DateTime.UtcNow.AddSeconds(20);

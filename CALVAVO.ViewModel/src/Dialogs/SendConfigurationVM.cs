@@ -114,7 +114,7 @@ namespace CALVAVO.ViewModel.Dialogs
 
         public string ConfigurationCRC
         {
-            get { return _project.ConfigurationName; }
+            get { return string.Format("{0:X}h", (_binaryProject ?? BinaryProject.CreateFromProject(_project)).ConfigurationCRC); }
             set { }
         }
 
@@ -156,7 +156,7 @@ namespace CALVAVO.ViewModel.Dialogs
 
         public string MacID
         {
-            get { return _project.ConfigurationName; }
+            get { return _device.NetworkProperties?.EthernetSettings.MacAddress.ToString(); }
             set { }
         }
 
