@@ -577,7 +577,7 @@ namespace CALVAVO.ViewModel.Communication
 			if (passwordInfo == null)
 			{
 				var passwordInfoServiceResult = PasswordsRead();
-				if (demandTypes == PasswordDemandType.RESET_FACTORY_DEFAULT)
+				if (demandTypes == PasswordDemandType.RESET_FACTORY_DEFAULT && passwordInfoServiceResult.Success)
 				{
 					if (passwordInfoServiceResult.ReturnValue.User1.Password.Value != password && passwordInfoServiceResult.ReturnValue.User2.Password.Value != password && passwordInfoServiceResult.ReturnValue.User3.Password.Value != password)
 					{
@@ -1122,7 +1122,7 @@ namespace CALVAVO.ViewModel.Communication
 			    }
 				services.Add(writePasswordService, () => { return writeConfigService; });
 			}
-			else if (sendNetwork && sendPassword == false)
+			else if (sendNetwork)
 			{
 				services.Add(enterConfigService, () =>
 				{
