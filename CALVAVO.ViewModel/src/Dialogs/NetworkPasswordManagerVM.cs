@@ -98,7 +98,7 @@ namespace CALVAVO.ViewModel.Dialogs
       this.User3HasPassword = FlexBlock1.HasPassword(this._fBlock1.PswdBytesUser3);
       this.IsDataLoading = false;
       this.Dirty = false;
-      this._fBlockInfo = null;
+      this._fBlockInfo = new FlexBlockInfo();
     }
 
     /// <summary>
@@ -273,10 +273,16 @@ namespace CALVAVO.ViewModel.Dialogs
 
     /// <summary>
     /// The dialog closes first; both the password settings and the flex block, with its hashed
-    /// passwords, go in a single write, and progress is shown in a separate dialog.
+    /// passwords, go in a single write, and progress is shown in a separate dialog. In project
+    /// mode the settings go into the binary project instead.
     /// </summary>
     public void OnSave2()
     {
+      if (this.XmMode)
+      {
+        this.OnSendToXM();
+        return;
+      }
       this.Close();
       WritePasswordSettingsService pswdService = new WritePasswordSettingsService();
       pswdService.User1.Password.Value = this.User1Password;

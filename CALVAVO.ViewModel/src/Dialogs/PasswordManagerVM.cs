@@ -318,10 +318,16 @@ namespace CALVAVO.ViewModel.Dialogs
 		private StandardCommand _saveCommand;
 
 		/// <summary>
-		/// Sends the settings to the device and reports progress; _device must be non-null here.
+		/// Sends the settings to the device and reports progress; in project mode they go into the
+		/// binary project instead.
 		/// </summary>
 		public void OnSave2()
         {
+			if (XmMode)
+			{
+				OnSendToXM();
+				return;
+			}
 			Close();
 
 			WritePasswordSettingsService settings = new WritePasswordSettingsService();
