@@ -651,7 +651,7 @@ namespace CALVAVO.ViewModel.Dialogs
                 return false;
             }
             ShowCantImportWarning = false;
-            if (IPError || SubnetError || GatewayError)
+            if (IPError || SubnetError || GatewayError || !int.TryParse("0" + ActuationCodeText, out _))
                 return false;
             return RootVM.DeviceVM.SendNetworkCommand.CanExecute(null);
         }
@@ -712,7 +712,7 @@ namespace CALVAVO.ViewModel.Dialogs
 
         private bool CanOK()
         {
-            return (!IPError && !SubnetError && !GatewayError);
+            return (!IPError && !SubnetError && !GatewayError && int.TryParse("0" + ActuationCodeText, out _));
         }
 
         private void SaveToProject()
@@ -732,7 +732,7 @@ namespace CALVAVO.ViewModel.Dialogs
             p.EIPPCCCSettings.StringLengthType = EIPStringLen;
             p.EIPPCCCSettings.NumericalFormat32Bit = EIPFormat;
             // The "0" prefix lets empty text parse as 0, and the mask keeps the lowest 16 bits,
-            // e.g. "70000" becomes 4464. Non-numeric text throws.
+            // e.g. "70000" becomes 4464. OK and Send stay disabled for text that does not parse.
             p.ActuationCode.Value = (ushort)(int.Parse("0" + ActuationCodeText) & 0xFFFF);
             p.NetworkTimeout.Enabled = NetworkTimeoutEnabled;
             p.EthernetSettings.CveEnabled = CveEnable;

@@ -58,7 +58,7 @@ namespace CALVAVO.ViewModel.Dialogs
 			_DisableSoftwareUpdateFeature      = _settingsProvider.DisableSoftwareUpdateFeature;
 			_EuroIcons = _settingsProvider.EuroIcons;
 			// This is null when the stored name matches no supported language. OnClose then saves
-			// "en", but OnStartOk reads _CurrentLang.Name directly.
+			// "en", and OnStartOk compares against that.
 			_CurrentLang = Languages.FirstOrDefault(l => l.Name == _settingsProvider.Language);
 			// Without Ethernet the stored protocol is ignored and the zero-valued NONE is used. An
 			// unparsable stored string becomes Modbus.
@@ -279,7 +279,7 @@ namespace CALVAVO.ViewModel.Dialogs
 	    {
 			// The differences are taken before OnClose overwrites the stored values; measured
 			// afterwards they would always read as unchanged.
-			var c = _settingsProvider.Language == _CurrentLang.Name ? 0 : 1;
+			var c = _settingsProvider.Language == (_CurrentLang == null ? "en" : _CurrentLang.Name) ? 0 : 1;
 		    var e = _settingsProvider.EuroIcons == _EuroIcons ? 0 : 1;
 		    OnClose();
 			if (c > 0)
