@@ -5,6 +5,7 @@ namespace CALVAVO.ViewModel
     using System.Diagnostics;
     using System.IO;
     using System.Reflection;
+    using System.Threading.Tasks;
     using System.Windows.Forms;
     using CALVAVO.Model;
     using CALVAVO.ViewModel.Text;
@@ -58,9 +59,9 @@ namespace CALVAVO.ViewModel
 					else
 					{
                         this.pdfViewerProcess = Process.Start(localFilePath);
-                        // Waits until the viewer closes, blocking the calling thread; the Acrobat
-                        // branch returns at once.
-                        this.pdfViewerProcess.WaitForExit();
+                        // Waits on a worker thread until the viewer closes, so help returns at once
+                        // as the Acrobat branch does.
+                        Task.Run(() => this.pdfViewerProcess.WaitForExit());
                     }
                 }
             }

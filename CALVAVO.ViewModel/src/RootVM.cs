@@ -569,11 +569,14 @@ namespace CALVAVO.ViewModel
                 foreach (int isdChain in newProject.UpdateAutoconfig())
                 {
                     var isdValues = this.RootVM.DeviceVM.Device.ReadIsdChainInfo2((UInt32)isdChain);
-                    while (isdValues.ReturnValue == null)
+                    // A chain the controller does not report in three reads keeps the project's
+                    // own values.
+                    for (int read = 1; isdValues.ReturnValue == null && read < 3; read++)
                     {
                         isdValues = this.RootVM.DeviceVM.Device.ReadIsdChainInfo2((UInt32)isdChain);
                     }
-                    newProject.UpdateChain(isdValues.ReturnValue.ChannelIndex, isdValues.ReturnValue.IsdTypes);
+                    if (isdValues.ReturnValue != null)
+                        newProject.UpdateChain(isdValues.ReturnValue.ChannelIndex, isdValues.ReturnValue.IsdTypes);
                 }
             }
 
@@ -2127,8 +2130,8 @@ namespace CALVAVO.ViewModel
             }
 
             // The Ctrl state comes from earlier key events, so this block sees Ctrl as held for
-            // any key event that arrives while it is down.
-            if (CtrlKeyDown)
+            // any key pressed while it is down; the key's release does not run it again.
+            if (CtrlKeyDown && e.IsDown)
             {
                 switch (e.Key)
                 {

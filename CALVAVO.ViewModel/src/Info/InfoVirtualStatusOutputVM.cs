@@ -4,6 +4,7 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight.Messaging;
 using CALVAVO.Common.Collections;
 using CALVAVO.Common.WPF;
+using CALVAVO.Common.WeakEvents;
 using CALVAVO.Device;
 using CALVAVO.Language;
 using CALVAVO.Model;
@@ -35,11 +36,10 @@ namespace CALVAVO.ViewModel.Info
         {
             this._vso = vso;
 
-            // Strong subscriptions, unlike the weak ones in the other info panels. The model and
-            // the project keep this panel reachable for as long as they live.
-            vso.Updated += new EventHandler<EventArgs>(vso_Updated);
-            project.VirtualStatusOutputs.CollectionChangedBulk +=
-                new System.Collections.Specialized.NotifyCollectionChangedEventHandler(VirtualStatusOutputs_CollectionChangedBulk);
+            // Weak subscriptions, as in the other info panels, so the model and the project do not
+            // keep a replaced panel alive.
+            Base.UpdatedEventInfo.WeakSubscribe(vso, this, (t, s, e) => t.vso_Updated(s, e));
+            project.VirtualStatusOutputs.CollectionChangedBulkWeakSubscribe(this, (t, s, e) => t.VirtualStatusOutputs_CollectionChangedBulk(s, e));
 
             UpdateVSO();
         }
