@@ -53,7 +53,7 @@ namespace CALVAVO.GaldeNo
         {
             _IPAddress = IPAddress;
             _controllerIPAddress = new System.Net.IPAddress(_IPAddress.AddressBytes);
-            _controllerPort = hostPort;
+            _controllerPort = controllerPort;
             _TXBufferSizeMaximum = txBufferSizeMaximum;
             _RXBufferSizeMaximum = rxBufferSizeMaximum;
             _TXBuffer = new byte[_TXBufferSizeMaximum];

@@ -25,7 +25,7 @@ namespace ControllerStandIn
         public const byte SOH = 0xF4;
         public const byte WILDCARD_ADDRESS = 0x2A;
 
-        /// <summary>TCP port, plain and TLS (the client's TCPClientSocket always uses 63752); 0 picks a free one.</summary>
+        /// <summary>TCP port, plain and TLS (the program dials 63752); 0 picks a free one.</summary>
         public int Port = 63752;
         /// <summary>Link to the pty slave, e.g. /dev/ttyUSB9; null or empty disables the serial side.</summary>
         public string SerialPath;

@@ -112,6 +112,10 @@ namespace CALVAVO.GaldeNo.Tests
 				Assert.Equal(ResultCode.TCP_OPEN_FAILED, client.Open());
 				Assert.False(client.IsOpen);
 			}
+
+			// The port given is the one dialled.
+			using (var standIn = StandIn(c => c.Port = 0))
+				Open(new TCPClient(), new TCPClientInstance("127.0.0.1", standIn.Port, TCPStreamType.UPPER_ENCRYPT)).Close();
 		}
 
 		/// <summary>

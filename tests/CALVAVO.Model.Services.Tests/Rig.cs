@@ -12,8 +12,8 @@ using Base = CALVAVO.Model.Element.Base;
 
 namespace CALVAVO.Model.Services.Tests
 {
-	// The TCP client always dials port 63752, so every test that starts the controller stand-in
-	// runs in this one collection, one after another.
+	// These tests dial port 63752, as the program does, so every test that starts the controller
+	// stand-in runs in this one collection, one after another.
 	[CollectionDefinition("controller", DisableParallelization = true)]
 	public class ControllerCollection
 	{

@@ -10,8 +10,8 @@ using Xunit;
 
 namespace CALVAVO.ViewModel.Tests
 {
-	// The TCP client always dials port 63752, so every test that starts the controller stand-in
-	// runs in this one collection, one after another.
+	// These tests dial port 63752, as the program does, so every test that starts the controller
+	// stand-in runs in this one collection, one after another.
 	[CollectionDefinition("controller", DisableParallelization = true)]
 	public class ControllerCollection
 	{
