@@ -77,7 +77,7 @@ namespace CALVAVO.ViewModel.Tests
 			}
 		}
 
-		/// <summary>The send dialog's summary shows the CRC of the configuration it sends and the controller's MAC address.</summary>
+		/// <summary>The send dialog's summary shows who configured the configuration it sends, its CRC and the controller's MAC address.</summary>
 		[Fact]
 		public void SendSummaryShowsTheConfigurationCrcAndMac()
 		{
@@ -85,8 +85,10 @@ namespace CALVAVO.ViewModel.Tests
 			{
 				XS26Device device = Connect();
 				Project project = NewProject();
+				project.ProjectProperties.Author.Value = "J. Smith";
 				var vm = new Dialogs.SendConfigurationVM(project, device);
 				Assert.Equal(string.Format("{0:X}h", BinaryProject.CreateFromProject(project).ConfigurationCRC), vm.ConfigurationCRC);
+				Assert.Equal("J. Smith", vm.ConfiguredBy);
 				Assert.Equal(device.ReadMacAddress().ReturnValue.ToString(), vm.MacID);
 				device.Close();
 			}

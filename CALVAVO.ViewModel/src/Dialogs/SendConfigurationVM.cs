@@ -120,7 +120,7 @@ namespace CALVAVO.ViewModel.Dialogs
 
         public string ConfiguredBy
         {
-            get { return _project.ConfigurationName; }
+            get { return _project.Author; }
             set { }
         }
 
