@@ -661,11 +661,11 @@ namespace CALVAVO.ViewModel
                 return;
             if (DeviceVM.Device != null)
             {
-                CALVAVO.Model.Property.EthernetSettings settings = DeviceVM.Device.NetworkSettingsReadProperties().ReturnValue.EthernetSettings;
-                // Network settings are copied only when they differ from the device's.
-                if (!bProj.EthernetProperties.EthernetSettings.DoesValueMatch(settings))
+                ServiceResult<Property.Owner> networkResult = DeviceVM.Device.NetworkSettingsReadProperties();
+                // Network settings are copied only when read and when they differ from the device's.
+                if (networkResult.Success && !bProj.EthernetProperties.EthernetSettings.DoesValueMatch(networkResult.ReturnValue.EthernetSettings))
                 {
-                    bProj.EthernetProperties.EthernetSettings.UpdateSettings(settings);
+                    bProj.EthernetProperties.EthernetSettings.UpdateSettings(networkResult.ReturnValue.EthernetSettings);
                 }
 
                 ServiceResult<ReadPasswordSettingsService> result = DeviceVM.Device.PasswordsRead();
@@ -1784,7 +1784,7 @@ namespace CALVAVO.ViewModel
 
         /// <summary>
         /// This runs on a worker thread from OnOpenFile. Every change to the model, ModelFile or
-        /// the recent-files collection is passed through BeginInvoke instead of being done here.
+        /// the recent-files collection is passed to the UI thread instead of being done here.
         /// </summary>
         private void ReadConfigFile(FileInfo fileInfo)
         {
@@ -1795,7 +1795,9 @@ namespace CALVAVO.ViewModel
             //
             if(BinaryProject.TryReadFromFile(fileInfo, out binProj))
             {
-                BeginInvoke(() => ModelSetFromBinary(binProj, binProj.EthernetProperties, true));
+                // Waited for, so a feature mismatch it throws comes back through the await into
+                // OnOpenFile's catch, and nothing below is queued.
+                Invoke(() => ModelSetFromBinary(binProj, binProj.EthernetProperties, true));
             }
             else
             {
